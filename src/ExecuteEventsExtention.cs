@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public static class ExecuteEventsExtention
+{
+    /// <summary>
+    /// Searches every active GameObject in the loaded scenes on each call, so calling it every
+    /// frame is costly. Each object's handlers run on that object only, not bubbled to parents.
+    /// </summary>
+    public static void ExecuteAll<T>(BaseEventData eventData, ExecuteEvents.EventFunction<T> callbackFunction) where T : IEventSystemHandler
+    {
+        var objects = Object.FindObjectsOfType<GameObject>();
+        foreach (var obj in objects)
+        {
+            ExecuteEvents.Execute<T>(obj, eventData, callbackFunction);
+        }
+    }
+    
+    public static void ExecuteHierarchyAll<T>(GameObject root, BaseEventData eventData, ExecuteEvents.EventFunction<T> callbackFunction) where T : IEventSystemHandler
+    {
+        // Includes the root but skips inactive children.
+        var objects = root.GetComponentsInChildren<Transform>();
+        foreach (var obj in objects)
+        {
+            ExecuteEvents.Execute<T>(obj.gameObject, eventData, callbackFunction);
+        }
+    }
+}

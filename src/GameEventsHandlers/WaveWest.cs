@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace GameEventsHandlers {
+    public class WaveWest : IGameEventHandler {
+        public void OnStart(GameEventConfig info) {
+            // The wave starts at the west edge and moves east. Its direction points from the start
+            // point toward the middle of the field.
+            var waveInfo = new HexSectorWaveConfig(Vector2.right, 10, 2f, 0.5f, 5, 0, 40, true, true);
+            SceneSingletonBehaviour<HexManager>.Instance.CreateSectorWave(new Vector2(-30, 0), ref waveInfo);
+            // Only heroes alive when the event starts get a repeating hole. Heroes that appear
+            // later get none.
+            foreach (var hero in SceneSingletonBehaviour<HeroesManager>.Instance.AlivePlayerHeroes) {
+                InvokeTools.InvokeRepeatingWithDuration(hero, () => {
+                    SceneSingletonBehaviour<HexManager>.Instance.CreateHole(MathTools.XZ(hero.transform.localPosition), 0, 1, 0f, 0f, 0.25f);
+                }, null, 0f, 0f, 2f);
+            }
+        }
+
+        public void OnUpdate(GameEventConfig info, float deltaTime) {
+        }
+
+        public void OnFinish(GameEventConfig info) {
+        }
+    }
+}

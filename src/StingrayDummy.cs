@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class StingrayDummy : MonoBehaviour
+{
+    public string debugMessage = "Need implement";
+
+    private void Start()
+    {
+        Debug.LogWarning(debugMessage, gameObject);
+    }
+}

@@ -1,0 +1,18 @@
+namespace VELTENOR.Entities
+{
+    /// <summary>
+    /// Сущность. Её компоненты хранятся в системах.
+    /// </summary>
+    public class Entity
+    {
+        /// <summary>
+        /// Id сущности
+        /// </summary>
+        internal int id = -1;
+
+        /// <summary>
+        /// Id сущности (Внутренний)
+        /// </summary>
+        public int Id { get { return id; } }
+    }
+}

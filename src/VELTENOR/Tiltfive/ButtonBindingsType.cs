@@ -1,0 +1,51 @@
+namespace VELTENOR.Tiltfive {
+  /// <summary>
+  /// Unused takes zero so a default binding maps to no action. Later members are implicit, so
+  /// adding one mid-list renumbers all that follow. Axis members sit beside their Left/Right or
+  /// Horizontal/Vertical pairs.
+  /// </summary>
+  public enum ButtonBindingsType {
+    Unused = 0,
+    Submit,
+    Cancel,
+    HorizontalAxis,
+    VerticalAxis,
+    MenuBack,
+    PerksLeft,
+    PerksRight,
+    PerksTop,
+    PerksBottom,
+    LeaderboardsModeAxis,
+    LeaderboardsModeLeft,
+    LeaderboardsModeRight,
+    LeaderboardsFilterAxis,
+    LeaderboardsFilterLeft,
+    LeaderboardsFilterRight,
+    CreditsPrev,
+    CreditsNext,
+    ResultRestart,
+    ResultMain,
+    ControlsMove,
+    ControlsReload,
+    ControlsShoot,
+    ControlsShowPerks,
+    ControlsMelee,
+    ControlsBuy,
+    ControlsSwap,
+    ControlsResurrect,
+    GameMove,
+    GameMoveHorizontalAxis,
+    GameMoveVerticalAxis,
+    GameAim,
+    GameAimHorizontalAxis,
+    GameAimVerticalAxis,
+    GameReload,
+    GameShoot,
+    GameShowPerks,
+    GameMelee,
+    GameBuy,
+    GameSwap,
+    GamePause,
+    GameResurrect,
+  }
+}

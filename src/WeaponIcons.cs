@@ -1,0 +1,31 @@
+using System;
+using UnityEngine;
+using CustomAttributes;
+
+[CreateAssetMenu(fileName = "WeaponIcons", menuName = "ScriptableObjects/WeaponIcons")]
+public class WeaponIcons : ScriptableObject
+{
+    [Serializable]
+    private struct WeaponIcon
+    {
+        public WeaponType weapon;
+
+        public Sprite sprite;
+    }
+
+    [SerializeField, Expand(true, false, "weapon", "sprite")]
+    private WeaponIcon[] icons;
+
+    /// <summary>
+    /// Returns the first sprite listed for the weapon, or null when the weapon has no entry.
+    /// </summary>
+    public Sprite Get(WeaponType weapon)
+    {
+        int num = Array.FindIndex(icons, (WeaponIcon value) => value.weapon == weapon);
+        if (num >= 0)
+        {
+            return icons[num].sprite;
+        }
+        return null;
+    }
+}
