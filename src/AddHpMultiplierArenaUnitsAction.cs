@@ -1,4 +1,3 @@
-using CoreUi;
 using UnityEngine;
 
 [CreateAssetMenu(fileName = "AddHpMultiplierArenaUnitsAction", menuName = "ScriptableObjects/GameActions/ArenaUnits/AddHpMultiplierArenaUnitsAction")]

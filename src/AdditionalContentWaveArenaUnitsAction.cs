@@ -1,4 +1,3 @@
-using CoreUi;
 using UnityEngine;
 
 [CreateAssetMenu(fileName = "AdditionalContentWaveArenaUnitsAction", menuName = "ScriptableObjects/GameActions/ArenaUnits/AdditionalContentWaveArenaUnitsAction")]

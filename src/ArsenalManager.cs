@@ -103,10 +103,10 @@ public class ArsenalManager : SceneSingletonBehaviour<ArsenalManager>
 			baseBonusController.Duration = float.PositiveInfinity;
 			bonuses.Add(baseBonusController);
 		}
-		SceneSingletonBehaviour<HexManager>.Instance.CreateStaticHexHole(Vector2.zero, 4u, 0u);
+		SceneSingletonBehaviour<HexManager>.Instance.CreateStaticHexHole(Vector2.zero, 4u, 0u, true, 0.2f, 0f);
 		if (SceneSingletonBehaviour<HeroesManager>.Instance.AlivePlayerHeroes.Count() > 1)
 		{
-			SceneSingletonBehaviour<HexManager>.Instance.CreateStaticHexHole(Vector2.zero, 5u, 0u, initialY: false, 0.2f);
+			SceneSingletonBehaviour<HexManager>.Instance.CreateStaticHexHole(Vector2.zero, 5u, 0u, up: false, 0.2f, 0f);
 		}
 	}
 

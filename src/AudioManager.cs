@@ -45,6 +45,14 @@ public class AudioManager : SceneSingletonBehaviour<AudioManager>
         public float duration;
     }
 
+    /// <summary>
+    /// Music channels by index.
+    /// </summary>
+    public enum MusicTracks
+    {
+        Base
+    }
+
     private struct MusicInfo
     {
         public AudioSource audioSource;

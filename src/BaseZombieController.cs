@@ -1,3 +1,4 @@
+using CustomAttributes;
 using UnityEngine;
 using VELTENOR.Entities;
 

@@ -156,7 +156,7 @@ public sealed class BigBossZombieController : BaseZombieController
 					this.InvokeRepeatingWithDuration(() =>
 					{
 						SceneSingletonBehaviour<AudioManager>.Instance.MasterVolume -= volume * Time.deltaTime / decreaseVolumeDuration;
-					}, duration: decreaseVolumeDuration);
+					}, null, 0f, 0f, duration: decreaseVolumeDuration);
 					this.Invoke(() =>
 					{
 						SceneSingletonBehaviour<AudioManager>.Instance.PlaySound(noiseAudioClip);
@@ -164,7 +164,7 @@ public sealed class BigBossZombieController : BaseZombieController
 					this.InvokeRepeatingWithDuration(() =>
 					{
 						SceneSingletonBehaviour<AudioManager>.Instance.MasterVolume += volume * Time.deltaTime / resumeVolumeDuration;
-					}, decreaseVolumeDuration, duration: resumeVolumeDuration);
+					}, null, decreaseVolumeDuration, 0f, duration: resumeVolumeDuration);
 					// Final restore runs one fixed step after both fades so accumulated per-frame
 					// rounding cannot leave the volume slightly off.
 					this.Invoke(() =>

@@ -317,7 +317,7 @@ public sealed class BunkerController : MonoBehaviour, ICreature, IPoolElement<He
                 position = pos,
                 radius = radiusObstacles,
                 collisionLayer = CollisionLayer.Heroes,
-                priority = ZombieTargetPriority.Bunker,
+                priority = ZombieTargetPriority.Normal,
                 hash = gameObject.GetInstanceID(),
                 damageData = Tools.defaultDamageData
             });

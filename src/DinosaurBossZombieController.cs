@@ -2,7 +2,7 @@ using System;
 using CustomAttributes;
 using VELTENOR.Entities;
 using UnityEngine;
-using CollisionLayer = VELTENOR.Effects.CollisionLayer;
+using CollisionLayer = VELTENOR.Tiltfive.CollisionLayer;
 
 /// <summary>
 /// Boss driven by a state machine: it appears, idles until the target is close, walks, fires bullet

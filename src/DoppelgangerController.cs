@@ -30,7 +30,7 @@ public sealed class DoppelgangerController : HeroController
             {
                 heroStateInfo = sourcePlayerHeroController.HeroStateInfo;
                 weaponStateInfo = sourcePlayerHeroController.WeaponStateInfo;
-                SetWeapon(sourcePlayerHeroController.GetWeapon().Type, force: false);
+                SetWeapon(sourcePlayerHeroController.GetWeapon().Type, timed: false);
             }
             else
             {
@@ -96,7 +96,7 @@ public sealed class DoppelgangerController : HeroController
             }
             if (sourcePlayerHeroController.GetWeapon().Type != GetWeapon().Type)
             {
-                SetWeapon(sourcePlayerHeroController.GetWeapon().Type, force: false);
+                SetWeapon(sourcePlayerHeroController.GetWeapon().Type, timed: false);
             }
             if (Skin != sourcePlayerHeroController.Skin)
             {

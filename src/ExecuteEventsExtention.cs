@@ -16,7 +16,7 @@ public static class ExecuteEventsExtention
         }
     }
     
-    public static void ExecuteHierarchyAll<T>(GameObject root, BaseEventData eventData, ExecuteEvents.EventFunction<T> callbackFunction) where T : IEventSystemHandler
+    public static void ExecuteHierarchyAll<T>(this GameObject root, BaseEventData eventData, ExecuteEvents.EventFunction<T> callbackFunction) where T : IEventSystemHandler
     {
         // Includes the root but skips inactive children.
         var objects = root.GetComponentsInChildren<Transform>();

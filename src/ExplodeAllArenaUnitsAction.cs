@@ -1,4 +1,3 @@
-using CoreUi;
 using UnityEngine;
 
 [CreateAssetMenu(fileName = "ExplodeAllArenaUnitsAction", menuName = "ScriptableObjects/GameActions/ArenaUnits/ExplodeAllArenaUnitsAction")]

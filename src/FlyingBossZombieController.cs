@@ -64,12 +64,12 @@ public sealed class FlyingBossZombieController : BaseZombieController
         // Appear waits appearingDuration seconds on the idle animation and then passes to Idle.
         stateMachine.AddState(
             state: FlyingBossAction.Appear,
-            enter: () =>
+            onStart: () =>
             {
                 this.stateTime = 0f;
                 this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, 0);
             },
-            update: () =>
+            onUpdate: () =>
             {
                 this.stateTime += Time.deltaTime;
                 if (this.stateTime > this.appearingDuration)
@@ -80,20 +80,20 @@ public sealed class FlyingBossZombieController : BaseZombieController
         // EnableForceIdleState(false) or PrepareToStart moves it on.
         stateMachine.AddState(
             state: FlyingBossAction.ForceIdle,
-            enter: () =>
+            onStart: () =>
             {
                 this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, 0);
             });
             
         stateMachine.AddState(
             state: FlyingBossAction.Idle,
-            enter: () =>
+            onStart: () =>
             {
                 this.stateTime = 0f;
                 this.idleSoundCooldownTime = 0f;
                 this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, 0);
             },
-            update: () =>
+            onUpdate: () =>
             {
                 // The idle sound repeats every idleSoundCooldownDuration seconds, and the timer
                 // restarts each time Idle is entered.
@@ -137,14 +137,14 @@ public sealed class FlyingBossZombieController : BaseZombieController
             
         stateMachine.AddState(
             state: FlyingBossAction.PreAttack,
-            enter: () =>
+            onStart: () =>
             {
                 // Reset to 1 so the first frame compares against a known value. The Attack curve
                 // value drives the move to Attack through CurveTools.CheckCurveEvent.
                 this.attackValue = 1f;
                 this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, 1);
             },
-            update: () =>
+            onUpdate: () =>
             {
                 float nextValue = this.animator.GetFloat(FlyingBossZombieTools.parameterAttackHash);
                 if (CurveTools.CheckCurveEvent(nextValue, this.attackValue))
@@ -155,7 +155,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
         
         stateMachine.AddState(
             state: FlyingBossAction.Attack,
-            enter: () =>
+            onStart: () =>
             {
                 this.stateTime = 0f;
                 // Starting the cooldown at full duration makes the first volley fire on the first
@@ -163,7 +163,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
                 this.attackCooldownTime = this.attackCooldownDuration;
                 this.audioSource.Play();
             },
-            update: () =>
+            onUpdate: () =>
             {
                 this.stateTime += Time.deltaTime;
                 // The move to Idle does not return, so this frame's rotation and a possible volley
@@ -183,7 +183,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
                     
                     // Colours alternate per volley, not per emitter, so every emitter fires the
                     // same colour in one volley.
-                    var projectileType = this.attackPinkProjectile ? ProjectileType.FlyingBossPinkFire : ProjectileType.FlyingBossYellowFire;
+                    var projectileType = this.attackPinkProjectile ? ProjectileType.FlyingBossPink : ProjectileType.FlyingBossGreen;
                     this.attackPinkProjectile = !this.attackPinkProjectile;
                     
 
@@ -202,9 +202,9 @@ public sealed class FlyingBossZombieController : BaseZombieController
                             
                         SceneSingletonBehaviour<ProjectilesManager>.Instance.InstantiateProjectiles(
                             type: projectileType,
-                            weapon: WeaponType.None,
-                            layer: CollisionLayer.FlyingBoss,
-                            mask: CollisionLayer.ArenaUnits |
+                            weaponType: WeaponType.None,
+                            dealerLayer: CollisionLayer.FlyingBoss,
+                            collisionLayer: CollisionLayer.ArenaUnits |
                                   CollisionLayer.StaticObstacles |
                                   CollisionLayer.Heroes |
                                   CollisionLayer.Zombies |
@@ -213,23 +213,23 @@ public sealed class FlyingBossZombieController : BaseZombieController
                                   CollisionLayer.DinosaurBoss |
                                   CollisionLayer.TwoheadedBoss,
                             position: emitionPosition,
-                            forward: emitionForward,
-                            size: 1f,
+                            direction: emitionForward,
                             damageMultiplier: 1f,
-                            heightMultiplier: 0f, 
-                            useVerticalTerrainMesh: false, groundHeight: 0f);
+                            freezing: 1f,
+                            poison: 0f, 
+                            piercing: false, speedOverride: 0f);
                     }
 
                 }
                 
             },
-            exit: () => this.audioSource.Stop());
+            onStop: () => this.audioSource.Stop());
             
         // When the shield breaks, the boss is stunned for shieldBreakDuration seconds. It then
         // returns to Idle with the shield refilled to maxShield × HpMultiplier.
         stateMachine.AddState(
             state: FlyingBossAction.ShieldBreak,
-            enter: () =>
+            onStart: () =>
             {
                 this.stateTime = 0f;
                 
@@ -240,7 +240,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
                 this.audioSource.PlayOneShot(this.shieldExplodeAudioClip);
                 this.audioSource.PlayOneShot(this.soundConfig.DeathAudioClip);
             },
-            update: () =>
+            onUpdate: () =>
             {
                 this.stateTime += Time.deltaTime;
                 if (this.stateTime >= shieldBreakDuration)
@@ -255,7 +255,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
         // lethal hits do not replay the death effects.
         stateMachine.AddState(
             state: FlyingBossAction.Dying,
-            enter: () =>
+            onStart: () =>
             {
                 this.stateTime = 0f;
                 
@@ -279,7 +279,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
                 SceneSingletonBehaviour<GameStatisticManager>.Instance.AddKilledZombies(Config.type);
                 
             },
-            update: () =>
+            onUpdate: () =>
             {
                 // The check runs before the increment, so Dead starts after about 0.1 s plus one
                 // frame.
@@ -287,8 +287,8 @@ public sealed class FlyingBossZombieController : BaseZombieController
                     this.stateMachine.CurrentState = FlyingBossAction.Dead;
                 this.stateTime += Time.deltaTime;
             },
-            exit: null,
-            condition: () =>
+            onStop: null,
+            isTransitionPossible: () =>
                 this.stateMachine.CurrentState != FlyingBossAction.Dying &&
                 this.stateMachine.CurrentState != FlyingBossAction.Dead
         );
@@ -297,12 +297,12 @@ public sealed class FlyingBossZombieController : BaseZombieController
         // gives 0.5, and after that the zombie is handed back to the manager.
         stateMachine.AddState(
             state: FlyingBossAction.Dead,
-            enter: () =>
+            onStart: () =>
             {
                 this.stateTime = 0f;
                 this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, 4);
             },
-            update: () =>
+            onUpdate: () =>
             {
                 this.stateTime += Time.deltaTime;
                 ZombieEffectsTools.SetDissolve(this.meshRenderer, this.stateTime / 5f);
@@ -311,8 +311,8 @@ public sealed class FlyingBossZombieController : BaseZombieController
                     SceneSingletonBehaviour<ZombiesManager>.Instance.DestroyZombie(this);
                 }
             },
-            exit: null,
-            condition: () => this.stateMachine.CurrentState == FlyingBossAction.Dying);
+            onStop: null,
+            isTransitionPossible: () => this.stateMachine.CurrentState == FlyingBossAction.Dying);
 
         // The boss starts frozen until PrepareToStart switches it to Appear.
         stateMachine.CurrentState = FlyingBossAction.ForceIdle;

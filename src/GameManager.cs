@@ -242,11 +242,11 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
         // by assigning CurrentGameState or stateMachine.CurrentState.
         stateMachine.CurrentState = GameState.None;
 
-        stateMachine.AddState(GameState.None, CanStartNone: () => {
+        stateMachine.AddState(GameState.None, isTransitionPossible: () => {
             return CurrentGameState == GameState.None;
         });
 
-        stateMachine.AddState(GameState.Menu, OnEnter: () => {
+        stateMachine.AddState(GameState.Menu, onStart: () => {
 
             // Clear game
             ClearGame();
@@ -292,17 +292,17 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
                 AutoSingletonBehaviour<PadsManager>.Instance.Service.DisconnectPad(i);
             }
 
-        }, OnExit: () => {
+        }, onStop: () => {
 
             // Stop if it is running
             StopRepeatingWave();
 
-        }, CanStartNone: () => {
+        }, isTransitionPossible: () => {
             // Re-entering Menu from Menu is refused, so its setup does not run twice.
             return stateMachine.CurrentState != GameState.Menu;
         });
 
-        stateMachine.AddState(GameState.Prepare, OnEnter: () => {
+        stateMachine.AddState(GameState.Prepare, onStart: () => {
 
             // Clear game
             ClearGame();
@@ -379,7 +379,7 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
                 AutoSingletonBehaviour<PadsManager>.Instance.Service.RequestPads((int)heroesCount, delegate { });
             }
 
-        }, OnUpdate: () => {
+        }, onUpdate: () => {
 
             bool weaponEquiped = true;
             bool heroFarEnough = true;
@@ -405,7 +405,7 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
                 CurrentGameState = GameState.Started;
             }
 
-        }, OnExit: () => {
+        }, onStop: () => {
 
             // Stop waves
             StopRepeatingWave();
@@ -419,7 +419,7 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
         // the three cases leaves it null, and calling it then throws.
         System.Func<bool> IsGameFinished = null;
 
-        stateMachine.AddState(GameState.Started, OnEnter: () => {
+        stateMachine.AddState(GameState.Started, onStart: () => {
 
             // Enable target group weights
             for (int i = 0; i < heroesCount; ++i) {
@@ -486,7 +486,7 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
 
             // Setup game music
             SceneSingletonBehaviour<AudioManager>.Instance.StopAllMusic();
-            SceneSingletonBehaviour<AudioManager>.Instance.PlayMusic((int)AudioManager.MusicTracks.Base, GameMusicAudioClip, fadeInTime: 2.0f);
+            SceneSingletonBehaviour<AudioManager>.Instance.PlayMusic((int)AudioManager.MusicTracks.Base, GameMusicAudioClip, fadeDuration: 2.0f);
 
             // Play camera monitoring
             SceneSingletonBehaviour<TiltFivePlayerMonitor>.Instance.Resume();
@@ -547,7 +547,7 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
                 }
             }
 
-        }, OnUpdate: () => {
+        }, onUpdate: () => {
 
             // Check game is finished
             if (IsGameFinished()) {
@@ -556,7 +556,7 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
                 stateMachine.CurrentState = GameState.Finished;
             }
 
-        }, OnExit: () => {
+        }, onStop: () => {
 
             // Save game state
             if (!IsGameFinished()) SaveTools.Save();
@@ -564,12 +564,12 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
             // Stop all sound
             SceneSingletonBehaviour<AudioManager>.Instance.StopAllSound();
 
-        }, CanStartNone: () => {
+        }, isTransitionPossible: () => {
             // Started may only be entered from Prepare, so its setup always follows hero creation.
             return stateMachine.CurrentState == GameState.Prepare;
         });
 
-        stateMachine.AddState(GameState.Finished, OnEnter: () => {
+        stateMachine.AddState(GameState.Finished, onStart: () => {
 
             // Stop game managers
             SceneSingletonBehaviour<HudManager>.Instance.Pause();
@@ -620,7 +620,7 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
             SceneSingletonBehaviour<MenuManager>.Instance.Show(MenuType.Result);
             SceneSingletonBehaviour<GameStatisticManager>.Instance.SaveStatistic();
 
-        }, OnExit: () => {
+        }, onStop: () => {
 
             // Resume hex manager
             SceneSingletonBehaviour<HexManager>.Instance.Resume();
@@ -628,7 +628,7 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
             // Clear game
             ClearGame();
 
-        }, CanStartNone: () => {
+        }, isTransitionPossible: () => {
             // Finished may only be entered from Started, so IsGameFinished was assigned before
             // results are shown.
             return stateMachine.CurrentState == GameState.Started;
@@ -727,7 +727,7 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
         SceneSingletonBehaviour<AudioManager>.Instance.MasterVolume = 100.0f;
 
         // Restore music if it does not running at the moment
-        if (!SceneSingletonBehaviour<AudioManager>.Instance.IsMusicPlaying(AudioManager.MusicTracks.Base)) {
+        if (!SceneSingletonBehaviour<AudioManager>.Instance.IsMusicPlaying((int)AudioManager.MusicTracks.Base)) {
             SceneSingletonBehaviour<AudioManager>.Instance.StopAllMusic();
             SceneSingletonBehaviour<AudioManager>.Instance.PlayMusic((int)AudioManager.MusicTracks.Base, MenuMusicAudioClip);
         }

@@ -208,7 +208,7 @@ public sealed class GameStatisticManager : SceneSingletonBehaviour<GameStatistic
         return count;
     }
 
-    public void AddKilledZombies(ZombieType type, int count)
+    public void AddKilledZombies(ZombieType type, int count = 1)
     {
         var index = (int)type;
         killedZombies[index].count += count;
@@ -234,7 +234,7 @@ public sealed class GameStatisticManager : SceneSingletonBehaviour<GameStatistic
         millionaireAchievement.Progress += count;
     }
 
-    public void AddWeaponKilling(WeaponType type, int count)
+    public void AddWeaponKilling(WeaponType type, int count = 1)
     {
         var index = (int)type;
         weaponKillingInfo[index].count += count;

@@ -169,8 +169,8 @@ public sealed class GunArenaUnitController : BaseArenaUnitController
 
         // Two projectiles are fired from one point: one hits everything except heroes, the other
         // targets only heroes.
-        ProjectilesManager.Instance.InstantiateProjectiles(ProjectileType.Laser, VELTENOR.Systems.WeaponType.None, CollisionLayer.ArenaUnits, CollisionLayer.AllExcludeHeroes, effectTransform.position, forward, 1.0f, 1.0f, 0.0f, true, 0.0f);
-        ProjectilesManager.Instance.InstantiateProjectiles(ProjectileType.LaserTargetHero, VELTENOR.Systems.WeaponType.None, CollisionLayer.ArenaUnits, CollisionLayer.Heroes, effectTransform.position, forward, 1.0f, 1.0f, 0.0f, true, 0.0f);
+        ProjectilesManager.Instance.InstantiateProjectiles(ProjectileType.Laser, WeaponType.None, CollisionLayer.ArenaUnits, CollisionLayer.AllExcludeHeroes, effectTransform.position, forward, 1.0f, 1.0f, 0.0f, true, 0.0f);
+        ProjectilesManager.Instance.InstantiateProjectiles(ProjectileType.LaserTargetHero, WeaponType.None, CollisionLayer.ArenaUnits, CollisionLayer.Heroes, effectTransform.position, forward, 1.0f, 1.0f, 0.0f, true, 0.0f);
 
     }
 }

@@ -378,7 +378,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
         ResurrectEnabled = false;
 
         // The order of AddState calls only registers handlers; the transition guards are the
-        // canEnter and canExit lambdas.
+        // isTransitionPossible lambdas.
         stateMachine = new StateMachine<HeroAction>();
 
         stateMachine.AddState(HeroAction.NonInteractive);
@@ -397,7 +397,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                 if (AimDirection != Vector2.zero && weapon != null)
                     stateMachine.CurrentState = HeroAction.Aiming;
             },
-            canExit: () => stateMachine.CurrentState != HeroAction.Idle
+            isTransitionPossible: () => stateMachine.CurrentState != HeroAction.Idle
         );
 
         stateMachine.AddState(
@@ -424,7 +424,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                     }
                 }
             },
-            canExit: () => stateMachine.CurrentState != HeroAction.Aiming && IsAlive
+            isTransitionPossible: () => stateMachine.CurrentState != HeroAction.Aiming && IsAlive
         );
 
         stateMachine.AddState(
@@ -457,7 +457,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                 }
 
             },
-            canExit: () => stateMachine.CurrentState == HeroAction.Aiming || stateMachine.CurrentState == HeroAction.Shooting
+            isTransitionPossible: () => stateMachine.CurrentState == HeroAction.Aiming || stateMachine.CurrentState == HeroAction.Shooting
         );
         stateMachine.AddState(
             HeroAction.Melee,
@@ -486,7 +486,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                     stateMachine.CurrentState = HeroAction.Idle;
                 }
             },
-            canEnter: () => (stateMachine.CurrentState == HeroAction.Idle || stateMachine.CurrentState == HeroAction.Resurrecting) && Skin == HeroSkinType.Base
+            isTransitionPossible: () => (stateMachine.CurrentState == HeroAction.Idle || stateMachine.CurrentState == HeroAction.Resurrecting) && Skin == HeroSkinType.Base
         );
 
         stateMachine.AddState(
@@ -544,7 +544,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                     stateMachine.CurrentState = HeroAction.Aimed;
                 }
             },
-            canExit: () => stateMachine.CurrentState != HeroAction.Shooting && IsAlive && !heroStateInfo.deadlyTouch
+            isTransitionPossible: () => stateMachine.CurrentState != HeroAction.Shooting && IsAlive && !heroStateInfo.deadlyTouch
         );
 
         stateMachine.AddState(
@@ -586,13 +586,13 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                     }
                 }
             },
-            onExit: () =>
+            onStop: () =>
             {
                 // Every exit from Reload vibrates, including when the reload was broken off.
                 AutoSingletonBehaviour<PadsManager>.Instance.VibrateReloadFinished(PlayerIndex);
                 TiltFive.Wand.TrySendImpulse(0.3f, 0.2f, t5PlayerIndex, ControllerIndex.Right);
             },
-            canEnter: () => ((stateMachine.CurrentState == HeroAction.Idle
+            isTransitionPossible: () => ((stateMachine.CurrentState == HeroAction.Idle
                             || stateMachine.CurrentState == HeroAction.Aimed
                             || stateMachine.CurrentState == HeroAction.Resurrecting)
                             && weapon != null && IsAlive && !heroStateInfo.deadlyTouch)
@@ -643,7 +643,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                     SceneSingletonBehaviour<GameStatisticManager>.Instance.ReviveSuccessed++;
                 }
             },
-            onExit: () =>
+            onStop: () =>
             {
                 var deadHero = GetHeroToResurrect();
                 if (deadHero != null)
@@ -653,7 +653,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                     deadHero.SetEffectActive(HeroEffectType.Resurrect, false);
                 }
             },
-            canEnter: () => IsAlive && !(stateMachine.CurrentState == HeroAction.Resurrecting)
+            isTransitionPossible: () => IsAlive && !(stateMachine.CurrentState == HeroAction.Resurrecting)
         );
 
         stateMachine.AddState(
@@ -711,7 +711,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                     CurrentAction = HeroAction.Dead;
                 }
             },
-            canExit: () => IsAlive
+            isTransitionPossible: () => IsAlive
         );
 
         stateMachine.AddState(
@@ -754,11 +754,11 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                     Resurrect();
                 }
             },
-            onExit: () =>
+            onStop: () =>
             {
                 SetEffectActive(HeroEffectType.ResurrectNotify, false);
             },
-            canExit: () => stateMachine.CurrentState == HeroAction.Dying
+            isTransitionPossible: () => stateMachine.CurrentState == HeroAction.Dying
         );
 
         // The current state is set to NonInteractive before the state's handlers are registered
@@ -771,7 +771,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                 StartStateWithoutInteraction();
                 animator.SetInteger(HeroTools.parameterActionHash, 0);
             },
-            canExit: () => (uint)stateMachine.CurrentState > 0)
+            isTransitionPossible: () => (uint)stateMachine.CurrentState > 0)
         ;
         PlayerIndex = -1;
     }

@@ -33,6 +33,7 @@ public class HexDrawingManager
 		AssetBundle assetBundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, BundleName));
 		for (int i = 0; i < names.Length; i++)
 		{
+			if (names[i] == nameof(HexDrawingType.None)) continue;
 			drawings[i] = JsonUtility.FromJson<HexagonsDrawing>(assetBundle.LoadAsset<TextAsset>(names[i]).text);
 		}
 		assetBundle.Unload(unloadAllLoadedObjects: true);

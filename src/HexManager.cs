@@ -1,8 +1,6 @@
 using System;
 using CustomAttributes;
 using VELTENOR.Entities;
-using VELTENOR.Tools;
-using VELTENOR.Tools.Singletone;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -63,7 +63,7 @@ public sealed class HexMoveManager {
         public void Kill() {}
 
         public void TakeDamage(ref DamageData damageData) {
-            if (damageData.projectileType != ProjectileType.NONE) {
+            if (damageData.projectileType != ProjectileType.None) {
 				var projectileConfig = SceneSingletonBehaviour<ProjectilesManager>.Instance.GetProjectileConfig(damageData.projectileType);
 				var effectPos = MathTools.XAY(damageData.position, damageData.height);
 				SceneSingletonBehaviour<EffectsManager>.Instance.InstantiateEffect(projectileConfig.HitEffect).transform.localPosition = effectPos;
@@ -423,7 +423,7 @@ public sealed class HexMoveManager {
     /// hit more than once.
     /// </summary>
     private void CreateCircle(uint q, uint r, float radius, float actionDuration, float movingDuration, bool up, float height, bool deadly) {
-        const float T = MathF.TAU;
+        const float T = MathF.Tau;
         if (q < HexTools.arraySize * 2 && r < HexTools.arraySize * 2) {
             var pos = HexTools.QRtoPos(q, r);
             var itmax = (int)radius * 8;
@@ -518,7 +518,7 @@ public sealed class HexMoveManager {
             var pos = HexTools.QRtoPos((uint)q, (uint)r);
             var itmax = (int)radius * 8;
             if (itmax > 0) {
-                var step = MathF.TAU / itmax;
+                var step = MathF.Tau / itmax;
                 // This is the number of samples that fit inside the sector angle. The samples are
                 // centred on direction, running from -itend/2 up to itend/2 exclusive.
                 var itend = Mathf.Floor(sector / step);

@@ -9,7 +9,7 @@ public static class InvokeTools
     /// With time 0 the action runs at once, before this call returns. The coroutine stops if the
     /// object is deactivated or destroyed.
     /// </summary>
-    public static Coroutine Invoke(MonoBehaviour monoBehaviour, Action action, float time)
+    public static Coroutine Invoke(this MonoBehaviour monoBehaviour, Action action, float time)
     {
         return monoBehaviour.StartCoroutine(InvokeImpl(action, time));
     }
@@ -67,7 +67,7 @@ public static class InvokeTools
     /// Calls repeatAction until duration is used up, then exitAction, which may be null. Stopping
     /// the coroutine skips exitAction. Duration 0 or less skips every repeat but still runs exit.
     /// </summary>
-    public static Coroutine InvokeRepeatingWithDuration(MonoBehaviour monoBehaviour, Action repeatAction, Action exitAction, float time, float repeatTime, float duration)
+    public static Coroutine InvokeRepeatingWithDuration(this MonoBehaviour monoBehaviour, Action repeatAction, Action exitAction, float time, float repeatTime, float duration)
     {
         return monoBehaviour.StartCoroutine(InvokeRepeatingImplWithDuration(repeatAction, exitAction, time, repeatTime, duration));
     }
@@ -103,7 +103,7 @@ public static class InvokeTools
             exitAction();
     }
 
-    public static Coroutine InvokeRepeatingWithDurationAndExitPredicate(MonoBehaviour monoBehaviour, Action repeatAction, Action exitAction, Func<bool> exitPredicate, float time, float repeatTime, float duration)
+    public static Coroutine InvokeRepeatingWithDurationAndExitPredicate(this MonoBehaviour monoBehaviour, Action repeatAction, Action exitAction, Func<bool> exitPredicate, float time, float repeatTime, float duration)
     {
         return monoBehaviour.StartCoroutine(InvokeRepeatingImplWithDurationAndExitPredicate(repeatAction, exitAction, exitPredicate, time, repeatTime, duration));
     }

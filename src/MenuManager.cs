@@ -188,9 +188,9 @@ public sealed class MenuManager : SceneSingletonBehaviour<MenuManager>
             }
         }
 
-        // Empty means no menu opens at start; any other type must be in the list or Show logs an
+        // None means no menu opens at start; any other type must be in the list or Show logs an
         // error.
-        if ((menuOpendAtStart) != MenuType.Empty) {
+        if ((menuOpendAtStart) != MenuType.None) {
             Show(menuOpendAtStart);
         }
     }

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Linq;
 using System;
 using System.Collections.Generic;
-using Tools;
 using DG.Tweening;
 using CustomAttributes;
 
@@ -18,13 +17,13 @@ public class ProjectilesManager : SceneSingletonBehaviour<ProjectilesManager> {
     [SerializeField] private float defaultProjectileHeight;
 
     [Header("Explosion settings")]
-    [SerializeField] private HexWaveConfig explosionConfig = null;
+    [SerializeField] private HexWaveConfig explosionConfig = default;
     [SerializeField] private float explosionDamage;
     [SerializeField] private float spredgunExplosionRadius;
     [SerializeField] private float spredgunExplosionDamage;
 
     [Header("Rainbow settings")]
-    [SerializeField] private HexDrawingWaveConfig rainbowConfig = null;
+    [SerializeField] private HexDrawingWaveConfig rainbowConfig = default;
     [SerializeField, Expand(true, false, "type")] private HexDrawingTypeInfo[] rainbowDrawings = null;
 
     [Header("AudioClips")]
@@ -520,7 +519,7 @@ public class ProjectilesManager : SceneSingletonBehaviour<ProjectilesManager> {
         // Explosion, which uses the projectile's own collision layers.
         VELTENOR.Entities.Tools.MakeDamage(
             projectiles.dealersLayers[index],
-            (CollisionLayer.Walls | CollisionLayer.Aliens | CollisionLayer.Dinosaurs | CollisionLayer.Octopus) & ~projectiles.dealersLayers[index],
+            CollisionLayer.All & ~projectiles.dealersLayers[index],
             projectiles.positions[index],
             Instance.explosionConfig.Width,
             Instance.explosionDamage,

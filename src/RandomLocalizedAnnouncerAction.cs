@@ -1,4 +1,3 @@
-using CoreUi;
 using System;
 using UnityEngine;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using CustomAttributes;
-using VELTENOR.Tools;
 using VELTENOR.Entities;
-using VELTENOR.Tween;
 
 public sealed class RhinoBossZombieController : BaseZombieController
 {

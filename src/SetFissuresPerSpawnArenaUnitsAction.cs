@@ -1,4 +1,3 @@
-using CoreUi;
 using UnityEngine;
 
 [CreateAssetMenu(fileName = "SetFissuresPerSpawnArenaUnitsAction", menuName = "ScriptableObjects/GameActions/ArenaUnits/SetFissuresPerSpawnArenaUnitsAction")]

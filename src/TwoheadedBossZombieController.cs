@@ -275,12 +275,13 @@ public sealed class TwoheadedBossZombieController : BaseZombieController
                 VELTENOR.Entities.Tools.MakeDamage(CollisionLayer.TwoheadedBoss, CollisionLayer.Heroes, MathTools.XZ(transform.localPosition), Config.attackRadius, Config.damage, 0f, 0f);
 				SceneSingletonBehaviour<ProjectilesManager>.Instance.InstantiateProjectiles
 				(
-					attacksToHeavyCounter >= attacksToHeavy ? ProjectileType.TwoheadedBulletH : ProjectileType.TwoheadedBulletF,
+					attacksToHeavyCounter >= attacksToHeavy ? ProjectileType.TwoheadedHeavyBullet : ProjectileType.TwoheadedBullet,
 					WeaponType.None,
 					CollisionLayer.TwoheadedBoss,
 					CollisionLayer.ArenaUnits | CollisionLayer.StaticObstacles | CollisionLayer.Heroes | CollisionLayer.Zombies | CollisionLayer.BigBoss | CollisionLayer.RhinoBoss | CollisionLayer.DinosaurBoss | CollisionLayer.FlyingBoss,
 					MathTools.XAZ(handTransform.position, SceneSingletonBehaviour<ProjectilesManager>.Instance.DefaultProjectileHeight),
-					MathTools.XAZ(Tools, 0f)
+					MathTools.XAZ(Tools, 0f),
+					1f
 				);
 
                 if (attacksToHeavyCounter >= attacksToHeavy)

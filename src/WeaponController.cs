@@ -1,4 +1,5 @@
 using System;
+using CustomAttributes;
 using UnityEngine;
 
 /// <summary>

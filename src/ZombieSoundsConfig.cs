@@ -28,5 +28,5 @@ public class ZombieSoundsConfig : ScriptableObject
     /// <summary>
     /// The weight is passed on to the SoundsVariants selection.
     /// </summary>
-    public AudioClip MeleeAttackAudioClip(float weight) { return meleeAttackVariants.Variant(weight); }
+    public AudioClip MeleeAttackAudioClip(float weight = 0f) { return meleeAttackVariants.Variant(weight); }
 }

@@ -78,7 +78,7 @@ namespace PerkHandlers
                     // Radius 4 to 6, used both for the wave and the damage radius.
                     var rad = (uint)Random.Range(4, 7);
                     
-                    var config = new HexWaveConfig(0.4f, 0.4f, depth, 0, rad);
+                    var config = new HexWaveConfig(0.4f, 0.4f, depth, 0, rad, false, true, true, true);
                     SceneSingletonBehaviour<HexManager>.Instance.CreateWave(airBombs[i].position, ref config);
                     SceneSingletonBehaviour<HexManager>.Instance
                         .CreateHole(airBombs[i].position, 0, 1, depth, 0, 0.4f);

@@ -11,7 +11,7 @@ namespace PerkHandlers
 
         public void OnStart(HeroController hero, PerkConfig info)
         {
-            var config = new HexColorWaveConfig(2.5f, 0, 35, 7, true);
+            var config = new HexColorWaveConfig(2.5f, 0, 35, 7, true, false);
             SceneSingletonBehaviour<HexManager>.Instance
                 .CreateColorWave(Vector2.zero, new Color(1,1,1), false, ref config);
             SceneSingletonBehaviour<ArenaUnitsManager>.Instance.Pause();

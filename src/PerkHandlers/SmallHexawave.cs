@@ -9,7 +9,7 @@ namespace PerkHandlers
         public void OnStart(HeroController hero, PerkConfig info)
         {
             // A small hex wave from the hero's position.
-            var config = new HexWaveConfig(2, 0.2f, 2, 4, 10);
+            var config = new HexWaveConfig(2, 0.2f, 2, 4, 10, false, true, true, true);
             SceneSingletonBehaviour<HexManager>.Instance
                 .CreateWave(MathTools.XZ(hero.transform.localPosition), ref config);
         }

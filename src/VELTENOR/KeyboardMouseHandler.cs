@@ -1,4 +1,5 @@
 using UnityEngine;
+using VELTENOR.Entities;
 
 namespace VELTENOR
 {

@@ -1,4 +1,3 @@
-using VELTENOR.Tiles.Entities;
 using Unity.Jobs;
 using UnityEngine;
 

@@ -1,3 +1,5 @@
+using VELTENOR.Entities;
+
 namespace VELTENOR
 { 
     /// <summary>

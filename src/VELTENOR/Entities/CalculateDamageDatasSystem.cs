@@ -57,7 +57,7 @@ namespace VELTENOR.Entities
 			ProjectileArrayData projectileArray;
 			SystemsManager.Instance.ProjectilesSystem.GetDataArraysUnsafe(out projectileArray);
 
-			var targetsDataArray = SystemsManager.Instance.ZombiesTargetsSystem.GetDataArraysUnsafe();
+			var targetsDataArray = (IDamageReceiverArrayData)SystemsManager.Instance.ZombiesTargetsSystem.GetDataArraysUnsafe();
 			ZombieArrayData zombieArray;
 			SystemsManager.Instance.ZombiesSystem.GetDataArraysUnsafe(out zombieArray);
 			var zombiesDataArray = (IDamageReceiverArrayData)zombieArray;

@@ -6,6 +6,11 @@ namespace VELTENOR.Entities
     public class Entity
     {
         /// <summary>
+        /// Id сущности, не добавленной в систему
+        /// </summary>
+        public const int EmptyId = -1;
+
+        /// <summary>
         /// Id сущности
         /// </summary>
         internal int id = -1;

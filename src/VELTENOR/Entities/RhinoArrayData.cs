@@ -1,4 +1,3 @@
-using VELTENOR.AI;
 using Unity.Collections;
 using UnityEngine;
 using UnityEngine.Jobs;

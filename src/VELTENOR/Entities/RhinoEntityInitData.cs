@@ -1,4 +1,3 @@
-using VELTENOR.AI;
 using UnityEngine;
 using UnityEngine.Jobs;
 

@@ -3,6 +3,7 @@ namespace VELTENOR.Tiltfive {
   /// Target2 precedes Target1, so their numbers do not follow their names.
   /// </summary>
   public enum HexDrawingType {
+    None = -1,
     Background1 = 0,
     Background2,
     Background3,
