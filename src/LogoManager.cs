@@ -37,9 +37,9 @@ public class LogoManager : SceneSingletonBehaviour<LogoManager>
         // Keeps the prefab's world pose while parenting it under the object tagged logoRootTag, so
         // Init fails if no object carries that tag.
         textMenu = Instantiate(textMenuPrefab, logoRoot, true);
-        textMenu.SetActive(false);
-
         obstacles = textMenu.GetComponentInChildren<ObstaclesComponent>();
+
+        textMenu.SetActive(false);
     }
 
     public void PrepareToStart()

@@ -7,12 +7,12 @@ namespace Start
     {
         public static int Main(string[] args)
         {
+            var game = new Game();
+            game.Boot();
             string line;
-            while ((line = Console.ReadLine()) != null)
+            while (!game.Quit && (line = Console.In.ReadLine()) != null)
             {
-                line = line.Trim();
-                if (line == "quit")
-                    break;
+                game.Execute(line);
             }
             return 0;
         }

@@ -1,0 +1,38 @@
+// The game scene's config assets: waves of zombies, bonuses and arena units, arsenal markers.
+using UnityEngine;
+
+namespace Start.Scenes
+{
+    internal static class Configs
+    {
+        public static ZombiesWavesConfig ZombieWaves(string mode) =>
+            Make.Asset<ZombiesWavesConfig>("Zombies Waves " + mode, "waves", new[]
+            {
+                Make.Item<ZombiesWaveInfo>("name", "Wave0", "duration", 30f, "cooldown", 5f, "spawnPoints", Spawns()),
+            });
+
+        public static BonusesWavesConfig BonusWaves(string name) =>
+            Make.Asset<BonusesWavesConfig>(name, "cooldown", 10f, "waves", new[] { Make.Item<BonusesWaveInfo>("name", "Wave0") });
+
+        public static ArenaUnitsWavesConfig UnitWaves(string mode) =>
+            Make.Asset<ArenaUnitsWavesConfig>("Arena Units Waves " + mode, "waves", new[] { Make.Item<ArenaUnitsWaveInfo>("name", "Wave0") });
+
+        public static object[] ArsenalMarkers(int count)
+        {
+            var markers = new object[count];
+            for (int n = 0; n < count; n++)
+            {
+                var positions = new Vector2[n + 1];
+                for (int i = 0; i <= n; i++)
+                {
+                    float angle = (i - n * 0.5f) * 0.6f;
+                    positions[i] = new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 3f;
+                }
+                markers[n] = Make.Item(typeof(ArsenalManager), "markers", "positions", positions);
+            }
+            return markers;
+        }
+
+        private static SpawnPointType[] Spawns() => (SpawnPointType[])System.Enum.GetValues(typeof(SpawnPointType));
+    }
+}

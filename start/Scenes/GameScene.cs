@@ -1,0 +1,148 @@
+// The game scene: cameras, tagged roots and the scene singletons, created in the order their Awake/Init calls need.
+using System;
+using Cinemachine;
+using TiltFive;
+using UnityEngine;
+using UnityEngine.Audio;
+using VELTENOR.Entities;
+using VELTENOR.Tiltfive;
+
+namespace Start.Scenes
+{
+    public static class GameScene
+    {
+        public const string Name = "Game";
+
+        internal const string MenuRoot = "MenuRoot", HudRoot = "HudRoot", AnnouncerRoot = "AnnouncerRoot", VirtualCameras = "VirtualCameras",
+            HeroesRoot = "HeroesRoot", ZombiesRoot = "ZombiesRoot", BonusesRoot = "BonusesRoot", UnitsRoot = "UnitsRoot",
+            WeaponsRoot = "WeaponsRoot", EffectsRoot = "EffectsRoot", LogoRoot = "LogoRoot", SpawnPoint = "SpawnPoint",
+            TargetArea = "TargetArea", Obstacle = "Obstacle", HeroObstacle = "HeroObstacle";
+
+        public static void Build()
+        {
+            LoaderScene.EventSystem(Make.Object("EventSystem"));
+            Make.Add<TiltFiveManager2>(Make.Object("Tilt Five Manager"));
+            GameBoard[] boards = { Board("Game Board 1"), Board("Game Board 2") };
+            GameObject cameras = Make.Object("Cameras");
+            Make.Add<CamerasManager>(cameras,
+                "tiltCamera", Camera("Tilt Camera 1", cameras, null), "secondPlayerCamera", Camera("Tilt Camera 2", cameras, null),
+                "thirdPlayerCamera", Camera("Tilt Camera 3", cameras, null), "fourthPlayerCamera", Camera("Tilt Camera 4", cameras, null),
+                "onscreenCamera", Camera("Onscreen Camera", cameras, "MainCamera"),
+                "firstPlayerTiltGameBoard", boards[0], "secondPlayerTiltGameBoard", boards[1]);
+
+            Arena();
+            GameObject canvas = Make.Object("Canvas");
+            Make.Add<Canvas>(canvas);
+            Make.Object("Menus", canvas, MenuRoot);
+            Make.Add<PlayerIdentifier>(Make.Object("Hud", canvas, HudRoot), "PlayerIndex", PlayerIndex.One);
+            Make.Object("Announcer", canvas, AnnouncerRoot);
+
+            Managers();
+        }
+
+        private static void Arena()
+        {
+            foreach (string tag in new[] { VirtualCameras, HeroesRoot, ZombiesRoot, BonusesRoot, UnitsRoot, WeaponsRoot, EffectsRoot, LogoRoot })
+            {
+                Make.Tagged(tag.Replace("Root", ""), tag);
+            }
+            GameObject spawns = Make.Object("Spawn Points");
+            var types = (SpawnPointType[])Enum.GetValues(typeof(SpawnPointType));
+            for (int i = 0; i < types.Length; i++)
+            {
+                float angle = i * Mathf.PI * 0.5f;
+                GameObject point = Make.Object(types[i].ToString(), spawns.transform, SpawnPoint);
+                point.transform.localPosition = new Vector3(Mathf.Sin(angle) * 23.5f, 0f, Mathf.Cos(angle) * 23.5f);
+                Make.Add<SpawnPointComponent>(point, "type", types[i]);
+            }
+            var border = new object[36];
+            for (int i = 0; i < border.Length; i++)
+            {
+                float angle = i * Mathf.PI * 2f / border.Length;
+                border[i] = new Obstacle(new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 21.5f, 2f);
+            }
+            Make.Add<ObstaclesComponent>(Make.Tagged("Arena Border", HeroObstacle), "obstacles", border);
+        }
+
+        private static void Managers()
+        {
+            GameObject managers = Make.Object("Managers");
+            Make.Add<SystemsManager>(Make.Object("SystemsManager", managers),
+                "zombiesSwarmSettings", Make.Item<SwarmSystem.Constants>("cohesionRadius", 3f, "separationRadius", 1f, "innerSeparationRadius", 0.5f,
+                    "cohesionFactor", 0.5f, "alignmentFactor", 0.5f, "separationFactor", 2f, "innerSeparationFactor", 4f, "targetFactor", 1f,
+                    "targetAreaFactor", 1f, "collisionFactor", 4f, "targetPredictedPositionFactor", 0.5f, "worldSize", 100,
+                    "maxAcceleration", 20f, "rotationSpeed", 360f, "maxDotSpeedRotationAngle", 0.5f, "maxDotRotationAngle", 0.2f),
+                "rhinoSwarmSettings", Make.Item<RhinosSwarmSystem.Constants>("baseMaxRotationSpeed", 90f, "blockedMaxRotationSpeed", 30f,
+                    "rotationAcceleration", 1.05f, "speedAcceleration", 5f, "speedAngleDecelerationWeight", 2f),
+                "damageSystemConstants", Make.Item<CalculateDamageDatasSystem.Constants>("cellSize", 3f, "worldSize", 100f, "maxDamagePerCell", 8),
+                "obstaclesMapSystemConstants", Make.Item<ObstaclesMapSystem.Constants>("cellSize", 3f, "worldSize", 100f, "maxObstaclesPerCell", 8));
+            Make.Add<ObstaclesManager>(Make.Object("ObstaclesManager", managers), "obstacleTag", Obstacle, "heroObstacleTag", HeroObstacle);
+            Make.Add<HexManager>(Make.Object("HexManager", managers),
+                "field", Make.Item<HexFieldTypeInfo>("type", nameof(HexFieldType.City)),
+                "dynamicHexagonRendererInfo", Hexagons("Hexagon"), "staticHexagonRendererInfo", Hexagons("Hexagon Static"));
+            Make.Add<AudioManager>(Make.Object("AudioManager", managers),
+                "mixer", new AudioMixer { name = "Mixer" },
+                "soundAudioSourcePrefab", Prefabs.Audio("Sound", false), "soundAudioSource3DPrefab", Prefabs.Audio("Sound 3D", false),
+                "musicAudioSourcePrefab", Prefabs.Audio("Music", true), "soundAudioSource3DInitialCount", 4,
+                "volumeCurve", new AnimationCurve(new Keyframe(0f, -80f), new Keyframe(50f, -10f), new Keyframe(100f, 0f)));
+            Make.Add<EffectsManager>(Make.Object("EffectsManager", managers), "effectsInfo", Prefabs.Effects(), "rootTag", EffectsRoot,
+                "vignetteDuration", 0.2f, "shakeAmplitudeMultiplier", 1f, "shakeDuration", 0.5f, "weakShakeAmplitudeMultiplier", 0.5f, "weakShakeDuration", 0.3f);
+            Make.Add<AnnouncerManager>(Make.Object("AnnouncerManager", managers), "announcementPrefab", Prefabs.Announcement(), "announcerRootTag", AnnouncerRoot);
+            Make.Add<WeaponsManager>(Make.Object("WeaponsManager", managers), "weaponsRootTag", WeaponsRoot);
+            Make.Add<ProjectilesManager>(Make.Object("ProjectilesManager", managers), "defaultProjectileHeight", 1f,
+                "explosionConfig", new HexWaveConfig(0.2f, 0.2f, 0.5f, 3, 1, true, false, false, false), "explosionDamage", 100f,
+                "spredgunExplosionRadius", 2f, "spredgunExplosionDamage", 50f);
+            Prefabs.Heroes(Make.Object("HeroesManager", managers));
+            Prefabs.Game(Make.Object("GameManager", managers));
+            Hud.Manager(Make.Object("HudManager", managers));
+            Make.Add<ZombiesManager>(Make.Object("ZombiesManager", managers), "zombiesInfo", Prefabs.Zombies(), "maxZombiesInScene", 200, "zombiesRootTag", ZombiesRoot, "targetAreaTag", TargetArea);
+            Make.Add<ZombiesWavesManager>(Make.Object("ZombiesWavesManager", managers), "spawnPointTag", SpawnPoint,
+                "survivalWaveConfig", Configs.ZombieWaves("Survival"), "tdWaveConfig", Configs.ZombieWaves("Td"), "coopWaveConfig", Configs.ZombieWaves("Coop"));
+            Make.Add<BonusesManager>(Make.Object("BonusesManager", managers), "bonusesRootTag", BonusesRoot,
+                "bonusesSurvivalWaveConfig", Configs.BonusWaves("Bonuses Survival"), "bonusesTdWaveConfig", Configs.BonusWaves("Bonuses Td"),
+                "bonusesCoopWaveConfig", Configs.BonusWaves("Bonuses Coop"), "weaponsSurvivalWaveConfig", Configs.BonusWaves("Weapons Survival"),
+                "weaponsTdWaveConfig", Configs.BonusWaves("Weapons Td"), "weaponsCoopWaveConfig", Configs.BonusWaves("Weapons Coop"),
+                "runesSurvivalWaveConfig", Configs.BonusWaves("Runes Survival"), "runesTdWaveConfig", Configs.BonusWaves("Runes Td"),
+                "runesCoopWaveConfig", Configs.BonusWaves("Runes Coop"));
+            Make.Add<ArenaUnitsManager>(Make.Object("ArenaUnitsManager", managers), "unitsRootTag", UnitsRoot,
+                "survivalWaveConfig", Configs.UnitWaves("Survival"), "tdWaveConfig", Configs.UnitWaves("Td"), "coopWaveConfig", Configs.UnitWaves("Coop"));
+            Make.Add<TdManager>(Make.Object("TdManager", managers), "unitsRootTag", UnitsRoot,
+                "bunkerPrefab", Prefabs.Bunker(), "turretPrefab", Prefabs.Turret());
+            Make.Add<PerksManager>(Make.Object("PerksManager", managers));
+            Make.Add<GameStatisticManager>(Make.Object("GameStatisticManager", managers),
+                "levelConfig", Make.Item<XpStateInfo.LevelConfig>("maxLevel", 50, "multiplier", 10f, "adder", 5f, "power", 1.5f),
+                "tdMoneyPerKill", 10f, "tdMoneyPerKillBoss", 500f, "killingAnnouncerDuration", 2f);
+            Make.Add<GameEventsManager>(Make.Object("GameEventsManager", managers), "config", Make.Asset<GameEventsConfigs>("GameEventsConfigs"));
+            Make.Add<ArsenalManager>(Make.Object("ArsenalManager", managers), "markers", Configs.ArsenalMarkers(6));
+            Make.Add<LogoManager>(Make.Object("LogoManager", managers), "textMenuPrefab", Prefabs.Logo(), "logoRootTag", LogoRoot);
+            Make.Add<CheatsManager>(Make.Object("CheatsManager", managers), "hudRootTag", HudRoot, "menuRootTag", MenuRoot);
+            Make.Add<TiltFivePlayerMonitor>(Make.Object("TiltFivePlayerMonitor", managers));
+            Menus.Manager(Make.Object("MenuManager", managers));
+        }
+
+        private static GameBoard Board(string name)
+        {
+            GameObject board = Make.Object(name);
+            Make.Add<TargetObjectFollower>(board);
+            return Make.Add<GameBoard>(board);
+        }
+
+        private static Camera Camera(string name, GameObject parent, string tag)
+        {
+            GameObject go = Make.Object(name, parent, tag);
+            Camera camera = Make.Add<Camera>(go);
+            Make.Add<GamePostEffect>(go);
+            Make.Add<PostBrightness>(go, "material", Prefabs.Material("Brightness"));
+            Make.Add<PostVignette>(go, "material", Prefabs.Material("Vignette"));
+            if (tag != null)
+            {
+                Make.Add<AudioListener>(go);
+                Make.Add<CinemachineBrain>(go);
+            }
+            return camera;
+        }
+
+        private static MeshRendererInitInfo Hexagons(string name) =>
+            Make.Item<MeshRendererInitInfo>("mesh", new Mesh { name = name }, "material", Prefabs.Material(name), "batchSize", 1023, "batchCount", 2);
+    }
+}

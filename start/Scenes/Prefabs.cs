@@ -1,0 +1,197 @@
+// The game scene's prefabs and assets: heroes, cameras, effects, units and blank placeholders for art.
+using System;
+using System.Collections.Generic;
+using Cinemachine;
+using TMPro;
+using UnityEngine;
+using VELTENOR.Tiltfive;
+
+namespace Start.Scenes
+{
+    internal static class Prefabs
+    {
+        public static Material Material(string name) => new Material((Shader)null) { name = name };
+
+        public static AudioClip Clip(string name, float length = 1f) => new AudioClip { name = name, length = length };
+
+        public static AudioClip[] Clips(string name) => new[] { Clip(name) };
+
+        public static AudioSource Audio(string name, bool loop) => Make.Prefab<AudioSource>(name, "loop", loop);
+
+        public static object[] Effects()
+        {
+            var effects = new List<object>();
+            foreach (string name in Enum.GetNames(typeof(EffectType)))
+            {
+                effects.Add(Make.Item(typeof(EffectsManager), "effectsInfo", "effectType", Make.Item<EffectTypeInfo>("type", name),
+                    "effect", Make.Prefab(Make.Object(name)), "defaultDuration", 1f, "maxCount", 50));
+            }
+            return effects.ToArray();
+        }
+
+        public static Announcement Announcement()
+        {
+            GameObject go = Make.Prefab(Make.Object("Announcement"));
+            Make.Add<TextMeshProUGUI>(go);
+            Make.Add<FontComponent>(go, "type", FontType.Announcer);
+            Make.Add<Animator>(go, "runtimeAnimatorController", Controller(
+                State("Show", 2.5f, false, null, 0f, null, Event(0.8f, "OnAnimationEventFadingStart"), Event(1f, "OnAnimationEventFadingFinish")),
+                State("Interrupt", 0.3f, false, "Interrupt", 1f, null, Event(0.01f, "OnAnimationEventFadingStart"), Event(1f, "OnAnimationEventFadingFinish"))));
+            return Make.Add<Announcement>(go);
+        }
+
+        public static void Heroes(GameObject go)
+        {
+            HeroConfig config = Make.Asset<HeroConfig>("HeroConfig", "speed", 5f, "maxSpeedMultiplier", 2f, "defaultMaxHp", 100, "defaultMaxArmor", 100,
+                "minAliveY", -1f, "maxAliveY", 1.5f, "meleeDamage", 150f, "meleeAttackRadius", 1f, "radius", 0.5f,
+                "resurrectDuration", 2f, "resurrectDistance", 2f,
+                "avengedAnnouncement", Announce("ANNOUNCER_AVENGED"), "reviveAnnouncement", Announce("ANNOUNCER_REVIVE"), "diedAnnouncement", Announce("ANNOUNCER_DIED"));
+            HeroSoundsConfig sounds = Make.Asset<HeroSoundsConfig>("HeroSoundsConfig", "deathAudioClips", Clips("Death"), "deathFallAudioClips", Clips("Death Fall"),
+                "takeDamageAudioClips", Clips("Take Damage"), "meleeAttackAudioClips", Clips("Melee"), "stepAudioClips", Clips("Step"),
+                "stepClothAudioClips", Clips("Step Cloth"), "resurrectAudioClip", Clip("Resurrect"), "resurrectLoopAudioClip", Clip("Resurrect Loop"),
+                "resurrectFinishedAudioClip", Clip("Resurrect Finished"));
+            var infos = new object[HeroesManager.maxSupportedPlayerCount];
+            for (int i = 0; i < infos.Length; i++)
+            {
+                float x = (i % 2 == 0 ? -1.5f : 1.5f) * (i < 2 ? 1f : 2f);
+                infos[i] = Make.Item(typeof(HeroesManager), "heroesInfo",
+                    "heroPrefab", Hero<HeroController>("Hero " + (i + 1), config, sounds),
+                    "doppelgangerPrefab", Hero<DoppelgangerController>("Doppelganger " + (i + 1), config, sounds),
+                    "scareBombPrefab", Hero<ScareBombController>("Scare Bomb " + (i + 1), config, sounds),
+                    "defaultHeroPosition", new Vector2(i == 0 ? 0f : x, -2f), "defaultCoopHeroPosition", new Vector2(x, -2f));
+            }
+            Make.Add<HeroesManager>(go, "heroesInfo", infos, "heroesRootTag", GameScene.HeroesRoot);
+        }
+
+        private static T Hero<T>(string name, HeroConfig config, HeroSoundsConfig sounds) where T : HeroController
+        {
+            GameObject hero = Make.Prefab(Make.Object(name));
+            RuntimeAnimatorController controller = HeroController();
+            var skins = new List<object>();
+            foreach (HeroSkinType type in Enum.GetValues(typeof(HeroSkinType)))
+            {
+                GameObject skin = Make.Object("Skin " + type, hero.transform);
+                skin.SetActive(type == HeroSkinType.Base);
+                Make.Object("RightHand", skin.transform);
+                Make.Add<Animator>(skin, "runtimeAnimatorController", controller);
+                skins.Add(Make.Item(typeof(HeroController), "skins", "type", type, "skin", skin));
+            }
+            var effects = new List<object>();
+            foreach (HeroEffectType type in Enum.GetValues(typeof(HeroEffectType)))
+            {
+                effects.Add(Make.Item(typeof(HeroController), "effects", "type", type, "effect", Make.Inactive("Effect " + type, hero.transform)));
+            }
+            Make.Add<AudioSource>(Make.Object("Audio", hero.transform));
+            return Make.Add<T>(hero, "effects", effects, "skins", skins, "config", config, "soundConfig", sounds);
+        }
+
+        private static RuntimeAnimatorController HeroController() => Controller(
+            State("Idle", 1f, true, "Action", 0f, null),
+            State("Run", 0.6f, true, "IsRun", 1f, Curves("Step", 0.5f, "StepCloth", 0.5f)),
+            State("Melee", 0.6f, false, "Action", 4f, Curves("Attack", 0.4f, "AttackFinished", 0.95f)),
+            State("Death", 1.5f, false, "Action", 5f, Curves("Death", 0.9f)));
+
+        public static object[] Zombies()
+        {
+            var zombies = new List<object>();
+            foreach (ZombieType type in Enum.GetValues(typeof(ZombieType)))
+            {
+                zombies.Add(Make.Item(typeof(ZombiesManager), "zombiesInfo", "type", type, "initialPoolSize", 0));
+            }
+            return zombies.ToArray();
+        }
+
+        public static BunkerController Bunker()
+        {
+            GameObject bunker = Make.Prefab(Make.Object("Bunker"));
+            Make.Add<AudioSource>(Make.Object("Audio", bunker.transform));
+            return Make.Add<BunkerController>(bunker, "transformToAnimate", Make.Object("Model", bunker.transform).transform,
+                "fallingEffectGameObject", Make.Inactive("Falling Effect", bunker.transform),
+                "explosionEffectGameObject", Make.Inactive("Explosion Effect", bunker.transform),
+                "damageWaveConfig", new HexColorWaveConfig(0.5f, 4, 1, 2, true, false),
+                "fallingAudioClips", Clips("Bunker Falling"), "explosionAudioClips", Clips("Bunker Explosion"), "fenceShakeAudioClips", Clips("Fence Shake"));
+        }
+
+        public static TurretController Turret()
+        {
+            GameObject turret = Make.Prefab(Make.Object("Turret"));
+            Transform pole = Make.Object("Pole", turret.transform).transform;
+            Make.Add<AudioSource>(Make.Object("Audio", turret.transform));
+            return Make.Add<TurretController>(turret, "weaponSocketTransform", Make.Object("Socket", pole).transform, "turretPoleTransform", pole,
+                "reloadAudioClips", Clips("Turret Reload"));
+        }
+
+        public static GameObject Logo()
+        {
+            GameObject logo = Make.Prefab(Make.Object("Text Menu"));
+            var obstacles = new object[] { new Obstacle(new Vector2(-4f, 7f), 2f), new Obstacle(new Vector2(0f, 7.5f), 2f), new Obstacle(new Vector2(4f, 7f), 2f) };
+            Make.Add<ObstaclesComponent>(Make.Object("Letters", logo.transform), "obstacles", obstacles);
+            return logo;
+        }
+
+        public static void Game(GameObject go)
+        {
+            var floors = new List<object>();
+            for (int i = 1; i <= 6; i++)
+            {
+                floors.Add(Make.Item<HexDrawingTypeInfo>("type", "Floor" + i));
+            }
+            Make.Add<GameManager>(go,
+                "mainMenuTiltCameraPrefab", VirtualCamera("Main Menu Tilt Camera", true), "mainMenuMonitorCameraPrefab", VirtualCamera("Main Menu Monitor Camera", false),
+                "controlsMenuTiltCameraPrefab", VirtualCamera("Controls Tilt Camera", true), "controlsMenuMonitorCameraPrefab", VirtualCamera("Controls Monitor Camera", false),
+                "firstPlayerGameCameraTiltPrefab", VirtualCamera("Player 1 Tilt Camera", true), "firstPlayerGameCameraMonitorPrefab", VirtualCamera("Player 1 Monitor Camera", false),
+                "secondPlayerGameCameraTiltPrefab", VirtualCamera("Player 2 Tilt Camera", true), "secondPlayerGameCameraMonitorPrefab", VirtualCamera("Player 2 Monitor Camera", false),
+                "targetGroupPrefab", Make.Prefab<CinemachineTargetGroup>("Target Group"),
+                "floors", floors,
+                "menuWaveConfig", new HexWaveConfig(0.6f, 0.8f, 0.6f, 20, 2, true, false, false, false), "menuWaveRepeatTime", 4f,
+                "controlsWaveConfig", new HexWaveConfig(0.6f, 0.8f, 0.4f, 20, 1, true, true, false, false), "controlsWaveRepeatTime", 6f,
+                "menuMusicAudioClip", new[] { Clip("Menu Theme", 120f) },
+                "gameMusicAudioClip", new[] { Clip("Battle Theme 1", 180f), Clip("Battle Theme 2", 180f) },
+                "virtualCamerasRootTag", GameScene.VirtualCameras);
+        }
+
+        private static CinemachineVirtualCamera VirtualCamera(string name, bool followsTilt)
+        {
+            CinemachineVirtualCamera camera = Make.Prefab<CinemachineVirtualCamera>(name);
+            if (followsTilt)
+            {
+                Make.Add<TargetObjectFollower>(camera.gameObject);
+            }
+            return camera;
+        }
+
+        private static AnnouncementInfo Announce(string textId) => new AnnouncementInfo(true, textId, Clips(textId));
+
+        public static RuntimeAnimatorController Controller(params AnimatorControllerState[] states)
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.states.AddRange(states);
+            return controller;
+        }
+
+        public static AnimatorControllerState State(string name, float length, bool loop, string enterWhen, float enterValue,
+            Dictionary<string, AnimationCurve> curves, params AnimatorControllerEvent[] events)
+        {
+            var state = new AnimatorControllerState { name = name, length = length, loop = loop, enterWhen = enterWhen, enterValue = enterValue };
+            state.events.AddRange(events);
+            if (curves != null)
+            {
+                state.curves = curves;
+            }
+            return state;
+        }
+
+        public static AnimatorControllerEvent Event(float time, string function) => new AnimatorControllerEvent { time = time, functionName = function };
+
+        public static Dictionary<string, AnimationCurve> Curves(params object[] crossings)
+        {
+            var curves = new Dictionary<string, AnimationCurve>();
+            for (int i = 0; i + 1 < crossings.Length; i += 2)
+            {
+                float t = (float)crossings[i + 1];
+                curves[(string)crossings[i]] = new AnimationCurve(new Keyframe(0f, -1f), new Keyframe(t, -1f), new Keyframe(t + 0.01f, 1f), new Keyframe(1f, 1f));
+            }
+            return curves;
+        }
+    }
+}
