@@ -88,17 +88,17 @@ namespace Start.Scenes
             Make.Add<EffectsManager>(Make.Object("EffectsManager", managers), "effectsInfo", Prefabs.Effects(), "rootTag", EffectsRoot,
                 "vignetteDuration", 0.2f, "shakeAmplitudeMultiplier", 1f, "shakeDuration", 0.5f, "weakShakeAmplitudeMultiplier", 0.5f, "weakShakeDuration", 0.3f);
             Make.Add<AnnouncerManager>(Make.Object("AnnouncerManager", managers), "announcementPrefab", Prefabs.Announcement(), "announcerRootTag", AnnouncerRoot);
-            Make.Add<WeaponsManager>(Make.Object("WeaponsManager", managers), "weaponsRootTag", WeaponsRoot);
-            Make.Add<ProjectilesManager>(Make.Object("ProjectilesManager", managers), "defaultProjectileHeight", 1f,
+            Make.Add<ProjectilesManager>(Make.Object("ProjectilesManager", managers), "defaultProjectileHeight", 1f, "projectilesConfigs", Weapons.Projectiles(),
                 "explosionConfig", new HexWaveConfig(0.2f, 0.2f, 0.5f, 3, 1, true, false, false, false), "explosionDamage", 100f,
                 "spredgunExplosionRadius", 2f, "spredgunExplosionDamage", 50f);
+            Make.Add<WeaponsManager>(Make.Object("WeaponsManager", managers), "weaponsRootTag", WeaponsRoot, "weaponsPrefabs", Weapons.Prefabs());
             Prefabs.Heroes(Make.Object("HeroesManager", managers));
             Prefabs.Game(Make.Object("GameManager", managers));
             Hud.Manager(Make.Object("HudManager", managers));
             Make.Add<ZombiesManager>(Make.Object("ZombiesManager", managers), "zombiesInfo", Prefabs.Zombies(), "maxZombiesInScene", 200, "zombiesRootTag", ZombiesRoot, "targetAreaTag", TargetArea);
             Make.Add<ZombiesWavesManager>(Make.Object("ZombiesWavesManager", managers), "spawnPointTag", SpawnPoint,
                 "survivalWaveConfig", Configs.ZombieWaves("Survival"), "tdWaveConfig", Configs.ZombieWaves("Td"), "coopWaveConfig", Configs.ZombieWaves("Coop"));
-            Make.Add<BonusesManager>(Make.Object("BonusesManager", managers), "bonusesRootTag", BonusesRoot,
+            Make.Add<BonusesManager>(Make.Object("BonusesManager", managers), "bonusesRootTag", BonusesRoot, "bonusesPrefabs", Weapons.Pickups(),
                 "bonusesSurvivalWaveConfig", Configs.BonusWaves("Bonuses Survival"), "bonusesTdWaveConfig", Configs.BonusWaves("Bonuses Td"),
                 "bonusesCoopWaveConfig", Configs.BonusWaves("Bonuses Coop"), "weaponsSurvivalWaveConfig", Configs.BonusWaves("Weapons Survival"),
                 "weaponsTdWaveConfig", Configs.BonusWaves("Weapons Td"), "weaponsCoopWaveConfig", Configs.BonusWaves("Weapons Coop"),

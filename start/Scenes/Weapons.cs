@@ -1,0 +1,76 @@
+// The game scene's weapons: weapon prefabs, their projectile configs and the weapon pickups laid out by the arsenal.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Start.Scenes
+{
+    internal static class Weapons
+    {
+        public static readonly WeaponType[] Types =
+            { WeaponType.Pistol, WeaponType.Shotgun, WeaponType.Spreadgun, WeaponType.Pipyakagun, WeaponType.Tesla, WeaponType.Volcano };
+
+        public static WeaponController[] Prefabs() => new[]
+        {
+            Weapon<WeaponController>(WeaponType.Pistol, "Pistol", "PistolShoot", 12, 0.3f, 1f),
+            Weapon<WeaponController>(WeaponType.Shotgun, "Shotgun", "ShotgunShoot", 6, 0.8f, 1.5f),
+            Weapon<SpreadgunWeaponController>(WeaponType.Spreadgun, "Spreadgun", "PistolShoot", 8, 0.6f, 1.5f,
+                "waveConfig", new HexSectorWaveConfig(Vector2.up, 60f, 0.3f, 0.3f, 0.3f, 6, 1, true, false), "weveOffset", 1f),
+            Weapon<PipyakagunWeaponController>(WeaponType.Pipyakagun, "PipyakagunLeft", "PistolShoot", 10, 0.5f, 1.5f),
+            Weapon<TeslaWeaponController>(WeaponType.Tesla, "Tesla", "TeslaEmitter", 4, 0.5f, 2f,
+                "teslaBallEffect", Make.Item<EffectTypeInfo>("type", "TeslaShotAlive"), "teslaBallMoveDuration", 0.5f, "teslaBallStayAliveDuration", 3f,
+                "teslaBallMoveSpeed", 6f, "teslaBallMoveAcceleration", 0f, "teslaBallShootCooldown", 0.25f),
+            Weapon<VolcanoWeaponController>(WeaponType.Volcano, "Volcano", "PistolShoot", 60, 0.1f, 2f,
+                "postShellsAudioClips", Scenes.Prefabs.Clips("Volcano Shells"), "projectilesPerShot", 3, "projectilesPerShotDistance", 0.3f),
+        };
+
+        private static T Weapon<T>(WeaponType type, string projectile, string shotEffect, int magazine, float cooldown, float reloading, params object[] fields)
+            where T : WeaponController
+        {
+            GameObject go = Make.Prefab(Make.Object(type.ToString()));
+            Make.Add<AudioSource>(Make.Object("Audio", go.transform));
+            var common = new List<object>
+            {
+                "type", type, "baseProjectileType", Make.Item<ProjectileTypeInfo>("type", projectile), "shotEffect", Make.Item<EffectTypeInfo>("type", shotEffect),
+                "nameId", "WEAPON_" + type.ToString().ToUpperInvariant(), "socketName", "RightHand", "magazineSize", magazine,
+                "effectTransform", Make.Object("Muzzle", go.transform).transform, "aimingDuration", 0.1f, "shootingDuration", 0.1f,
+                "shootingCooldownDuration", cooldown, "reloadingDuration", reloading, "shotAudioClips", Scenes.Prefabs.Clips(type + " Shot"),
+            };
+            common.AddRange(fields);
+            return Make.Add<T>(go, common.ToArray());
+        }
+
+        public static ProjectileConfig[] Projectiles() => new[]
+        {
+            Projectile("Pistol", 1, 0f, 20f, 100f, "PistolShootAlive", "Simple"),
+            Projectile("Shotgun", 5, 40f, 15f, 60f, "ShotgunShotAlive", "Simple"),
+            Projectile("Spreadgun", 1, 0f, 15f, 80f, "SpreadgunShot", "SpredgunExplosion"),
+            Projectile("PipyakagunLeft", 1, 0f, 12f, 80f, "PipyakaBall", "Parts", "FloatingLeft"),
+            Projectile("PipyakagunRight", 1, 0f, 12f, 80f, "PipyakaBall", "Parts", "FloatingRight"),
+            Projectile("PipyakagunParts", 1, 0f, 10f, 30f, "PipyakaPartBall", "Simple"),
+            Projectile("Tesla", 1, 0f, 1f, 60f, "TeslaShotAlive", "Simple"),
+            Projectile("Volcano", 1, 0f, 25f, 40f, "VolcanoShotAlive", "Simple"),
+        };
+
+        private static ProjectileConfig Projectile(string type, int count, float sector, float speed, float damage, string aliveEffect, string hit, string move = "Simple") =>
+            Make.Asset<ProjectileConfig>(type, "projectile", Make.Item<ProjectileTypeInfo>("type", type), "count", count, "sector", sector,
+                "radius", 0.2f, "duration", type == "Tesla" ? 0.25f : 1.5f, "speed", speed, "damage", damage,
+                "aliveEffects", new[] { Make.Item<EffectTypeInfo>("type", aliveEffect) }, "hitEffect", Make.Item<EffectTypeInfo>("type", "BulletHitFlesh"),
+                "moveType", Make.Item<ProjectileMoveTypeInfo>("type", move), "hitFleshType", Make.Item<ProjectileHitTypeInfo>("type", hit),
+                "hitObstacleType", Make.Item<ProjectileHitTypeInfo>("type", hit), "destroyType", Make.Item<ProjectileHitTypeInfo>("type", "Simple"),
+                "hitFleshAudioClips", Scenes.Prefabs.Clips("Hit Flesh"));
+
+        // One pickup per weapon; the arsenal lays out those unlocked, and the weapons waves drop the others.
+        public static List<BaseBonusController> Pickups()
+        {
+            var pickups = new List<BaseBonusController>();
+            foreach (WeaponType type in Types)
+            {
+                GameObject go = Make.Prefab(Make.Object("Pickup " + type));
+                Make.Add<AudioSource>(Make.Object("Audio", go.transform));
+                pickups.Add(Make.Add<WeaponBonusController>(go, "type", BonusTools.ConvertWeaponToBonus(type), "radius", 0.5f, "collectionRadius", 0.6f,
+                    "appearingAudioClip", Scenes.Prefabs.Clip("Pickup Appearing"), "disappearingAudioClip", Scenes.Prefabs.Clip("Pickup Disappearing")));
+            }
+            return pickups;
+        }
+    }
+}
