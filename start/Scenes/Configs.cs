@@ -1,16 +1,10 @@
-// The game scene's config assets: waves of zombies, bonuses and arena units, arsenal markers.
+// The game scene's config assets: waves of bonuses and arena units, arsenal markers.
 using UnityEngine;
 
 namespace Start.Scenes
 {
     internal static class Configs
     {
-        public static ZombiesWavesConfig ZombieWaves(string mode) =>
-            Make.Asset<ZombiesWavesConfig>("Zombies Waves " + mode, "waves", new[]
-            {
-                Make.Item<ZombiesWaveInfo>("name", "Wave0", "duration", 30f, "cooldown", 5f, "spawnPoints", Spawns()),
-            });
-
         public static BonusesWavesConfig BonusWaves(string name) =>
             Make.Asset<BonusesWavesConfig>(name, "cooldown", 10f, "waves", new[] { Make.Item<BonusesWaveInfo>("name", "Wave0") });
 
@@ -32,7 +26,5 @@ namespace Start.Scenes
             }
             return markers;
         }
-
-        private static SpawnPointType[] Spawns() => (SpawnPointType[])System.Enum.GetValues(typeof(SpawnPointType));
     }
 }

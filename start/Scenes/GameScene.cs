@@ -95,9 +95,9 @@ namespace Start.Scenes
             Prefabs.Heroes(Make.Object("HeroesManager", managers));
             Prefabs.Game(Make.Object("GameManager", managers));
             Hud.Manager(Make.Object("HudManager", managers));
-            Make.Add<ZombiesManager>(Make.Object("ZombiesManager", managers), "zombiesInfo", Prefabs.Zombies(), "maxZombiesInScene", 200, "zombiesRootTag", ZombiesRoot, "targetAreaTag", TargetArea);
+            Make.Add<ZombiesManager>(Make.Object("ZombiesManager", managers), "zombiesInfo", Zombies.Infos(), "maxZombiesInScene", 200, "zombiesRootTag", ZombiesRoot, "targetAreaTag", TargetArea);
             Make.Add<ZombiesWavesManager>(Make.Object("ZombiesWavesManager", managers), "spawnPointTag", SpawnPoint,
-                "survivalWaveConfig", Configs.ZombieWaves("Survival"), "tdWaveConfig", Configs.ZombieWaves("Td"), "coopWaveConfig", Configs.ZombieWaves("Coop"));
+                "survivalWaveConfig", Waves.Zombies("Survival"), "tdWaveConfig", Waves.Zombies("Td"), "coopWaveConfig", Waves.Zombies("Coop"));
             Make.Add<BonusesManager>(Make.Object("BonusesManager", managers), "bonusesRootTag", BonusesRoot, "bonusesPrefabs", Weapons.Pickups(),
                 "bonusesSurvivalWaveConfig", Configs.BonusWaves("Bonuses Survival"), "bonusesTdWaveConfig", Configs.BonusWaves("Bonuses Td"),
                 "bonusesCoopWaveConfig", Configs.BonusWaves("Bonuses Coop"), "weaponsSurvivalWaveConfig", Configs.BonusWaves("Weapons Survival"),

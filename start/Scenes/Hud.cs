@@ -11,7 +11,7 @@ namespace Start.Scenes
     {
         public static void Manager(GameObject go)
         {
-            Make.Add<HudManager>(go, "hudRootTag", GameScene.HudRoot, "pauseHudPrefab", Pause(), "timerHudPrefub", Timer(),
+            Make.Add<HudManager>(go, "hudRootTag", GameScene.HudRoot, "pauseHudPrefab", Pause(), "timerHudPrefub", Timer(), "timeLeftToStartTimer", 3f, "timeLeftToAnimateTimer", 1f,
                 "survivalHudPrefab", Game("Survival Hud", 1, false), "tdHudPrefab", Game("Td Hud", 1, true), "coopHudPrefab", Game("Coop Hud", 4, false),
                 "controlsSurvivalHudPrefab", Controls("Controls Survival Hud", "HUD_MOVE", "HUD_SHOOT", "HUD_RELOAD", "HUD_MELEE", "HUD_PERKS"),
                 "controlsTdHudPrefab", Controls("Controls Td Hud", "HUD_MOVE", "HUD_SHOOT", "HUD_RELOAD", "HUD_MELEE", "HUD_PERKS", "HUD_BUY", "HUD_SWAP"),

@@ -91,16 +91,6 @@ namespace Start.Scenes
             State("Melee", 0.6f, false, "Action", 4f, Curves("Attack", 0.4f, "AttackFinished", 0.95f)),
             State("Death", 1.5f, false, "Action", 5f, Curves("Death", 0.9f)));
 
-        public static object[] Zombies()
-        {
-            var zombies = new List<object>();
-            foreach (ZombieType type in Enum.GetValues(typeof(ZombieType)))
-            {
-                zombies.Add(Make.Item(typeof(ZombiesManager), "zombiesInfo", "type", type, "initialPoolSize", 0));
-            }
-            return zombies.ToArray();
-        }
-
         public static BunkerController Bunker()
         {
             GameObject bunker = Make.Prefab(Make.Object("Bunker"));

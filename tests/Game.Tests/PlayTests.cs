@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -38,6 +39,33 @@ namespace Game.Tests
             var session = Session.AtMainMenu().Do("click Play", "seconds 1", "click Back", "seconds 1");
             Assert.Contains("menu Main", session.Show());
             Assert.Equal(GameState.Menu, Game.CurrentGameState);
+        }
+
+        [Fact]
+        public void WavesSpawnZombiesAtTheSpawnPointsThatChaseAndHurtTheHero()
+        {
+            var session = Started("Survival");
+            var waves = SceneSingletonBehaviour<ZombiesWavesManager>.Instance;
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
+            var points = Object.FindObjectsOfType<SpawnPointComponent>().Select(p => p.transform.position).ToList();
+            var seen = new HashSet<BaseZombieController>(zombies.AliveZombies);
+            Assert.Equal(3, seen.Count);
+            Assert.Equal(1, waves.PassedWavesCount);
+
+            while (waves.PassedWavesCount < 2)
+            {
+                session.Do("frames 1");
+                foreach (var zombie in zombies.AliveZombies.Where(seen.Add))
+                {
+                    Assert.True(points.Min(p => Vector3.Distance(p, zombie.transform.position)) < 1f, zombie.name + " away from the spawn points");
+                }
+            }
+            Assert.Equal(3 + 6, seen.Count);
+            Assert.Equal("Wave2", waves.GetAutoWaveName());
+
+            session.Do("seconds 8");
+            Assert.True(Hero.Hp < Hero.MaxHp);
+            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }
