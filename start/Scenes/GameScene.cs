@@ -106,8 +106,7 @@ namespace Start.Scenes
                 "runesCoopWaveConfig", Configs.BonusWaves("Runes Coop"));
             Make.Add<ArenaUnitsManager>(Make.Object("ArenaUnitsManager", managers), "unitsRootTag", UnitsRoot,
                 "survivalWaveConfig", Configs.UnitWaves("Survival"), "tdWaveConfig", Configs.UnitWaves("Td"), "coopWaveConfig", Configs.UnitWaves("Coop"));
-            Make.Add<TdManager>(Make.Object("TdManager", managers), "unitsRootTag", UnitsRoot,
-                "bunkerPrefab", Prefabs.Bunker(), "turretPrefab", Prefabs.Turret());
+            Td.Manager(Make.Object("TdManager", managers));
             Make.Add<PerksManager>(Make.Object("PerksManager", managers));
             Make.Add<GameStatisticManager>(Make.Object("GameStatisticManager", managers),
                 "levelConfig", Make.Item<XpStateInfo.LevelConfig>("maxLevel", 50, "multiplier", 10f, "adder", 5f, "power", 1.5f),

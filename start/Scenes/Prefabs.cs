@@ -91,26 +91,6 @@ namespace Start.Scenes
             State("Melee", 0.6f, false, "Action", 4f, Curves("Attack", 0.4f, "AttackFinished", 0.95f)),
             State("Death", 1.5f, false, "Action", 5f, Curves("Death", 0.9f)));
 
-        public static BunkerController Bunker()
-        {
-            GameObject bunker = Make.Prefab(Make.Object("Bunker"));
-            Make.Add<AudioSource>(Make.Object("Audio", bunker.transform));
-            return Make.Add<BunkerController>(bunker, "radiusObstacles", 2.7f, "transformToAnimate", Make.Object("Model", bunker.transform).transform,
-                "fallingEffectGameObject", Make.Inactive("Falling Effect", bunker.transform),
-                "explosionEffectGameObject", Make.Inactive("Explosion Effect", bunker.transform),
-                "damageWaveConfig", new HexColorWaveConfig(0.5f, 4, 1, 2, true, false),
-                "fallingAudioClips", Clips("Bunker Falling"), "explosionAudioClips", Clips("Bunker Explosion"), "fenceShakeAudioClips", Clips("Fence Shake"));
-        }
-
-        public static TurretController Turret()
-        {
-            GameObject turret = Make.Prefab(Make.Object("Turret"));
-            Transform pole = Make.Object("Pole", turret.transform).transform;
-            Make.Add<AudioSource>(Make.Object("Audio", turret.transform));
-            return Make.Add<TurretController>(turret, "weaponSocketTransform", Make.Object("Socket", pole).transform, "turretPoleTransform", pole,
-                "reloadAudioClips", Clips("Turret Reload"));
-        }
-
         public static GameObject Logo()
         {
             GameObject logo = Make.Prefab(Make.Object("Text Menu"));

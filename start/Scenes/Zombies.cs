@@ -34,7 +34,7 @@ namespace Start.Scenes
                 }
                 float hp = type == ZombieType.Bomberman ? 150f : type == ZombieType.Woman ? 80f : 100f, run = type == ZombieType.Runner ? 4.5f : 3f;
                 infos.Add(Make.Item(typeof(ZombiesManager), "zombiesInfo", "type", type, "prefabs", new[] { prefab }, "initialPoolSize", 4,
-                    "survivalConfig", Config(type, hp, run, 1f), "tdConfig", Config(type, hp, run, 1f), "coopConfig", Config(type, hp * 1.5f, run, 1.5f)));
+                    "survivalConfig", Config(type, hp, run, 1f), "tdConfig", Config(type, hp, run, 1f, 3.5f), "coopConfig", Config(type, hp * 1.5f, run, 1.5f)));
             }
             return infos.ToArray();
         }
@@ -51,9 +51,10 @@ namespace Start.Scenes
             return Make.Add<T>(zombie, all.ToArray());
         }
 
-        private static ZombieConfigWrapper Config(ZombieType type, float hp, float run, float damage) =>
+        // In Td the zombies attack the bunker from outside its obstacle ring (2.7 + their radius), hence the longer reach.
+        private static ZombieConfigWrapper Config(ZombieType type, float hp, float run, float damage, float reach = 1f) =>
             Make.Asset<ZombieConfigWrapper>(type + " Config", "config", Make.Item<ZombieConfig>("type", type, "maxHp", hp, "damage", 10f * damage,
-                "attackDistance", 1f, "attackRadius", 0.8f, "distanceToMakeDamage", 0.5f, "hotTemperedDamage", 10f,
+                "attackDistance", reach, "attackRadius", 0.8f, "distanceToMakeDamage", 0.5f, "hotTemperedDamage", 10f,
                 "walkSpeed", 1.5f, "runSpeed", run, "radius", 0.5f,
                 "targetDetectDistanceToWalk", 100f, "targetDetectDistanceToRun", 12f, "invisibleTargetDetectDistanceToRun", 3f));
 

@@ -1,0 +1,32 @@
+// The game scene's tower defence: the bunker that drops in the arena's centre and the turrets the heroes buy around it.
+using UnityEngine;
+
+namespace Start.Scenes
+{
+    internal static class Td
+    {
+        public static void Manager(GameObject go) => Make.Add<TdManager>(go, "unitsRootTag", GameScene.UnitsRoot,
+            "bunkerPrefab", Bunker(), "turretPrefab", Turret(), "installAudioClip", Prefabs.Clip("Turret Install"), "removeAudioClip", Prefabs.Clip("Turret Remove"));
+
+        // The board ring around the bunker rises to boardHeight; at 0 it would take the full hex height, which no hero survives on.
+        private static BunkerController Bunker()
+        {
+            GameObject bunker = Make.Prefab(Make.Object("Bunker"));
+            Make.Add<AudioSource>(Make.Object("Audio", bunker.transform));
+            return Make.Add<BunkerController>(bunker, "radiusObstacles", 2.7f, "boardHeight", 0.3f, "transformToAnimate", Make.Object("Model", bunker.transform).transform,
+                "fallingEffectGameObject", Make.Inactive("Falling Effect", bunker.transform),
+                "explosionEffectGameObject", Make.Inactive("Explosion Effect", bunker.transform),
+                "damageWaveConfig", new HexColorWaveConfig(0.5f, 4, 1, 2, true, false),
+                "fallingAudioClips", Prefabs.Clips("Bunker Falling"), "explosionAudioClips", Prefabs.Clips("Bunker Explosion"), "fenceShakeAudioClips", Prefabs.Clips("Fence Shake"));
+        }
+
+        private static TurretController Turret()
+        {
+            GameObject turret = Make.Prefab(Make.Object("Turret"));
+            Transform pole = Make.Object("Pole", turret.transform).transform;
+            Make.Add<AudioSource>(Make.Object("Audio", turret.transform));
+            return Make.Add<TurretController>(turret, "weaponSocketTransform", Make.Object("Socket", pole).transform, "turretPoleTransform", pole,
+                "reloadAudioClips", Prefabs.Clips("Turret Reload"));
+        }
+    }
+}
