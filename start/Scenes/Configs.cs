@@ -1,4 +1,4 @@
-// The game scene's config assets: waves of bonuses and arena units, arsenal markers.
+// The game scene's config assets: waves of bonuses, arsenal markers.
 using UnityEngine;
 
 namespace Start.Scenes
@@ -7,9 +7,6 @@ namespace Start.Scenes
     {
         public static BonusesWavesConfig BonusWaves(string name) =>
             Make.Asset<BonusesWavesConfig>(name, "cooldown", 10f, "waves", new[] { Make.Item<BonusesWaveInfo>("name", "Wave0") });
-
-        public static ArenaUnitsWavesConfig UnitWaves(string mode) =>
-            Make.Asset<ArenaUnitsWavesConfig>("Arena Units Waves " + mode, "waves", new[] { Make.Item<ArenaUnitsWaveInfo>("name", "Wave0") });
 
         public static object[] ArsenalMarkers(int count)
         {

@@ -104,8 +104,7 @@ namespace Start.Scenes
                 "weaponsTdWaveConfig", Configs.BonusWaves("Weapons Td"), "weaponsCoopWaveConfig", Configs.BonusWaves("Weapons Coop"),
                 "runesSurvivalWaveConfig", Configs.BonusWaves("Runes Survival"), "runesTdWaveConfig", Configs.BonusWaves("Runes Td"),
                 "runesCoopWaveConfig", Configs.BonusWaves("Runes Coop"));
-            Make.Add<ArenaUnitsManager>(Make.Object("ArenaUnitsManager", managers), "unitsRootTag", UnitsRoot,
-                "survivalWaveConfig", Configs.UnitWaves("Survival"), "tdWaveConfig", Configs.UnitWaves("Td"), "coopWaveConfig", Configs.UnitWaves("Coop"));
+            ArenaUnits.Manager(Make.Object("ArenaUnitsManager", managers));
             Td.Manager(Make.Object("TdManager", managers));
             Make.Add<PerksManager>(Make.Object("PerksManager", managers));
             Make.Add<GameStatisticManager>(Make.Object("GameStatisticManager", managers),

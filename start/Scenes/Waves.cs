@@ -9,7 +9,8 @@ namespace Start.Scenes
         public static ZombiesWavesConfig Zombies(string mode) =>
             Make.Asset<ZombiesWavesConfig>("Zombies Waves " + mode, "actionsOnPrepareEeveryWave", Actions(Make.Asset<PrepareEveryWaveActon>("PrepareEveryWaveActon",
                 "color", new Color(1f, 0.2f, 0.2f), "config", new HexColorWaveConfig(1f, 0, 2, 20, true, false), "firstWaveToCreateColorWave", 1,
-                "announcementsInfo", new[] { new AnnouncementInfo(true, "ANNOUNCER_NEW_WAVE", Prefabs.Clips("New Wave")) }, "firstWaveToStartAnnouncer", 1)),
+                "announcementsInfo", new[] { new AnnouncementInfo(true, "ANNOUNCER_NEW_WAVE", Prefabs.Clips("New Wave")) }, "firstWaveToStartAnnouncer", 1),
+                ArenaUnits.WaveName()),
                 "waves", new[]
             {
                 Wave("Wave0", 1f, 0f, ZombieType.Easy, 3),
@@ -18,8 +19,8 @@ namespace Start.Scenes
                 Wave("Wave3", 10f, 6f, ZombieType.Easy, 6, ZombieType.Runner, 3, ZombieType.Woman, 3, ZombieType.Bomberman, 2),
             });
 
-        private static GameActions Actions(BaseGameAction action) =>
-            new GameActions(new[] { new GameActions.ActionInfo { action = action, value = 1f } });
+        private static GameActions Actions(params BaseGameAction[] actions) =>
+            new GameActions(System.Array.ConvertAll(actions, action => new GameActions.ActionInfo { action = action, value = 1f }));
 
         private static ZombiesWaveInfo Wave(string name, float duration, float cooldown, params object[] zombies)
         {

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using VELTENOR.Entities;
+using VELTENOR.Tiltfive;
 using Xunit;
 
 namespace Game.Tests
@@ -19,6 +21,17 @@ namespace Game.Tests
                 session.Do("frames 1");
             }
             Assert.True(condition());
+        }
+
+        // Points the hero's aim axes at the target (none: true, nothing to aim at).
+        private static bool AimAt(Session session, Transform target)
+        {
+            if (target != null)
+            {
+                Vector2 aim = (target.position.XZ() - Hero.transform.position.XZ()).normalized;
+                session.Do(FormattableString.Invariant($"axis AimHorizontal {aim.x}"), FormattableString.Invariant($"axis AimVertical {aim.y}"));
+            }
+            return true;
         }
 
         [Fact]
@@ -40,8 +53,11 @@ namespace Game.Tests
             Assert.Equal(turretWeapon.MagazineSize, Hero.GetWeapon().MagazineBullets);
             Assert.Equal(heroBullets, turret.GetWeapon().MagazineBullets);
 
-            Until(session, () => td.Money > 1250, 20f);
-            Assert.True(turret.GetWeapon().MagazineBullets < heroBullets || turret.GetWeapon().NeedReload);
+            // The turret shoots at the zombies near it; the hero helps, and every kill pays.
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
+            Until(session, () => AimAt(session, zombies.AliveZombies.OrderBy(z => (z.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform)
+                && td.Money > 1250 && turret.GetWeapon().MagazineBullets < heroBullets, 30f);
+            session.Do("axis AimHorizontal 0", "axis AimVertical 0");
             float money = td.Money;
             session.Do("button Buy down", "frames 1", "button Buy up", "frames 1");
             Assert.Empty(td.AliveTurrets);
@@ -50,6 +66,25 @@ namespace Game.Tests
             Until(session, () => Game.CurrentGameState == GameState.Finished, 60f);
             Assert.False(td.Bunker.IsAlive);
             Assert.Contains("menu Result", session.Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    
+        [Fact]
+        public void ArenaUnitsDropDuringTheWavesBlockAndExplodeWhenShot()
+        {
+            var session = PlayTests.Started("Survival");
+            var units = SceneSingletonBehaviour<ArenaUnitsManager>.Instance;
+            Until(session, () => units.AliveArenaUnits.Any(unit => unit.Type != ArenaUnitType.Mine), 10f);
+            session.Do("seconds 2");
+            BaseArenaUnitController unit = units.AliveArenaUnits.First(u => u.Type != ArenaUnitType.Mine);
+            Vector2 at = unit.transform.position.XZ();
+            Assert.True(Tools.CheckCollisionWithObstacles(at, 0.1f));
+
+            AimAt(session, unit.transform);
+            Until(session, () => !unit.IsAlive, 10f);
+            Assert.True(unit.transform.Find("Explosion Effect").gameObject.activeSelf);
+            session.Do("axis AimHorizontal 0", "axis AimVertical 0", "seconds 1.2");
+            Assert.False(Tools.CheckCollisionWithObstacles(at, 0.1f));
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
