@@ -189,10 +189,12 @@ public class HudManager : SceneSingletonBehaviour<HudManager>
 		}
 		// Leaves everything hidden and paused until the game shows it.
 		Reset();
+		AutoSingletonBehaviour<PadsManager>.Instance.Service.OnPadsCountChanged += OnPadsCountChanged;
 	}
 
 	private void OnDestroy()
 	{
+		AutoSingletonBehaviour<PadsManager>.Instance.Service.OnPadsCountChanged -= OnPadsCountChanged;
 	}
 
 	public void Pause()

@@ -77,6 +77,7 @@ namespace Start
                 case "stick": TiltFive.Input.SetStickTilt(Player(w[1]), TiltFive.ControllerIndex.Right, new Vector2(Number(w[2]), Number(w[3]))); break;
                 case "trigger": TiltFive.Input.SetTrigger(Player(w[1]), TiltFive.ControllerIndex.Right, Number(w[2])); break;
                 case "glasses": Glasses(Player(w[1]), w[2] == "on" ? true : w[2] == "off" ? false : throw new FormatException("on or off")); break;
+                case "application": EngineLoop.ApplicationPause(w[1] == "pause" ? true : w[1] == "resume" ? false : throw new FormatException("pause or resume")); break;
                 case "show": Show(); break;
                 case "quit": quitTyped = true; break;
                 default: throw new ArgumentException("unknown command");
