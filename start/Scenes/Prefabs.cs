@@ -91,21 +91,11 @@ namespace Start.Scenes
             State("Melee", 0.6f, false, "Action", 4f, Curves("Attack", 0.4f, "AttackFinished", 0.95f)),
             State("Death", 1.5f, false, "Action", 5f, Curves("Death", 0.9f)));
 
-        public static object[] Zombies()
-        {
-            var zombies = new List<object>();
-            foreach (ZombieType type in Enum.GetValues(typeof(ZombieType)))
-            {
-                zombies.Add(Make.Item(typeof(ZombiesManager), "zombiesInfo", "type", type, "initialPoolSize", 0));
-            }
-            return zombies.ToArray();
-        }
-
         public static BunkerController Bunker()
         {
             GameObject bunker = Make.Prefab(Make.Object("Bunker"));
             Make.Add<AudioSource>(Make.Object("Audio", bunker.transform));
-            return Make.Add<BunkerController>(bunker, "transformToAnimate", Make.Object("Model", bunker.transform).transform,
+            return Make.Add<BunkerController>(bunker, "radiusObstacles", 2.7f, "transformToAnimate", Make.Object("Model", bunker.transform).transform,
                 "fallingEffectGameObject", Make.Inactive("Falling Effect", bunker.transform),
                 "explosionEffectGameObject", Make.Inactive("Explosion Effect", bunker.transform),
                 "damageWaveConfig", new HexColorWaveConfig(0.5f, 4, 1, 2, true, false),
