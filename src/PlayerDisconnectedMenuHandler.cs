@@ -63,8 +63,8 @@ public class PlayerDisconnectedMenuHandler : PauseMenuHandler
         for (int i = 0; i < missingPlayers.Length; i++)
         {
             var indicator = this.playerStatusIndicators[i];
-            indicator.transform.parent.gameObject.SetActive(this.tiltFivePlayerMonitor.IsPlayerMonitored(missingPlayers[i]));
-            if (this.tiltFivePlayerMonitor.IsPlayerMonitored(missingPlayers[i]))
+            indicator.transform.parent.gameObject.SetActive(this.tiltFivePlayerMonitor.IsPlayerMonitored((TiltFive.PlayerIndex)(i + 1)));
+            if (this.tiltFivePlayerMonitor.IsPlayerMonitored((TiltFive.PlayerIndex)(i + 1)))
             {
                 if (missingPlayers[i] != TiltFive.PlayerIndex.None)
                 {

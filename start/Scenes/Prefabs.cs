@@ -58,7 +58,7 @@ namespace Start.Scenes
                     "heroPrefab", Hero<HeroController>("Hero " + (i + 1), config, sounds),
                     "doppelgangerPrefab", Hero<DoppelgangerController>("Doppelganger " + (i + 1), config, sounds),
                     "scareBombPrefab", Hero<ScareBombController>("Scare Bomb " + (i + 1), config, sounds),
-                    "defaultHeroPosition", new Vector2(i == 0 ? 0f : x, -2f), "defaultCoopHeroPosition", new Vector2(x, -2f));
+                    "defaultHeroPosition", new Vector2(i == 0 ? 0f : x, -2f), "defaultCoopHeroPosition", new Vector2(i % 2 == 0 ? -1.5f : 1.5f, i < 2 ? -2f : -0.5f));
             }
             Make.Add<HeroesManager>(go, "heroesInfo", infos, "heroesRootTag", GameScene.HeroesRoot);
         }
