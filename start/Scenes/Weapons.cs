@@ -17,7 +17,7 @@ namespace Start.Scenes
                 "waveConfig", new HexSectorWaveConfig(Vector2.up, 60f, 0.3f, 0.3f, 0.3f, 6, 1, true, false), "weveOffset", 1f),
             Weapon<PipyakagunWeaponController>(WeaponType.Pipyakagun, "PipyakagunLeft", "PistolShoot", 10, 0.5f, 1.5f),
             Weapon<TeslaWeaponController>(WeaponType.Tesla, "Tesla", "TeslaEmitter", 4, 0.5f, 2f,
-                "teslaBallEffect", Make.Item<EffectTypeInfo>("type", "TeslaShotAlive"), "teslaBallMoveDuration", 0.5f, "teslaBallStayAliveDuration", 3f,
+                "teslaBallEffect", Make.Item<EffectTypeInfo>("type", "TeslaShotAlive"), "teslaBallMoveDuration", 1.5f, "teslaBallStayAliveDuration", 4f,
                 "teslaBallMoveSpeed", 6f, "teslaBallMoveAcceleration", 0f, "teslaBallShootCooldown", 0.25f),
             Weapon<VolcanoWeaponController>(WeaponType.Volcano, "Volcano", "PistolShoot", 60, 0.1f, 2f,
                 "postShellsAudioClips", Scenes.Prefabs.Clips("Volcano Shells"), "projectilesPerShot", 3, "projectilesPerShotDistance", 0.3f),
@@ -44,8 +44,8 @@ namespace Start.Scenes
             Projectile("Pistol", 1, 0f, 20f, 100f, "PistolShootAlive", "Simple"),
             Projectile("Shotgun", 5, 40f, 15f, 60f, "ShotgunShotAlive", "Simple"),
             Projectile("Spreadgun", 1, 0f, 15f, 80f, "SpreadgunShot", "SpredgunExplosion"),
-            Projectile("PipyakagunLeft", 1, 0f, 12f, 80f, "PipyakaBall", "Parts", "FloatingLeft"),
-            Projectile("PipyakagunRight", 1, 0f, 12f, 80f, "PipyakaBall", "Parts", "FloatingRight"),
+            Projectile("PipyakagunLeft", 1, 0f, 15f, 80f, "PipyakaBall", "Parts", "FloatingLeft"),
+            Projectile("PipyakagunRight", 1, 0f, 15f, 80f, "PipyakaBall", "Parts", "FloatingRight"),
             Projectile("PipyakagunParts", 1, 0f, 10f, 30f, "PipyakaPartBall", "Simple"),
             Projectile("Tesla", 1, 0f, 1f, 60f, "TeslaShotAlive", "Simple"),
             Projectile("Volcano", 1, 0f, 25f, 40f, "VolcanoShotAlive", "Simple"),
@@ -53,7 +53,7 @@ namespace Start.Scenes
 
         private static ProjectileConfig Projectile(string type, int count, float sector, float speed, float damage, string aliveEffect, string hit, string move = "Simple") =>
             Make.Asset<ProjectileConfig>(type, "projectile", Make.Item<ProjectileTypeInfo>("type", type), "count", count, "sector", sector,
-                "radius", 0.2f, "duration", type == "Tesla" ? 0.25f : 1.5f, "speed", speed, "damage", damage,
+                "radius", type.StartsWith("Pipyakagun") ? 0.4f : 0.2f, "duration", type == "Tesla" ? 0.25f : 2f, "speed", speed, "damage", damage,
                 "aliveEffects", new[] { Make.Item<EffectTypeInfo>("type", aliveEffect) }, "hitEffect", Make.Item<EffectTypeInfo>("type", "BulletHitFlesh"),
                 "moveType", Make.Item<ProjectileMoveTypeInfo>("type", move), "hitFleshType", Make.Item<ProjectileHitTypeInfo>("type", hit),
                 "hitObstacleType", Make.Item<ProjectileHitTypeInfo>("type", hit), "destroyType", Make.Item<ProjectileHitTypeInfo>("type", "Simple"),

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,23 @@ namespace Game.Tests
             session.Do("axis MoveVertical 1", "seconds 1.5", "axis MoveVertical 0", "frames 2");
             return session;
         }
+
+        // Aims with the Unity axes at the nearest zombie until it falls (or the time runs out).
+        private static BaseZombieController ShootNearest(Session session, float seconds)
+        {
+            var target = SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies.OrderBy(z => Vector3.Distance(z.transform.position, Hero.transform.position)).First();
+            for (float t = 0f; t < seconds && target.IsAlive; t += 0.1f)
+            {
+                Vector3 aim = (target.transform.position - Hero.transform.position).normalized;
+                session.Do(Line("axis AimHorizontal {0}", aim.x), Line("axis AimVertical {0}", aim.z), "seconds 0.1");
+            }
+            session.Do("axis AimHorizontal 0", "axis AimVertical 0", "frames 2");
+            return target;
+        }
+
+        private static string Line(string format, params object[] args) => string.Format(CultureInfo.InvariantCulture, format, args);
+
+        private static GameStatisticManager Statistics => SceneSingletonBehaviour<GameStatisticManager>.Instance;
 
         [Theory]
         [InlineData("Survival", ModeType.Survival)]
@@ -65,6 +83,74 @@ namespace Game.Tests
 
             session.Do("seconds 8");
             Assert.True(Hero.Hp < Hero.MaxHp);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AimAxesShootAZombieDeadAndTheReloadButtonRefills()
+        {
+            var session = Started("Survival");
+            Vector3 start = Hero.transform.position;
+            session.Do("axis MoveHorizontal 1", "seconds 0.3", "axis MoveHorizontal 0");
+            Assert.True(Hero.transform.position.x > start.x + 1f);
+
+            BaseZombieController zombie = ShootNearest(session, 3f);
+            Assert.False(zombie.IsAlive);
+            Assert.True(Statistics.GetKilledZombies() > 0);
+            WeaponController pistol = Hero.GetWeapon();
+            Assert.True(pistol.MagazineBullets < pistol.MagazineSize);
+
+            session.Do("button Reload down", "frames 1", "button Reload up");
+            Assert.Equal(HeroAction.Reload, Hero.CurrentAction);
+            session.Do("seconds 1.2");
+            Assert.Equal(pistol.MagazineSize, pistol.MagazineBullets);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheWandMovesAimsShootsReloadsAndStrikes()
+        {
+            var session = Started("Survival");
+            Vector3 start = Hero.transform.position;
+            session.Do("stick 1 1 0", "seconds 0.3", "stick 1 0 0");
+            Assert.True(Hero.transform.position.z > start.z + 1f);
+
+            WeaponController pistol = Hero.GetWeapon();
+            session.Do("wand 1 Y down", "seconds 1", "wand 1 Y up", "frames 2");
+            Assert.True(pistol.MagazineBullets < pistol.MagazineSize);
+            session.Do("trigger 1 1", "frames 2", "trigger 1 0", "seconds 1.2");
+            Assert.Equal(pistol.MagazineSize, pistol.MagazineBullets);
+
+            session.Do("wand 1 Stick down", "frames 1", "wand 1 Stick up");
+            Assert.Equal(HeroAction.Melee, Hero.CurrentAction);
+            session.Do("seconds 1");
+            Assert.Equal(HeroAction.Idle, Hero.CurrentAction);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // Weapons unlocked in an earlier game are laid out by the arsenal; the hero walks onto the one named.
+        [Theory]
+        [InlineData(WeaponType.Shotgun)]
+        [InlineData(WeaponType.Spreadgun)]
+        [InlineData(WeaponType.Pipyakagun)]
+        [InlineData(WeaponType.Tesla)]
+        [InlineData(WeaponType.Volcano)]
+        public void ASpecialWeaponFromTheArsenalKillsAZombie(WeaponType type)
+        {
+            string unlocked = string.Join(",", new[] { "Pistol", "Shotgun", "Spreadgun", "Pipyakagun", "Tesla", "Volcano" }.Select(w => "{\"type\":\"Weapon" + w + "\"}"));
+            var first = Session.AtMainMenu();
+            SaveTools.SetString(PrefsKey.Arsenal_Weapons, "{\"weapons\":[" + unlocked + "]}");
+            SaveTools.Save();
+            var session = Session.AtMainMenu(first.PrefsFolder).Do("click Play", "seconds 1", "click Survival", "seconds 1");
+            var pickup = SceneSingletonBehaviour<BonusesManager>.Instance.AliveBonuses.Single(b => b.Type == BonusTools.ConvertWeaponToBonus(type));
+            Vector3 walk = (pickup.transform.position - Hero.transform.position).normalized;
+            session.Do(Line("axis MoveHorizontal {0}", walk.x), Line("axis MoveVertical {0}", walk.z), "seconds 1.2", "axis MoveHorizontal 0", "axis MoveVertical 0", "frames 2");
+            Assert.Equal(GameState.Started, Game.CurrentGameState);
+            Assert.Equal(type, Hero.GetWeapon().Type);
+
+            ShootNearest(session, 15f);
+            Assert.True(Statistics.GetKilledZombies() > 0);
+            Assert.Equal(type, Hero.GetWeapon().Type);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
