@@ -148,6 +148,7 @@ public class EffectsManager : SceneSingletonBehaviour<EffectsManager>
         SceneSingletonBehaviour<CamerasManager>.Instance.PostVignetteEnable = false;
         paused = true;
         vignetteTime = 0;
+        InitShake();
     }
 
     private void Update()
@@ -172,6 +173,7 @@ public class EffectsManager : SceneSingletonBehaviour<EffectsManager>
 
         // The vignette counts down even while paused.
         UpdateVegnette(dt);
+        UpdateShake(dt);
     }
 
     private void UpdateVegnette(float deltaTime)

@@ -21,7 +21,7 @@ namespace Start.Scenes
         public static void Build()
         {
             LoaderScene.EventSystem(Make.Object("EventSystem"));
-            Make.Add<TiltFiveManager2>(Make.Object("Tilt Five Manager"));
+            World.Players(Make.Add<TiltFiveManager2>(Make.Object("Tilt Five Manager")));
             GameBoard[] boards = { Board("Game Board 1"), Board("Game Board 2") };
             GameObject cameras = Make.Object("Cameras");
             Make.Add<CamerasManager>(cameras,
@@ -62,6 +62,7 @@ namespace Start.Scenes
                 border[i] = new Obstacle(new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 21.5f, 2f);
             }
             Make.Add<ObstaclesComponent>(Make.Tagged("Arena Border", HeroObstacle), "obstacles", border);
+            World.Props();
         }
 
         private static void Managers()
@@ -83,7 +84,7 @@ namespace Start.Scenes
             Make.Add<AudioManager>(Make.Object("AudioManager", managers),
                 "mixer", new AudioMixer { name = "Mixer" },
                 "soundAudioSourcePrefab", Prefabs.Audio("Sound", false), "soundAudioSource3DPrefab", Prefabs.Audio("Sound 3D", false),
-                "musicAudioSourcePrefab", Prefabs.Audio("Music", true), "soundAudioSource3DInitialCount", 4,
+                "musicAudioSourcePrefab", World.Music(), "simultaneouslyPlayingMusic", 2, "soundAudioSource3DInitialCount", 4,
                 "volumeCurve", new AnimationCurve(new Keyframe(0f, -80f), new Keyframe(50f, -10f), new Keyframe(100f, 0f)));
             Make.Add<EffectsManager>(Make.Object("EffectsManager", managers), "effectsInfo", Prefabs.Effects(), "rootTag", EffectsRoot,
                 "vignetteDuration", 0.2f, "shakeAmplitudeMultiplier", 1f, "shakeDuration", 0.5f, "weakShakeAmplitudeMultiplier", 0.5f, "weakShakeDuration", 0.3f);
@@ -131,13 +132,14 @@ namespace Start.Scenes
         {
             GameObject go = Make.Object(name, parent, tag);
             Camera camera = Make.Add<Camera>(go);
-            Make.Add<GamePostEffect>(go);
+            Make.Add<GamePostEffect>(go, "effects", World.Filters());
             Make.Add<PostBrightness>(go, "material", Prefabs.Material("Brightness"));
             Make.Add<PostVignette>(go, "material", Prefabs.Material("Vignette"));
             if (tag != null)
             {
                 Make.Add<AudioListener>(go);
                 Make.Add<CinemachineBrain>(go);
+                World.Spectator(camera);
             }
             return camera;
         }

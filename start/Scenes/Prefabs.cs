@@ -153,6 +153,7 @@ namespace Start.Scenes
         private static CinemachineVirtualCamera VirtualCamera(string name, bool followsTilt)
         {
             CinemachineVirtualCamera camera = Make.Prefab<CinemachineVirtualCamera>(name);
+            World.Noise(camera);
             if (followsTilt)
             {
                 Make.Add<TargetObjectFollower>(camera.gameObject);

@@ -1,0 +1,51 @@
+// The game scene's world: arena props, camera filters and noise, spectator layers, audio channels and mixer groups.
+using System;
+using System.Collections.Generic;
+using Cinemachine;
+using TiltFive;
+using UnityEngine;
+using UnityEngine.Audio;
+
+namespace Start.Scenes
+{
+    internal static class World
+    {
+        // Layer 8 is "Tilt" (GuiManager); each player's glasses also see their own HUD layer, 9 + player.
+        public static int PlayerLayers(int player) => 1 << 0 | 1 << 8 | 1 << (9 + player);
+
+        public static void Players(TiltFiveManager2 manager)
+        {
+            for (int i = 0; i < manager.allPlayerSettings.Length; i++)
+            {
+                manager.allPlayerSettings[i].glassesSettings.cullingMask = PlayerLayers(i + 1);
+            }
+        }
+
+        public static void Props()
+        {
+            var props = new object[4];
+            for (int i = 0; i < props.Length; i++)
+            {
+                float angle = (i + 0.5f) * Mathf.PI * 0.5f;
+                props[i] = new Obstacle(new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 19f, 1f);
+            }
+            Make.Add<ObstaclesComponent>(Make.Tagged("Street Lamps", GameScene.Obstacle), "obstacles", props);
+        }
+
+        public static object[] Filters()
+        {
+            var filters = new List<object>();
+            foreach (GamePostEffect.EffectType type in Enum.GetValues(typeof(GamePostEffect.EffectType)))
+            {
+                filters.Add(Make.Item(typeof(GamePostEffect), "effects", "type", type, "material", type == GamePostEffect.EffectType.None ? null : Prefabs.Material(type.ToString())));
+            }
+            return filters.ToArray();
+        }
+
+        public static void Noise(CinemachineVirtualCamera camera) => Make.Add<CinemachineBasicMultiChannelPerlin>(camera.gameObject, "m_AmplitudeGain", 0f);
+
+        public static void Spectator(Camera onscreen) => Make.Add<OnscreenCameraLayers>(onscreen.gameObject);
+
+        public static AudioSource Music() => Make.Prefab<AudioSource>("Music", "loop", true, "outputAudioMixerGroup", new AudioMixerGroup { name = "Music" });
+    }
+}

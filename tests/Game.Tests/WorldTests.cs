@@ -1,0 +1,91 @@
+using System.Linq;
+using System.Reflection;
+using Cinemachine;
+using UnityEngine;
+using UnityEngine.Audio;
+using VELTENOR.Entities;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class WorldTests
+    {
+        private static HexagonArrayData Hexes()
+        {
+            SceneSingletonBehaviour<HexManager>.Instance.GetHexesDataArraysUnsafe(out HexagonArrayData hexes);
+            return hexes;
+        }
+
+        private static int Count(System.Func<int, bool> cell)
+        {
+            HexagonArrayData hexes = Hexes();
+            return Enumerable.Range(0, 81 * 81).Count(cell);
+        }
+
+        private static int Obstacles()
+        {
+            SystemsManager.Instance.ObstaclesSystem.GetDataArraysUnsafe(out ObstacleArrayData obstacles);
+            return obstacles.count;
+        }
+
+        private static AudioSource Music() => SceneSingletonBehaviour<AudioManager>.Instance.GetComponentsInChildren<AudioSource>().First(s => s.loop);
+
+        [Fact]
+        public void FloorLoadsItsFieldWavesInTheMenuAndSinksUnderTheLogoWhenTheGameIsPrepared()
+        {
+            var session = Session.AtMainMenu();
+            HexagonArrayData hexes = Hexes();
+            Assert.Equal(1261, Count(i => hexes.enables[i] == Bool.True));
+            Assert.Equal(4, Obstacles());
+
+            session.Do("seconds 2");
+            Assert.Equal(120, Count(i => hexes.heights[i] > 0.1f));
+
+            session.Do("click Play", "seconds 1", "click Survival", "seconds 0.7");
+            int sunk = Count(i => hexes.heights[i] < -DungeonManager.height / 4f);
+            Assert.True(sunk > 0);
+            Assert.Equal(4 + sunk, Obstacles());
+        }
+
+        [Fact]
+        public void MenuMusicPlaysWithTheMixerSetFromTheSavedVolumes()
+        {
+            Session.AtMainMenu();
+            var audio = SceneSingletonBehaviour<AudioManager>.Instance;
+            var mixer = (AudioMixer)typeof(AudioManager).GetField("mixer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(audio);
+            Assert.Equal("Menu Theme", Music().clip.name);
+            Assert.True(Music().isPlaying);
+            Assert.False(audio.Paused);
+            Assert.True(mixer.GetFloat("MusicVolume", out float music));
+            Assert.True(mixer.GetFloat("SoundsVolume", out float sounds));
+            Assert.Equal(-10f, music, 3);
+            Assert.Equal(-10f, sounds, 3);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void MenuCameraFollowsTheHeroAndShakesWhenTheLogoLands()
+        {
+            var session = new Session().Do("seconds 6");
+            var brain = Camera.main.GetComponent<CinemachineBrain>();
+            var live = (CinemachineVirtualCamera)brain.ActiveVirtualCamera;
+            var noise = live.GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>();
+            Assert.StartsWith("Main Menu", live.name);
+            Assert.Equal(new Vector3(0f, 0f, -2f), live.Follow.position);
+            Assert.Equal(0f, noise.m_AmplitudeGain);
+
+            session.Do("seconds 1.3");
+            Assert.True(noise.m_AmplitudeGain > 0.9f);
+            session.Do("seconds 1");
+            Assert.Equal(0f, noise.m_AmplitudeGain);
+
+            var cameras = SceneSingletonBehaviour<CamerasManager>.Instance;
+            Assert.Equal(50f, cameras.PostBrightness);
+            Assert.False(cameras.PostVignetteEnable);
+            Assert.Equal(GamePostEffect.EffectType.None, cameras.PostEffectType);
+            Assert.Equal((int)TiltFive.TiltFiveManager2.Instance.allPlayerSettings[0].glassesSettings.cullingMask, Camera.main.cullingMask);
+            Assert.False(AutoSingletonBehaviour<PerformanceManager>.Instance.IsEnabledPerfomanceMode);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    }
+}
