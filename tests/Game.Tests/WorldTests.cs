@@ -31,7 +31,7 @@ namespace Game.Tests
         private static AudioSource Music() => SceneSingletonBehaviour<AudioManager>.Instance.GetComponentsInChildren<AudioSource>().First(s => s.loop);
 
         [Fact]
-        public void FloorLoadsItsFieldWavesInTheMenuAndSinksUnderTheLogoWhenTheGameIsPrepared()
+        public void FloorLoadsWavesInTheMenuAndItsWallsFenceTheHeroInWhileTheGameIsPrepared()
         {
             var session = Session.AtMainMenu();
             HexagonArrayData hexes = Hexes();
@@ -42,9 +42,14 @@ namespace Game.Tests
             Assert.Equal(120, Count(i => hexes.heights[i] > 0.1f));
 
             session.Do("click Play", "seconds 1", "click Survival", "seconds 0.7");
-            int sunk = Count(i => hexes.heights[i] < -DungeonManager.height / 4f);
-            Assert.True(sunk > 0);
-            Assert.Equal(4 + sunk, Obstacles());
+            int walls = Count(i => hexes.heights[i] > DungeonManager.height / 4f), pits = Count(i => hexes.heights[i] < -DungeonManager.height / 4f);
+            Assert.Equal(24, walls);
+            Assert.True(pits > 0);
+            Assert.Equal(4 + walls + pits, Obstacles());
+
+            session.Do("axis MoveVertical -1", "seconds 1");
+            Assert.InRange(SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0).transform.localPosition.z, -3.2f, -2.5f);
+            Assert.Empty(EngineLoop.Exceptions);
         }
 
         [Fact]
