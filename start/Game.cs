@@ -110,6 +110,10 @@ namespace Start
             {
                 output.WriteLine("label " + text);
             }
+            foreach (string line in WorldView.Lines())
+            {
+                output.WriteLine(line);
+            }
         }
 
         public static List<string> Labels()

@@ -1,0 +1,43 @@
+// What 'show' adds for the world the screen would show: music heard, live camera, floor relief and screen filters.
+using System.Collections.Generic;
+using Cinemachine;
+using UnityEngine;
+using VELTENOR.Entities;
+
+namespace Start
+{
+    internal static class WorldView
+    {
+        public static IEnumerable<string> Lines()
+        {
+            foreach (AudioSource music in Object.FindObjectsOfType<AudioSource>())
+            {
+                if (music.loop && music.isPlaying && music.clip != null)
+                {
+                    yield return "music " + music.clip.name;
+                }
+            }
+            if (Camera.main?.GetComponent<CinemachineBrain>()?.ActiveVirtualCamera is Component live)
+            {
+                yield return "camera " + live.name.Replace("(Clone)", "");
+            }
+            if (HexManager.Instance != null)
+            {
+                HexManager.Instance.GetHexesDataArraysUnsafe(out HexagonArrayData hexes);
+                int raised = 0, sunk = 0;
+                for (int i = 0; hexes.heights.IsCreated && i < hexes.heights.Length; i++)
+                {
+                    raised += hexes.heights[i] > 0.1f ? 1 : 0;
+                    sunk += hexes.heights[i] < -0.1f ? 1 : 0;
+                }
+                yield return "floor " + raised + " raised " + sunk + " sunk";
+            }
+            if (CamerasManager.Instance != null)
+            {
+                CamerasManager cameras = CamerasManager.Instance;
+                yield return "screen brightness " + cameras.PostBrightness + (cameras.PostVignetteEnable ? " vignette" : "")
+                    + (cameras.PostEffectType != GamePostEffect.EffectType.None ? " filter " + cameras.PostEffectType : "");
+            }
+        }
+    }
+}
