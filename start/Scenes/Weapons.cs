@@ -57,7 +57,7 @@ namespace Start.Scenes
                 "aliveEffects", new[] { Make.Item<EffectTypeInfo>("type", aliveEffect) }, "hitEffect", Make.Item<EffectTypeInfo>("type", "BulletHitFlesh"),
                 "moveType", Make.Item<ProjectileMoveTypeInfo>("type", move), "hitFleshType", Make.Item<ProjectileHitTypeInfo>("type", hit),
                 "hitObstacleType", Make.Item<ProjectileHitTypeInfo>("type", hit), "destroyType", Make.Item<ProjectileHitTypeInfo>("type", "Simple"),
-                "hitFleshAudioClips", Scenes.Prefabs.Clips("Hit Flesh"));
+                "hitFleshAudioClips", Scenes.Prefabs.Clips("Hit Flesh"), "hitConcreteAudioClips", Scenes.Prefabs.Clips("Hit Concrete"));
 
         // One pickup per weapon; the arsenal lays out those unlocked, and the weapons waves drop the others.
         public static List<BaseBonusController> Pickups()

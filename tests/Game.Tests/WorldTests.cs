@@ -28,6 +28,14 @@ namespace Game.Tests
             return obstacles.count;
         }
 
+        private static HeroController Hero => SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0);
+
+        private static int Active(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name + "(Clone)");
+
+        // Td: the hero walks out of the bunker for the given time before the game starts.
+        private static Session TdStarted(float walk) => Session.AtMainMenu().Do("click Play", "seconds 1", "click VaultDefence", "seconds 1",
+            "axis MoveVertical 1", "seconds " + walk.ToString(System.Globalization.CultureInfo.InvariantCulture), "axis MoveVertical 0", "frames 2");
+
         private static AudioSource Music() => SceneSingletonBehaviour<AudioManager>.Instance.GetComponentsInChildren<AudioSource>().First(s => s.loop);
 
         [Fact]
@@ -53,6 +61,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBunkersFenceRisingUnderTheHeroKillsHim()
+        {
+            var session = TdStarted(1.5f);
+            Assert.Equal(GameState.Started, SceneSingletonBehaviour<GameManager>.Instance.CurrentGameState);
+            Assert.True(Hero.IsAlive);
+
+            session.Do("seconds 1.5");
+            Assert.False(Hero.IsAlive);
+            Assert.True(Hero.transform.localPosition.y > Hero.Config.MaxAliveY);
+            Assert.Equal(GameState.Finished, SceneSingletonBehaviour<GameManager>.Instance.CurrentGameState);
+        }
+
+        [Fact]
         public void MenuMusicPlaysWithTheMixerSetFromTheSavedVolumes()
         {
             Session.AtMainMenu();
@@ -65,6 +86,24 @@ namespace Game.Tests
             Assert.True(mixer.GetFloat("SoundsVolume", out float sounds));
             Assert.Equal(-10f, music, 3);
             Assert.Equal(-10f, sounds, 3);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void GameMusicPlaysHitsSoundWhereTheyLandAndThePauseSilencesThem()
+        {
+            var session = TdStarted(2.2f).Do("axis AimVertical -1", "seconds 2.5");
+            var hits = Object.FindObjectsOfType<AudioSource>().Where(s => s.name == "Sound 3D(Clone)" && s.isPlaying).ToList();
+            Assert.StartsWith("Battle Theme", Music().clip.name);
+            Assert.NotEmpty(hits);
+            Assert.All(hits, s => Assert.InRange(s.transform.localPosition.z, 3f, 4.5f));
+
+            session.Do("click Pause", "frames 1");
+            Assert.DoesNotContain(hits, s => s.isPlaying);
+            Assert.True(Music().isPlaying);
+
+            session.Do("click Resume", "axis AimVertical 0", "seconds 1.5");
+            Assert.Equal(0, Active("Sound 3D"));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -90,6 +129,30 @@ namespace Game.Tests
             Assert.Equal(GamePostEffect.EffectType.None, cameras.PostEffectType);
             Assert.Equal((int)TiltFive.TiltFiveManager2.Instance.allPlayerSettings[0].glassesSettings.cullingMask, Camera.main.cullingMask);
             Assert.False(AutoSingletonBehaviour<PerformanceManager>.Instance.IsEnabledPerfomanceMode);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void GameCamerasFollowThePlayerEffectsComeBackToThePoolAndHitsShowTheVignette()
+        {
+            var session = PlayTests.Started("Survival").Do("axis AimVertical 1", "seconds 0.5");
+            var live = (CinemachineVirtualCamera)Camera.main.GetComponent<CinemachineBrain>().ActiveVirtualCamera;
+            Assert.Equal("Player 1 Monitor Camera(Clone)", live.name);
+            Assert.True(Active("PistolShoot") > 0);
+
+            session.Do("axis AimVertical 0", "seconds 1.5");
+            Assert.Equal(0, Active("PistolShoot"));
+            Assert.Equal(0, Active("PlayerGetDamage"));
+
+            var cameras = SceneSingletonBehaviour<CamerasManager>.Instance;
+            for (int frames = 0; frames < 600 && !cameras.PostVignetteEnable; frames++)
+            {
+                session.Do("frames 1");
+            }
+            Assert.True(Hero.Hp < Hero.MaxHp);
+            Assert.Equal(1, Active("PlayerGetDamage"));
+            session.Do("seconds 0.25");
+            Assert.False(cameras.PostVignetteEnable);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
