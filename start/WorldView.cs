@@ -1,4 +1,4 @@
-// What 'show' adds for the world the screen would show: music heard, live camera, floor relief and screen filters.
+// What 'show' adds for the world the screen would show: music and sounds heard, live camera, floor relief and screen filters.
 using System.Collections.Generic;
 using Cinemachine;
 using UnityEngine;
@@ -10,13 +10,16 @@ namespace Start
     {
         public static IEnumerable<string> Lines()
         {
-            foreach (AudioSource music in Object.FindObjectsOfType<AudioSource>())
+            int sounds = 0;
+            foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>())
             {
-                if (music.loop && music.isPlaying && music.clip != null)
+                if (source.loop && source.isPlaying && source.clip != null)
                 {
-                    yield return "music " + music.clip.name;
+                    yield return "music " + source.clip.name;
                 }
+                sounds += !source.loop && source.isPlaying && source.transform.parent?.GetComponent<AudioManager>() != null ? 1 : 0;
             }
+            yield return "sounds " + sounds + " playing from the audio manager";
             if (Camera.main?.GetComponent<CinemachineBrain>()?.ActiveVirtualCamera is Component live)
             {
                 yield return "camera " + live.name.Replace("(Clone)", "");
