@@ -11,9 +11,6 @@ namespace Start.Scenes
                 Make.Item<ZombiesWaveInfo>("name", "Wave0", "duration", 30f, "cooldown", 5f, "spawnPoints", Spawns()),
             });
 
-        public static BonusesWavesConfig BonusWaves(string name) =>
-            Make.Asset<BonusesWavesConfig>(name, "cooldown", 10f, "waves", new[] { Make.Item<BonusesWaveInfo>("name", "Wave0") });
-
         public static ArenaUnitsWavesConfig UnitWaves(string mode) =>
             Make.Asset<ArenaUnitsWavesConfig>("Arena Units Waves " + mode, "waves", new[] { Make.Item<ArenaUnitsWaveInfo>("name", "Wave0") });
 

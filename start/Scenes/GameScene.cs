@@ -59,7 +59,7 @@ namespace Start.Scenes
             for (int i = 0; i < border.Length; i++)
             {
                 float angle = i * Mathf.PI * 2f / border.Length;
-                border[i] = new Obstacle(new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 21.5f, 2f);
+                border[i] = new Obstacle(new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 24.5f, 2f);
             }
             Make.Add<ObstaclesComponent>(Make.Tagged("Arena Border", HeroObstacle), "obstacles", border);
         }
@@ -98,22 +98,18 @@ namespace Start.Scenes
             Make.Add<ZombiesManager>(Make.Object("ZombiesManager", managers), "zombiesInfo", Prefabs.Zombies(), "maxZombiesInScene", 200, "zombiesRootTag", ZombiesRoot, "targetAreaTag", TargetArea);
             Make.Add<ZombiesWavesManager>(Make.Object("ZombiesWavesManager", managers), "spawnPointTag", SpawnPoint,
                 "survivalWaveConfig", Configs.ZombieWaves("Survival"), "tdWaveConfig", Configs.ZombieWaves("Td"), "coopWaveConfig", Configs.ZombieWaves("Coop"));
-            Make.Add<BonusesManager>(Make.Object("BonusesManager", managers), "bonusesRootTag", BonusesRoot, "bonusesPrefabs", Weapons.Pickups(),
-                "bonusesSurvivalWaveConfig", Configs.BonusWaves("Bonuses Survival"), "bonusesTdWaveConfig", Configs.BonusWaves("Bonuses Td"),
-                "bonusesCoopWaveConfig", Configs.BonusWaves("Bonuses Coop"), "weaponsSurvivalWaveConfig", Configs.BonusWaves("Weapons Survival"),
-                "weaponsTdWaveConfig", Configs.BonusWaves("Weapons Td"), "weaponsCoopWaveConfig", Configs.BonusWaves("Weapons Coop"),
-                "runesSurvivalWaveConfig", Configs.BonusWaves("Runes Survival"), "runesTdWaveConfig", Configs.BonusWaves("Runes Td"),
-                "runesCoopWaveConfig", Configs.BonusWaves("Runes Coop"));
+            Make.Add<BonusesManager>(Make.Object("BonusesManager", managers), "bonusesRootTag", BonusesRoot, "bonusesPrefabs", Bonuses.Pickups(),
+                "bonusesSurvivalWaveConfig", Bonuses.Bonus("Survival"), "bonusesTdWaveConfig", Bonuses.Bonus("Td"), "bonusesCoopWaveConfig", Bonuses.Bonus("Coop"),
+                "weaponsSurvivalWaveConfig", Bonuses.Weapons("Survival"), "weaponsTdWaveConfig", Bonuses.Weapons("Td"), "weaponsCoopWaveConfig", Bonuses.Weapons("Coop"),
+                "runesSurvivalWaveConfig", Bonuses.Runes("Survival"), "runesTdWaveConfig", Bonuses.Runes("Td"), "runesCoopWaveConfig", Bonuses.Runes("Coop"));
             Make.Add<ArenaUnitsManager>(Make.Object("ArenaUnitsManager", managers), "unitsRootTag", UnitsRoot,
                 "survivalWaveConfig", Configs.UnitWaves("Survival"), "tdWaveConfig", Configs.UnitWaves("Td"), "coopWaveConfig", Configs.UnitWaves("Coop"));
             Make.Add<TdManager>(Make.Object("TdManager", managers), "unitsRootTag", UnitsRoot,
                 "bunkerPrefab", Prefabs.Bunker(), "turretPrefab", Prefabs.Turret());
-            Make.Add<PerksManager>(Make.Object("PerksManager", managers));
-            Make.Add<GameStatisticManager>(Make.Object("GameStatisticManager", managers),
-                "levelConfig", Make.Item<XpStateInfo.LevelConfig>("maxLevel", 50, "multiplier", 10f, "adder", 5f, "power", 1.5f),
-                "tdMoneyPerKill", 10f, "tdMoneyPerKillBoss", 500f, "killingAnnouncerDuration", 2f);
+            Perks.Manager(Make.Object("PerksManager", managers));
+            Progress.Statistics(Make.Object("GameStatisticManager", managers));
             Make.Add<GameEventsManager>(Make.Object("GameEventsManager", managers), "config", Make.Asset<GameEventsConfigs>("GameEventsConfigs"));
-            Make.Add<ArsenalManager>(Make.Object("ArsenalManager", managers), "markers", Configs.ArsenalMarkers(6));
+            Make.Add<ArsenalManager>(Make.Object("ArsenalManager", managers), "markers", Configs.ArsenalMarkers(6), "weaponsUnlockInfo", Progress.Unlocks());
             Make.Add<LogoManager>(Make.Object("LogoManager", managers), "textMenuPrefab", Prefabs.Logo(), "logoRootTag", LogoRoot);
             Make.Add<CheatsManager>(Make.Object("CheatsManager", managers), "hudRootTag", HudRoot, "menuRootTag", MenuRoot);
             Make.Add<TiltFivePlayerMonitor>(Make.Object("TiltFivePlayerMonitor", managers));

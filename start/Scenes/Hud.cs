@@ -74,6 +74,7 @@ namespace Start.Scenes
                     "armorProgress", Image("Armor", panel), "armorDeltaProgress", Image("Armor Delta", panel), "ammoProgress", Image("Ammo", panel),
                     "weaponIcon", Image("Weapon", panel), "playerLabel", Label("Player", panel), "dimmableLabels", new[] { ammo, health }));
             }
+            Perks.Available(hud);
             return Make.Add<GameHud>(hud.gameObject, "weaponIcons", Make.Asset<WeaponIcons>("WeaponIcons"),
                 "hiscore", Label("High Score", hud), "score", Label("Score", hud), "level", Label("Level", hud), "levelProgress", Image("Level Progress", hud),
                 "bestTime", Label("Best Time", hud), "time", Label("Time", hud), "money", money ? Label("Money", hud) : null, "heroesHud", heroesHud);

@@ -97,6 +97,7 @@ namespace Start.Scenes
                 "WEAPON_SHOTGUN", "Stats_Weapons_Shotgun", "WEAPON_CROSSBOW", "Stats_Weapons_Crossbow", "WEAPON_PLASMAGUN", "Stats_Weapons_Plasmagun",
                 "WEAPON_PIPYAKAGUN", "Stats_Weapons_Pipyakagun", "WEAPON_VOLCANO", "Stats_Weapons_Volcano", "WEAPON_SPREADGUN", "Stats_Weapons_Spreadgun",
                 "WEAPON_M16", "Stats_Weapons_M16", "WEAPON_M60", "Stats_Weapons_M60", "WEAPON_RAZORGUN", "Stats_Weapons_Razorgun", "WEAPON_TESLA", "Stats_Weapons_Tesla");
+            Scenes.Perks.Usage(content);
             Make.Add<HotAxisComponent>(menu.gameObject, "bindingType", "VerticalAxis", "axisMultiplier", 0.1f).Event().AddListener(handler.OnAxis);
             Back(menu, handler.OnBack);
             return menu;

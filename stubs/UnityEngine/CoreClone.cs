@@ -235,9 +235,10 @@ namespace UnityEngine
                 (copy as ISerializationCallbackReceiver)?.OnAfterDeserialize();
                 return copy;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(Dictionary<,>) || t.GetGenericTypeDefinition() == typeof(HashSet<>)))
             {
-                Type source = typeof(IDictionary<,>).MakeGenericType(t.GetGenericArguments());
+                Type source = t.GetGenericTypeDefinition() == typeof(HashSet<>) ? typeof(IEnumerable<>).MakeGenericType(t.GetGenericArguments())
+                    : typeof(IDictionary<,>).MakeGenericType(t.GetGenericArguments());
                 return map[value] = t.GetConstructor(new[] { source }).Invoke(new[] { value });
             }
             return value;
