@@ -1,16 +1,10 @@
-// The game scene's config assets: waves of zombies, bonuses and arena units, arsenal markers.
+// The game scene's config assets: waves of arena units, arsenal markers.
 using UnityEngine;
 
 namespace Start.Scenes
 {
     internal static class Configs
     {
-        public static ZombiesWavesConfig ZombieWaves(string mode) =>
-            Make.Asset<ZombiesWavesConfig>("Zombies Waves " + mode, "waves", new[]
-            {
-                Make.Item<ZombiesWaveInfo>("name", "Wave0", "duration", 30f, "cooldown", 5f, "spawnPoints", Spawns()),
-            });
-
         public static ArenaUnitsWavesConfig UnitWaves(string mode) =>
             Make.Asset<ArenaUnitsWavesConfig>("Arena Units Waves " + mode, "waves", new[] { Make.Item<ArenaUnitsWaveInfo>("name", "Wave0") });
 
@@ -29,7 +23,5 @@ namespace Start.Scenes
             }
             return markers;
         }
-
-        private static SpawnPointType[] Spawns() => (SpawnPointType[])System.Enum.GetValues(typeof(SpawnPointType));
     }
 }
