@@ -10,6 +10,20 @@ namespace Game.Tests
 
         private static HeroController Hero(int i) => SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(i);
 
+        private static Vector3 Pos(Component c) => c.transform.localPosition;
+
+        private static Vector3 Toward(Component from, Component to) => to == null ? Vector3.zero : (Pos(to) - Pos(from)).normalized;
+
+        private static BaseZombieController Nearest(HeroController hero, float reach) => SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies
+            .Where(z => (Pos(z) - Pos(hero)).magnitude < reach).OrderBy(z => (Pos(z) - Pos(hero)).sqrMagnitude).FirstOrDefault();
+
+        // Player 1 aims at the nearest zombie within reach (aiming shoots), as one would on the screen.
+        private static void Fight(Session session, HeroController hero, float reach)
+        {
+            Vector3 aim = Toward(hero, Nearest(hero, reach));
+            session.Do($"axis AimHorizontal {aim.x}", $"axis AimVertical {aim.z}", "frames 3");
+        }
+
         private static Session Lobby() => Session.AtMainMenu().Do("click Play", "seconds 1", "click Coop", "seconds 1");
 
         // Two players: the second puts on the glasses, both walk onto the pistol (wand 2's stick is held sideways).
@@ -69,6 +83,43 @@ namespace Game.Tests
             session.Do("click Resume", "frames 2");
             Assert.DoesNotContain("menu Tilt5PlayerMonitor", session.Show());
             Assert.Equal(1f, Time.timeScale);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    
+        [Fact]
+        public void AFallenTeammateIsRevivedAndTheGameEndsWhenAllAreDead()
+        {
+            Random.InitState(3);
+            var session = CoopStarted();
+            HeroController one = Hero(0), two = Hero(1);
+            // Player 2, on its own pad, runs at the zombies; player 1 on the keys shoots only the close ones.
+            for (int i = 0; i < 1000 && two.CurrentAction != HeroAction.Dead; i++)
+            {
+                Vector3 run = (Pos(one) - Pos(two)).magnitude < 6f ? Toward(two, Nearest(two, 50f)) : Vector3.zero;
+                session.Do($"axis MoveHorizontal2 {run.x}", $"axis MoveVertical2 {run.z}");
+                Fight(session, one, 5f);
+            }
+            session.Do("axis MoveHorizontal2 0", "axis MoveVertical2 0");
+            for (int i = 0; i < 1000 && (Nearest(one, 10f) != null || Nearest(two, 10f) != null); i++)
+            {
+                Fight(session, one, 12f);
+            }
+            Vector3 walk = Toward(one, two);
+            session.Do("axis AimHorizontal 0", "axis AimVertical 0", $"axis MoveHorizontal {walk.x}", $"axis MoveVertical {walk.z}");
+            for (int i = 0; i < 300 && (Pos(one) - Pos(two)).magnitude > 1.5f; i++)
+            {
+                session.Do("frames 1");
+            }
+            session.Do("axis MoveHorizontal 0", "axis MoveVertical 0", "button Resurrect down", "frames 1", "button Resurrect up", "seconds 2.2");
+            Assert.True(one.IsAlive && two.IsAlive);
+            Assert.Equal(1, SceneSingletonBehaviour<GameStatisticManager>.Instance.ReviveSuccessed);
+
+            for (int i = 0; i < 200 && Game.CurrentGameState == GameState.Started; i++)
+            {
+                session.Do("seconds 1");
+            }
+            Assert.False(one.IsAlive || two.IsAlive);
+            Assert.Contains("menu Result", session.Show());
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
