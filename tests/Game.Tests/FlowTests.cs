@@ -24,6 +24,8 @@ namespace Game.Tests
             session.Do($"axis AimHorizontal {aim.x}", $"axis AimVertical {aim.z}", "frames 3");
         }
 
+        private static int OneShotsPlaying() => Object.FindObjectsOfType<AudioSource>().Count(a => a.isPlaying && a.clip == null);
+
         private static Session Lobby() => Session.AtMainMenu().Do("click Play", "seconds 1", "click Coop", "seconds 1");
 
         // Two players: the second puts on the glasses, both walk onto the pistol (wand 2's stick is held sideways).
@@ -50,9 +52,12 @@ namespace Game.Tests
         [Fact]
         public void PauseFreezesTheGameUntilResumeRestartOrMainMenu()
         {
-            var session = PlayTests.Started("Survival").Do("click Pause", "frames 2");
+            var session = PlayTests.Started("Survival").Do("axis AimHorizontal 1", "seconds 1");
+            Assert.NotEqual(0, OneShotsPlaying());
+            session.Do("click Pause", "frames 2");
             Assert.Contains("menu Pause", session.Show());
             Assert.Equal(0f, Time.timeScale);
+            Assert.Equal(0, OneShotsPlaying());
             session.Do("click Resume", "frames 2");
             Assert.DoesNotContain("menu Pause", session.Show());
             Assert.Equal(1f, Time.timeScale);
