@@ -1,13 +1,10 @@
-// The game scene's config assets: waves of bonuses, arsenal markers.
+// The game scene's config assets: arsenal markers.
 using UnityEngine;
 
 namespace Start.Scenes
 {
     internal static class Configs
     {
-        public static BonusesWavesConfig BonusWaves(string name) =>
-            Make.Asset<BonusesWavesConfig>(name, "cooldown", 10f, "waves", new[] { Make.Item<BonusesWaveInfo>("name", "Wave0") });
-
         public static object[] ArsenalMarkers(int count)
         {
             var markers = new object[count];

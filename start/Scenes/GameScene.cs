@@ -21,7 +21,7 @@ namespace Start.Scenes
         public static void Build()
         {
             LoaderScene.EventSystem(Make.Object("EventSystem"));
-            Make.Add<TiltFiveManager2>(Make.Object("Tilt Five Manager"));
+            World.Players(Make.Add<TiltFiveManager2>(Make.Object("Tilt Five Manager")));
             GameBoard[] boards = { Board("Game Board 1"), Board("Game Board 2") };
             GameObject cameras = Make.Object("Cameras");
             Make.Add<CamerasManager>(cameras,
@@ -59,9 +59,10 @@ namespace Start.Scenes
             for (int i = 0; i < border.Length; i++)
             {
                 float angle = i * Mathf.PI * 2f / border.Length;
-                border[i] = new Obstacle(new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 21.5f, 2f);
+                border[i] = new Obstacle(new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 24.5f, 2f);
             }
             Make.Add<ObstaclesComponent>(Make.Tagged("Arena Border", HeroObstacle), "obstacles", border);
+            World.Props();
         }
 
         private static void Managers()
@@ -83,7 +84,7 @@ namespace Start.Scenes
             Make.Add<AudioManager>(Make.Object("AudioManager", managers),
                 "mixer", new AudioMixer { name = "Mixer" },
                 "soundAudioSourcePrefab", Prefabs.Audio("Sound", false), "soundAudioSource3DPrefab", Prefabs.Audio("Sound 3D", false),
-                "musicAudioSourcePrefab", Prefabs.Audio("Music", true), "soundAudioSource3DInitialCount", 4,
+                "musicAudioSourcePrefab", World.Music(), "simultaneouslyPlayingMusic", 2, "soundAudioSource3DInitialCount", 4,
                 "volumeCurve", new AnimationCurve(new Keyframe(0f, -80f), new Keyframe(50f, -10f), new Keyframe(100f, 0f)));
             Make.Add<EffectsManager>(Make.Object("EffectsManager", managers), "effectsInfo", Prefabs.Effects(), "rootTag", EffectsRoot,
                 "vignetteDuration", 0.2f, "shakeAmplitudeMultiplier", 1f, "shakeDuration", 0.5f, "weakShakeAmplitudeMultiplier", 0.5f, "weakShakeDuration", 0.3f);
@@ -98,20 +99,16 @@ namespace Start.Scenes
             Make.Add<ZombiesManager>(Make.Object("ZombiesManager", managers), "zombiesInfo", Zombies.Infos(), "maxZombiesInScene", 200, "zombiesRootTag", ZombiesRoot, "targetAreaTag", TargetArea);
             Make.Add<ZombiesWavesManager>(Make.Object("ZombiesWavesManager", managers), "spawnPointTag", SpawnPoint,
                 "survivalWaveConfig", Waves.Zombies("Survival"), "tdWaveConfig", Waves.Zombies("Td"), "coopWaveConfig", Waves.Zombies("Coop"));
-            Make.Add<BonusesManager>(Make.Object("BonusesManager", managers), "bonusesRootTag", BonusesRoot, "bonusesPrefabs", Weapons.Pickups(),
-                "bonusesSurvivalWaveConfig", Configs.BonusWaves("Bonuses Survival"), "bonusesTdWaveConfig", Configs.BonusWaves("Bonuses Td"),
-                "bonusesCoopWaveConfig", Configs.BonusWaves("Bonuses Coop"), "weaponsSurvivalWaveConfig", Configs.BonusWaves("Weapons Survival"),
-                "weaponsTdWaveConfig", Configs.BonusWaves("Weapons Td"), "weaponsCoopWaveConfig", Configs.BonusWaves("Weapons Coop"),
-                "runesSurvivalWaveConfig", Configs.BonusWaves("Runes Survival"), "runesTdWaveConfig", Configs.BonusWaves("Runes Td"),
-                "runesCoopWaveConfig", Configs.BonusWaves("Runes Coop"));
+            Make.Add<BonusesManager>(Make.Object("BonusesManager", managers), "bonusesRootTag", BonusesRoot, "bonusesPrefabs", Bonuses.Pickups(),
+                "bonusesSurvivalWaveConfig", Bonuses.Bonus("Survival"), "bonusesTdWaveConfig", Bonuses.Bonus("Td"), "bonusesCoopWaveConfig", Bonuses.Bonus("Coop"),
+                "weaponsSurvivalWaveConfig", Bonuses.Weapons("Survival"), "weaponsTdWaveConfig", Bonuses.Weapons("Td"), "weaponsCoopWaveConfig", Bonuses.Weapons("Coop"),
+                "runesSurvivalWaveConfig", Bonuses.Runes("Survival"), "runesTdWaveConfig", Bonuses.Runes("Td"), "runesCoopWaveConfig", Bonuses.Runes("Coop"));
             ArenaUnits.Manager(Make.Object("ArenaUnitsManager", managers));
             Td.Manager(Make.Object("TdManager", managers));
-            Make.Add<PerksManager>(Make.Object("PerksManager", managers));
-            Make.Add<GameStatisticManager>(Make.Object("GameStatisticManager", managers),
-                "levelConfig", Make.Item<XpStateInfo.LevelConfig>("maxLevel", 50, "multiplier", 10f, "adder", 5f, "power", 1.5f),
-                "tdMoneyPerKill", 10f, "tdMoneyPerKillBoss", 500f, "killingAnnouncerDuration", 2f);
+            Perks.Manager(Make.Object("PerksManager", managers));
+            Progress.Statistics(Make.Object("GameStatisticManager", managers));
             Make.Add<GameEventsManager>(Make.Object("GameEventsManager", managers), "config", Make.Asset<GameEventsConfigs>("GameEventsConfigs"));
-            Make.Add<ArsenalManager>(Make.Object("ArsenalManager", managers), "markers", Configs.ArsenalMarkers(6));
+            Make.Add<ArsenalManager>(Make.Object("ArsenalManager", managers), "markers", Configs.ArsenalMarkers(6), "weaponsUnlockInfo", Progress.Unlocks());
             Make.Add<LogoManager>(Make.Object("LogoManager", managers), "textMenuPrefab", Prefabs.Logo(), "logoRootTag", LogoRoot);
             Make.Add<CheatsManager>(Make.Object("CheatsManager", managers), "hudRootTag", HudRoot, "menuRootTag", MenuRoot);
             Make.Add<TiltFivePlayerMonitor>(Make.Object("TiltFivePlayerMonitor", managers));
@@ -129,13 +126,14 @@ namespace Start.Scenes
         {
             GameObject go = Make.Object(name, parent, tag);
             Camera camera = Make.Add<Camera>(go);
-            Make.Add<GamePostEffect>(go);
+            Make.Add<GamePostEffect>(go, "effects", World.Filters());
             Make.Add<PostBrightness>(go, "material", Prefabs.Material("Brightness"));
             Make.Add<PostVignette>(go, "material", Prefabs.Material("Vignette"));
             if (tag != null)
             {
                 Make.Add<AudioListener>(go);
                 Make.Add<CinemachineBrain>(go);
+                World.Spectator(camera);
             }
             return camera;
         }
