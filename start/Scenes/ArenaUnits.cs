@@ -9,7 +9,7 @@ namespace Start.Scenes
     internal static class ArenaUnits
     {
         public static void Manager(GameObject go) => Make.Add<ArenaUnitsManager>(go, "unitsRootTag", GameScene.UnitsRoot, "unitsPrefabs", Prefabs(),
-            "maxSpawnedUnits", 4, "maxUnitsToSpawn", 3, "spawnCooldown", 2f, "minKillUnitCooldownDuration", 0.2f, "maxKillUnitCooldownDuration", 0.5f,
+            "maxSpawnedUnits", 3, "maxUnitsToSpawn", 3, "spawnCooldown", 3f, "minKillUnitCooldownDuration", 0.2f, "maxKillUnitCooldownDuration", 0.5f,
             "survivalWaveConfig", Waves("Survival"), "tdWaveConfig", Waves("Td"), "coopWaveConfig", Waves("Coop"));
 
         public static BaseGameAction WaveName() => Make.Asset<UpdateWaveNameArenaUnitsAction>("UpdateWaveNameArenaUnitsAction");
@@ -17,9 +17,10 @@ namespace Start.Scenes
         private static ArenaUnitsWavesConfig Waves(string mode) => Make.Asset<ArenaUnitsWavesConfig>("Arena Units Waves " + mode, "waves", new[]
         {
             Wave("Wave0"),
-            Wave("Wave1", ArenaUnitType.D6, ArenaUnitType.Pumpkin, ArenaUnitType.FuelCan, ArenaUnitType.Nut, ArenaUnitType.Mine),
-            Wave("Wave2", ArenaUnitType.Hammer, ArenaUnitType.SmokingCar, ArenaUnitType.Swords, ArenaUnitType.TetrisL, ArenaUnitType.TetrisT, ArenaUnitType.TetrisI),
-            Wave("Wave3", ArenaUnitType.Gun, ArenaUnitType.Saucer, ArenaUnitType.NavalExploding, ArenaUnitType.D6, ArenaUnitType.FuelCan),
+            Wave("Wave1"),
+            Wave("Wave2", ArenaUnitType.D6, ArenaUnitType.Pumpkin, ArenaUnitType.FuelCan, ArenaUnitType.Nut, ArenaUnitType.Mine, ArenaUnitType.Hammer),
+            Wave("Wave3", ArenaUnitType.SmokingCar, ArenaUnitType.Swords, ArenaUnitType.TetrisL, ArenaUnitType.TetrisT, ArenaUnitType.TetrisI,
+                ArenaUnitType.Gun, ArenaUnitType.Saucer, ArenaUnitType.NavalExploding),
             Wave("MINEFIELD", ArenaUnitType.NavalExploding),
         });
 

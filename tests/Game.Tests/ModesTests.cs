@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using VELTENOR.Entities;
@@ -34,6 +35,9 @@ namespace Game.Tests
             return true;
         }
 
+        private static Transform Nearest(IEnumerable<Component> targets) =>
+            targets.OrderBy(t => (t.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform;
+
         [Fact]
         public void TdBunkerFallsUnderTheZombiesWhileTurretsBoughtSwappedAndSoldEarnFromKills()
         {
@@ -55,8 +59,7 @@ namespace Game.Tests
 
             // The turret shoots at the zombies near it; the hero helps, and every kill pays.
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
-            Until(session, () => AimAt(session, zombies.AliveZombies.OrderBy(z => (z.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform)
-                && td.Money > 1250 && turret.GetWeapon().MagazineBullets < heroBullets, 30f);
+            Until(session, () => AimAt(session, Nearest(zombies.AliveZombies)) && td.Money > 1250 && turret.GetWeapon().MagazineBullets < heroBullets, 30f);
             session.Do("axis AimHorizontal 0", "axis AimVertical 0");
             float money = td.Money;
             session.Do("button Buy down", "frames 1", "button Buy up", "frames 1");
@@ -74,7 +77,8 @@ namespace Game.Tests
         {
             var session = PlayTests.Started("Survival");
             var units = SceneSingletonBehaviour<ArenaUnitsManager>.Instance;
-            Until(session, () => units.AliveArenaUnits.Any(unit => unit.Type != ArenaUnitType.Mine), 10f);
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
+            Until(session, () => AimAt(session, Nearest(zombies.AliveZombies)) && units.AliveArenaUnits.Any(unit => unit.Type != ArenaUnitType.Mine), 20f);
             session.Do("seconds 2");
             BaseArenaUnitController unit = units.AliveArenaUnits.First(u => u.Type != ArenaUnitType.Mine);
             Vector2 at = unit.transform.position.XZ();

@@ -60,17 +60,18 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
+        // The hero waits on the ring between the bunker's pit and the arsenal's wall; the bunker's board ring rises under him and carries him.
         [Fact]
-        public void TheBunkersFenceRisingUnderTheHeroKillsHim()
+        public void TheBunkersBoardRisesUnderTheHeroBesideIt()
         {
             var session = TdStarted(1.5f);
             Assert.Equal(GameState.Started, SceneSingletonBehaviour<GameManager>.Instance.CurrentGameState);
             Assert.True(Hero.IsAlive);
 
             session.Do("seconds 1.5");
-            Assert.False(Hero.IsAlive);
-            Assert.True(Hero.transform.localPosition.y > Hero.Config.MaxAliveY);
-            Assert.Equal(GameState.Finished, SceneSingletonBehaviour<GameManager>.Instance.CurrentGameState);
+            Assert.True(Hero.IsAlive);
+            Assert.InRange(Hero.transform.localPosition.y, 0.2f, Hero.Config.MaxAliveY);
+            Assert.Equal(GameState.Started, SceneSingletonBehaviour<GameManager>.Instance.CurrentGameState);
         }
 
         [Fact]
@@ -96,7 +97,7 @@ namespace Game.Tests
             var hits = Object.FindObjectsOfType<AudioSource>().Where(s => s.name == "Sound 3D(Clone)" && s.isPlaying).ToList();
             Assert.StartsWith("Battle Theme", Music().clip.name);
             Assert.NotEmpty(hits);
-            Assert.All(hits, s => Assert.InRange(s.transform.localPosition.z, 3f, 4.5f));
+            Assert.All(hits, s => Assert.InRange(s.transform.localPosition.z, 2f, 3.2f));
 
             session.Do("click Pause", "frames 1");
             Assert.DoesNotContain(hits, s => s.isPlaying);
