@@ -89,7 +89,7 @@ namespace Start.Scenes
             Make.Add<EffectsManager>(Make.Object("EffectsManager", managers), "effectsInfo", Prefabs.Effects(), "rootTag", EffectsRoot,
                 "vignetteDuration", 0.2f, "shakeAmplitudeMultiplier", 1f, "shakeDuration", 0.5f, "weakShakeAmplitudeMultiplier", 0.5f, "weakShakeDuration", 0.3f);
             Make.Add<AnnouncerManager>(Make.Object("AnnouncerManager", managers), "announcementPrefab", Prefabs.Announcement(), "announcerRootTag", AnnouncerRoot);
-            Make.Add<ProjectilesManager>(Make.Object("ProjectilesManager", managers), "defaultProjectileHeight", 1f, "projectilesConfigs", Weapons.Projectiles(),
+            Make.Add<ProjectilesManager>(Make.Object("ProjectilesManager", managers), "defaultProjectileHeight", 1f, "projectilesConfigs", System.Linq.Enumerable.Concat(Weapons.Projectiles(), Bosses.Projectiles()),
                 "explosionConfig", new HexWaveConfig(0.2f, 0.2f, 0.5f, 3, 1, true, false, false, false), "explosionDamage", 100f,
                 "spredgunExplosionRadius", 2f, "spredgunExplosionDamage", 50f);
             Make.Add<WeaponsManager>(Make.Object("WeaponsManager", managers), "weaponsRootTag", WeaponsRoot, "weaponsPrefabs", Weapons.Prefabs());

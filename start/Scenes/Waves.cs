@@ -1,5 +1,6 @@
 // The game scene's zombie waves per mode: Wave0 comes at once when the game starts, the next ones from the spawn points,
 // each announced and counted down on the HUD.
+using System.Linq;
 using UnityEngine;
 
 namespace Start.Scenes
@@ -17,7 +18,7 @@ namespace Start.Scenes
                 Wave("Wave1", 6f, 4f, ZombieType.Easy, 4, ZombieType.Runner, 2),
                 Wave("Wave2", 8f, 6f, ZombieType.Easy, 4, ZombieType.Woman, 2, ZombieType.Bomberman, 1),
                 Wave("Wave3", 10f, 6f, ZombieType.Easy, 6, ZombieType.Runner, 3, ZombieType.Woman, 3, ZombieType.Bomberman, 2),
-            });
+            }.Concat(Bosses.Waves()).ToArray());
 
         private static GameActions Actions(params BaseGameAction[] actions) =>
             new GameActions(System.Array.ConvertAll(actions, action => new GameActions.ActionInfo { action = action, value = 1f }));

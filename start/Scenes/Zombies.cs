@@ -17,6 +17,11 @@ namespace Start.Scenes
             var infos = new List<object>();
             foreach (ZombieType type in Enum.GetValues(typeof(ZombieType)))
             {
+                if (Bosses.Info(type) is object boss)
+                {
+                    infos.Add(boss);
+                    continue;
+                }
                 BaseZombieController prefab = type switch
                 {
                     ZombieType.Easy => Zombie<SimpleZombieController>("Zombie Easy", sounds, visual),
