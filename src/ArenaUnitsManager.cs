@@ -388,6 +388,7 @@ public class ArenaUnitsManager : SceneSingletonBehaviour<ArenaUnitsManager>
     {
         if (unitsPrefabs.Find(value => value.Type == type))
         {
+            spawnedUnitsCount++;
             BaseArenaUnitController unit = unitsPool[type].GetNewObject();
             unit.transform.localPosition = MathTools.XAY(position);
 

@@ -258,11 +258,13 @@ public sealed class GameEventsManager : SceneSingletonBehaviour<GameEventsManage
             case GameEventType.Resurrect: return new GameEventsHandlers.Resurrect();
             case GameEventType.DontMove: return new GameEventsHandlers.DontMove();
             case GameEventType.Freeze: return new GameEventsHandlers.Freeze();
+            case GameEventType.ExpBoost: return new GameEventsHandlers.ExpBoost();
             case GameEventType.HexaWaveBig: return new GameEventsHandlers.HexaWaveBig();
             case GameEventType.HexaWave: return new GameEventsHandlers.HexaWave();
             case GameEventType.HexaWall: return new GameEventsHandlers.HexaWall();          
             case GameEventType.HexaHole: return new GameEventsHandlers.HexaHole();
             case GameEventType.HexaDig: return new GameEventsHandlers.HexaDig();
+            case GameEventType.HexaPit: return new GameEventsHandlers.HexaPit();
             case GameEventType.ChangeWeapon: return new GameEventsHandlers.ChangeWeapon();
             case GameEventType.Knives: return new GameEventsHandlers.Knives();
             case GameEventType.Fissures: return new GameEventsHandlers.Fissures();

@@ -675,9 +675,6 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
 
         // Reset pause
         paused = false;
-        // Goes through the property, and paused is cleared first, so Time.timeScale is really
-        // reset to 1.
-        TimeScale = 1.0f;
 
         // Reset view
         SceneSingletonBehaviour<HudManager>.Instance.Pause();
@@ -709,6 +706,9 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
         SceneSingletonBehaviour<GameStatisticManager>.Instance.Pause();
         SceneSingletonBehaviour<GameEventsManager>.Instance.Reset();
         SceneSingletonBehaviour<GameEventsManager>.Instance.Pause();
+        // Goes through the property, and paused is cleared first, so Time.timeScale is really
+        // reset to 1; set after the game events are finished, as OldFilm's finish halves it.
+        TimeScale = 1.0f;
         SceneSingletonBehaviour<ArsenalManager>.Instance.Reset();
         SceneSingletonBehaviour<ArsenalManager>.Instance.Pause();
         SceneSingletonBehaviour<TdManager>.Instance.Reset();

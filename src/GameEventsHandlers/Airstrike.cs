@@ -1,13 +1,13 @@
 namespace GameEventsHandlers
 {
     /// <summary>
-    /// Calls the air strike through hero 1 alone, so it fires once however many players there are.
+    /// Calls the air strike through the first hero alone, so it fires once however many players there are.
     /// </summary>
     public class Airstrike : IGameEventHandler
     {
         public void OnStart(GameEventConfig info)
         {
-            PerksManager.Instance.UsePerk(HeroesManager.Instance.GetHero(1), PerkType.AirStrike, false);
+            PerksManager.Instance.UsePerk(HeroesManager.Instance.GetHero(0), PerkType.AirStrike, false);
         }
 
         public void OnUpdate(GameEventConfig info, float deltaTime)

@@ -38,7 +38,7 @@ namespace Start.Scenes
 
         private static List<BaseArenaUnitController> Prefabs() => new List<BaseArenaUnitController>
         {
-            Unit<D6ArenaUnitController>(ArenaUnitType.D6, 1f, 300, float.PositiveInfinity, null, "bumpWaveConfig", Bump),
+            Unit<D6ArenaUnitController>(ArenaUnitType.D6, 1f, 300, 20f, null, "bumpWaveConfig", Bump),
             Unit<PumpkinArenaUnitController>(ArenaUnitType.Pumpkin, 1f, 200, float.PositiveInfinity, null, "bumpWaveConfig", Bump,
                 "minScale", 1.05f, "hitScaleFactor", 0.05f, "hitAudioClips", Scenes.Prefabs.Clips("Pumpkin Hit")),
             Nut(Unit<NutArenaUnitController>(ArenaUnitType.Nut, 1f, 300, 30f, null, "bumpWaveConfig", Bump,

@@ -107,7 +107,7 @@ namespace Start.Scenes
             Td.Manager(Make.Object("TdManager", managers));
             Perks.Manager(Make.Object("PerksManager", managers));
             Progress.Statistics(Make.Object("GameStatisticManager", managers));
-            Make.Add<GameEventsManager>(Make.Object("GameEventsManager", managers), "config", Make.Asset<GameEventsConfigs>("GameEventsConfigs"));
+            Make.Add<GameEventsManager>(Make.Object("GameEventsManager", managers), "config", Events.Config());
             Make.Add<ArsenalManager>(Make.Object("ArsenalManager", managers), "markers", Configs.ArsenalMarkers(6), "weaponsUnlockInfo", Progress.Unlocks());
             Make.Add<LogoManager>(Make.Object("LogoManager", managers), "textMenuPrefab", Prefabs.Logo(), "logoRootTag", LogoRoot);
             Make.Add<CheatsManager>(Make.Object("CheatsManager", managers), "hudRootTag", HudRoot, "menuRootTag", MenuRoot);

@@ -1,5 +1,6 @@
 // The game scene's perks: a perks controller per player with the perks config and the HUD icons, and the perks usage rows of the statistics.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using VELTENOR.Tiltfive;
@@ -20,7 +21,7 @@ namespace Start.Scenes
             Perk(PerkType.SwordMaster, "SWORD_MASTER", 20f, PerkClassType.None, false, false),
             Perk(PerkType.FastLoader, "FASTLOADER", 30f, PerkClassType.None, false, true),
             Perk(PerkType.VolcanoTimed, "VOLCANO_TIMED", 15f, PerkClassType.TimedWeapon, true, false),
-        }));
+        }.Concat(Events.Perks()).ToArray()));
 
         private static PerkConfig Perk(PerkType type, string id, float duration, PerkClassType classType, bool random, bool restorable) =>
             Make.Asset<PerkConfig>(type.ToString(), "type", Make.Item<PerkTypeInfo>("type", type.ToString()),
