@@ -1,0 +1,32 @@
+// What 'show' adds for the arena the screen would show in a game: the bunker and turrets, the bosses, the arena units and the running game events.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using VELTENOR.Tiltfive;
+
+namespace Start
+{
+    internal static class ModesView
+    {
+        public static IEnumerable<string> Lines()
+        {
+            if (GameManager.Instance == null || GameManager.Instance.CurrentGameState != GameState.Started)
+            {
+                yield break;
+            }
+            if (TdManager.Instance.Bunker.gameObject.activeSelf)
+            {
+                yield return "bunker " + Mathf.CeilToInt(TdManager.Instance.Bunker.Health) + " hp, " + TdManager.Instance.AliveTurrets.Count() + " turrets";
+            }
+            foreach (BaseZombieController zombie in ZombiesManager.Instance.AliveZombies.Where(z => ZombiesManager.IsZombieTypeBoss(z.Config.type)))
+            {
+                yield return "boss " + zombie.Config.type + " " + Mathf.CeilToInt(zombie.Health) + " hp";
+            }
+            IEnumerable<string> units = ArenaUnitsManager.Instance.AliveArenaUnits.Select(u => u.Type.ToString());
+            if (units.Any())
+            {
+                yield return "units " + string.Join(", ", units);
+            }
+        }
+    }
+}
