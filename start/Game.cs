@@ -88,7 +88,7 @@ namespace Start
             UnityEngine.UI.Button found = null;
             foreach (UnityEngine.UI.Button button in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>())
             {
-                if (button.name.Replace("(Clone)", "") == name && (found == null || (!found.IsInteractable() && button.IsInteractable())))
+                if ((button.name.Replace("(Clone)", "") == name || button.GetComponentInChildren<TMP_Text>()?.text == name) && (found == null || (!found.IsInteractable() && button.IsInteractable())))
                 {
                     found = button;
                 }

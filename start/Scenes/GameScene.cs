@@ -115,7 +115,7 @@ namespace Start.Scenes
             Make.Add<GameEventsManager>(Make.Object("GameEventsManager", managers), "config", Make.Asset<GameEventsConfigs>("GameEventsConfigs"));
             Make.Add<ArsenalManager>(Make.Object("ArsenalManager", managers), "markers", Configs.ArsenalMarkers(6));
             Make.Add<LogoManager>(Make.Object("LogoManager", managers), "textMenuPrefab", Prefabs.Logo(), "logoRootTag", LogoRoot);
-            Make.Add<CheatsManager>(Make.Object("CheatsManager", managers), "hudRootTag", HudRoot, "menuRootTag", MenuRoot);
+            Cheats.Manager(Make.Object("CheatsManager", managers));
             Make.Add<TiltFivePlayerMonitor>(Make.Object("TiltFivePlayerMonitor", managers));
             Menus.Manager(Make.Object("MenuManager", managers));
         }
