@@ -33,7 +33,7 @@ namespace Start.Scenes
                 "perkApplyTypeText", Button(menu, "PerkApplyType", handler.OnPerkApplyType),
                 "cheatPerkButtonPrefab", Item("Perk"), "perksContent", Make.UI("Perks", menu.transform).transform,
                 "cheatEventButtonPrefab", Item("Event"), "eventContent", Make.UI("Events", menu.transform).transform,
-                "waveConfig", Configs.ZombieWaves("Survival"), "cheatWaveButtonPrefab", Item("Wave"), "waveContent", Make.UI("Waves", menu.transform).transform);
+                "waveConfig", Waves.Zombies("Survival"), "cheatWaveButtonPrefab", Item("Wave"), "waveContent", Make.UI("Waves", menu.transform).transform);
             return menu.transform;
         }
 
