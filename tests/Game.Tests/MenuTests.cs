@@ -92,5 +92,33 @@ namespace Game.Tests
             Assert.Contains("menu Statistics", session.Show());
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void CheatButtonsOpenTheCheatMenuWhoseTogglesWork()
+        {
+            const string cheatKeys = "button Reload down|button Melee down|frames 1|button Melee up|button Reload up|frames 1";
+            var session = Session.AtMainMenu().Do(cheatKeys.Split('|'));
+            var cheats = SceneSingletonBehaviour<CheatsManager>.Instance;
+            HeroController hero = SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0);
+            session.Do("click Fps", "click God", "click PerformanceInfo", "click PerkApplyType", "seconds 2");
+            Assert.True(cheats.ShowFps && cheats.GodMode && cheats.ShowPerfInfo);
+            string shown = session.Show();
+            foreach (string label in new[] { "Hide fps", "Disable God Mode", "Hide Performance info", "Alex", "Fps: ", "Off" })
+            {
+                Assert.Contains("label " + label, shown);
+            }
+
+            hero.Hp = 1f;
+            session.Do("frames 1");
+            Assert.Equal(hero.MaxHp + hero.MaxArmor, hero.Hp);
+            session.Do("click Untouchable", "frames 1");
+            Assert.True(hero.Untouchable);
+
+            session.Do("click Fps", "click God", "click PerformanceInfo", "frames 1");
+            Assert.False(cheats.ShowFps || cheats.GodMode || cheats.ShowPerfInfo);
+            Assert.DoesNotContain("label Fps: ", session.Show());
+            Assert.DoesNotContain("label Hide fps", session.Do(cheatKeys.Split('|')).Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }
