@@ -65,8 +65,10 @@ namespace Start.Scenes
             {
                 return null;
             }
+            // The rhino is hurt only from the side (shots along its horn ricochet), so it has less health.
+            float hp = type == ZombieType.RhinoBoss ? 600f : 1500f;
             return Make.Item(typeof(ZombiesManager), "zombiesInfo", "type", type, "prefabs", new[] { prefab }, "initialPoolSize", 0,
-                "survivalConfig", Config(type, 1500f), "tdConfig", Config(type, 1500f), "coopConfig", Config(type, 2500f));
+                "survivalConfig", Config(type, hp), "tdConfig", Config(type, hp), "coopConfig", Config(type, hp * 1.5f));
         }
 
         // One wave per boss: the boss action spawns the boss, then a few zombies follow.

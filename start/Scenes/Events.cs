@@ -34,7 +34,7 @@ namespace Start.Scenes
             yield return Perk(PerkType.Miner, "MINER", 3f);
             yield return Perk(PerkType.AirStrike, "AIR_STRIKE", 6f);
             yield return Perk(PerkType.RainbowBlast, "RAINBOW_BLAST", 0f);
-            yield return Perk(PerkType.NoFate, "NO_FATE", 10f);
+            yield return Perk(PerkType.NoFate, "NO_FATE", 0f);
             yield return Perk(PerkType.NukeDamage, "NUKE_DAMAGE", 10f);
             yield return Perk(PerkType.BarrelGreaser, "BARREL_GREASER", 10f);
             yield return Perk(PerkType.ExtendedAmmobox, "EXTENDED_AMMOBOX", 0f);

@@ -184,7 +184,10 @@ namespace UnityEngine
                         parameters[id] = 0f;
                         conditionsHeld.Remove(s);
                     }
-                    Enter(s);
+                    if (s != state)
+                    {
+                        Enter(s);
+                    }
                 }
                 else if (!holds)
                 {

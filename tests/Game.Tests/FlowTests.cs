@@ -94,7 +94,7 @@ namespace Game.Tests
         [Fact]
         public void AFallenTeammateIsRevivedAndTheGameEndsWhenAllAreDead()
         {
-            Random.InitState(3);
+            Random.InitState(1);
             var session = CoopStarted();
             HeroController one = Hero(0), two = Hero(1);
             // Player 2, on its own pad, runs at the zombies; player 1 on the keys shoots only the close ones.

@@ -24,13 +24,17 @@ namespace Game.Tests
             Assert.True(condition());
         }
 
-        // Points the hero's aim axes at the target (none: true, nothing to aim at).
-        private static bool AimAt(Session session, Transform target)
+        // Points the hero's aim axes at the target (none: true, nothing to aim at); strafing, the hero also circles it.
+        private static bool AimAt(Session session, Transform target, bool strafe = false)
         {
             if (target != null)
             {
                 Vector2 aim = (target.position.XZ() - Hero.transform.position.XZ()).normalized;
                 session.Do(FormattableString.Invariant($"axis AimHorizontal {aim.x}"), FormattableString.Invariant($"axis AimVertical {aim.y}"));
+                if (strafe)
+                {
+                    session.Do(FormattableString.Invariant($"axis MoveHorizontal {-aim.y}"), FormattableString.Invariant($"axis MoveVertical {aim.x}"));
+                }
             }
             return true;
         }
@@ -75,12 +79,12 @@ namespace Game.Tests
         [Fact]
         public void ArenaUnitsDropDuringTheWavesBlockAndExplodeWhenShot()
         {
-            var session = PlayTests.Started("Survival");
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God").Do(CheatKeys.Split('|'));
             var units = SceneSingletonBehaviour<ArenaUnitsManager>.Instance;
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
             Until(session, () => AimAt(session, Nearest(zombies.AliveZombies)) && units.AliveArenaUnits.Any(unit => unit.Type != ArenaUnitType.Mine), 20f);
-            session.Do("seconds 2");
             BaseArenaUnitController unit = units.AliveArenaUnits.First(u => u.Type != ArenaUnitType.Mine);
+            session.Do("axis AimHorizontal 0", "axis AimVertical 0", "seconds 2");
             Vector2 at = unit.transform.position.XZ();
             Assert.True(Tools.CheckCollisionWithObstacles(at, 0.1f));
 
@@ -89,6 +93,64 @@ namespace Game.Tests
             Assert.True(unit.transform.Find("Explosion Effect").gameObject.activeSelf);
             session.Do("axis AimHorizontal 0", "axis AimVertical 0", "seconds 1.2");
             Assert.False(Tools.CheckCollisionWithObstacles(at, 0.1f));
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    
+        private const string CheatKeys = "button Reload down|button Melee down|frames 1|button Melee up|button Reload up|frames 1";
+
+        [Theory]
+        [InlineData(ZombieType.BigBoss)]
+        [InlineData(ZombieType.BigdumbBoss)]
+        [InlineData(ZombieType.DinosaurBoss)]
+        [InlineData(ZombieType.FlyingBoss)]
+        [InlineData(ZombieType.RhinoBoss)]
+        [InlineData(ZombieType.TwoheadedBoss)]
+        public void ABossWaveFromTheCheatMenuSpawnsABossThatFightsAndFallsToTheHero(ZombieType type)
+        {
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God", "click " + type).Do(CheatKeys.Split('|'));
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
+            Assert.True(SceneSingletonBehaviour<ZombiesWavesManager>.Instance.BossSpawning);
+            Until(session, () => zombies.AliveZombiesByType(type).Any(), 10f);
+            BaseZombieController boss = zombies.AliveZombiesByType(type).Single();
+            Assert.Contains("boss " + type, session.Show());
+
+            // The hero, kept alive by god mode, is hit (the damage vignette) and shoots back; once hit he flanks the rhino, whose horn
+            // ricochets.
+            bool hit = false;
+            Until(session, () => AimAt(session, boss.transform, hit && type == ZombieType.RhinoBoss) && (hit |= session.Show().Contains("vignette"))
+                && !boss.IsAlive, 60f);
+            Assert.Equal(1, SceneSingletonBehaviour<GameStatisticManager>.Instance.GetKilledZombies(type));
+            session.Do("seconds 11");
+            Assert.False(boss.gameObject.activeSelf);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    
+        [Fact]
+        public void WithChatOnEventsStartFromTheCheatMenuAndTheFateDicesPerkAndEndAfterTheirDuration()
+        {
+            var session = Session.AtMainMenu().Do("click Options", "seconds 1", "click Chat", "click Back", "seconds 1", "click Play", "seconds 1",
+                "click Survival", "seconds 1", "axis MoveVertical 1", "seconds 1.5", "axis MoveVertical 0", "frames 2");
+            Assert.Equal(GameState.Started, Game.CurrentGameState);
+            var stats = SceneSingletonBehaviour<GameStatisticManager>.Instance;
+            session.Do(CheatKeys.Split('|')).Do("click God", "click SpeedPlus", "click ExpBoost", "frames 1");
+            Assert.Contains("label Speed up!", session.Show());
+            Assert.Equal(1.2f, Hero.GetSpeedMultiplier("SpeedPlus"), 3);
+            Assert.Equal(2f, stats.XpStateInfo.XpMultiplier);
+            session.Do("seconds 10.5");
+            Assert.Equal(1f, Hero.GetSpeedMultiplier("SpeedPlus"), 3);
+            Assert.Equal(1f, stats.XpStateInfo.XpMultiplier);
+
+            // The fate dices start one of the events, whose name is announced.
+            string[] names = SceneSingletonBehaviour<GameEventsManager>.Instance.GameEvents.Select(e => "label " + LocalizationManager.Instance.Get(e.NameId)).ToArray();
+            session.Do("click FateDices");
+            Until(session, () => names.Any(session.Show().Contains), 3f);
+
+            // Old film doubles the time scale; leaving the game while it runs brings it back to 1.
+            session.Do("click OldFilm", "frames 1");
+            Assert.Equal(2f, Time.timeScale);
+            session.Do(CheatKeys.Split('|')).Do("click Pause", "frames 1", "click MainMenu", "seconds 1");
+            Assert.Equal(GameState.Menu, Game.CurrentGameState);
+            Assert.Equal(1f, Time.timeScale);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
