@@ -1,5 +1,5 @@
-// The game scene's bosses: a prefab and per-mode config for each boss type, the boss spawn action, and one wave per boss
-// (named as the boss, beside the auto waves) that the cheat menu's wave buttons start.
+// The game scene's bosses: a prefab and per-mode config for each boss type, the boss spawn action, and the auto waves
+// after the first four, one per boss (Wave4 the big boss ... Wave9 the rhino), which the cheat menu's wave buttons also start.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,8 +7,8 @@ namespace Start.Scenes
 {
     internal static class Bosses
     {
-        public static readonly ZombieType[] Types =
-            { ZombieType.BigBoss, ZombieType.BigdumbBoss, ZombieType.DinosaurBoss, ZombieType.FlyingBoss, ZombieType.RhinoBoss, ZombieType.TwoheadedBoss };
+        private static readonly ZombieType[] Types =
+            { ZombieType.BigBoss, ZombieType.BigdumbBoss, ZombieType.TwoheadedBoss, ZombieType.DinosaurBoss, ZombieType.FlyingBoss, ZombieType.RhinoBoss };
 
         // The ZombiesManager entry of a boss type, or null for the common zombies.
         public static object Info(ZombieType type)
@@ -71,14 +71,15 @@ namespace Start.Scenes
                 "survivalConfig", Config(type, hp), "tdConfig", Config(type, hp), "coopConfig", Config(type, hp * 1.5f));
         }
 
-        // One wave per boss: the boss action spawns the boss, then a few zombies follow.
-        public static IEnumerable<ZombiesWaveInfo> Waves()
+        // A wave per boss: the boss action spawns the boss, then a few zombies follow. Past the last wave the waves manager
+        // replays the middle one of the list (Wave5), so the bosses keep coming.
+        public static IEnumerable<ZombiesWaveInfo> Waves(int first)
         {
-            foreach (ZombieType type in Types)
+            for (int i = 0; i < Types.Length; i++)
             {
-                yield return Make.Item<ZombiesWaveInfo>("name", type.ToString(), "duration", 5f, "cooldown", 0f,
+                yield return Make.Item<ZombiesWaveInfo>("name", "Wave" + (first + i), "duration", 8f, "cooldown", 6f,
                     "spawnPoints", (SpawnPointType[])System.Enum.GetValues(typeof(SpawnPointType)),
-                    "zombies", new[] { Make.Item<ZombiesWaveInfo.ZombiesCountInfo>("type", ZombieType.Easy, "count", 2) }, "bossAction", Action(type));
+                    "zombies", new[] { Make.Item<ZombiesWaveInfo.ZombiesCountInfo>("type", ZombieType.Easy, "count", 4) }, "bossAction", Action(Types[i]));
             }
         }
 

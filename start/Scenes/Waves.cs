@@ -18,7 +18,7 @@ namespace Start.Scenes
                 Wave("Wave1", 6f, 4f, ZombieType.Easy, 4, ZombieType.Runner, 2),
                 Wave("Wave2", 8f, 6f, ZombieType.Easy, 4, ZombieType.Woman, 2, ZombieType.Bomberman, 1),
                 Wave("Wave3", 10f, 6f, ZombieType.Easy, 6, ZombieType.Runner, 3, ZombieType.Woman, 3, ZombieType.Bomberman, 2),
-            }.Concat(Bosses.Waves()).ToArray());
+            }.Concat(Bosses.Waves(4)).ToArray());
 
         private static GameActions Actions(params BaseGameAction[] actions) =>
             new GameActions(System.Array.ConvertAll(actions, action => new GameActions.ActionInfo { action = action, value = 1f }));

@@ -83,31 +83,42 @@ namespace Game.Tests
             var units = SceneSingletonBehaviour<ArenaUnitsManager>.Instance;
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
             Until(session, () => AimAt(session, Nearest(zombies.AliveZombies)) && units.AliveArenaUnits.Any(unit => unit.Type != ArenaUnitType.Mine), 20f);
-            BaseArenaUnitController unit = units.AliveArenaUnits.First(u => u.Type != ArenaUnitType.Mine);
+            var unit = (BaseArenaUnitController)Nearest(units.AliveArenaUnits.Where(u => u.Type != ArenaUnitType.Mine)).GetComponent<BaseArenaUnitController>();
             session.Do("axis AimHorizontal 0", "axis AimVertical 0", "seconds 2");
             Vector2 at = unit.transform.position.XZ();
             Assert.True(Tools.CheckCollisionWithObstacles(at, 0.1f));
 
             AimAt(session, unit.transform);
-            Until(session, () => !unit.IsAlive, 10f);
+            Until(session, () => !unit.IsAlive, 15f);
             Assert.True(unit.transform.Find("Explosion Effect").gameObject.activeSelf);
             session.Do("axis AimHorizontal 0", "axis AimVertical 0", "seconds 1.2");
             Assert.False(Tools.CheckCollisionWithObstacles(at, 0.1f));
+
+            // The miner perk drops mines at the hero's feet, which blow up under him; the waves still drop at most three units.
+            session.Do(CheatKeys.Split('|')).Do("click Miner").Do(CheatKeys.Split('|'));
+            Until(session, () => units.AliveArenaUnits.Any(u => u.Type == ArenaUnitType.Mine), 2f);
+            bool hit = false;
+            Until(session, () => (hit |= session.Show().Contains("vignette")) && !units.AliveArenaUnits.Any(u => u.Type == ArenaUnitType.Mine), 10f);
+            for (int i = 0; i < 30; i++)
+            {
+                Assert.InRange(units.AliveArenaUnits.Count(), 0, 3);
+                session.Do("seconds 1");
+            }
             Assert.Empty(EngineLoop.Exceptions);
         }
     
         private const string CheatKeys = "button Reload down|button Melee down|frames 1|button Melee up|button Reload up|frames 1";
 
         [Theory]
-        [InlineData(ZombieType.BigBoss)]
-        [InlineData(ZombieType.BigdumbBoss)]
-        [InlineData(ZombieType.DinosaurBoss)]
-        [InlineData(ZombieType.FlyingBoss)]
-        [InlineData(ZombieType.RhinoBoss)]
-        [InlineData(ZombieType.TwoheadedBoss)]
-        public void ABossWaveFromTheCheatMenuSpawnsABossThatFightsAndFallsToTheHero(ZombieType type)
+        [InlineData("Wave4", ZombieType.BigBoss)]
+        [InlineData("Wave5", ZombieType.BigdumbBoss)]
+        [InlineData("Wave6", ZombieType.TwoheadedBoss)]
+        [InlineData("Wave7", ZombieType.DinosaurBoss)]
+        [InlineData("Wave8", ZombieType.FlyingBoss)]
+        [InlineData("Wave9", ZombieType.RhinoBoss)]
+        public void ABossWaveFromTheCheatMenuSpawnsABossThatFightsAndFallsToTheHero(string wave, ZombieType type)
         {
-            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God", "click " + type).Do(CheatKeys.Split('|'));
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God", "click " + wave).Do(CheatKeys.Split('|'));
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
             Assert.True(SceneSingletonBehaviour<ZombiesWavesManager>.Instance.BossSpawning);
             Until(session, () => zombies.AliveZombiesByType(type).Any(), 10f);
