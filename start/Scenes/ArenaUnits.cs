@@ -14,15 +14,23 @@ namespace Start.Scenes
 
         public static BaseGameAction WaveName() => Make.Asset<UpdateWaveNameArenaUnitsAction>("UpdateWaveNameArenaUnitsAction");
 
-        private static ArenaUnitsWavesConfig Waves(string mode) => Make.Asset<ArenaUnitsWavesConfig>("Arena Units Waves " + mode, "waves", new[]
+        // From Wave3 on (the boss waves too) every kind may drop.
+        private static ArenaUnitsWavesConfig Waves(string mode)
         {
-            Wave("Wave0"),
-            Wave("Wave1"),
-            Wave("Wave2", ArenaUnitType.D6, ArenaUnitType.Pumpkin, ArenaUnitType.FuelCan, ArenaUnitType.Nut, ArenaUnitType.Mine, ArenaUnitType.Hammer),
-            Wave("Wave3", ArenaUnitType.SmokingCar, ArenaUnitType.Swords, ArenaUnitType.TetrisL, ArenaUnitType.TetrisT, ArenaUnitType.TetrisI,
-                ArenaUnitType.Gun, ArenaUnitType.Saucer, ArenaUnitType.NavalExploding),
-            Wave("MINEFIELD", ArenaUnitType.NavalExploding),
-        });
+            var waves = new List<ArenaUnitsWaveInfo>
+            {
+                Wave("Wave0"),
+                Wave("Wave1"),
+                Wave("Wave2", ArenaUnitType.D6, ArenaUnitType.Pumpkin, ArenaUnitType.FuelCan, ArenaUnitType.Nut, ArenaUnitType.Mine, ArenaUnitType.Hammer),
+                Wave("MINEFIELD", ArenaUnitType.NavalExploding),
+            };
+            for (int i = 3; i <= 9; i++)
+            {
+                waves.Add(Wave("Wave" + i, ArenaUnitType.SmokingCar, ArenaUnitType.Swords, ArenaUnitType.TetrisL, ArenaUnitType.TetrisT, ArenaUnitType.TetrisI,
+                    ArenaUnitType.Gun, ArenaUnitType.Saucer, ArenaUnitType.NavalExploding, ArenaUnitType.D6, ArenaUnitType.FuelCan, ArenaUnitType.Hammer));
+            }
+            return Make.Asset<ArenaUnitsWavesConfig>("Arena Units Waves " + mode, "waves", waves);
+        }
 
         private static ArenaUnitsWaveInfo Wave(string name, params ArenaUnitType[] types)
         {
