@@ -13,23 +13,35 @@ namespace Game.Tests
 
         private static GameStatisticManager Stats => SceneSingletonBehaviour<GameStatisticManager>.Instance;
 
-        // Steers the hero with the move axes onto a spot, as a player would.
-        private static void WalkTo(Session session, Vector3 target)
+        // One frame of play: the aim axes follow the nearest zombie, so the hero shoots as a player would.
+        private static void Frame(Session session)
         {
-            for (int i = 0; i < 300; i++)
-            {
-                Vector3 delta = target - Hero.transform.localPosition;
-                var direction = new Vector2(delta.x, delta.z);
-                if (direction.magnitude < 0.3f)
-                {
-                    break;
-                }
-                direction.Normalize();
-                session.Do("axis MoveHorizontal " + direction.x.ToString(CultureInfo.InvariantCulture),
-                    "axis MoveVertical " + direction.y.ToString(CultureInfo.InvariantCulture), "frames 1");
-            }
-            session.Do("axis MoveHorizontal 0", "axis MoveVertical 0", "frames 2");
+            BaseZombieController zombie = SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies
+                .OrderBy(z => (z.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault();
+            Vector3 aim = zombie == null ? Vector3.zero : (zombie.transform.position - Hero.transform.position).normalized;
+            session.Do(Line("axis AimHorizontal {0}", aim.x), Line("axis AimVertical {0}", aim.z), "frames 1");
         }
+
+        // Steers the hero with the move axes onto a bonus until it is collected (gone from the bonuses system).
+        private static void Collect(Session session, BaseBonusController bonus)
+        {
+            for (int i = 0; i < 300 && Collectable(bonus); i++)
+            {
+                Vector3 delta = bonus.transform.localPosition - Hero.transform.localPosition;
+                var direction = new Vector2(delta.x, delta.z).normalized;
+                session.Do(Line("axis MoveHorizontal {0}", direction.x), Line("axis MoveVertical {0}", direction.y));
+                Frame(session);
+            }
+            session.Do("axis MoveHorizontal 0", "axis MoveVertical 0");
+        }
+
+        private static bool Collectable(BaseBonusController bonus)
+        {
+            VELTENOR.Entities.SystemsManager.Instance.BonusesSystem.GetDataArraysUnsafe(out VELTENOR.Entities.BonusArrayData data);
+            return Enumerable.Range(0, data.count).Any(i => data.bonuses[i] == bonus);
+        }
+
+        private static string Line(string format, params object[] args) => string.Format(CultureInfo.InvariantCulture, format, args);
 
         [Fact]
         public void BonusesSpawnAndTheHeroCollectsThemWithTheirEffect()
@@ -38,7 +50,10 @@ namespace Game.Tests
             var collected = new HashSet<string>();
             for (int second = 0; second < 90 && collected.Count < 4; second++)
             {
-                session.Do("seconds 1");
+                for (int f = 0; f < 30; f++)
+                {
+                    Frame(session);
+                }
                 BaseBonusController bonus = SceneSingletonBehaviour<BonusesManager>.Instance.AliveBonuses
                     .Where(b => b.Type != BonusType.WeaponPistol).OrderBy(b => (b.transform.localPosition - Hero.transform.localPosition).sqrMagnitude).FirstOrDefault();
                 if (bonus == null)
@@ -47,7 +62,12 @@ namespace Game.Tests
                 }
                 BonusType type = bonus.Type;
                 int xp = Stats.XpStateInfo.Xp, hpBoxes = Stats.HealthBonusesCollected;
-                WalkTo(session, bonus.transform.localPosition);
+                Collect(session, bonus);
+                Assert.False(Collectable(bonus));
+                if (Vector3.Distance(bonus.transform.localPosition, Hero.transform.localPosition) > 1.2f)
+                {
+                    continue; // its lifetime ran out before the hero got there
+                }
                 if (type == BonusType.Hp)
                 {
                     Assert.Equal(hpBoxes + 1, Stats.HealthBonusesCollected);
@@ -55,7 +75,7 @@ namespace Game.Tests
                 }
                 else if (type == BonusType.Xp)
                 {
-                    Assert.True(Stats.XpStateInfo.Xp >= xp + 25);
+                    Assert.True(Stats.XpStateInfo.Xp >= xp + 25 * Stats.XpStateInfo.XpMultiplier);
                     collected.Add("xp");
                 }
                 else if (BonusTools.ConvertBonusToWeapon(type) != WeaponType.None)
@@ -65,7 +85,9 @@ namespace Game.Tests
                 }
                 else
                 {
-                    Assert.True(Hero.transform.Find("Effect " + type).gameObject.activeSelf);
+                    // Regen ends at once on a hero already at full health and armour.
+                    bool full = type == BonusType.RuneRegen && Hero.Hp >= Hero.MaxHp + Hero.MaxArmor;
+                    Assert.True(full || Hero.transform.Find("Effect " + type).gameObject.activeSelf);
                     collected.Add("rune");
                 }
             }
