@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using VELTENOR.Tiltfive;
 using Xunit;
 
@@ -14,7 +15,7 @@ namespace Game.Tests
         private static GameStatisticManager Stats => SceneSingletonBehaviour<GameStatisticManager>.Instance;
 
         // One frame of play: the aim axes follow the nearest zombie, so the hero shoots as a player would.
-        private static void Frame(Session session)
+        internal static void Frame(Session session)
         {
             BaseZombieController zombie = SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies
                 .OrderBy(z => (z.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault();
@@ -92,6 +93,42 @@ namespace Game.Tests
                 }
             }
             Assert.Equal(4, collected.Count);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // Kills give xp until the level rises; the wand's One button opens the perks menu and a timed card runs its perk.
+        [Fact]
+        public void KillsLevelUpAndTheChosenPerkRunsUntilItsTimeIsUp()
+        {
+            var session = PlayTests.Started("Survival");
+            for (int i = 0; i < 900 && Stats.XpStateInfo.Perks == 0; i++)
+            {
+                Frame(session);
+            }
+            Assert.Equal(2, Stats.XpStateInfo.Level);
+            Assert.Equal(Stats.GetKilledZombies() * 10, Stats.XpStateInfo.Xp);
+            Assert.Contains("label Level up!", session.Show());
+
+            session.Do("axis AimHorizontal 0", "axis AimVertical 0", "wand 1 One down", "frames 1", "wand 1 One up", "frames 2");
+            Assert.Contains("menu Perks", session.Show());
+            Assert.Equal(0f, Time.timeScale);
+            GameObject card = Enumerable.Range(1, 4).Select(i => GameObject.Find("Perk" + i)).First(c => c.transform.Find("Timed").gameObject.activeSelf);
+            string name = card.transform.Find("Name").GetComponent<TMPro.TMP_Text>().text;
+            PerkConfig perk = SceneSingletonBehaviour<PerksManager>.Instance.Config.Perks.Single(p => LocalizationManager.Instance.Get(p.NameId) == name);
+
+            session.Do("click " + card.name, "frames 2");
+            Assert.DoesNotContain("menu Perks", session.Show());
+            Assert.Equal(0, Stats.XpStateInfo.Perks);
+            Assert.NotNull(SceneSingletonBehaviour<PerksManager>.Instance.GetActivePerkHandler(Hero, perk.Type));
+            Image icon = Object.FindObjectsOfType<PerksHud>().Select(h => h.Panel[0]).Single(p => p.GameObject.activeInHierarchy).Icon;
+            Assert.Equal(perk.Icon, icon.sprite);
+
+            for (int i = 0; i < (perk.Duration + 1f) * 30; i++)
+            {
+                Frame(session);
+            }
+            Assert.Null(SceneSingletonBehaviour<PerksManager>.Instance.GetActivePerkHandler(Hero, perk.Type));
+            Assert.False(icon.gameObject.activeInHierarchy);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
