@@ -131,5 +131,49 @@ namespace Game.Tests
             Assert.False(icon.gameObject.activeInHierarchy);
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        // The hero stands still until the zombies kill him: Dying, then Dead once the Death curve has crossed.
+        internal static List<HeroAction> DieUnarmed(Session session)
+        {
+            var actions = new List<HeroAction>();
+            for (int i = 0; i < 3000 && Game.CurrentGameState == GameState.Started; i++)
+            {
+                session.Do("frames 1");
+                if (actions.LastOrDefault() != Hero.CurrentAction)
+                {
+                    actions.Add(Hero.CurrentAction);
+                }
+            }
+            return actions;
+        }
+
+        [Fact]
+        public void DeathEndsTheGameTheResultCountsTheScoreAndTheRecordsShowAfterARestart()
+        {
+            var session = PlayTests.Started("Survival");
+            List<HeroAction> actions = DieUnarmed(session);
+            Assert.Equal(new[] { HeroAction.Dying, HeroAction.Dead }, actions.SkipWhile(a => a != HeroAction.Dying));
+            Assert.Equal(GameState.Finished, Game.CurrentGameState);
+            Assert.Contains("menu Result", session.Show());
+
+            // The first press skips the counting to the total; the second restarts.
+            session.Do("seconds 1", "click Restart", "frames 1");
+            Assert.Equal(GameState.Finished, Game.CurrentGameState);
+            int total = Stats.TotalScore;
+            Assert.Equal(Stats.WavesScore + Stats.LevelScore + Stats.GameTimeScore + Stats.AccuracyScore + Stats.XpScore + Stats.FavoriteWeaponScore, total);
+            Assert.Equal(total, Object.FindObjectOfType<ResultMenuHandler>().transform.Find("RESULT_TOTAL_SCORE Score").GetComponent<IntTextWrapperComponent>().Value);
+            Assert.Equal(total, SaveTools.GetInt(PrefsKey.Stats_Survival_Highscore));
+            Assert.Equal(SceneSingletonBehaviour<ZombiesWavesManager>.Instance.ClampedPassedWavesCount, SaveTools.GetInt(SaveTools.WavesToPrefsKey(ModeType.Survival)));
+
+            session.Do("click Restart", "seconds 1");
+            Assert.Equal(GameState.Prepare, Game.CurrentGameState);
+            Assert.DoesNotContain("menu Result", session.Show());
+
+            var next = Session.AtMainMenu(session.PrefsFolder).Do("click Statistics", "seconds 1");
+            Assert.Contains("label " + total.ToString("#,0", CultureInfo.InvariantCulture), next.Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        private static GameManager Game => SceneSingletonBehaviour<GameManager>.Instance;
     }
 }
