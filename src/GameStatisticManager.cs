@@ -337,7 +337,10 @@ public sealed class GameStatisticManager : SceneSingletonBehaviour<GameStatistic
         {
             weaponKillingInfo[i].count = 0;
         }
-        // Perk-use counts are not cleared here, unlike the other counters.
+        for (int i = 0; i < perkUsingInfo.Length; ++i)
+        {
+            perkUsingInfo[i].count = 0;
+        }
         for (int i = 0; i < killedZombies.Length; ++i)
         {
             killedZombies[i].count = 0;

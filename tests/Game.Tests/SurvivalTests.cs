@@ -174,6 +174,40 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
+        // Kills, accuracy, favourite weapon, time and perks are counted in play and added to the lifetime totals once per game.
+        [Fact]
+        public void PlayIsCountedAndTwoGamesAddUpInTheStatistics()
+        {
+            var session = PlayTests.Started("Survival");
+            for (int i = 0; i < 900 && Stats.XpStateInfo.Perks == 0; i++)
+            {
+                Frame(session);
+            }
+            Assert.True(Stats.GetKilledZombies() >= 6);
+            Assert.InRange(Stats.Accuracy, 0.01f, 1f);
+            Assert.Equal(WeaponType.Pistol, Stats.FavoriteWeapon);
+            session.Do("axis AimHorizontal 0", "axis AimVertical 0", "wand 1 One down", "frames 1", "wand 1 One up", "frames 2");
+            string perk = GameObject.Find("Perk1").transform.Find("Name").GetComponent<TMPro.TMP_Text>().text;
+            session.Do("click Perk1", "frames 2");
+            DieUnarmed(session);
+            Assert.Contains("label " + GameStatisticTools.WeaponTypeToLocalizedString(Stats.FavoriteWeapon), session.Show());
+            int time = Stats.GameTime;
+
+            session.Do("click Restart", "frames 1", "click Restart", "seconds 1", "axis MoveVertical 1", "seconds 1.5", "axis MoveVertical 0", "frames 2");
+            Assert.Equal(GameState.Started, Game.CurrentGameState);
+            Assert.Equal(0, Stats.GetKilledZombies());
+            DieUnarmed(session);
+            time += Stats.GameTime;
+            session.Do("click MainMenu", "frames 1", "click MainMenu", "seconds 1");
+            Assert.Equal(GameState.Menu, Game.CurrentGameState);
+            Assert.Equal(time, SaveTools.GetInt(PrefsKey.Stats_AllTime));
+
+            session.Do("click Statistics", "seconds 1");
+            List<string> labels = Start.Game.Labels();
+            Assert.Equal("1", labels[labels.LastIndexOf(perk) + 1]);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
         private static GameManager Game => SceneSingletonBehaviour<GameManager>.Instance;
     }
 }
