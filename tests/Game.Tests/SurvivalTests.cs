@@ -208,6 +208,30 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
+        // Thirty seconds of play unlock the shotgun; after that game the next boot's arsenal lays it out beside the pistol.
+        [Fact]
+        public void PlayTimeUnlocksAWeaponThatTheArsenalOffersAfterARestart()
+        {
+            var session = PlayTests.Started("Survival");
+            for (int i = 0; i < 31 * 30; i++)
+            {
+                Frame(session);
+            }
+            Assert.Equal(GameState.Started, Game.CurrentGameState);
+            Assert.Contains("WeaponShotgun", SaveTools.GetString(PrefsKey.Arsenal_Weapons));
+            Assert.DoesNotContain("WeaponSpreadgun", SaveTools.GetString(PrefsKey.Arsenal_Weapons));
+            DieUnarmed(session);
+
+            var next = Session.AtMainMenu(session.PrefsFolder).Do("click Play", "seconds 1", "click Survival", "seconds 1");
+            BaseBonusController[] pickups = SceneSingletonBehaviour<BonusesManager>.Instance.AliveBonuses.ToArray();
+            Assert.Equal(new[] { BonusType.WeaponPistol, BonusType.WeaponShotgun }, pickups.Select(b => b.Type).OrderBy(t => t));
+            Collect(next, pickups.Single(b => b.Type == BonusType.WeaponShotgun));
+            next.Do("frames 2");
+            Assert.Equal(GameState.Started, Game.CurrentGameState);
+            Assert.Equal(WeaponType.Shotgun, Hero.GetWeapon().Type);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
         private static GameManager Game => SceneSingletonBehaviour<GameManager>.Instance;
     }
 }
