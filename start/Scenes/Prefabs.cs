@@ -34,9 +34,10 @@ namespace Start.Scenes
             GameObject go = Make.Prefab(Make.Object("Announcement"));
             Make.Add<TextMeshProUGUI>(go);
             Make.Add<FontComponent>(go, "type", FontType.Announcer);
+            AnimatorControllerState interrupt = State("Interrupt", 0.3f, false, "Interrupt", 1f, null, Event(0.01f, "OnAnimationEventFadingStart"), Event(1f, "OnAnimationEventFadingFinish"));
+            interrupt.from = "Show"; // an interrupt while interrupting waits (PlayWithText resets it), else the fading restarts for ever
             Make.Add<Animator>(go, "runtimeAnimatorController", Controller(
-                State("Show", 2.5f, false, null, 0f, null, Event(0.8f, "OnAnimationEventFadingStart"), Event(1f, "OnAnimationEventFadingFinish")),
-                State("Interrupt", 0.3f, false, "Interrupt", 1f, null, Event(0.01f, "OnAnimationEventFadingStart"), Event(1f, "OnAnimationEventFadingFinish"))));
+                State("Show", 2.5f, false, null, 0f, null, Event(0.8f, "OnAnimationEventFadingStart"), Event(1f, "OnAnimationEventFadingFinish")), interrupt));
             return Make.Add<Announcement>(go);
         }
 

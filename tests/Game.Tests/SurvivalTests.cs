@@ -213,11 +213,14 @@ namespace Game.Tests
         public void PlayTimeUnlocksAWeaponThatTheArsenalOffersAfterARestart()
         {
             var session = PlayTests.Started("Survival");
-            for (int i = 0; i < 31 * 30; i++)
+            var seen = new HashSet<string>();
+            for (int i = 0; i < 34 * 30; i++)
             {
                 Frame(session);
+                seen.UnionWith(Start.Game.Labels());
             }
             Assert.Equal(GameState.Started, Game.CurrentGameState);
+            Assert.Contains("Shotgun unlocked!", seen);
             Assert.Contains("WeaponShotgun", SaveTools.GetString(PrefsKey.Arsenal_Weapons));
             Assert.DoesNotContain("WeaponSpreadgun", SaveTools.GetString(PrefsKey.Arsenal_Weapons));
             DieUnarmed(session);
@@ -229,6 +232,33 @@ namespace Game.Tests
             next.Do("frames 2");
             Assert.Equal(GameState.Started, Game.CurrentGameState);
             Assert.Equal(WeaponType.Shotgun, Hero.GetWeapon().Type);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // The HUD follows the game: wave countdown, score (xp), level, time, the hero's health bar, the perk sign, and the announcer.
+        [Fact]
+        public void TheHudAndTheAnnouncerFollowTheGame()
+        {
+            var session = PlayTests.Started("Survival");
+            var seen = new HashSet<string>();
+            for (int i = 0; i < 900 && (Stats.XpStateInfo.Perks == 0 || !seen.Contains("New wave!")); i++)
+            {
+                Frame(session);
+                seen.UnionWith(Start.Game.Labels());
+            }
+            Assert.Contains("00:03", seen);
+            Assert.Contains("New wave!", seen);
+            Assert.Contains("Level up!", seen);
+            List<string> labels = Start.Game.Labels();
+            Assert.Contains("Perks", labels);
+            Assert.Contains(Stats.XpStateInfo.Xp.ToString(CultureInfo.InvariantCulture), labels);
+            Assert.Contains(Stats.XpStateInfo.Level.ToString(CultureInfo.InvariantCulture), labels);
+            Assert.Contains(System.TimeSpan.FromSeconds(Stats.GameTime).ToString("hh\\:mm\\:ss"), labels);
+            Image health = Object.FindObjectsOfType<GameHud>().Single().transform.Find("Hero 1/Health").GetComponent<Image>();
+            Assert.Equal(Hero.Health / Hero.MaxHp, health.fillAmount);
+
+            session.Do("axis AimHorizontal 0", "axis AimVertical 0", "wand 1 One down", "frames 1", "wand 1 One up", "frames 2", "click Perk1", "frames 2");
+            Assert.DoesNotContain("Perks", Start.Game.Labels());
             Assert.Empty(EngineLoop.Exceptions);
         }
 
