@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Start.Scenes;
 using TMPro;
@@ -111,7 +112,7 @@ namespace Start
             {
                 output.WriteLine("label " + text);
             }
-            foreach (string line in WorldView.Lines())
+            foreach (string line in WorldView.Lines().Concat(SurvivalView.Lines()))
             {
                 output.WriteLine(line);
             }
