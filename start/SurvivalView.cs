@@ -1,4 +1,4 @@
-// What 'show' adds for a running game's hero and pickups: where the hero stands, his health, armour and weapon, and the pickups on the floor.
+// What 'show' adds for a running game's hero and pickups: where the hero stands, his health, armour and weapon, the zombies and the pickups on the floor.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -19,6 +19,10 @@ namespace Start
             {
                 yield return string.Format(CultureInfo.InvariantCulture, "hero {0} at {1} health {2:0} armor {3:0} weapon {4} {5}", hero.PlayerIndex + 1,
                     Where(hero.transform), hero.Health - hero.Armor, hero.Armor, hero.GetWeapon()?.Type ?? WeaponType.None, hero.CurrentAction);
+            }
+            foreach (BaseZombieController zombie in ZombiesManager.Instance.AliveZombies)
+            {
+                yield return "zombie " + zombie.Config.type + " at " + Where(zombie.transform);
             }
             // A pickup collected or run out plays its disappearing; it is no longer in the bonuses system.
             VELTENOR.Entities.SystemsManager.Instance.BonusesSystem.GetDataArraysUnsafe(out VELTENOR.Entities.BonusArrayData collectable);
