@@ -15,7 +15,7 @@ namespace Game.Tests
         private static GameStatisticManager Stats => SceneSingletonBehaviour<GameStatisticManager>.Instance;
 
         // One frame of play: the aim axes follow the nearest zombie, so the hero shoots as a player would.
-        internal static void Frame(Session session)
+        private static void Frame(Session session)
         {
             BaseZombieController zombie = SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies
                 .OrderBy(z => (z.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault();
@@ -133,7 +133,7 @@ namespace Game.Tests
         }
 
         // The hero stands still until the zombies kill him: Dying, then Dead once the Death curve has crossed.
-        internal static List<HeroAction> DieUnarmed(Session session)
+        private static List<HeroAction> DieUnarmed(Session session)
         {
             var actions = new List<HeroAction>();
             for (int i = 0; i < 3000 && Game.CurrentGameState == GameState.Started; i++)
