@@ -1,5 +1,6 @@
 // What 'show' adds for the arena the screen would show in a game: the bunker and turrets, the bosses, the arena units and the running game events.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using VELTENOR.Tiltfive;
@@ -22,10 +23,10 @@ namespace Start
             {
                 yield return "boss " + zombie.Config.type + " " + Mathf.CeilToInt(zombie.Health) + " hp";
             }
-            IEnumerable<string> units = ArenaUnitsManager.Instance.AliveArenaUnits.Select(u => u.Type.ToString());
-            if (units.Any())
+            foreach (BaseArenaUnitController unit in ArenaUnitsManager.Instance.AliveArenaUnits)
             {
-                yield return "units " + string.Join(", ", units);
+                yield return string.Format(CultureInfo.InvariantCulture, "unit {0} at ({1:0.0}, {2:0.0}) health {3:0}", unit.Type,
+                    unit.transform.localPosition.x, unit.transform.localPosition.z, unit.Health);
             }
         }
     }

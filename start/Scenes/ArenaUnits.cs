@@ -24,7 +24,7 @@ namespace Start.Scenes
                 Wave("Wave2", ArenaUnitType.D6, ArenaUnitType.Pumpkin, ArenaUnitType.FuelCan, ArenaUnitType.Nut, ArenaUnitType.Mine, ArenaUnitType.Hammer),
                 Wave("MINEFIELD", ArenaUnitType.NavalExploding),
             };
-            for (int i = 3; i <= 9; i++)
+            for (int i = 3; i <= 11; i++)
             {
                 waves.Add(Wave("Wave" + i, ArenaUnitType.SmokingCar, ArenaUnitType.Swords, ArenaUnitType.TetrisL, ArenaUnitType.TetrisT, ArenaUnitType.TetrisI,
                     ArenaUnitType.Gun, ArenaUnitType.Saucer, ArenaUnitType.NavalExploding, ArenaUnitType.D6, ArenaUnitType.FuelCan, ArenaUnitType.Hammer));
@@ -51,18 +51,18 @@ namespace Start.Scenes
                 "minScale", 1.05f, "hitScaleFactor", 0.05f, "hitAudioClips", Scenes.Prefabs.Clips("Pumpkin Hit")),
             Nut(Unit<NutArenaUnitController>(ArenaUnitType.Nut, 1f, 300, 30f, null, "bumpWaveConfig", Bump,
                 "minScale", 1.05f, "hitScaleFactor", 0.05f, "hitAudioClips", Scenes.Prefabs.Clips("Nut Hit"))),
-            Unit<FuelCanArenaUnitController>(ArenaUnitType.FuelCan, 0.7f, 100, 25f, null, "explosionPoisonDamage", 20f, "explosionPoisonDuration", 3f),
+            Unit<FuelCanArenaUnitController>(ArenaUnitType.FuelCan, 0.7f, 100, 25f, null, "fallingHeight", -3f, "explosionPoisonDamage", 20f, "explosionPoisonDuration", 3f),
             Child(Unit<MineArenaUnitController>(ArenaUnitType.Mine, 0.5f, 50, 3f, null, "falling", false, "damageRadius", 2.5f, "heroDamage", 30f,
                 "zombieDamage", 200f), "blinkEffectGameObject", "Blink Effect"),
-            Unit<HammerArenaUnitController>(ArenaUnitType.Hammer, 1f, 400, 15f, null, "pitConfig", new HexPitConfig(0.3f, 0.1f, 0.5f, 0.1f, 1, 1, false, false),
+            Unit<HammerArenaUnitController>(ArenaUnitType.Hammer, 1f, 400, 15f, null, "pitConfig", new HexPitConfig(0.3f, 0.1f, -0.5f, 0.1f, 1, 1, false, false),
                 "outWaveConfig", new HexWaveConfig(0.3f, 0.4f, 0.5f, 1, 2, true, false, false, false), "rotationDegreePerSecond", 180f),
             Unit<SmokingCarArenaUnitController>(ArenaUnitType.SmokingCar, 1.5f, 500, 30f, null, "isCar", true, "bumpWaveConfig", Bump,
                 "disappearingDuration", 1f, "disappearingHeight", -2f),
-            Unit<SwordsArenaUnitController>(ArenaUnitType.Swords, 0.8f, 300, 15f, null, "hitAnimatorSpeed", 2f),
+            Unit<SwordsArenaUnitController>(ArenaUnitType.Swords, 0.8f, 300, 15f, null, "fallingHeight", -3f, "hitAnimatorSpeed", 2f),
             Tetris(ArenaUnitType.TetrisL, new Vector2(0f, -1f), new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, -1f)),
             Tetris(ArenaUnitType.TetrisT, new Vector2(-1f, 0f), new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, -1f)),
             Tetris(ArenaUnitType.TetrisI, new Vector2(0f, -1.5f), new Vector2(0f, -0.5f), new Vector2(0f, 0.5f), new Vector2(0f, 1.5f)),
-            Child(Unit<GunArenaUnitController>(ArenaUnitType.Gun, 1f, 300, 12f, null, "shootingPreparingDuration", 0.3f, "shootingDuration", 0.3f,
+            Child(Unit<GunArenaUnitController>(ArenaUnitType.Gun, 1f, 300, 12f, null, "fallingHeight", -3f, "shootingPreparingDuration", 0.3f, "shootingDuration", 0.3f,
                 "reloadingDuration", 1f, "jumpDuration", 0.6f, "jumpHeight", 1f, "reloadingAudioClip", Scenes.Prefabs.Clip("Gun Reload"),
                 "shotAudioClip", Scenes.Prefabs.Clip("Gun Shot")), "effectTransform", "Muzzle"),
             Unit<SaucerArenaUnitController>(ArenaUnitType.Saucer, 1.5f, 400, 12f, null, "bumpWaveConfig", Bump,
@@ -78,6 +78,7 @@ namespace Start.Scenes
                 "fadingDuration", 1f, "fadingVisibleDuration", 0.25f, "fadingInvisibleDuration", 0.25f);
 
         // A unit's footprint is one obstacle of the given radius, or one per block; it blocks (obstacles) and takes hits (damage obstacles).
+        // The fuel can, the swords and the gun rise out of a hole, from below the floor; the hammer leaves a crater.
         private static T Unit<T>(ArenaUnitType type, float radius, int hp, float duration, Vector2[] blocks, params object[] fields) where T : BaseArenaUnitController
         {
             GameObject unit = Make.Prefab(Make.Object(type.ToString()));

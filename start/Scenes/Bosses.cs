@@ -1,5 +1,5 @@
 // The game scene's bosses: a prefab and per-mode config for each boss type, the boss spawn action, and the auto waves
-// after the first four, one per boss (Wave4 the big boss ... Wave9 the rhino), which the cheat menu's wave buttons also start.
+// after the first six, one per boss (Wave6 the big boss ... Wave11 the rhino), which the cheat menu's wave buttons also start.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -72,7 +72,7 @@ namespace Start.Scenes
         }
 
         // A wave per boss: the boss action spawns the boss, then a few zombies follow. Past the last wave the waves manager
-        // replays the middle one of the list (Wave5), so the bosses keep coming.
+        // replays the middle one of the list (Wave6), so the bosses keep coming.
         public static IEnumerable<ZombiesWaveInfo> Waves(int first)
         {
             for (int i = 0; i < Types.Length; i++)

@@ -110,12 +110,12 @@ namespace Game.Tests
         private const string CheatKeys = "button Reload down|button Melee down|frames 1|button Melee up|button Reload up|frames 1";
 
         [Theory]
-        [InlineData("Wave4", ZombieType.BigBoss)]
-        [InlineData("Wave5", ZombieType.BigdumbBoss)]
-        [InlineData("Wave6", ZombieType.TwoheadedBoss)]
-        [InlineData("Wave7", ZombieType.DinosaurBoss)]
-        [InlineData("Wave8", ZombieType.FlyingBoss)]
-        [InlineData("Wave9", ZombieType.RhinoBoss)]
+        [InlineData("Wave6", ZombieType.BigBoss)]
+        [InlineData("Wave7", ZombieType.BigdumbBoss)]
+        [InlineData("Wave8", ZombieType.TwoheadedBoss)]
+        [InlineData("Wave9", ZombieType.DinosaurBoss)]
+        [InlineData("Wave10", ZombieType.FlyingBoss)]
+        [InlineData("Wave11", ZombieType.RhinoBoss)]
         public void ABossWaveFromTheCheatMenuSpawnsABossThatFightsAndFallsToTheHero(string wave, ZombieType type)
         {
             var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God", "click " + wave).Do(CheatKeys.Split('|'));
@@ -151,10 +151,11 @@ namespace Game.Tests
             Assert.Equal(1f, Hero.GetSpeedMultiplier("SpeedPlus"), 3);
             Assert.Equal(1f, stats.XpStateInfo.XpMultiplier);
 
-            // The fate dices start one of the events, whose name is announced.
+            // The fate dices start one of the events, whose name is announced (kill all's name may give way to the kill streak it makes).
             string[] names = SceneSingletonBehaviour<GameEventsManager>.Instance.GameEvents.Select(e => "label " + LocalizationManager.Instance.Get(e.NameId)).ToArray();
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
             session.Do("click FateDices");
-            Until(session, () => names.Any(session.Show().Contains), 3f);
+            Until(session, () => names.Any(session.Show().Contains) || !zombies.AliveZombies.Any(), 3f);
 
             // Old film doubles the time scale; leaving the game while it runs brings it back to 1.
             session.Do("click OldFilm", "frames 1");
