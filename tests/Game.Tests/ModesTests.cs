@@ -14,6 +14,9 @@ namespace Game.Tests
 
         private static HeroController Hero => SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0);
 
+        // Holding Reload and pressing Melee opens the cheat menu (again: closes it).
+        private const string CheatKeys = "button Reload down|button Melee down|frames 1|button Melee up|button Reload up|frames 1";
+
         // Runs frames until the condition holds, at most the given seconds.
         private static void Until(Session session, Func<bool> condition, float seconds)
         {
@@ -75,7 +78,7 @@ namespace Game.Tests
             Assert.Contains("menu Result", session.Show());
             Assert.Empty(EngineLoop.Exceptions);
         }
-    
+
         [Fact]
         public void ArenaUnitsDropDuringTheWavesBlockAndExplodeWhenShot()
         {
@@ -83,7 +86,7 @@ namespace Game.Tests
             var units = SceneSingletonBehaviour<ArenaUnitsManager>.Instance;
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
             Until(session, () => AimAt(session, Nearest(zombies.AliveZombies)) && units.AliveArenaUnits.Any(unit => unit.Type != ArenaUnitType.Mine), 20f);
-            var unit = (BaseArenaUnitController)Nearest(units.AliveArenaUnits.Where(u => u.Type != ArenaUnitType.Mine)).GetComponent<BaseArenaUnitController>();
+            var unit = Nearest(units.AliveArenaUnits.Where(u => u.Type != ArenaUnitType.Mine)).GetComponent<BaseArenaUnitController>();
             session.Do("axis AimHorizontal 0", "axis AimVertical 0", "seconds 2");
             Vector2 at = unit.transform.position.XZ();
             Assert.True(Tools.CheckCollisionWithObstacles(at, 0.1f));
@@ -106,8 +109,6 @@ namespace Game.Tests
             }
             Assert.Empty(EngineLoop.Exceptions);
         }
-    
-        private const string CheatKeys = "button Reload down|button Melee down|frames 1|button Melee up|button Reload up|frames 1";
 
         [Theory]
         [InlineData("Wave6", ZombieType.BigBoss)]
@@ -135,7 +136,7 @@ namespace Game.Tests
             Assert.False(boss.gameObject.activeSelf);
             Assert.Empty(EngineLoop.Exceptions);
         }
-    
+
         [Fact]
         public void WithChatOnEventsStartFromTheCheatMenuAndTheFateDicesPerkAndEndAfterTheirDuration()
         {
