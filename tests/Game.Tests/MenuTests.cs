@@ -90,6 +90,9 @@ namespace Game.Tests
 
             session.Do("axis Vertical -1", "frames 1", "axis Vertical 0", "frames 1", "button Submit down", "frames 1", "button Submit up", "seconds 1");
             Assert.Contains("menu Statistics", session.Show());
+
+            session.Do("wand 1 B down", "frames 1", "wand 1 B up", "seconds 1");
+            Assert.Contains("menu Main", session.Show());
             Assert.Empty(EngineLoop.Exceptions);
         }
 
