@@ -112,7 +112,7 @@ namespace Start
             {
                 output.WriteLine("label " + text);
             }
-            foreach (string line in WorldView.Lines().Concat(SurvivalView.Lines()))
+            foreach (string line in WorldView.Lines().Concat(SurvivalView.Lines()).Concat(ModesView.Lines()))
             {
                 output.WriteLine(line);
             }

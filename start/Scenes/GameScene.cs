@@ -89,7 +89,7 @@ namespace Start.Scenes
             Make.Add<EffectsManager>(Make.Object("EffectsManager", managers), "effectsInfo", Prefabs.Effects(), "rootTag", EffectsRoot,
                 "vignetteDuration", 0.2f, "shakeAmplitudeMultiplier", 1f, "shakeDuration", 0.5f, "weakShakeAmplitudeMultiplier", 0.5f, "weakShakeDuration", 0.3f);
             Make.Add<AnnouncerManager>(Make.Object("AnnouncerManager", managers), "announcementPrefab", Prefabs.Announcement(), "announcerRootTag", AnnouncerRoot);
-            Make.Add<ProjectilesManager>(Make.Object("ProjectilesManager", managers), "defaultProjectileHeight", 1f, "projectilesConfigs", Weapons.Projectiles(),
+            Make.Add<ProjectilesManager>(Make.Object("ProjectilesManager", managers), "defaultProjectileHeight", 1f, "projectilesConfigs", System.Linq.Enumerable.Concat(Weapons.Projectiles(), Bosses.Projectiles()),
                 "explosionConfig", new HexWaveConfig(0.2f, 0.2f, 0.5f, 3, 1, true, false, false, false), "explosionDamage", 100f,
                 "spredgunExplosionRadius", 2f, "spredgunExplosionDamage", 50f);
             Make.Add<WeaponsManager>(Make.Object("WeaponsManager", managers), "weaponsRootTag", WeaponsRoot, "weaponsPrefabs", Weapons.Prefabs());
@@ -103,13 +103,11 @@ namespace Start.Scenes
                 "bonusesSurvivalWaveConfig", Bonuses.Bonus("Survival"), "bonusesTdWaveConfig", Bonuses.Bonus("Td"), "bonusesCoopWaveConfig", Bonuses.Bonus("Coop"),
                 "weaponsSurvivalWaveConfig", Bonuses.Weapons("Survival"), "weaponsTdWaveConfig", Bonuses.Weapons("Td"), "weaponsCoopWaveConfig", Bonuses.Weapons("Coop"),
                 "runesSurvivalWaveConfig", Bonuses.Runes("Survival"), "runesTdWaveConfig", Bonuses.Runes("Td"), "runesCoopWaveConfig", Bonuses.Runes("Coop"));
-            Make.Add<ArenaUnitsManager>(Make.Object("ArenaUnitsManager", managers), "unitsRootTag", UnitsRoot,
-                "survivalWaveConfig", Configs.UnitWaves("Survival"), "tdWaveConfig", Configs.UnitWaves("Td"), "coopWaveConfig", Configs.UnitWaves("Coop"));
-            Make.Add<TdManager>(Make.Object("TdManager", managers), "unitsRootTag", UnitsRoot,
-                "bunkerPrefab", Prefabs.Bunker(), "turretPrefab", Prefabs.Turret());
+            ArenaUnits.Manager(Make.Object("ArenaUnitsManager", managers));
+            Td.Manager(Make.Object("TdManager", managers));
             Perks.Manager(Make.Object("PerksManager", managers));
             Progress.Statistics(Make.Object("GameStatisticManager", managers));
-            Make.Add<GameEventsManager>(Make.Object("GameEventsManager", managers), "config", Make.Asset<GameEventsConfigs>("GameEventsConfigs"));
+            Make.Add<GameEventsManager>(Make.Object("GameEventsManager", managers), "config", Events.Config());
             Make.Add<ArsenalManager>(Make.Object("ArsenalManager", managers), "markers", Configs.ArsenalMarkers(6), "weaponsUnlockInfo", Progress.Unlocks());
             Make.Add<LogoManager>(Make.Object("LogoManager", managers), "textMenuPrefab", Prefabs.Logo(), "logoRootTag", LogoRoot);
             Cheats.Manager(Make.Object("CheatsManager", managers));

@@ -1,5 +1,6 @@
 // The game scene's zombie waves per mode: Wave0 comes at once when the game starts, the next ones from the spawn points,
 // each announced and counted down on the HUD.
+using System.Linq;
 using UnityEngine;
 
 namespace Start.Scenes
@@ -9,17 +10,20 @@ namespace Start.Scenes
         public static ZombiesWavesConfig Zombies(string mode) =>
             Make.Asset<ZombiesWavesConfig>("Zombies Waves " + mode, "actionsOnPrepareEeveryWave", Actions(Make.Asset<PrepareEveryWaveActon>("PrepareEveryWaveActon",
                 "color", new Color(1f, 0.2f, 0.2f), "config", new HexColorWaveConfig(1f, 0, 2, 20, true, false), "firstWaveToCreateColorWave", 1,
-                "announcementsInfo", new[] { new AnnouncementInfo(true, "ANNOUNCER_NEW_WAVE", Prefabs.Clips("New Wave")) }, "firstWaveToStartAnnouncer", 1)),
+                "announcementsInfo", new[] { new AnnouncementInfo(true, "ANNOUNCER_NEW_WAVE", Prefabs.Clips("New Wave")) }, "firstWaveToStartAnnouncer", 1),
+                ArenaUnits.WaveName()),
                 "waves", new[]
             {
                 Wave("Wave0", 1f, 0f, ZombieType.Easy, 3),
                 Wave("Wave1", 6f, 4f, ZombieType.Easy, 4, ZombieType.Runner, 2),
                 Wave("Wave2", 8f, 6f, ZombieType.Easy, 4, ZombieType.Woman, 2, ZombieType.Bomberman, 1),
                 Wave("Wave3", 10f, 6f, ZombieType.Easy, 6, ZombieType.Runner, 3, ZombieType.Woman, 3, ZombieType.Bomberman, 2),
-            });
+                Wave("Wave4", 10f, 6f, ZombieType.Easy, 8, ZombieType.Runner, 4, ZombieType.Woman, 3, ZombieType.Bomberman, 2),
+                Wave("Wave5", 10f, 6f, ZombieType.Easy, 8, ZombieType.Runner, 4, ZombieType.Woman, 4, ZombieType.Bomberman, 3),
+            }.Concat(Bosses.Waves(6)).ToArray());
 
-        private static GameActions Actions(BaseGameAction action) =>
-            new GameActions(new[] { new GameActions.ActionInfo { action = action, value = 1f } });
+        private static GameActions Actions(params BaseGameAction[] actions) =>
+            new GameActions(System.Array.ConvertAll(actions, action => new GameActions.ActionInfo { action = action, value = 1f }));
 
         private static ZombiesWaveInfo Wave(string name, float duration, float cooldown, params object[] zombies)
         {

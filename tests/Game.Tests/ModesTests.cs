@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using VELTENOR.Entities;
+using VELTENOR.Tiltfive;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ModesTests
+    {
+        private static GameManager Game => SceneSingletonBehaviour<GameManager>.Instance;
+
+        private static HeroController Hero => SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0);
+
+        // Holding Reload and pressing Melee opens the cheat menu (again: closes it).
+        private const string CheatKeys = "button Reload down|button Melee down|frames 1|button Melee up|button Reload up|frames 1";
+
+        // Runs frames until the condition holds, at most the given seconds.
+        private static void Until(Session session, Func<bool> condition, float seconds)
+        {
+            for (int i = 0; i < seconds * 30 && !condition(); i++)
+            {
+                session.Do("frames 1");
+            }
+            Assert.True(condition());
+        }
+
+        // Points the hero's aim axes at the target (none: true, nothing to aim at); strafing, the hero also circles it.
+        private static bool AimAt(Session session, Transform target, bool strafe = false)
+        {
+            if (target != null)
+            {
+                Vector2 aim = (target.position.XZ() - Hero.transform.position.XZ()).normalized;
+                session.Do(FormattableString.Invariant($"axis AimHorizontal {aim.x}"), FormattableString.Invariant($"axis AimVertical {aim.y}"));
+                if (strafe)
+                {
+                    session.Do(FormattableString.Invariant($"axis MoveHorizontal {-aim.y}"), FormattableString.Invariant($"axis MoveVertical {aim.x}"));
+                }
+            }
+            return true;
+        }
+
+        private static Transform Nearest(IEnumerable<Component> targets) =>
+            targets.OrderBy(t => (t.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform;
+
+        [Fact]
+        public void TdBunkerFallsUnderTheZombiesWhileTurretsBoughtSwappedAndSoldEarnFromKills()
+        {
+            var session = PlayTests.Started("VaultDefence");
+            var td = SceneSingletonBehaviour<TdManager>.Instance;
+            Assert.True(td.Bunker.IsAlive);
+
+            session.Do("axis MoveVertical 1", "seconds 0.8", "axis MoveVertical 0", "button Buy down", "frames 1", "button Buy up", "frames 1");
+            TurretController turret = td.AliveTurrets.Single();
+            Assert.Equal(1500 - 250, td.Money);
+
+            session.Do("axis AimHorizontal 1", "seconds 1", "axis AimHorizontal 0", "frames 1");
+            WeaponController heroWeapon = Hero.GetWeapon(), turretWeapon = turret.GetWeapon();
+            int heroBullets = heroWeapon.MagazineBullets;
+            Assert.True(heroBullets < turretWeapon.MagazineBullets);
+            session.Do("button Swap down", "frames 1", "button Swap up", "frames 1");
+            Assert.Equal(turretWeapon.MagazineSize, Hero.GetWeapon().MagazineBullets);
+            Assert.Equal(heroBullets, turret.GetWeapon().MagazineBullets);
+
+            // The turret shoots at the zombies near it; the hero helps, and every kill pays.
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
+            Until(session, () => AimAt(session, Nearest(zombies.AliveZombies)) && td.Money > 1250 && turret.GetWeapon().MagazineBullets < heroBullets, 30f);
+            session.Do("axis AimHorizontal 0", "axis AimVertical 0");
+            float money = td.Money;
+            session.Do("button Buy down", "frames 1", "button Buy up", "frames 1");
+            Assert.Empty(td.AliveTurrets);
+            Assert.True(td.Money >= money + 250 * 0.8f);
+
+            Until(session, () => Game.CurrentGameState == GameState.Finished, 60f);
+            Assert.False(td.Bunker.IsAlive);
+            Assert.Contains("menu Result", session.Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ArenaUnitsDropDuringTheWavesBlockAndExplodeWhenShot()
+        {
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God").Do(CheatKeys.Split('|'));
+            var units = SceneSingletonBehaviour<ArenaUnitsManager>.Instance;
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
+            Until(session, () => AimAt(session, Nearest(zombies.AliveZombies)) && units.AliveArenaUnits.Any(unit => unit.Type != ArenaUnitType.Mine), 20f);
+            var unit = Nearest(units.AliveArenaUnits.Where(u => u.Type != ArenaUnitType.Mine)).GetComponent<BaseArenaUnitController>();
+            session.Do("axis AimHorizontal 0", "axis AimVertical 0", "seconds 2");
+            Vector2 at = unit.transform.position.XZ();
+            Assert.True(Tools.CheckCollisionWithObstacles(at, 0.1f));
+
+            AimAt(session, unit.transform);
+            Until(session, () => !unit.IsAlive, 15f);
+            Assert.True(unit.transform.Find("Explosion Effect").gameObject.activeSelf);
+            session.Do("axis AimHorizontal 0", "axis AimVertical 0", "seconds 1.2");
+            Assert.False(Tools.CheckCollisionWithObstacles(at, 0.1f));
+
+            // The miner perk drops mines at the hero's feet, which blow up under him; the waves still drop at most three units.
+            session.Do(CheatKeys.Split('|')).Do("click Miner").Do(CheatKeys.Split('|'));
+            Until(session, () => units.AliveArenaUnits.Any(u => u.Type == ArenaUnitType.Mine), 2f);
+            bool hit = false;
+            Until(session, () => (hit |= session.Show().Contains("vignette")) && !units.AliveArenaUnits.Any(u => u.Type == ArenaUnitType.Mine), 10f);
+            for (int i = 0; i < 30; i++)
+            {
+                Assert.InRange(units.AliveArenaUnits.Count(), 0, 3);
+                session.Do("seconds 1");
+            }
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Theory]
+        [InlineData("Wave6", ZombieType.BigBoss)]
+        [InlineData("Wave7", ZombieType.BigdumbBoss)]
+        [InlineData("Wave8", ZombieType.TwoheadedBoss)]
+        [InlineData("Wave9", ZombieType.DinosaurBoss)]
+        [InlineData("Wave10", ZombieType.FlyingBoss)]
+        [InlineData("Wave11", ZombieType.RhinoBoss)]
+        public void ABossWaveFromTheCheatMenuSpawnsABossThatFightsAndFallsToTheHero(string wave, ZombieType type)
+        {
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God", "click " + wave).Do(CheatKeys.Split('|'));
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
+            Assert.True(SceneSingletonBehaviour<ZombiesWavesManager>.Instance.BossSpawning);
+            Until(session, () => zombies.AliveZombiesByType(type).Any(), 10f);
+            BaseZombieController boss = zombies.AliveZombiesByType(type).Single();
+            Assert.Contains("boss " + type, session.Show());
+
+            // The hero, kept alive by god mode, is hit (the damage vignette) and shoots back; once hit he flanks the rhino, whose horn
+            // ricochets.
+            bool hit = false;
+            Until(session, () => AimAt(session, boss.transform, hit && type == ZombieType.RhinoBoss) && (hit |= session.Show().Contains("vignette"))
+                && !boss.IsAlive, 60f);
+            Assert.Equal(1, SceneSingletonBehaviour<GameStatisticManager>.Instance.GetKilledZombies(type));
+            session.Do("seconds 11");
+            Assert.False(boss.gameObject.activeSelf);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void WithChatOnEventsStartFromTheCheatMenuAndTheFateDicesPerkAndEndAfterTheirDuration()
+        {
+            var session = Session.AtMainMenu().Do("click Options", "seconds 1", "click Chat", "click Back", "seconds 1", "click Play", "seconds 1",
+                "click Survival", "seconds 1", "axis MoveVertical 1", "seconds 1.5", "axis MoveVertical 0", "frames 2");
+            Assert.Equal(GameState.Started, Game.CurrentGameState);
+            var stats = SceneSingletonBehaviour<GameStatisticManager>.Instance;
+            session.Do(CheatKeys.Split('|')).Do("click God", "click SpeedPlus", "click ExpBoost", "frames 1");
+            Assert.Contains("label Speed up!", session.Show());
+            Assert.Equal(1.2f, Hero.GetSpeedMultiplier("SpeedPlus"), 3);
+            Assert.Equal(2f, stats.XpStateInfo.XpMultiplier);
+            session.Do("seconds 10.5");
+            Assert.Equal(1f, Hero.GetSpeedMultiplier("SpeedPlus"), 3);
+            Assert.Equal(1f, stats.XpStateInfo.XpMultiplier);
+
+            // The fate dices start one of the events, whose name is announced (kill all's name may give way to the kill streak it makes).
+            string[] names = SceneSingletonBehaviour<GameEventsManager>.Instance.GameEvents.Select(e => "label " + LocalizationManager.Instance.Get(e.NameId)).ToArray();
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
+            session.Do("click FateDices");
+            Until(session, () => names.Any(session.Show().Contains) || !zombies.AliveZombies.Any(), 3f);
+
+            // Old film doubles the time scale; leaving the game while it runs brings it back to 1.
+            session.Do("click OldFilm", "frames 1");
+            Assert.Equal(2f, Time.timeScale);
+            session.Do(CheatKeys.Split('|')).Do("click Pause", "frames 1", "click MainMenu", "seconds 1");
+            Assert.Equal(GameState.Menu, Game.CurrentGameState);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    }
+}
