@@ -123,5 +123,15 @@ namespace Game.Tests
             Assert.DoesNotContain("label Hide fps", session.Do(cheatKeys.Split('|')).Show());
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void WithChatOffTheCheatMenusEventsDontStart()
+        {
+            var session = PlayTests.Started("Survival");
+            Assert.False(SaveTools.GetBool(PrefsKey.Settings_Chat));
+            session.Do("button Reload down", "button Melee down", "frames 1", "button Melee up", "button Reload up", "frames 1", "click SpeedPlus", "frames 1");
+            Assert.Equal(1f, SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0).GetSpeedMultiplier("SpeedPlus"));
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }
