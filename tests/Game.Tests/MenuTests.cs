@@ -90,6 +90,9 @@ namespace Game.Tests
 
             session.Do("axis Vertical -1", "frames 1", "axis Vertical 0", "frames 1", "button Submit down", "frames 1", "button Submit up", "seconds 1");
             Assert.Contains("menu Statistics", session.Show());
+
+            session.Do("wand 1 B down", "frames 1", "wand 1 B up", "seconds 1");
+            Assert.Contains("menu Main", session.Show());
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -118,6 +121,16 @@ namespace Game.Tests
             Assert.False(cheats.ShowFps || cheats.GodMode || cheats.ShowPerfInfo);
             Assert.DoesNotContain("label Fps: ", session.Show());
             Assert.DoesNotContain("label Hide fps", session.Do(cheatKeys.Split('|')).Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void WithChatOffTheCheatMenusEventsDontStart()
+        {
+            var session = PlayTests.Started("Survival");
+            Assert.False(SaveTools.GetBool(PrefsKey.Settings_Chat));
+            session.Do("button Reload down", "button Melee down", "frames 1", "button Melee up", "button Reload up", "frames 1", "click SpeedPlus", "frames 1");
+            Assert.Equal(1f, SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0).GetSpeedMultiplier("SpeedPlus"));
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
