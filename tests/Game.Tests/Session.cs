@@ -18,6 +18,8 @@ namespace Game.Tests
         {
             PrefsFolder = prefsFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Application.persistentDataPath = PrefsFolder;
+            // Spawns, drops and fights draw on Random: a fixed seed makes every run play the same.
+            UnityEngine.Random.InitState(1);
             Game = new Start.Game(Output);
             Game.Boot(language);
         }
