@@ -108,7 +108,7 @@ public class CheatsMenuHandler : MonoBehaviour
             "Show fps";
         godText.text = SceneSingletonBehaviour<CheatsManager>.Instance.GodMode ?
             "Disable God Mode" :
-            "Enamdle God Mode";
+            "Enable God Mode";
         performanceModeText.text = AutoSingletonBehaviour<PerformanceManager>.Instance.IsEnabledPerfomanceMode ?
             "Disable Performance mode" :
             "Enable Performance mode";

@@ -18,14 +18,13 @@ namespace Start
         public const float FrameTime = 1f / 30f;
 
         private readonly TextWriter output;
-        private bool quitTyped;
 
         public Game(TextWriter output = null)
         {
             this.output = output ?? Console.Out;
         }
 
-        public bool Quit => quitTyped || Application.IsQuitting;
+        public bool Quit => Application.IsQuitting;
 
         public void Boot(SystemLanguage? language = null)
         {
@@ -48,20 +47,23 @@ namespace Start
 
         public void RunSeconds(float seconds) => RunFrames((int)Math.Ceiling(seconds / FrameTime - 0.001f));
 
-        public void Execute(string line)
+        // Runs a typed line; false (and why, on stderr) when it can't be run.
+        public bool Execute(string line)
         {
             string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0)
             {
-                return;
+                return true;
             }
             try
             {
                 Run(w);
+                return true;
             }
             catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
             {
                 Console.Error.WriteLine("Can't run '" + line.Trim() + "': " + e.Message);
+                return false;
             }
         }
 
@@ -80,7 +82,7 @@ namespace Start
                 case "glasses": Glasses(Player(w[1]), w[2] == "on" ? true : w[2] == "off" ? false : throw new FormatException("on or off")); break;
                 case "application": EngineLoop.ApplicationPause(w[1] == "pause" ? true : w[1] == "resume" ? false : throw new FormatException("pause or resume")); break;
                 case "show": Show(); break;
-                case "quit": quitTyped = true; break;
+                case "quit": Application.Quit(); break;
                 default: throw new ArgumentException("unknown command");
             }
         }

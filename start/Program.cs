@@ -14,6 +14,11 @@ namespace Start
             {
                 game.Execute(line);
             }
+            // The end of the input quits as the player does: PlayerPrefs are written.
+            if (!game.Quit)
+            {
+                UnityEngine.Application.Quit();
+            }
             return 0;
         }
     }

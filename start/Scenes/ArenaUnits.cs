@@ -62,9 +62,9 @@ namespace Start.Scenes
             Tetris(ArenaUnitType.TetrisL, new Vector2(0f, -1f), new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, -1f)),
             Tetris(ArenaUnitType.TetrisT, new Vector2(-1f, 0f), new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, -1f)),
             Tetris(ArenaUnitType.TetrisI, new Vector2(0f, -1.5f), new Vector2(0f, -0.5f), new Vector2(0f, 0.5f), new Vector2(0f, 1.5f)),
-            Child(Unit<GunArenaUnitController>(ArenaUnitType.Gun, 1f, 300, 12f, null, "fallingHeight", -3f, "shootingPreparingDuration", 0.3f, "shootingDuration", 0.3f,
+            Muzzle(Unit<GunArenaUnitController>(ArenaUnitType.Gun, 1f, 300, 12f, null, "fallingHeight", -3f, "shootingPreparingDuration", 0.3f, "shootingDuration", 0.3f,
                 "reloadingDuration", 1f, "jumpDuration", 0.6f, "jumpHeight", 1f, "reloadingAudioClip", Scenes.Prefabs.Clip("Gun Reload"),
-                "shotAudioClip", Scenes.Prefabs.Clip("Gun Shot")), "effectTransform", "Muzzle"),
+                "shotAudioClip", Scenes.Prefabs.Clip("Gun Shot"))),
             Unit<SaucerArenaUnitController>(ArenaUnitType.Saucer, 1.5f, 400, 12f, null, "bumpWaveConfig", Bump,
                 "swingWaveConfig", new HexWaveConfig(0.2f, 0.3f, 0.2f, 1, 1, true, false, false, false), "finishWaveConfig", Bump,
                 "rotationDegreePerSecond", 90f, "swingWaveDuration", 1f, "swingDistance", 0.3f, "swingTime", 1f),
@@ -106,11 +106,20 @@ namespace Start.Scenes
             return Make.Add<T>(unit, all.ToArray());
         }
 
-        // The mine's blink effect and the gun's muzzle: a child object in the field.
+        // The mine's blink effect: a child object in the field.
         private static T Child<T>(T unit, string field, string name) where T : Component
         {
             EngineLoop.SetField(unit, field, Make.Inactive(name, unit.transform));
             return unit;
+        }
+
+        // The gun's muzzle: at the front of its model, which turns between shots, out of the gun's own radius.
+        private static GunArenaUnitController Muzzle(GunArenaUnitController gun)
+        {
+            Transform muzzle = Make.Object("Muzzle", gun.transform.Find("Model")).transform;
+            muzzle.localPosition = new Vector3(0f, 0.5f, 1.5f);
+            EngineLoop.SetField(gun, "effectTransform", muzzle);
+            return gun;
         }
 
         // The nut draws the zombies near it to itself.

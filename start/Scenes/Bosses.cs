@@ -16,13 +16,13 @@ namespace Start.Scenes
             BaseZombieController prefab = type switch
             {
                 ZombieType.BigBoss => Boss<BigBossZombieController>(type, Animator(Melee(3f), Scream(2f), State("ReceiveDamage", 4f, 0.8f)), model => new object[] {
-                    "handTransform", Child(model, "Hand"), "neckTransform", Child(model, "Neck"), "attackAudioClips", Prefabs.Clips("Big Boss Attack"),
+                    "handTransform", Child(model, "Hand", Hand), "neckTransform", Child(model, "Neck"), "attackAudioClips", Prefabs.Clips("Big Boss Attack"),
                     "screamAudioClip", Prefabs.Clip("Big Boss Scream"), "specialPreAttackDrawing", Drawing("Target1"), "specialAttackDrawing", Drawing("Target2"),
                     "specialAttackDrawingWaves", new[] { Drawing("Mandala") }, "specialAttackDrawingWaveConfig", new HexDrawingWaveConfig(1f, 2),
                     "attackWaveConfig", Wave, "bossInvulnerableAttackToLose", 2, "bossInvulnerableCulldownDuration", 6f,
                     "noiseAudioClip", Prefabs.Clip("Big Boss Noise"), "stepAudioClips", Prefabs.Clips("Big Boss Step") }),
                 ZombieType.BigdumbBoss => Boss<BigDumbBossZombieController>(type, Animator(Melee(3f)), model => new object[] {
-                    "handTransform", Child(model, "Hand"), "attackCooldownDuration", 1f, "attackAudioClips", Prefabs.Clips("Big Dumb Boss Attack"),
+                    "handTransform", Child(model, "Hand", Hand), "attackCooldownDuration", 1f, "attackAudioClips", Prefabs.Clips("Big Dumb Boss Attack"),
                     "attackWaveConfig", Wave, "stepAudioClips", Prefabs.Clips("Big Dumb Boss Step") }),
                 ZombieType.TwoheadedBoss => Boss<TwoheadedBossZombieController>(type,
                     Animator(Scream(2f), State("Attack", 3f, 1f, "Attack", 0.4f), State("Pickup", 4f, 0.8f, "Pickup", 0.5f)), model => new object[] {
@@ -43,7 +43,7 @@ namespace Start.Scenes
                     State("Attack", 1f, 1f, "Attack", 0.5f), State("ShieldBreak", 2f, 1f), State("Dying", 3f, 1f), State("Dead", 4f, 1f)), model => new object[] {
                     "maxShield", 500f, "obstacleRadius", 1.5f, "idleDuration", 2f, "attackDuration", 2f, "shieldBreakDuration", 4f,
                     "idleSoundCooldownDuration", 1f, "attackRotationSpeed", 180f, "attackCooldownDuration", 0.5f, "idleRotationSpeed", 2f,
-                    "busgsEmitionTransforms", new[] { Child(model, "Emitter Front"), Child(model, "Emitter Back") },
+                    "busgsEmitionTransforms", new[] { Child(model, "Emitter Left", new Vector3(-0.6f, 1f, -1.5f), 180f), Child(model, "Emitter Right", new Vector3(0.6f, 1f, -1.5f), 180f) },
                     "idleAudioClips", Prefabs.Clips("Flying Idle"), "shieldHitAudioClips", Prefabs.Clips("Flying Shield Hit"),
                     "shieldExplodeAudioClip", Prefabs.Clip("Flying Shield Explode"), "shieldRecoverAudioClip", Prefabs.Clip("Flying Shield Recover") }),
                 // The rhino charges; its parts (head, neck, body) are the obstacles it pushes through the swarm, and shots along its
@@ -86,7 +86,7 @@ namespace Start.Scenes
         private static BaseBossAction Action(ZombieType type) => Make.Asset<BaseBossAction>(type + " Action", "bossType", type,
             "preSpawnDrawing", Drawing("None"), "preSpawnWaveColor", Color.red, "preSpawnColorWaveConfig", new HexColorWaveConfig(1f, 0, 2, 10, true, false),
             "preSpawnWaveConfig", new HexWaveConfig(0.5f, 0.5f, 0.5f, 0, 2, true, false, false, false),
-            "heroWallRadius", 1u, "heroWallHeight", 0.5f, "heroWallMovingDuration", 0.5f, "bossHoleRadius", 2u, "bossHoleHeight", -1f, "bossHoleMovingDuration", 0.5f,
+            "heroWallRadius", 1u, "heroWallHeight", 1f, "heroWallMovingDuration", 0.5f, "bossHoleRadius", 2u, "bossHoleHeight", -1f, "bossHoleMovingDuration", 0.5f,
             "spawnDrawingWaveConfig", new HexDrawingWaveConfig(1f, 2), "spawnDrawings", new[] { Drawing("Target1") }, "noBossDrawing", Drawing("Target2"),
             "findPositionAttempts", 5, "findPositionDuration", 0.5f, "preSpawnWaveDuration", 0.5f, "hudDuration", 1f,
             "preSpawnWaveAudioClip", Prefabs.Clip("Boss Pre Spawn"), "spawnAudioClip", Prefabs.Clip("Boss Spawn"));
@@ -150,7 +150,16 @@ namespace Start.Scenes
             return rhino;
         }
 
-        private static Transform Child(Transform parent, string name) => Make.Object(name, parent).transform;
+        // A big boss's hand strikes in front of it, as far as its attack reaches.
+        private static readonly Vector3 Hand = new Vector3(0f, 1.5f, 2f);
+
+        private static Transform Child(Transform parent, string name, Vector3 position = default, float yaw = 0f)
+        {
+            Transform child = Make.Object(name, parent).transform;
+            child.localPosition = position;
+            child.localRotation = Quaternion.Euler(0f, yaw, 0f);
+            return child;
+        }
 
         // The boss's model carries its animator and renderer, and the transforms its attacks start from (hands, neck, guns).
         private static T Boss<T>(ZombieType type, RuntimeAnimatorController controller, System.Func<Transform, object[]> fields) where T : BaseZombieController

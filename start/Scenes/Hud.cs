@@ -93,7 +93,6 @@ namespace Start.Scenes
         private static object Boss(ZombieType type, string textId)
         {
             GameObject hud = Make.Prefab(Make.Object(type + " Hud"));
-            Image("Health", hud.transform);
             if (textId != null)
             {
                 Label("Name", hud.transform, textId, FontType.Boss);

@@ -110,8 +110,8 @@ namespace Start.Scenes
             Make.Add<GameManager>(go,
                 "mainMenuTiltCameraPrefab", VirtualCamera("Main Menu Tilt Camera", true), "mainMenuMonitorCameraPrefab", VirtualCamera("Main Menu Monitor Camera", false),
                 "controlsMenuTiltCameraPrefab", VirtualCamera("Controls Tilt Camera", true), "controlsMenuMonitorCameraPrefab", VirtualCamera("Controls Monitor Camera", false),
-                "firstPlayerGameCameraTiltPrefab", VirtualCamera("Player 1 Tilt Camera", true), "firstPlayerGameCameraMonitorPrefab", VirtualCamera("Player 1 Monitor Camera", false),
-                "secondPlayerGameCameraTiltPrefab", VirtualCamera("Player 2 Tilt Camera", true), "secondPlayerGameCameraMonitorPrefab", VirtualCamera("Player 2 Monitor Camera", false),
+                "firstPlayerGameCameraTiltPrefab", VirtualCamera("Player 1 Tilt Camera", true, 1), "firstPlayerGameCameraMonitorPrefab", VirtualCamera("Player 1 Monitor Camera", false, 1),
+                "secondPlayerGameCameraTiltPrefab", VirtualCamera("Player 2 Tilt Camera", true, 2), "secondPlayerGameCameraMonitorPrefab", VirtualCamera("Player 2 Monitor Camera", false, 2),
                 "targetGroupPrefab", Make.Prefab<CinemachineTargetGroup>("Target Group"),
                 "floors", floors,
                 "menuWaveConfig", new HexWaveConfig(0.6f, 0.8f, 0.6f, 20, 2, true, false, false, false), "menuWaveRepeatTime", 4f,
@@ -121,9 +121,11 @@ namespace Start.Scenes
                 "virtualCamerasRootTag", GameScene.VirtualCameras);
         }
 
-        private static CinemachineVirtualCamera VirtualCamera(string name, bool followsTilt)
+        // A player's game cameras sit on that player's own layer (World.PlayerLayers), which only that player's view renders.
+        private static CinemachineVirtualCamera VirtualCamera(string name, bool followsTilt, int player = 0)
         {
             CinemachineVirtualCamera camera = Make.Prefab<CinemachineVirtualCamera>(name);
+            camera.gameObject.layer = player == 0 ? 0 : 9 + player;
             World.Noise(camera);
             if (followsTilt)
             {

@@ -1,4 +1,4 @@
-// The game scene's progress: GameStatisticManager (level config, xp per kill, level and kill-streak announcements) and the arsenal's weapons unlocked by play time.
+// The game scene's progress: GameStatisticManager (level config, xp per kill, score multipliers, level and kill-streak announcements) and the arsenal's weapons unlocked by play time.
 using UnityEngine;
 
 namespace Start.Scenes
@@ -9,6 +9,8 @@ namespace Start.Scenes
             "levelConfig", Make.Item<XpStateInfo.LevelConfig>("maxLevel", 50, "multiplier", 10f, "adder", 5f, "power", 1.5f),
             "tdMoneyPerKill", 10f, "tdMoneyPerKillBoss", 500f, "killingAnnouncerDuration", 2f,
             "survivalXpPerKill", 10f, "tdXpPerKill", 10f, "coopXpPerKill", 10f,
+            "favoriteWeaponScoreMultiplier", 100, "wavesScoreMultiplier", 100, "levelScoreMultiplier", 50, "votesScoreMultiplier", 10,
+            "gameTimeScoreMultiplier", 1, "accuracyScoreMultiplier", 1000, "xpScoreMultiplier", 1,
             "levelUpAnnouncement", new AnnouncementInfo(false, "Level up!", Prefabs.Clips("Level Up")),
             "bossKillAnnouncement", new AnnouncementInfo(false, "Boss down!", Prefabs.Clips("Boss Down")),
             "killingAnnouncerInfo", new[]

@@ -13,7 +13,7 @@ namespace Start.Scenes
         {
             GameObject bunker = Make.Prefab(Make.Object("Bunker"));
             Make.Add<AudioSource>(Make.Object("Audio", bunker.transform));
-            return Make.Add<BunkerController>(bunker, "radiusObstacles", 2.7f, "boardHeight", 0.3f, "transformToAnimate", Make.Object("Model", bunker.transform).transform,
+            return Make.Add<BunkerController>(bunker, "radiusObstacles", 2.15f, "boardHeight", 0.3f, "transformToAnimate", Make.Object("Model", bunker.transform).transform,
                 "fallingEffectGameObject", Make.Inactive("Falling Effect", bunker.transform),
                 "explosionEffectGameObject", Make.Inactive("Explosion Effect", bunker.transform),
                 "damageWaveConfig", new HexColorWaveConfig(0.5f, 4, 1, 2, true, false),

@@ -55,7 +55,6 @@ namespace Cinemachine
             private readonly List<Action<ICinemachineCamera, ICinemachineCamera>> listeners = new List<Action<ICinemachineCamera, ICinemachineCamera>>();
 
             public void AddListener(Action<ICinemachineCamera, ICinemachineCamera> call) => listeners.Add(call);
-            public void RemoveListener(Action<ICinemachineCamera, ICinemachineCamera> call) => listeners.Remove(call);
 
             public void Invoke(ICinemachineCamera incoming, ICinemachineCamera outgoing)
             {
@@ -70,14 +69,17 @@ namespace Cinemachine
 
         private ICinemachineCamera lastActive;
 
+        // The live camera: of the virtual cameras on layers that the brain's own camera renders, the last enabled of top priority.
         public ICinemachineCamera ActiveVirtualCamera
         {
             get
             {
+                Camera output = GetComponent<Camera>();
                 CinemachineVirtualCamera best = null;
                 foreach (var vcam in CinemachineVirtualCamera.enabledCameras)
                 {
-                    if (vcam != null && vcam.isActiveAndEnabled && (best == null || vcam.Priority >= best.Priority))
+                    if (vcam != null && vcam.isActiveAndEnabled && (output == null || (output.cullingMask & (1 << vcam.gameObject.layer)) != 0)
+                        && (best == null || vcam.Priority >= best.Priority))
                     {
                         best = vcam;
                     }

@@ -187,12 +187,6 @@ namespace TiltFive
             wand.impulseDuration = duration;
             return true;
         }
-
-        public static (float amplitude, float duration) GetLastImpulse(PlayerIndex playerIndex, ControllerIndex controllerIndex = ControllerIndex.Right)
-        {
-            WandState wand = Devices.Wand(playerIndex, controllerIndex);
-            return (wand.impulseAmplitude, wand.impulseDuration);
-        }
     }
 
     public static class Glasses
@@ -288,8 +282,6 @@ namespace TiltFive.Logging
 {
     public static class Log
     {
-        public static void Info(string message) => Debug.Log(message);
-        public static void Warn(string message) => Debug.LogWarning(message);
         public static void Error(string message) => Debug.LogError(message);
         public static void Error(string message, Exception exception) => Debug.LogError(message + "\n" + exception);
     }

@@ -5,12 +5,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum AnimatorUpdateMode
-    {
-        Normal = 0,
-        UnscaledTime = 2
-    }
-
     public class AnimatorControllerEvent
     {
         public float time;
@@ -49,7 +43,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        public AnimatorUpdateMode updateMode;
 
         public static int StringToHash(string name)
         {
@@ -123,7 +116,7 @@ namespace UnityEngine
 
         void Update()
         {
-            Advance(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+            Advance(Time.deltaTime);
         }
 
         public void Advance(float deltaTime)

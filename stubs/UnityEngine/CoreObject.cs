@@ -95,7 +95,6 @@ namespace UnityEngine
 
         internal TextAsset(byte[] data) { this.data = data; }
         public string text => System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
-        public byte[] bytes => data;
         public override string ToString() => text;
     }
 }

@@ -37,16 +37,6 @@ namespace UnityEngine
             }
         }
 
-        public static void SetMousePosition(Vector3 position)
-        {
-            mousePosition = position;
-        }
-
-        public static void SetJoystickNames(params string[] names)
-        {
-            joysticks = names ?? new string[0];
-        }
-
         public static void EndFrame()
         {
             down.Clear();

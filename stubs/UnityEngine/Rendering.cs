@@ -75,9 +75,7 @@ namespace UnityEngine
         public Shader shader { get; set; }
 
         public void SetFloat(int id, float value) => props[id] = value;
-        public float GetFloat(int id) => props.TryGetValue(id, out object v) && v is float f ? f : 0f;
         public void SetVector(int id, Vector4 value) => props[id] = value;
-        public Vector4 GetVector(int id) => props.TryGetValue(id, out object v) && v is Vector4 c ? c : default;
     }
 
     public class MaterialPropertyBlock
@@ -85,9 +83,7 @@ namespace UnityEngine
         private readonly Dictionary<int, object> props = new Dictionary<int, object>();
 
         public void SetColor(int id, Color value) => props[id] = value;
-        public Color GetColor(int id) => props.TryGetValue(id, out object v) && v is Color c ? c : default;
         public void SetVectorArray(int id, Vector4[] values) => props[id] = (Vector4[])values.Clone();
-        public Vector4[] GetVectorArray(int id) => props.TryGetValue(id, out object v) ? v as Vector4[] : null;
     }
 
     public class Renderer : Component

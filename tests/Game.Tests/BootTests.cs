@@ -8,18 +8,20 @@ namespace Game.Tests
     public class BootTests
     {
         [Fact]
-        public void FirstRunWritesDefaultsAndTheNextBootReadsThemBack()
+        public void FirstRunWritesDefaultsAndARunEndedByQuitKeepsItsSettings()
         {
             var first = Session.AtMainMenu();
-            Assert.NotNull(SaveManager.Instance);
-            Assert.NotNull(LocalizationManager.Instance);
+            Assert.True(SaveManager.Instance != null);
+            Assert.True(LocalizationManager.Instance != null);
             Assert.Equal(50, SaveTools.GetInt(PrefsKey.Settings_MusicVolume));
             Assert.False(SaveTools.IsFirstRun);
-            SaveTools.SetInt(PrefsKey.Settings_MusicVolume, 35);
-            SaveTools.Save();
 
+            // Chat turned on and the program quit with Options still open: the player's quit writes the prefs.
+            first.Do("click Options", "seconds 1", "click Chat", "quit");
+            Assert.True(first.Game.Quit);
             Session.AtMainMenu(first.PrefsFolder);
-            Assert.Equal(35, SaveTools.GetInt(PrefsKey.Settings_MusicVolume));
+            Assert.True(SaveTools.GetBool(PrefsKey.Settings_Chat));
+            Assert.False(SaveTools.IsFirstRun);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -28,21 +30,23 @@ namespace Game.Tests
         {
             var session = new Session();
             session.Do("frames 10");
-            Assert.NotNull(Session.Find<LoadingController>());
+            Assert.True(Session.Find<LoadingController>() != null);
             Assert.True(SceneSingletonBehaviour<GameManager>.Instance == null);
 
             session.Do("seconds 8");
             Assert.True(Session.Find<LoadingController>() == null);
-            Assert.NotNull(SceneSingletonBehaviour<GameManager>.Instance);
+            Assert.True(SceneSingletonBehaviour<GameManager>.Instance != null);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
+        // The game scene is up at frame 127 with a splash skipped, at 158 without.
         [Fact]
         public void SkippingASplashShortensTheLoading()
         {
-            var session = new Session();
-            session.Do("frames 30", "click Skip", "seconds 4");
-            Assert.NotNull(SceneSingletonBehaviour<GameManager>.Instance);
+            new Session().Do("frames 30", "frames 110");
+            Assert.True(SceneSingletonBehaviour<GameManager>.Instance == null);
+            new Session().Do("frames 30", "click Skip", "frames 110");
+            Assert.True(SceneSingletonBehaviour<GameManager>.Instance != null);
         }
 
         [Fact]

@@ -35,6 +35,8 @@ namespace Game.Tests
                 "axis MoveHorizontal 0.3", "axis MoveVertical 1", "stick 2 1 0.3", "seconds 1.2",
                 "axis MoveHorizontal 0", "axis MoveVertical 0", "stick 2 0 0", "frames 2");
             Assert.Equal(GameState.Started, Game.CurrentGameState);
+            // The screen spectates player 1: of the live game cameras, only player 1's are on a layer it renders.
+            Assert.Contains("camera Player 1 Monitor Camera", session.Show());
             return session;
         }
 

@@ -35,7 +35,7 @@ namespace Game.Tests
         {
             foreach (string line in lines)
             {
-                Game.Execute(line);
+                Assert.True(Game.Execute(line), "Can't run '" + line + "'");
             }
             return this;
         }

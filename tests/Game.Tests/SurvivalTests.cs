@@ -185,6 +185,7 @@ namespace Game.Tests
             }
             Assert.True(Stats.GetKilledZombies() >= 6);
             Assert.InRange(Stats.Accuracy, 0.01f, 1f);
+            Assert.True(Stats.AccuracyScore > 0);
             Assert.Equal(WeaponType.Pistol, Stats.FavoriteWeapon);
             session.Do("axis AimHorizontal 0", "axis AimVertical 0", "wand 1 One down", "frames 1", "wand 1 One up", "frames 2");
             string perk = GameObject.Find("Perk1").transform.Find("Name").GetComponent<TMPro.TMP_Text>().text;

@@ -23,8 +23,6 @@ namespace UnityEngine.EventSystems
 
         public bool used { get; private set; }
 
-        public void Use() => used = true;
-
         public GameObject selectedObject
         {
             get => m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null;

@@ -84,11 +84,6 @@ namespace UnityEngine.UI
             return true;
         }
 
-        public virtual void Select()
-        {
-            EventSystem.current?.SetSelectedGameObject(gameObject);
-        }
-
         public Selectable FindSelectable(Vector3 dir)
         {
             Selectable best = null;
