@@ -9,6 +9,8 @@ namespace Start.Scenes
             "bunkerPrefab", Bunker(), "turretPrefab", Turret(), "installAudioClip", Prefabs.Clip("Turret Install"), "removeAudioClip", Prefabs.Clip("Turret Remove"));
 
         // The board ring around the bunker rises to boardHeight; at 0 it would take the full hex height, which no hero survives on.
+        // The bunker's radius keeps a hero it pushes out (radius + 0.5) on that ring (ring 3): past the drop hole's rings, which rise,
+        // and short of the arsenal's wall (ring 4), which is still up as the game starts.
         private static BunkerController Bunker()
         {
             GameObject bunker = Make.Prefab(Make.Object("Bunker"));
