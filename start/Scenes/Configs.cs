@@ -11,9 +11,10 @@ namespace Start.Scenes
             for (int n = 0; n < count; n++)
             {
                 var positions = new Vector2[n + 1];
+                float step = Mathf.Min(0.6f, 5.1f / n); // past nine weapons the fan closes round the centre, open below at the hero's place
                 for (int i = 0; i <= n; i++)
                 {
-                    float angle = (i - n * 0.5f) * 0.6f;
+                    float angle = (i - n * 0.5f) * step;
                     positions[i] = new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 3f;
                 }
                 markers[n] = Make.Item(typeof(ArsenalManager), "markers", "positions", positions);

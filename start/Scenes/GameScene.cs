@@ -108,7 +108,7 @@ namespace Start.Scenes
             Perks.Manager(Make.Object("PerksManager", managers));
             Progress.Statistics(Make.Object("GameStatisticManager", managers));
             Make.Add<GameEventsManager>(Make.Object("GameEventsManager", managers), "config", Events.Config());
-            Make.Add<ArsenalManager>(Make.Object("ArsenalManager", managers), "markers", Configs.ArsenalMarkers(6), "weaponsUnlockInfo", Progress.Unlocks());
+            Make.Add<ArsenalManager>(Make.Object("ArsenalManager", managers), "markers", Configs.ArsenalMarkers(Weapons.Types.Length), "weaponsUnlockInfo", Progress.Unlocks());
             Make.Add<LogoManager>(Make.Object("LogoManager", managers), "textMenuPrefab", Prefabs.Logo(), "logoRootTag", LogoRoot);
             Cheats.Manager(Make.Object("CheatsManager", managers));
             Make.Add<TiltFivePlayerMonitor>(Make.Object("TiltFivePlayerMonitor", managers));

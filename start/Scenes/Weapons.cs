@@ -7,7 +7,8 @@ namespace Start.Scenes
     internal static class Weapons
     {
         public static readonly WeaponType[] Types =
-            { WeaponType.Pistol, WeaponType.Shotgun, WeaponType.Spreadgun, WeaponType.Pipyakagun, WeaponType.Tesla, WeaponType.Volcano };
+            { WeaponType.Pistol, WeaponType.Shotgun, WeaponType.Spreadgun, WeaponType.Pipyakagun, WeaponType.Tesla, WeaponType.Volcano,
+              WeaponType.Revolver, WeaponType.Uzi, WeaponType.Crossbow, WeaponType.Plasmagun, WeaponType.Flaregun, WeaponType.M16, WeaponType.M60, WeaponType.Razorgun };
 
         public static WeaponController[] Prefabs() => new[]
         {
@@ -21,6 +22,14 @@ namespace Start.Scenes
                 "teslaBallMoveSpeed", 6f, "teslaBallMoveAcceleration", 0f, "teslaBallShootCooldown", 0.25f),
             Weapon<VolcanoWeaponController>(WeaponType.Volcano, "Volcano", "PistolShoot", 60, 0.1f, 2f,
                 "postShellsAudioClips", Scenes.Prefabs.Clips("Volcano Shells"), "projectilesPerShot", 3, "projectilesPerShotDistance", 0.3f),
+            Weapon<WeaponController>(WeaponType.Revolver, "Revolver", "PistolShoot", 6, 0.4f, 1.2f),
+            Weapon<WeaponController>(WeaponType.Uzi, "Uzi", "PistolShoot", 30, 0.08f, 1.5f, "shootingBurst", true),
+            Weapon<WeaponController>(WeaponType.Crossbow, "Crossbow", "PistolShoot", 5, 0.6f, 1.5f, "alwaysPiercing", true),
+            Weapon<WeaponController>(WeaponType.Plasmagun, "Plasmagun", "PistolShoot", 20, 0.25f, 1.5f),
+            Weapon<WeaponController>(WeaponType.Flaregun, "Flaregun", "PistolShoot", 4, 0.8f, 2f),
+            Weapon<WeaponController>(WeaponType.M16, "M16", "PistolShoot", 30, 0.12f, 1.5f, "shootingBurst", true),
+            Weapon<WeaponController>(WeaponType.M60, "M60", "PistolShoot", 100, 0.1f, 3f, "shootingBurst", true),
+            Weapon<WeaponController>(WeaponType.Razorgun, "Razorgun", "PistolShoot", 8, 0.5f, 1.5f),
         };
 
         private static T Weapon<T>(WeaponType type, string projectile, string shotEffect, int magazine, float cooldown, float reloading, params object[] fields)
@@ -31,7 +40,7 @@ namespace Start.Scenes
             var common = new List<object>
             {
                 "type", type, "baseProjectileType", Make.Item<ProjectileTypeInfo>("type", projectile), "shotEffect", Make.Item<EffectTypeInfo>("type", shotEffect),
-                "nameId", "WEAPON_" + type.ToString().ToUpperInvariant(), "socketName", "RightHand", "magazineSize", magazine,
+                "nameId", GameStatisticTools.WeaponTypeToLocalizationKey(type).ToString(), "socketName", "RightHand", "magazineSize", magazine,
                 "effectTransform", Make.Object("Muzzle", go.transform).transform, "aimingDuration", 0.1f, "shootingDuration", 0.1f,
                 "shootingCooldownDuration", cooldown, "reloadingDuration", reloading, "shotAudioClips", Scenes.Prefabs.Clips(type + " Shot"),
             };
@@ -49,6 +58,14 @@ namespace Start.Scenes
             Projectile("PipyakagunParts", 1, 0f, 10f, 30f, "PipyakaPartBall", "Simple"),
             Projectile("Tesla", 1, 0f, 1f, 60f, "TeslaShotAlive", "Simple"),
             Projectile("Volcano", 1, 0f, 25f, 40f, "VolcanoShotAlive", "Simple"),
+            Projectile("Revolver", 1, 0f, 25f, 200f, "PistolShootAlive", "Simple"),
+            Projectile("Uzi", 1, 0f, 20f, 40f, "UziShotAlive", "Simple"),
+            Projectile("Crossbow", 1, 0f, 20f, 150f, "PlasmaBow", "Simple"),
+            Projectile("Plasmagun", 1, 0f, 15f, 80f, "PlazmaBall", "PossibleExplosion"),
+            Projectile("Flaregun", 1, 0f, 12f, 100f, "RocketRed", "Explosion"),
+            Projectile("M16", 1, 0f, 25f, 60f, "PistolShootAlive", "Simple"),
+            Projectile("M60", 1, 0f, 25f, 70f, "PistolShootAlive", "Simple"),
+            Projectile("Razorgun", 1, 0f, 12f, 60f, "RazorgunShotAlive", "BounceNearest"),
         };
 
         private static ProjectileConfig Projectile(string type, int count, float sector, float speed, float damage, string aliveEffect, string hit, string move = "Simple") =>

@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using VELTENOR.Tiltfive;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ContentTests
+    {
+        private static HeroController Hero => SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0);
+
+        private static GameStatisticManager Stats => SceneSingletonBehaviour<GameStatisticManager>.Instance;
+
+        private static readonly WeaponType[] NewWeapons =
+            { WeaponType.Revolver, WeaponType.Uzi, WeaponType.Crossbow, WeaponType.Plasmagun, WeaponType.Flaregun, WeaponType.M16, WeaponType.M60, WeaponType.Razorgun };
+
+        // Runs frames until the condition holds, at most the given seconds.
+        private static void Until(Session session, Func<bool> condition, float seconds)
+        {
+            for (int i = 0; i < seconds * 30 && !condition(); i++)
+            {
+                session.Do("frames 1");
+            }
+            Assert.True(condition());
+        }
+
+        // Points the hero's aim axes at the nearest zombie (none: true, nothing to aim at).
+        private static bool AimNearest(Session session)
+        {
+            Transform target = SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies
+                .OrderBy(z => (z.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform;
+            if (target != null)
+            {
+                Vector3 aim = (target.position - Hero.transform.position).normalized;
+                session.Do(FormattableString.Invariant($"axis AimHorizontal {aim.x}"), FormattableString.Invariant($"axis AimVertical {aim.z}"));
+            }
+            return true;
+        }
+
+        // Weapons unlocked by play time in an earlier game: the arsenal lays out every one, the hero walks onto one, and each fires and kills.
+        [Fact]
+        public void EveryWeaponLiesInTheArsenalAndKills()
+        {
+            var first = Session.AtMainMenu();
+            var all = Enum.GetValues<WeaponType>().Where(t => t != WeaponType.None).Select(BonusTools.ConvertWeaponToBonus).ToArray();
+            SaveTools.SetString(PrefsKey.Arsenal_Weapons, "{\"weapons\":[" + string.Join(",", all.Select(b => "{\"type\":\"" + b + "\"}")) + "]}");
+            SaveTools.Save();
+            var session = Session.AtMainMenu(first.PrefsFolder).Do("click Play", "seconds 1", "click Survival", "seconds 1");
+            var pickups = SceneSingletonBehaviour<BonusesManager>.Instance.AliveBonuses.ToList();
+            Assert.Equal(all.OrderBy(b => b), pickups.Select(b => b.Type).OrderBy(b => b));
+
+            BaseBonusController pickup = pickups.Where(b => NewWeapons.Contains(BonusTools.ConvertBonusToWeapon(b.Type)))
+                .OrderBy(b => (b.transform.position - Hero.transform.position).sqrMagnitude).First();
+            for (int i = 0; i < 150 && Hero.GetWeapon() == null; i++)
+            {
+                // Up to the middle first, then out to the pickup, clear of its neighbours in the ring.
+                Vector3 walk = ((i < 12 ? Vector3.zero : pickup.transform.position) - Hero.transform.position).normalized;
+                session.Do(FormattableString.Invariant($"axis MoveHorizontal {walk.x}"), FormattableString.Invariant($"axis MoveVertical {walk.z}"), "frames 1");
+            }
+            session.Do("axis MoveHorizontal 0", "axis MoveVertical 0", "frames 2");
+            Assert.Equal(GameState.Started, SceneSingletonBehaviour<GameManager>.Instance.CurrentGameState);
+            Assert.Equal(BonusTools.ConvertBonusToWeapon(pickup.Type), Hero.GetWeapon().Type);
+
+            foreach (WeaponType type in NewWeapons)
+            {
+                Hero.SetWeapon(type);
+                int kills = Stats.GetKilledZombies();
+                Until(session, () => AimNearest(session) && Stats.GetKilledZombies() > kills, 20f);
+                Assert.Equal(type, Hero.GetWeapon().Type);
+            }
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    }
+}
