@@ -14,7 +14,7 @@ namespace Start.Scenes
 
         public static BaseGameAction WaveName() => Make.Asset<UpdateWaveNameArenaUnitsAction>("UpdateWaveNameArenaUnitsAction");
 
-        // From Wave3 on (the boss waves too) every kind may drop.
+        // From Wave3 on (the boss waves too) every kind may drop; the minefield (the Minefield event's wave) drops naval mines.
         private static ArenaUnitsWavesConfig Waves(string mode)
         {
             var waves = new List<ArenaUnitsWaveInfo>
@@ -22,12 +22,14 @@ namespace Start.Scenes
                 Wave("Wave0"),
                 Wave("Wave1"),
                 Wave("Wave2", ArenaUnitType.D6, ArenaUnitType.Pumpkin, ArenaUnitType.FuelCan, ArenaUnitType.Nut, ArenaUnitType.Mine, ArenaUnitType.Hammer),
-                Wave("MINEFIELD", ArenaUnitType.NavalExploding),
+                Wave("MINEFIELD", ArenaUnitType.NavalExploding, ArenaUnitType.NavalHeavy),
             };
             for (int i = 3; i <= 11; i++)
             {
                 waves.Add(Wave("Wave" + i, ArenaUnitType.SmokingCar, ArenaUnitType.Swords, ArenaUnitType.TetrisL, ArenaUnitType.TetrisT, ArenaUnitType.TetrisI,
-                    ArenaUnitType.Gun, ArenaUnitType.Saucer, ArenaUnitType.NavalExploding, ArenaUnitType.D6, ArenaUnitType.FuelCan, ArenaUnitType.Hammer));
+                    ArenaUnitType.Gun, ArenaUnitType.Saucer, ArenaUnitType.NavalExploding, ArenaUnitType.D6, ArenaUnitType.FuelCan, ArenaUnitType.Hammer,
+                    ArenaUnitType.Panda, ArenaUnitType.Tons16, ArenaUnitType.Anvil, ArenaUnitType.Piano, ArenaUnitType.NavalHeavy, ArenaUnitType.NibblersShit,
+                    ArenaUnitType.Satellite, ArenaUnitType.CarHp, ArenaUnitType.CarXp, ArenaUnitType.CarAmmo));
             }
             return Make.Asset<ArenaUnitsWavesConfig>("Arena Units Waves " + mode, "waves", waves);
         }
@@ -70,7 +72,27 @@ namespace Start.Scenes
                 "rotationDegreePerSecond", 90f, "swingWaveDuration", 1f, "swingDistance", 0.3f, "swingTime", 1f),
             Unit<NavalExplodingArenaUnitController>(ArenaUnitType.NavalExploding, 1f, 150, 8f, null, "bumpWaveConfig", Bump,
                 "maxScale", 1.2f, "scaleTime", 0.5f),
+            Plain(ArenaUnitType.Panda, 1f, 300),
+            Plain(ArenaUnitType.Tons16, 1.2f, 600),
+            Plain(ArenaUnitType.Anvil, 0.7f, 400),
+            Plain(ArenaUnitType.Piano, 1.2f, 300),
+            Plain(ArenaUnitType.NavalHeavy, 1f, 600),
+            Plain(ArenaUnitType.NibblersShit, 0.6f, 100),
+            Plain(ArenaUnitType.Satellite, 1.5f, 500),
+            Car(ArenaUnitType.CarHp, Make.Asset<SpawnBonusesAction>("SpawnBonusesAction Hp", "bonusType", BonusType.Hp)),
+            Car(ArenaUnitType.CarXp, Make.Asset<SpawnBonusesAction>("SpawnBonusesAction Xp", "bonusType", BonusType.Xp)),
+            Car(ArenaUnitType.CarAmmo, Make.Asset<SpawnRandomWeaponBonusesAction>("SpawnRandomWeaponBonusesAction"),
+                Make.Asset<SpawnRandomRuneBonusesAction>("SpawnRandomRuneBonusesAction")),
         };
+
+        // The plain dropping ones fall, bump the floor, stand a while and rise back, or burst when shot.
+        private static BaseArenaUnitController Plain(ArenaUnitType type, float radius, int hp) =>
+            Unit<DefaultArenaUnitController>(type, radius, hp, 20f, null, "bumpWaveConfig", Bump);
+
+        // The cars leave their bonus where they burst.
+        private static BaseArenaUnitController Car(ArenaUnitType type, params GameActionWithPosition[] actions) =>
+            Unit<SmokingCarArenaUnitController>(type, 1.5f, 500, 30f, null, "isCar", true, "bumpWaveConfig", Bump,
+                "disappearingDuration", 1f, "disappearingHeight", -2f, "actionsOnExplosion", actions);
 
         private static BaseArenaUnitController Tetris(ArenaUnitType type, params Vector2[] blocks) =>
             Unit<TetrisArenaUnitController>(type, 0.5f, 300, 20f, blocks, "blipingAudioClip", Scenes.Prefabs.Clip("Tetris Blip"),

@@ -16,6 +16,9 @@ namespace Game.Tests
         private static readonly WeaponType[] NewWeapons =
             { WeaponType.Revolver, WeaponType.Uzi, WeaponType.Crossbow, WeaponType.Plasmagun, WeaponType.Flaregun, WeaponType.M16, WeaponType.M60, WeaponType.Razorgun };
 
+        // Holding Reload and pressing Melee opens the cheat menu (again: closes it).
+        private const string CheatKeys = "button Reload down|button Melee down|frames 1|button Melee up|button Reload up|frames 1";
+
         // Runs frames until the condition holds, at most the given seconds.
         private static void Until(Session session, Func<bool> condition, float seconds)
         {
@@ -70,6 +73,41 @@ namespace Game.Tests
                 Until(session, () => AimNearest(session) && Stats.GetKilledZombies() > kills, 20f);
                 Assert.Equal(type, Hero.GetWeapon().Type);
             }
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // The kinds that drop as the events and waves call them land, block and show; burst, the cars leave their bonuses where they burst.
+        [Fact]
+        public void EveryArenaUnitKindDropsBlocksAndTheCarsLeaveTheirBonus()
+        {
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God").Do(CheatKeys.Split('|'));
+            var units = SceneSingletonBehaviour<ArenaUnitsManager>.Instance;
+            var kinds = new[] { ArenaUnitType.Panda, ArenaUnitType.Tons16, ArenaUnitType.Anvil, ArenaUnitType.Piano, ArenaUnitType.NavalHeavy,
+                ArenaUnitType.NibblersShit, ArenaUnitType.Satellite, ArenaUnitType.CarHp, ArenaUnitType.CarXp, ArenaUnitType.CarAmmo };
+            foreach (ArenaUnitType kind in kinds)
+            {
+                units.Instantiate(kind);
+            }
+            session.Do("seconds 3");
+            var dropped = units.AliveArenaUnits.Where(u => kinds.Contains(u.Type)).ToList();
+            Assert.Equal(kinds.OrderBy(k => k), dropped.Select(u => u.Type).OrderBy(k => k));
+            string show = session.Show();
+            Assert.All(dropped, u => Assert.True(VELTENOR.Entities.Tools.CheckCollisionWithObstacles(u.transform.position.XZ(), 0.1f)));
+            Assert.All(kinds, k => Assert.Contains("unit " + k + " at", show));
+
+            var bonuses = SceneSingletonBehaviour<BonusesManager>.Instance;
+            var before = bonuses.AliveBonuses.ToList();
+            foreach (BaseArenaUnitController unit in dropped)
+            {
+                unit.Kill();
+            }
+            session.Do("frames 2");
+            var left = bonuses.AliveBonuses.Except(before).Select(b => b.Type).ToList();
+            Assert.Contains(BonusType.Hp, left);
+            Assert.Contains(BonusType.Xp, left);
+            Assert.Contains(left, t => BonusTools.ConvertBonusToWeapon(t) != WeaponType.None);
+            Assert.Contains(left, t => t >= BonusType.RuneDoubleDamage && t <= BonusType.RuneInvisibility);
+            Assert.Equal(3, Stats.CarsDestroyed);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
