@@ -18,8 +18,8 @@ namespace Start.Scenes
                 Wave("Wave1", 6f, 4f, ZombieType.Easy, 4, ZombieType.Runner, 2),
                 Wave("Wave2", 8f, 6f, ZombieType.Easy, 4, ZombieType.Woman, 2, ZombieType.Bomberman, 1),
                 Wave("Wave3", 10f, 6f, ZombieType.Easy, 6, ZombieType.Runner, 3, ZombieType.Woman, 3, ZombieType.Bomberman, 2),
-                Wave("Wave4", 10f, 6f, ZombieType.Easy, 8, ZombieType.Runner, 4, ZombieType.Woman, 3, ZombieType.Bomberman, 2),
-                Wave("Wave5", 10f, 6f, ZombieType.Easy, 8, ZombieType.Runner, 4, ZombieType.Woman, 4, ZombieType.Bomberman, 3),
+                Wave("Wave4", 10f, 6f, ZombieType.Easy, 8, ZombieType.Runner, 4, ZombieType.Woman, 3, ZombieType.Bomberman, 2, ZombieType.Boss, 1),
+                Wave("Wave5", 10f, 6f, ZombieType.Easy, 8, ZombieType.Runner, 4, ZombieType.Woman, 4, ZombieType.Bomberman, 3, ZombieType.Boss, 2),
             }.Concat(Bosses.Waves(6)).ToArray());
 
         private static GameActions Actions(params BaseGameAction[] actions) =>

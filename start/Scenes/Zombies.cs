@@ -30,6 +30,8 @@ namespace Start.Scenes
                     ZombieType.Bomberman => Zombie<BombermanZombieController>("Zombie Bomberman", sounds, visual,
                         "receiveDamageVariants", Variants("Bomberman Take Damage"), "explosionWave", new HexWaveConfig(0.2f, 0.2f, 0.5f, 3, 1, true, false, false, false),
                         "explosionAudioClips", Prefabs.Clips("Bomberman Explosion")),
+                    // The fat zombie: slow and tough, each hit staggers it.
+                    ZombieType.Boss => Zombie<BossZombieController>("Zombie Fat", sounds, visual, "receiveDamageVariants", Variants("Fat Take Damage")),
                     _ => null,
                 };
                 if (prefab == null)
@@ -37,7 +39,8 @@ namespace Start.Scenes
                     infos.Add(Make.Item(typeof(ZombiesManager), "zombiesInfo", "type", type, "initialPoolSize", 0));
                     continue;
                 }
-                float hp = type == ZombieType.Bomberman ? 150f : type == ZombieType.Woman ? 80f : 100f, run = type == ZombieType.Runner ? 4.5f : 3f;
+                float hp = type == ZombieType.Boss ? 500f : type == ZombieType.Bomberman ? 150f : type == ZombieType.Woman ? 80f : 100f,
+                    run = type == ZombieType.Runner ? 4.5f : type == ZombieType.Boss ? 2f : 3f;
                 infos.Add(Make.Item(typeof(ZombiesManager), "zombiesInfo", "type", type, "prefabs", new[] { prefab }, "initialPoolSize", 4,
                     "survivalConfig", Config(type, hp, run, 1f), "tdConfig", Config(type, hp, run, 1f, 3.5f), "coopConfig", Config(type, hp * 1.5f, run, 1.5f)));
             }

@@ -30,10 +30,11 @@ namespace Game.Tests
         }
 
         // Points the hero's aim axes at the nearest zombie (none: true, nothing to aim at).
-        private static bool AimNearest(Session session)
+        private static bool AimNearest(Session session) => AimAt(session, SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies
+            .OrderBy(z => (z.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform);
+
+        private static bool AimAt(Session session, Transform target)
         {
-            Transform target = SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies
-                .OrderBy(z => (z.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform;
             if (target != null)
             {
                 Vector3 aim = (target.position - Hero.transform.position).normalized;
@@ -108,6 +109,20 @@ namespace Game.Tests
             Assert.Contains(left, t => BonusTools.ConvertBonusToWeapon(t) != WeaponType.None);
             Assert.Contains(left, t => t >= BonusType.RuneDoubleDamage && t <= BonusType.RuneInvisibility);
             Assert.Equal(3, Stats.CarsDestroyed);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // The cheat menu's Wave4 brings the fat zombie on; shot down, it counts among the kills (saved under Stats_Kills_Fat).
+        [Fact]
+        public void TheFatZombieComesWithItsWaveAndIsKilled()
+        {
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God", "click Wave4").Do(CheatKeys.Split('|'));
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
+            Until(session, () => zombies.AliveZombiesByType(ZombieType.Boss).Any(), 15f);
+            Assert.Contains("zombie Boss at", session.Show());
+            BaseZombieController fat = zombies.AliveZombiesByType(ZombieType.Boss).First();
+            Until(session, () => AimAt(session, fat.transform) && !fat.IsAlive, 30f);
+            Assert.True(Stats.GetKilledZombies(ZombieType.Boss) >= 1);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
