@@ -9,12 +9,13 @@ namespace Start.Scenes
     internal static class ArenaUnits
     {
         public static void Manager(GameObject go) => Make.Add<ArenaUnitsManager>(go, "unitsRootTag", GameScene.UnitsRoot, "unitsPrefabs", Prefabs(),
-            "maxSpawnedUnits", 3, "maxUnitsToSpawn", 3, "spawnCooldown", 3f, "minKillUnitCooldownDuration", 0.2f, "maxKillUnitCooldownDuration", 0.5f,
+            "maxSpawnedUnits", 3, "maxUnitsToSpawn", 3, "spawnCooldown", 3f, "fissureCooldown", 8f, "minKillUnitCooldownDuration", 0.2f, "maxKillUnitCooldownDuration", 0.5f,
             "survivalWaveConfig", Waves("Survival"), "tdWaveConfig", Waves("Td"), "coopWaveConfig", Waves("Coop"));
 
         public static BaseGameAction WaveName() => Make.Asset<UpdateWaveNameArenaUnitsAction>("UpdateWaveNameArenaUnitsAction");
 
-        // From Wave3 on (the boss waves too) every kind may drop; the minefield (the Minefield event's wave) drops naval mines.
+        // From Wave3 on (the boss waves too) every kind may drop; the minefield (the Minefield event's wave) drops naval mines, and at
+        // Halloween (the additional content wave action) Wave5 drops pumpkins.
         private static ArenaUnitsWavesConfig Waves(string mode)
         {
             var waves = new List<ArenaUnitsWaveInfo>
@@ -23,6 +24,7 @@ namespace Start.Scenes
                 Wave("Wave1"),
                 Wave("Wave2", ArenaUnitType.D6, ArenaUnitType.Pumpkin, ArenaUnitType.FuelCan, ArenaUnitType.Nut, ArenaUnitType.Mine, ArenaUnitType.Hammer),
                 Wave("MINEFIELD", ArenaUnitType.NavalExploding, ArenaUnitType.NavalHeavy),
+                Wave("HALLOWEEN", ArenaUnitType.Pumpkin),
             };
             for (int i = 3; i <= 11; i++)
             {

@@ -44,7 +44,13 @@ namespace Start.Scenes
             {
                 list.Add(new BonusesWaveInfo.WeightInfo((BonusType)weights[i], (float)weights[i + 1], 0f));
             }
-            return Make.Asset<BonusesWavesConfig>(name, "cooldown", cooldown, "waves", new[] { Make.Item<BonusesWaveInfo>("name", "Wave0", "weights", list.ToArray()) });
+            // The same odds under each zombie wave's name, which the every-wave action hands on.
+            var waves = new BonusesWaveInfo[12];
+            for (int i = 0; i < waves.Length; i++)
+            {
+                waves[i] = Make.Item<BonusesWaveInfo>("name", "Wave" + i, "weights", list.ToArray());
+            }
+            return Make.Asset<BonusesWavesConfig>(name, "cooldown", cooldown, "waves", waves);
         }
 
         public static BonusesWavesConfig Bonus(string mode) => Waves("Bonuses " + mode, 5f, BonusType.Hp, 1f, BonusType.Xp, 1f);

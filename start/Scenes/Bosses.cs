@@ -72,14 +72,21 @@ namespace Start.Scenes
         }
 
         // A wave per boss: the boss action spawns the boss, then a few zombies follow. Past the last wave the waves manager
-        // replays the middle one of the list (Wave6), so the bosses keep coming.
+        // replays the middle one of the list (Wave6), so the bosses keep coming. The arena is cleared of units and pickups
+        // for the boss, the announcer calls it in, and once it is over spikes rise from the floor.
         public static IEnumerable<ZombiesWaveInfo> Waves(int first)
         {
+            GameActions prepare = Scenes.Waves.Actions(Scenes.Waves.Action<ExplodeAllArenaUnitsAction>(), 1f, Scenes.Waves.Action<ResetBonusesAction>(), 1f);
+            GameActions start = Scenes.Waves.Actions(Make.Asset<RandomLocalizedAnnouncerAction>("RandomLocalizedAnnouncerAction", "announcementsInfo", new[] {
+                new AnnouncementInfo(true, "ANNOUNCER_NEW_ENCOUNTER", Prefabs.Clips("New Encounter")), new AnnouncementInfo(true, "ANNOUNCER_LETS_ROCK", Prefabs.Clips("Lets Rock")) }), 1f);
+            GameActions finish = Scenes.Waves.Actions(Make.Asset<CreateDrawingWaveHexesAction>("CreateDrawingWaveHexesAction", "config", new HexDrawingWaveConfig(1f, 2),
+                "drawing", Drawing("Spikes")), 1f);
             for (int i = 0; i < Types.Length; i++)
             {
                 yield return Make.Item<ZombiesWaveInfo>("name", "Wave" + (first + i), "duration", 8f, "cooldown", 6f,
                     "spawnPoints", (SpawnPointType[])System.Enum.GetValues(typeof(SpawnPointType)),
-                    "zombies", new[] { Make.Item<ZombiesWaveInfo.ZombiesCountInfo>("type", ZombieType.Easy, "count", 4) }, "bossAction", Action(Types[i]));
+                    "zombies", new[] { Make.Item<ZombiesWaveInfo.ZombiesCountInfo>("type", ZombieType.Easy, "count", 4) }, "bossAction", Action(Types[i]),
+                    "actionsOnPrepare", prepare, "actionsOnStart", start, "actionsOnFinish", finish);
             }
         }
 

@@ -125,5 +125,46 @@ namespace Game.Tests
             Assert.True(Stats.GetKilledZombies(ZombieType.Boss) >= 1);
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        // The wave actions: each wave the zombies and units grow tougher, Wave4 quickens them and richens the xp and bonuses, the floor draws,
+        // the first boss wave clears the arena and is announced; a new game's first wave sets it all back.
+        [Fact]
+        public void TheWaveActionsRaiseTheWavesDrawTheFloorAndAnnounceTheBoss()
+        {
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God").Do(CheatKeys.Split('|'));
+            var waves = SceneSingletonBehaviour<ZombiesWavesManager>.Instance;
+            int drawn = 0;
+            Until(session, () => (drawn = Math.Max(drawn, Hexes(h => h > 0.1f && h < 1.9f))) >= 0 && waves.PassedWavesCount == 4 && Stats.XpStateInfo.XpPerKillMultiplier > 1f, 90f);
+            Assert.Contains("wave 4: zombies hp x1.4 damage x1.2 speed x1.2, units hp x1.4, xp per kill x1.5, bonuses x1.5, 1 fissures", session.Show());
+            Assert.True(drawn > 0);
+            string seen = "";
+            Until(session, () => (seen += session.Show()).Contains("label New encounter!") || seen.Contains("label Let's rock!"), 60f);
+            Assert.Equal(6, waves.PassedWavesCount);
+
+            session.Do("click Pause", "frames 2", "click Restart", "frames 2", "axis MoveVertical 1", "seconds 1.5", "axis MoveVertical 0", "seconds 2");
+            Assert.Contains("wave 1: zombies hp x1 damage x1 speed x1, units hp x1, xp per kill x1, bonuses x1, 0 fissures", session.Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        private static int Hexes(Func<float, bool> height)
+        {
+            SceneSingletonBehaviour<HexManager>.Instance.GetHexesDataArraysUnsafe(out HexagonArrayData hexes);
+            int count = 0;
+            for (int i = 0; i < hexes.heights.Length; i++)
+            {
+                count += height(hexes.heights[i]) ? 1 : 0;
+            }
+            return count;
+        }
+
+        // From Wave3 the fissures open each fissure cooldown: their hexes rise or sink the full height.
+        [Fact]
+        public void FissuresOpenInPlay()
+        {
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God").Do(CheatKeys.Split('|'));
+            Until(session, () => SceneSingletonBehaviour<ArenaUnitsManager>.Instance.FissuresPerSpawn == 1, 60f);
+            Until(session, () => Hexes(h => Mathf.Abs(h) > 1.9f) > 3, 12f);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }
