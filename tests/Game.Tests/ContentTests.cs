@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using VELTENOR.Tiltfive;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ContentTests
+    {
+        private static HeroController Hero => SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0);
+
+        private static GameStatisticManager Stats => SceneSingletonBehaviour<GameStatisticManager>.Instance;
+
+        private static readonly WeaponType[] NewWeapons =
+            { WeaponType.Revolver, WeaponType.Uzi, WeaponType.Crossbow, WeaponType.Plasmagun, WeaponType.Flaregun, WeaponType.M16, WeaponType.M60, WeaponType.Razorgun };
+
+        // Holding Reload and pressing Melee opens the cheat menu (again: closes it).
+        private const string CheatKeys = "button Reload down|button Melee down|frames 1|button Melee up|button Reload up|frames 1";
+
+        // Runs frames until the condition holds, at most the given seconds.
+        private static void Until(Session session, Func<bool> condition, float seconds)
+        {
+            for (int i = 0; i < seconds * 30 && !condition(); i++)
+            {
+                session.Do("frames 1");
+            }
+            Assert.True(condition());
+        }
+
+        // Points the hero's aim axes at the nearest zombie (none: true, nothing to aim at).
+        private static bool AimNearest(Session session) => AimAt(session, SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies
+            .OrderBy(z => (z.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform);
+
+        private static bool AimAt(Session session, Transform target)
+        {
+            if (target != null)
+            {
+                Vector3 aim = (target.position - Hero.transform.position).normalized;
+                session.Do(FormattableString.Invariant($"axis AimHorizontal {aim.x}"), FormattableString.Invariant($"axis AimVertical {aim.z}"));
+            }
+            return true;
+        }
+
+        // Weapons unlocked by play time in an earlier game: the arsenal lays out every one, the hero walks onto one, and each fires and kills.
+        [Fact]
+        public void EveryWeaponLiesInTheArsenalAndKills()
+        {
+            var first = Session.AtMainMenu();
+            var all = Enum.GetValues<WeaponType>().Where(t => t != WeaponType.None).Select(BonusTools.ConvertWeaponToBonus).ToArray();
+            SaveTools.SetString(PrefsKey.Arsenal_Weapons, "{\"weapons\":[" + string.Join(",", all.Select(b => "{\"type\":\"" + b + "\"}")) + "]}");
+            SaveTools.Save();
+            var session = Session.AtMainMenu(first.PrefsFolder).Do("click Play", "seconds 1", "click Survival", "seconds 1");
+            var pickups = SceneSingletonBehaviour<BonusesManager>.Instance.AliveBonuses.ToList();
+            Assert.Equal(all.OrderBy(b => b), pickups.Select(b => b.Type).OrderBy(b => b));
+
+            BaseBonusController pickup = pickups.Where(b => NewWeapons.Contains(BonusTools.ConvertBonusToWeapon(b.Type)))
+                .OrderBy(b => (b.transform.position - Hero.transform.position).sqrMagnitude).First();
+            for (int i = 0; i < 150 && Hero.GetWeapon() == null; i++)
+            {
+                // Up to the middle first, then out to the pickup, clear of its neighbours in the ring.
+                Vector3 walk = ((i < 12 ? Vector3.zero : pickup.transform.position) - Hero.transform.position).normalized;
+                session.Do(FormattableString.Invariant($"axis MoveHorizontal {walk.x}"), FormattableString.Invariant($"axis MoveVertical {walk.z}"), "frames 1");
+            }
+            session.Do("axis MoveHorizontal 0", "axis MoveVertical 0", "frames 2");
+            Assert.Equal(GameState.Started, SceneSingletonBehaviour<GameManager>.Instance.CurrentGameState);
+            Assert.Equal(BonusTools.ConvertBonusToWeapon(pickup.Type), Hero.GetWeapon().Type);
+
+            foreach (WeaponType type in NewWeapons)
+            {
+                Hero.SetWeapon(type);
+                int kills = Stats.GetKilledZombies();
+                Until(session, () => AimNearest(session) && Stats.GetKilledZombies() > kills, 20f);
+                Assert.Equal(type, Hero.GetWeapon().Type);
+            }
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // The kinds that drop as the events and waves call them land, block and show; burst, the cars leave their bonuses where they burst.
+        [Fact]
+        public void EveryArenaUnitKindDropsBlocksAndTheCarsLeaveTheirBonus()
+        {
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God").Do(CheatKeys.Split('|'));
+            var units = SceneSingletonBehaviour<ArenaUnitsManager>.Instance;
+            var kinds = new[] { ArenaUnitType.Panda, ArenaUnitType.Tons16, ArenaUnitType.Anvil, ArenaUnitType.Piano, ArenaUnitType.NavalHeavy,
+                ArenaUnitType.NibblersShit, ArenaUnitType.Satellite, ArenaUnitType.CarHp, ArenaUnitType.CarXp, ArenaUnitType.CarAmmo };
+            foreach (ArenaUnitType kind in kinds)
+            {
+                units.Instantiate(kind);
+            }
+            session.Do("seconds 3");
+            var dropped = units.AliveArenaUnits.Where(u => kinds.Contains(u.Type)).ToList();
+            Assert.Equal(kinds.OrderBy(k => k), dropped.Select(u => u.Type).OrderBy(k => k));
+            string show = session.Show();
+            Assert.All(dropped, u => Assert.True(VELTENOR.Entities.Tools.CheckCollisionWithObstacles(u.transform.position.XZ(), 0.1f)));
+            Assert.All(kinds, k => Assert.Contains("unit " + k + " at", show));
+
+            var bonuses = SceneSingletonBehaviour<BonusesManager>.Instance;
+            var before = bonuses.AliveBonuses.ToList();
+            foreach (BaseArenaUnitController unit in dropped)
+            {
+                unit.Kill();
+            }
+            session.Do("frames 2");
+            var left = bonuses.AliveBonuses.Except(before).Select(b => b.Type).ToList();
+            Assert.Contains(BonusType.Hp, left);
+            Assert.Contains(BonusType.Xp, left);
+            Assert.Contains(left, t => BonusTools.ConvertBonusToWeapon(t) != WeaponType.None);
+            Assert.Contains(left, t => t >= BonusType.RuneDoubleDamage && t <= BonusType.RuneInvisibility);
+            Assert.Equal(3, Stats.CarsDestroyed);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // The cheat menu's Wave4 brings the fat zombie on; shot down, it counts among the kills (saved under Stats_Kills_Fat).
+        [Fact]
+        public void TheFatZombieComesWithItsWaveAndIsKilled()
+        {
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God", "click Wave4").Do(CheatKeys.Split('|'));
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
+            Until(session, () => zombies.AliveZombiesByType(ZombieType.Boss).Any(), 15f);
+            Assert.Contains("zombie Boss at", session.Show());
+            BaseZombieController fat = zombies.AliveZombiesByType(ZombieType.Boss).First();
+            Until(session, () => AimAt(session, fat.transform) && !fat.IsAlive, 30f);
+            Assert.True(Stats.GetKilledZombies(ZombieType.Boss) >= 1);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // The wave actions: each wave the zombies and units grow tougher, Wave4 quickens them and richens the xp and bonuses, the floor draws,
+        // the first boss wave clears the arena and is announced; a new game's first wave sets it all back.
+        [Fact]
+        public void TheWaveActionsRaiseTheWavesDrawTheFloorAndAnnounceTheBoss()
+        {
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God").Do(CheatKeys.Split('|'));
+            var waves = SceneSingletonBehaviour<ZombiesWavesManager>.Instance;
+            int drawn = 0;
+            Until(session, () => (drawn = Math.Max(drawn, Hexes(h => h > 0.1f && h < 1.9f))) >= 0 && waves.PassedWavesCount == 4 && Stats.XpStateInfo.XpPerKillMultiplier > 1f, 90f);
+            Assert.Contains("wave 4: zombies hp x1.4 damage x1.2 speed x1.2, units hp x1.4, xp per kill x1.5, bonuses x1.5, 1 fissures", session.Show());
+            Assert.True(drawn > 0);
+            string seen = "";
+            Until(session, () => (seen += session.Show()).Contains("label New encounter!") || seen.Contains("label Let's rock!"), 60f);
+            Assert.Equal(6, waves.PassedWavesCount);
+
+            session.Do("click Pause", "frames 2", "click Restart", "frames 2", "axis MoveVertical 1", "seconds 1.5", "axis MoveVertical 0", "seconds 2");
+            Assert.Contains("wave 1: zombies hp x1 damage x1 speed x1, units hp x1, xp per kill x1, bonuses x1, 0 fissures", session.Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        private static int Hexes(Func<float, bool> height)
+        {
+            SceneSingletonBehaviour<HexManager>.Instance.GetHexesDataArraysUnsafe(out HexagonArrayData hexes);
+            int count = 0;
+            for (int i = 0; i < hexes.heights.Length; i++)
+            {
+                count += height(hexes.heights[i]) ? 1 : 0;
+            }
+            return count;
+        }
+
+        // From Wave3 the fissures open each fissure cooldown: their hexes rise or sink the full height.
+        [Fact]
+        public void FissuresOpenInPlay()
+        {
+            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God").Do(CheatKeys.Split('|'));
+            Until(session, () => SceneSingletonBehaviour<ArenaUnitsManager>.Instance.FissuresPerSpawn == 1, 60f);
+            Until(session, () => Hexes(h => Mathf.Abs(h) > 1.9f) > 3, 12f);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    }
+}
