@@ -74,6 +74,7 @@ namespace Start
                 case "click": Click(w[1]); break;
                 case "axis": UnityEngine.Input.SetAxis(w[1], Number(w[2])); break;
                 case "button": UnityEngine.Input.SetButton(w[1], Down(w[2])); break;
+                case "wand" when w.Length == 3: TiltFive.Wand.SetConnected(Player(w[1]), TiltFive.ControllerIndex.Right, w[2] == "on" ? true : w[2] == "off" ? false : throw new FormatException("on or off")); break;
                 case "wand": TiltFive.Input.SetWandButton(Player(w[1]), TiltFive.ControllerIndex.Right, Enum.Parse<TiltFive.Input.WandButton>(w[2], true), Down(w[3])); break;
                 case "stick": TiltFive.Input.SetStickTilt(Player(w[1]), TiltFive.ControllerIndex.Right, new Vector2(Number(w[2]), Number(w[3]))); break;
                 case "trigger": TiltFive.Input.SetTrigger(Player(w[1]), TiltFive.ControllerIndex.Right, Number(w[2])); break;

@@ -19,6 +19,10 @@ namespace Start
             {
                 yield return "bunker " + Mathf.CeilToInt(TdManager.Instance.Bunker.Health) + " hp, " + TdManager.Instance.AliveTurrets.Count() + " turrets";
             }
+            else if (TdManager.Instance.AliveTurrets.Any())
+            {
+                yield return TdManager.Instance.AliveTurrets.Count() + " turrets";
+            }
             foreach (BaseZombieController zombie in ZombiesManager.Instance.AliveZombies.Where(z => ZombiesManager.IsZombieTypeBoss(z.Config.type)))
             {
                 yield return "boss " + zombie.Config.type + " " + Mathf.CeilToInt(zombie.Health) + " hp";

@@ -1,0 +1,36 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ScenePartsTests
+    {
+        private static HeroController Hero => SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0);
+
+        [Fact]
+        public void CheatButtonsDropAUnitAndABonusGiveAWeaponPlaceATurretAndRemoveTheUnits()
+        {
+            var session = PlayTests.Started("Survival").Do("button Reload down", "frames 1", "button Melee down", "frames 1", "button Melee up", "button Reload up", "frames 1",
+                "click Gun", "click Hp", "click Tesla", "click Turret", "seconds 2");
+            string shown = session.Show();
+            Assert.Contains("unit Gun at", shown);
+            Assert.Contains("pickup Hp at", shown);
+            Assert.Equal(WeaponType.Tesla, Hero.GetWeapon().Type);
+            Assert.Contains("1 turrets", shown);
+            Assert.DoesNotContain("unit ", session.Do("click RemoveAllUnits", "frames 2").Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AWandLostAloneShowsMissingWandUntilItIsBack()
+        {
+            var session = PlayTests.Started("Survival").Do("wand 1 off", "frames 2");
+            string shown = session.Show();
+            Assert.Contains("menu Tilt5PlayerMonitor", shown);
+            Assert.Contains("label Missing Wand", shown);
+            Assert.Contains("label Resume", session.Do("wand 1 on", "frames 2").Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    }
+}
