@@ -34,7 +34,18 @@ namespace Start.Scenes
             Button(menu, "Leaderboards", "MENU_SCOREBOARDS", handler.OnLeaderBoards);
             Button(menu, "Credits", "MENU_CREDITS", handler.OnCredits);
             Button(menu, "Exit", null, handler.OnExit);
+            Tips(menu);
             return menu;
+        }
+
+        // The main menu's tips: one shows as they appear, and each Idle, played every timeToChangeTip, changes it halfway through.
+        private static void Tips(MenuComponent menu)
+        {
+            GameObject tips = Make.UI("Tips", menu.transform);
+            Make.Add<Animator>(tips, "runtimeAnimatorController", Prefabs.Controller(Prefabs.State("Appear", 0.5f, false, null, 0f, null),
+                Prefabs.State("Idle", 1f, false, null, 0f, null, Prefabs.Event(0.5f, "UpdateText"))));
+            Hud.Label("Tip", tips.transform, null, FontType.Main);
+            Make.Add<MenuTipsController>(tips);
         }
 
         private static MenuComponent Options()

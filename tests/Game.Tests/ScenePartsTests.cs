@@ -32,5 +32,17 @@ namespace Game.Tests
             Assert.Contains("label Resume", session.Do("wand 1 on", "frames 2").Show());
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void TheMainMenuShowsATipAndChangesIt()
+        {
+            var session = Session.AtMainMenu();
+            var tips = LocalizationManager.Instance.GetIdsWithPrefix("MENU_TIPS_").Select(id => "label " + LocalizationManager.Instance.Get(id)).ToList();
+            Assert.Equal(18, tips.Count);
+            string first = session.Show().Split('\n').Select(l => l.TrimEnd('\r')).Single(tips.Contains);
+            string next = session.Do("seconds 8").Show().Split('\n').Select(l => l.TrimEnd('\r')).Single(tips.Contains);
+            Assert.NotEqual(first, next);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }
