@@ -10,8 +10,11 @@ namespace Start.Scenes
 {
     internal static class Menus
     {
+        private static SelectableSoundConfig sounds;
+
         public static void Manager(GameObject go)
         {
+            sounds = Make.Asset<SelectableSoundConfig>("Menu Sounds", "selectionAudioClip", Prefabs.Clip("Menu Select", 0.2f), "clickAudioClip", Prefabs.Clip("Menu Click", 0.3f));
             var menus = new List<object>
             {
                 Item(MenuType.Main, MainMenu()), Item(MenuType.Options, Options()), Item(MenuType.Statistics, Statistics()),
@@ -277,6 +280,7 @@ namespace Start.Scenes
                 GameObject card = Make.UI("Perk" + (i + 1), menu.transform);
                 Make.Add<Image>(card);
                 Button button = Make.Add<Button>(card);
+                Make.Add<SelectableSoundComponent>(card, "soundConfig", sounds);
                 button.onClick.AddListener(Call.To(card, handler, nameof(PerksMenuHandler.OnPerkSelected), i));
                 Make.Add<HotkeyComponent>(card, "bindingType", bindings[i]);
                 cards.Add(Make.Item(typeof(PerksMenuHandler), "perkVisualization", "timedIcon", Image("Timed", card.transform), "perkIcon", Image("Icon", card.transform),
@@ -345,6 +349,7 @@ namespace Start.Scenes
             go.transform.localPosition = new Vector3(0f, -60f * menu.GetComponentsInChildren<Button>(true).Length, 0f);
             Make.Add<Image>(go);
             Button button = Make.Add<Button>(go);
+            Make.Add<SelectableSoundComponent>(go, "soundConfig", sounds);
             if (onClick != null)
             {
                 button.onClick.AddListener(onClick);

@@ -44,5 +44,16 @@ namespace Game.Tests
             Assert.NotEqual(first, next);
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void MenuButtonsSoundWhenClickedAndSelected()
+        {
+            var session = Session.AtMainMenu();
+            Assert.Contains("sounds 0 playing", session.Show());
+            Assert.Contains("sounds 1 playing", session.Do("click Options").Show());
+            Assert.Contains("sounds 0 playing", session.Do("seconds 1").Show());
+            Assert.Contains("sounds 1 playing", session.Do("axis Vertical -1", "frames 1", "axis Vertical 0").Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }
