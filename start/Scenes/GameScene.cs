@@ -54,6 +54,9 @@ namespace Start.Scenes
                 GameObject point = Make.Object(types[i].ToString(), spawns.transform, SpawnPoint);
                 point.transform.localPosition = new Vector3(Mathf.Sin(angle) * 23.5f, 0f, Mathf.Cos(angle) * 23.5f);
                 Make.Add<SpawnPointComponent>(point, "type", types[i]);
+                // Zombies just spawned there make for the arena's centre first (ZombiesManager registers what carries the target area tag).
+                Make.Add<TargetAreaComponent>(Make.Object(types[i] + " Target Area", spawns.transform, TargetArea),
+                    "position", point.transform.localPosition.XZ(), "target", Vector2.zero, "radius", 3f);
             }
             var border = new object[36];
             for (int i = 0; i < border.Length; i++)

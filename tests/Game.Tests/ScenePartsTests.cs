@@ -55,5 +55,16 @@ namespace Game.Tests
             Assert.Contains("sounds 1 playing", session.Do("axis Vertical -1", "frames 1", "axis Vertical 0").Show());
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void TheSpawnPointsTargetAreasLeadTheZombiesIn()
+        {
+            PlayTests.Started("Survival").Do("seconds 5");
+            VELTENOR.Entities.SystemsManager.Instance.TargetAreasSystem.GetDataArraysUnsafe(out VELTENOR.Entities.TargetAreaArrayData areas);
+            Assert.Equal(4, areas.count);
+            Assert.Equal(Vector2.zero, areas.targets[0]);
+            Assert.Contains(SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies, z => z.transform.position.magnitude < 20f);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }
