@@ -1,4 +1,5 @@
 // What 'show' adds for a running game's hero and pickups: where the hero stands, his health, armour and weapon, the zombies and the pickups on the floor.
+// A street lamp that a shot hits plays its sound.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -30,6 +31,10 @@ namespace Start
             {
                 bool here = Enumerable.Range(0, collectable.count).Any(i => collectable.bonuses[i] == bonus);
                 yield return "pickup " + bonus.Type + " at " + Where(bonus.transform) + (here ? "" : " disappearing");
+            }
+            foreach (StaticObstacleController obstacle in Object.FindObjectsOfType<StaticObstacleController>().Where(o => o.GetComponentInChildren<AudioSource>().isPlaying))
+            {
+                yield return obstacle.name + " hit";
             }
         }
 

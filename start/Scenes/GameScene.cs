@@ -38,6 +38,7 @@ namespace Start.Scenes
             Make.Object("Announcer", canvas, AnnouncerRoot);
 
             Managers();
+            World.Lamps();
         }
 
         private static void Arena()

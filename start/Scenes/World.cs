@@ -32,6 +32,21 @@ namespace Start.Scenes
             Make.Add<ObstaclesComponent>(Make.Tagged("Street Lamps", GameScene.Obstacle), "obstacles", props);
         }
 
+        // The street lamps take shots (a sound and an effect, no damage); made after the managers, as StaticObstacleController's Awake registers with the systems.
+        public static void Lamps()
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                float angle = (i + 0.5f) * Mathf.PI * 0.5f;
+                GameObject lamp = Make.Object("Street Lamp " + (i + 1));
+                lamp.transform.localPosition = new Vector3(Mathf.Sin(angle), 0f, Mathf.Cos(angle)) * 19f;
+                Make.Add<AudioSource>(Make.Object("Audio", lamp.transform));
+                Make.Add<DamageObstaclesComponent>(lamp, "obstacles", new object[] { new Obstacle(Vector2.zero, 1f) },
+                    "materialSound", Make.Item<MaterialSoundInfo>("type", nameof(MaterialSound.Concrete)));
+                Make.Add<StaticObstacleController>(lamp);
+            }
+        }
+
         public static object[] Filters()
         {
             var filters = new List<object>();

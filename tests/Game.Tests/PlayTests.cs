@@ -22,10 +22,11 @@ namespace Game.Tests
             return session;
         }
 
-        // Aims with the Unity axes at the nearest zombie until it falls (or the time runs out).
+        // Aims with the Unity axes at the nearest zombie that no street lamp covers until it falls (or the time runs out).
         private static BaseZombieController ShootNearest(Session session, float seconds)
         {
-            var target = SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies.OrderBy(z => Vector3.Distance(z.transform.position, Hero.transform.position)).First();
+            var target = SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies.Where(z => !Object.FindObjectsOfType<StaticObstacleController>().Any(l => Covers(l.transform, z.transform)))
+                .OrderBy(z => Vector3.Distance(z.transform.position, Hero.transform.position)).First();
             for (float t = 0f; t < seconds && target.IsAlive; t += 0.1f)
             {
                 Vector3 aim = (target.transform.position - Hero.transform.position).normalized;
@@ -33,6 +34,13 @@ namespace Game.Tests
             }
             session.Do("axis AimHorizontal 0", "axis AimVertical 0", "frames 2");
             return target;
+        }
+
+        private static bool Covers(Transform lamp, Transform zombie)
+        {
+            Vector3 from = Hero.transform.position, to = zombie.position - from;
+            float along = Mathf.Clamp01(Vector3.Dot(lamp.position - from, to) / to.sqrMagnitude);
+            return Vector3.Distance(from + to * along, lamp.position) < 2f;
         }
 
         private static string Line(string format, params object[] args) => string.Format(CultureInfo.InvariantCulture, format, args);

@@ -66,5 +66,13 @@ namespace Game.Tests
             Assert.Contains(SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies, z => z.transform.position.magnitude < 20f);
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void AStreetLampTakesTheHerosShots()
+        {
+            var session = PlayTests.Started("Survival").Do("axis AimHorizontal 0.8", "axis AimVertical 0.6", "seconds 1.5");
+            Assert.Contains("Street Lamp 1 hit", session.Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }
