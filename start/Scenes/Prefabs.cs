@@ -67,6 +67,8 @@ namespace Start.Scenes
         private static T Hero<T>(string name, HeroConfig config, HeroSoundsConfig sounds) where T : HeroController
         {
             GameObject hero = Make.Prefab(Make.Object(name));
+            // The escape effect turns to run along the nearest rhino's side.
+            Make.Add<HeroEscapeEffect>(Make.Object("Escape Effect", hero.transform));
             RuntimeAnimatorController controller = HeroController();
             var skins = new List<object>();
             foreach (HeroSkinType type in Enum.GetValues(typeof(HeroSkinType)))
