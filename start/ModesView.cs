@@ -19,6 +19,10 @@ namespace Start
             {
                 yield return "bunker " + Mathf.CeilToInt(TdManager.Instance.Bunker.Health) + " hp, " + TdManager.Instance.AliveTurrets.Count() + " turrets";
             }
+            else if (TdManager.Instance.AliveTurrets.Any())
+            {
+                yield return TdManager.Instance.AliveTurrets.Count() + " turrets";
+            }
             // What the wave actions set: the waves grow harder, the xp and bonuses richer, and the floor cracks.
             ZombiesManager zombies = ZombiesManager.Instance;
             yield return string.Format(CultureInfo.InvariantCulture, "wave {0}: zombies hp x{1:0.##} damage x{2:0.##} speed x{3:0.##}, units hp x{4:0.##}, xp per kill x{5:0.##}, bonuses x{6:0.##}, {7} fissures",

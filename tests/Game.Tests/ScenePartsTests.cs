@@ -1,0 +1,78 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ScenePartsTests
+    {
+        private static HeroController Hero => SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0);
+
+        [Fact]
+        public void CheatButtonsDropAUnitAndABonusGiveAWeaponPlaceATurretAndRemoveTheUnits()
+        {
+            var session = PlayTests.Started("Survival").Do("button Reload down", "frames 1", "button Melee down", "frames 1", "button Melee up", "button Reload up", "frames 1",
+                "click Gun", "click Hp", "click Tesla", "click Turret", "seconds 2");
+            string shown = session.Show();
+            Assert.Contains("unit Gun at", shown);
+            Assert.Contains("pickup Hp at", shown);
+            Assert.Equal(WeaponType.Tesla, Hero.GetWeapon().Type);
+            Assert.Contains("1 turrets", shown);
+            Assert.DoesNotContain("unit ", session.Do("click RemoveAllUnits", "frames 2").Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AWandLostAloneShowsMissingWandUntilItIsBack()
+        {
+            var session = PlayTests.Started("Survival").Do("wand 1 off", "frames 2");
+            string shown = session.Show();
+            Assert.Contains("menu Tilt5PlayerMonitor", shown);
+            Assert.Contains("label Missing Wand", shown);
+            Assert.Contains("label Resume", session.Do("wand 1 on", "frames 2").Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheMainMenuShowsATipAndChangesIt()
+        {
+            var session = Session.AtMainMenu();
+            var tips = LocalizationManager.Instance.GetIdsWithPrefix("MENU_TIPS_").Select(id => "label " + LocalizationManager.Instance.Get(id)).ToList();
+            Assert.Equal(18, tips.Count);
+            string first = session.Show().Split('\n').Select(l => l.TrimEnd('\r')).Single(tips.Contains);
+            string next = session.Do("seconds 8").Show().Split('\n').Select(l => l.TrimEnd('\r')).Single(tips.Contains);
+            Assert.NotEqual(first, next);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void MenuButtonsSoundWhenClickedAndSelected()
+        {
+            var session = Session.AtMainMenu();
+            Assert.Contains("sounds 0 playing", session.Show());
+            Assert.Contains("sounds 1 playing", session.Do("click Options").Show());
+            Assert.Contains("sounds 0 playing", session.Do("seconds 1").Show());
+            Assert.Contains("sounds 1 playing", session.Do("axis Vertical -1", "frames 1", "axis Vertical 0").Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheSpawnPointsTargetAreasLeadTheZombiesIn()
+        {
+            PlayTests.Started("Survival").Do("seconds 5");
+            VELTENOR.Entities.SystemsManager.Instance.TargetAreasSystem.GetDataArraysUnsafe(out VELTENOR.Entities.TargetAreaArrayData areas);
+            Assert.Equal(4, areas.count);
+            Assert.Equal(Vector2.zero, areas.targets[0]);
+            Assert.Contains(SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies, z => z.transform.position.magnitude < 20f);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AStreetLampTakesTheHerosShots()
+        {
+            var session = PlayTests.Started("Survival").Do("axis AimHorizontal 0.8", "axis AimVertical 0.6", "seconds 1.5");
+            Assert.Contains("Street Lamp 1 hit", session.Show());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    }
+}
