@@ -83,6 +83,14 @@ namespace Start.Scenes
             }
         }
 
+        // A boss wave that an event or a perk adds by its name.
+        public static IEnumerable<ZombiesWaveInfo> Named(string name, ZombieType type)
+        {
+            yield return Make.Item<ZombiesWaveInfo>("name", name, "duration", 8f, "cooldown", 0f,
+                "spawnPoints", (SpawnPointType[])System.Enum.GetValues(typeof(SpawnPointType)),
+                "zombies", new[] { Make.Item<ZombiesWaveInfo.ZombiesCountInfo>("type", ZombieType.Easy, "count", 4) }, "bossAction", Action(type));
+        }
+
         private static BaseBossAction Action(ZombieType type) => Make.Asset<BaseBossAction>(type + " Action", "bossType", type,
             "preSpawnDrawing", Drawing("None"), "preSpawnWaveColor", Color.red, "preSpawnColorWaveConfig", new HexColorWaveConfig(1f, 0, 2, 10, true, false),
             "preSpawnWaveConfig", new HexWaveConfig(0.5f, 0.5f, 0.5f, 0, 2, true, false, false, false),

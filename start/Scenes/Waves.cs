@@ -1,5 +1,6 @@
 // The game scene's zombie waves per mode: Wave0 comes at once when the game starts, the next ones from the spawn points,
 // each announced and counted down on the HUD.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -20,7 +21,19 @@ namespace Start.Scenes
                 Wave("Wave3", 10f, 6f, ZombieType.Easy, 6, ZombieType.Runner, 3, ZombieType.Woman, 3, ZombieType.Bomberman, 2),
                 Wave("Wave4", 10f, 6f, ZombieType.Easy, 8, ZombieType.Runner, 4, ZombieType.Woman, 3, ZombieType.Bomberman, 2),
                 Wave("Wave5", 10f, 6f, ZombieType.Easy, 8, ZombieType.Runner, 4, ZombieType.Woman, 4, ZombieType.Bomberman, 3),
-            }.Concat(Bosses.Waves(6)).ToArray());
+            }.Concat(Bosses.Waves(6)).Concat(Named()).ToArray());
+
+        // The waves that events and perks add by name, after the auto waves: the dogs are runners, the fastest zombies, and the
+        // boss waves (Donger: the big boss) those that the dongers event and the boss burning phoenix perk bring on.
+        private static IEnumerable<ZombiesWaveInfo> Named() => new[]
+        {
+            Wave("Runners", 4f, 0f, ZombieType.Runner, 4),
+            Wave("SmallDogs", 4f, 0f, ZombieType.Runner, 3),
+            Wave("Dogs", 4f, 0f, ZombieType.Runner, 6),
+            Wave("MoreZombies", 6f, 0f, ZombieType.Easy, 8, ZombieType.Woman, 2),
+            Wave("WayMoreZombies", 8f, 0f, ZombieType.Easy, 12, ZombieType.Runner, 4, ZombieType.Woman, 4, ZombieType.Bomberman, 2),
+        }.Concat(Bosses.Named("Donger", ZombieType.BigBoss)).Concat(Bosses.Named("Rhino", ZombieType.RhinoBoss))
+            .Concat(Bosses.Named("Dinosaur", ZombieType.DinosaurBoss)).Concat(Bosses.Named("FlyingBoss", ZombieType.FlyingBoss));
 
         private static GameActions Actions(params BaseGameAction[] actions) =>
             new GameActions(System.Array.ConvertAll(actions, action => new GameActions.ActionInfo { action = action, value = 1f }));
