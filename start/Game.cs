@@ -88,9 +88,14 @@ namespace Start
         public void Click(string name)
         {
             UnityEngine.UI.Button found = null;
+            // PARENT/NAME: only a button under that parent (the cheat menu's Perks, Events or Waves, where names repeat).
+            int slash = name.IndexOf('/');
+            string parent = slash < 0 ? null : name.Substring(0, slash);
+            name = name.Substring(slash + 1);
             foreach (UnityEngine.UI.Button button in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>())
             {
-                if ((button.name.Replace("(Clone)", "") == name || button.GetComponentInChildren<TMP_Text>()?.text == name) && (found == null || (!found.IsInteractable() && button.IsInteractable())))
+                if ((parent == null || button.transform.parent?.name == parent)
+                    && (button.name.Replace("(Clone)", "") == name || button.GetComponentInChildren<TMP_Text>()?.text == name) && (found == null || (!found.IsInteractable() && button.IsInteractable())))
                 {
                     found = button;
                 }

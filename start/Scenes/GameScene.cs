@@ -68,7 +68,8 @@ namespace Start.Scenes
         private static void Managers()
         {
             GameObject managers = Make.Object("Managers");
-            Make.Add<SystemsManager>(Make.Object("SystemsManager", managers),
+            // Room for a damage a frame from each of the floor's 1657 hexes (a deep hole's sinking deadly hexes) beside the shots' damages.
+            Make.Add<SystemsManager>(Make.Object("SystemsManager", managers), "damagesSystemCapacitys", 4096,
                 "zombiesSwarmSettings", Make.Item<SwarmSystem.Constants>("cohesionRadius", 3f, "separationRadius", 1f, "innerSeparationRadius", 0.5f,
                     "cohesionFactor", 0.5f, "alignmentFactor", 0.5f, "separationFactor", 2f, "innerSeparationFactor", 4f, "targetFactor", 1f,
                     "targetAreaFactor", 1f, "collisionFactor", 4f, "targetPredictedPositionFactor", 0.5f, "worldSize", 100,

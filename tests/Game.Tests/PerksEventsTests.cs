@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using VELTENOR.Tiltfive;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class PerksEventsTests
+    {
+        private static GameManager Game => SceneSingletonBehaviour<GameManager>.Instance;
+
+        private static HeroController Hero => SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0);
+
+        // Holding Reload and pressing Melee opens the cheat menu (again: closes it).
+        private static readonly string[] CheatKeys = { "button Reload down", "button Melee down", "frames 1", "button Melee up", "button Reload up", "frames 1" };
+
+        // Runs frames until the condition holds, at most the given seconds; tells whether it held.
+        private static bool Until(Session session, Func<bool> condition, float seconds)
+        {
+            for (int i = 0; i < seconds * 30 && !condition(); i++)
+            {
+                session.Do("frames 1");
+            }
+            return condition();
+        }
+
+        // Options' chat on, then the mode from the mode select; the heroes walk onto their weapons.
+        private static Session Started(params string[] mode)
+        {
+            var session = Session.AtMainMenu().Do("click Options", "seconds 1", "click Chat", "click Back", "seconds 1", "click Play", "seconds 1")
+                .Do(mode).Do("seconds 1", "glasses 2 on", "axis MoveHorizontal 0.3", "axis MoveVertical 1", "stick 2 1 0.3", "seconds 1.5",
+                "axis MoveHorizontal 0", "axis MoveVertical 0", "stick 2 0 0", "frames 2");
+            Assert.Equal(GameState.Started, Game.CurrentGameState);
+            return session;
+        }
+
+        // The running events of the events manager (what its Update keeps alive until their duration).
+        private static IEnumerable<GameEventType> ActiveEvents() =>
+            ((List<ActiveGameEvent>)typeof(GameEventsManager).GetField("activeEvents", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(SceneSingletonBehaviour<GameEventsManager>.Instance)).Select(e => e.Config.Type);
+
+        [Theory]
+        [InlineData(PerkModeType.Survival, "click Survival")]
+        [InlineData(PerkModeType.Td, "click VaultDefence")]
+        [InlineData(PerkModeType.Coop, "click Coop", "seconds 1", "click TwoPlayers")]
+        public void ALevelUpOffersThePerksOfTheMode(PerkModeType mode, params string[] start)
+        {
+            // The give level event (chat on) brings the level up; wand One opens the perks menu with its four cards.
+            var session = Started(start).Do(CheatKeys).Do("click Events/GiveLevel").Do(CheatKeys);
+            Assert.Equal(1, SceneSingletonBehaviour<GameStatisticManager>.Instance.XpStateInfo.Perks);
+            session.Do("wand 1 One down", "frames 1", "wand 1 One up", "frames 2");
+            Assert.Contains("menu Perks", session.Show());
+            PerkConfig[] perks = SceneSingletonBehaviour<PerksManager>.Instance.Config.Perks;
+            PerkConfig[] offered = Enumerable.Range(1, 4).Select(i => GameObject.Find("Perk" + i).transform.Find("Name").GetComponent<TMPro.TMP_Text>().text)
+                .Select(name => perks.Single(p => LocalizationManager.Instance.Get(p.NameId) == name)).ToArray();
+            Assert.All(offered, perk => Assert.True((perk.ModeType & mode) != 0, perk.TypeName));
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // Each perk of the cheat menu for each hero, and each event, starts (its name announced, a timed one running) and a timed one
+        // ends after its duration (twice that at most: the timelapse halves the time scale): the Td perks in a Td game, the others with the events in a two players' Co-op game, in god mode. A
+        // perk or event that kills the hero (grim deal, doomed ...) ends that game: the next one starts a new game.
+        [Fact]
+        public void EveryPerkAndEventStartsFromTheCheatMenuAndEndsAfterItsDuration()
+        {
+            var failures = new List<string>();
+            foreach (bool td in new[] { true, false })
+            {
+                Func<Session> start = () => (td ? Started("click VaultDefence") : Started("click Coop", "seconds 1", "click TwoPlayers"))
+                    .Do(CheatKeys).Do("click God").Do(CheatKeys);
+                Session session = start();
+                var items = new List<(string button, string nameId, float duration, Func<bool> running)>();
+                foreach (PerkConfig perk in Perks.Where(p => (p.ModeType == PerkModeType.Td) == td))
+                {
+                    items.Add(("Perks/" + perk.TypeName, perk.NameId, perk.Duration,
+                        () => SceneSingletonBehaviour<PerksManager>.Instance.GetActivePerkHandler(Hero, perk.Type) != null));
+                }
+                foreach (GameEventConfig e in td ? new GameEventConfig[0] : SceneSingletonBehaviour<GameEventsManager>.Instance.GameEvents)
+                {
+                    items.Add(("Events/" + e.TypeName, e.NameId, e.Alive ? e.Duration : 0f, () => ActiveEvents().Contains(e.Type)));
+                }
+                foreach (var item in items)
+                {
+                    // A hero killed meanwhile (by the highlander's deadly hits ...) tries again in a new game.
+                    for (int attempt = 0; attempt < 2; attempt++)
+                    {
+                        if (Game.CurrentGameState != GameState.Started || !Hero.IsAlive)
+                        {
+                            session = start();
+                        }
+                        var found = new List<string>();
+                        Try(session, found, item.button, item.nameId, item.duration, item.running);
+                        bool alive = Game.CurrentGameState == GameState.Started && Hero.IsAlive;
+                        failures.AddRange(found.Where(f => alive || attempt == 1 || f.Contains("Exception")));
+                        if (alive)
+                        {
+                            break;
+                        }
+                    }
+                }
+            }
+            Assert.True(failures.Count == 0, string.Join("\n", failures.Distinct()));
+        }
+
+        private static PerkConfig[] Perks => SceneSingletonBehaviour<PerksManager>.Instance.Config.Perks;
+
+        private static void Try(Session session, List<string> failures, string button, string nameId, float duration, Func<bool> running)
+        {
+            string name = "label " + LocalizationManager.Instance.Get(nameId) + "\n";
+            session.Do(CheatKeys).Do("click " + button).Do(CheatKeys);
+            if (!Until(session, () => session.Show().Contains(name), 3f))
+            {
+                failures.Add(button + ": not announced");
+            }
+            // An event that kills every hero (the spikes rise under their feet) ends the game, which holds its events until the next.
+            if (duration > 0f && (!running() || !Until(session, () => !running() || Game.CurrentGameState != GameState.Started, duration / Time.timeScale + 1f)))
+            {
+                failures.Add(button + ": not running its time");
+            }
+            session.Do("seconds 0.5");
+            foreach (Exception e in EngineLoop.Exceptions)
+            {
+                failures.Add(button + ": " + e.GetType().Name + " " + e.Message + " " + e.StackTrace.Split('\n')[0]);
+            }
+            EngineLoop.Exceptions.Clear();
+        }
+    }
+}
