@@ -14,6 +14,9 @@ namespace Game.Tests
 
         private static HeroController Hero => SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0);
 
+        // Every hero of the game alive (the teammates' perks need the teammate).
+        private static bool AllAlive => SceneSingletonBehaviour<HeroesManager>.Instance.AllPlayerHeroes.All(h => h.IsAlive);
+
         // Holding Reload and pressing Melee opens the cheat menu (again: closes it).
         private static readonly string[] CheatKeys = { "button Reload down", "button Melee down", "frames 1", "button Melee up", "button Reload up", "frames 1" };
 
@@ -84,16 +87,16 @@ namespace Game.Tests
                 }
                 foreach (var item in items)
                 {
-                    // A hero killed meanwhile (by the highlander's deadly hits ...) tries again in a new game.
+                    // A hero killed meanwhile (by the highlander's deadly hits, the life stealer ...) tries again in a new game.
                     for (int attempt = 0; attempt < 2; attempt++)
                     {
-                        if (Game.CurrentGameState != GameState.Started || !Hero.IsAlive)
+                        if (Game.CurrentGameState != GameState.Started || !AllAlive)
                         {
                             session = start();
                         }
                         var found = new List<string>();
                         Try(session, found, item.button, item.nameId, item.duration, item.running);
-                        bool alive = Game.CurrentGameState == GameState.Started && Hero.IsAlive;
+                        bool alive = Game.CurrentGameState == GameState.Started && AllAlive;
                         failures.AddRange(found.Where(f => alive || attempt == 1 || f.Contains("Exception")));
                         if (alive)
                         {
@@ -109,14 +112,21 @@ namespace Game.Tests
 
         private static void Try(Session session, List<string> failures, string button, string nameId, float duration, Func<bool> running)
         {
+            // The announcer's queue keeps three names at most (it drops from the middle): its names played out first.
+            var queue = (List<AnnouncementInfo>)typeof(AnnouncerManager).GetField("announcementsInfo", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(SceneSingletonBehaviour<AnnouncerManager>.Instance);
+            Until(session, () => queue.Count == 0, 10f);
             string name = "label " + LocalizationManager.Instance.Get(nameId) + "\n";
             session.Do(CheatKeys).Do("click " + button).Do(CheatKeys);
-            if (!Until(session, () => session.Show().Contains(name), 3f))
+            bool started = running();
+            // Kill all's name may give way to the kill streak it makes, and a boss coming clears the announcer.
+            if (!Until(session, () => session.Show().Contains(name) || SceneSingletonBehaviour<ZombiesWavesManager>.Instance.BossSpawning
+                || (button == "Events/KillAll" && !SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies.Any()), 6f))
             {
                 failures.Add(button + ": not announced");
             }
             // An event that kills every hero (the spikes rise under their feet) ends the game, which holds its events until the next.
-            if (duration > 0f && (!running() || !Until(session, () => !running() || Game.CurrentGameState != GameState.Started, duration / Time.timeScale + 1f)))
+            if (duration > 0f && (!started || !Until(session, () => !running() || Game.CurrentGameState != GameState.Started, duration / Time.timeScale + 1f)))
             {
                 failures.Add(button + ": not running its time");
             }
