@@ -109,10 +109,23 @@ namespace Game.Tests
             Assert.Equal(Stats.GetKilledZombies() * 10, Stats.XpStateInfo.Xp);
             Assert.Contains("label Level up!", session.Show());
 
-            session.Do("axis AimHorizontal 0", "axis AimVertical 0", "wand 1 One down", "frames 1", "wand 1 One up", "frames 2");
-            Assert.Contains("menu Perks", session.Show());
-            Assert.Equal(0f, Time.timeScale);
-            GameObject card = Enumerable.Range(1, 4).Select(i => GameObject.Find("Perk" + i)).First(c => c.transform.Find("Timed").gameObject.activeSelf);
+            // Four of the mode's perks are drawn: with no timed one among them, the first is taken and the hero plays on to the next level.
+            GameObject card = null;
+            for (int level = 0; level < 3 && card == null; level++)
+            {
+                for (int i = 0; i < 3000 && Stats.XpStateInfo.Perks == 0; i++)
+                {
+                    Frame(session);
+                }
+                session.Do("axis AimHorizontal 0", "axis AimVertical 0", "wand 1 One down", "frames 1", "wand 1 One up", "frames 2");
+                Assert.Contains("menu Perks", session.Show());
+                Assert.Equal(0f, Time.timeScale);
+                card = Enumerable.Range(1, 4).Select(i => GameObject.Find("Perk" + i)).FirstOrDefault(c => c.transform.Find("Timed").gameObject.activeSelf);
+                if (card == null)
+                {
+                    session.Do("click Perk1", "frames 2");
+                }
+            }
             string name = card.transform.Find("Name").GetComponent<TMPro.TMP_Text>().text;
             PerkConfig perk = SceneSingletonBehaviour<PerksManager>.Instance.Config.Perks.Single(p => LocalizationManager.Instance.Get(p.NameId) == name);
 
