@@ -45,6 +45,19 @@ namespace Game.Tests
         private static Transform Nearest(IEnumerable<Component> targets) =>
             targets.OrderBy(t => (t.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform;
 
+        // Three weapons unlocked: the hero walks onto the left one with the stick still held, and the bunker that drops as the
+        // game starts pushes him out onto its board ring, not onto the arsenal's wall, which lifts him too high to live.
+        [Fact]
+        public void TdStartedFromASideWeaponOfTheArsenalLeavesTheHeroAlive()
+        {
+            var first = Session.AtMainMenu();
+            SaveTools.SetString(PrefsKey.Arsenal_Weapons, "{\"weapons\":[{\"type\":\"WeaponPistol\"},{\"type\":\"WeaponShotgun\"},{\"type\":\"WeaponSpreadgun\"}]}");
+            first.Do("quit");
+            Session.AtMainMenu(first.PrefsFolder).Do("click Play", "seconds 1", "click VaultDefence", "seconds 1", "stick 1 0.935 0.354", "seconds 4");
+            Assert.Equal(GameState.Started, Game.CurrentGameState);
+            Assert.True(Hero.IsAlive);
+        }
+
         [Fact]
         public void TdBunkerFallsUnderTheZombiesWhileTurretsBoughtSwappedAndSoldEarnFromKills()
         {
