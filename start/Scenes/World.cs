@@ -26,8 +26,7 @@ namespace Start.Scenes
             var props = new object[4];
             for (int i = 0; i < props.Length; i++)
             {
-                float angle = (i + 0.5f) * Mathf.PI * 0.5f;
-                props[i] = new Obstacle(new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 19f, 1f);
+                props[i] = new Obstacle(Lamp(i), 1f);
             }
             Make.Add<ObstaclesComponent>(Make.Tagged("Street Lamps", GameScene.Obstacle), "obstacles", props);
         }
@@ -37,14 +36,20 @@ namespace Start.Scenes
         {
             for (int i = 0; i < 4; i++)
             {
-                float angle = (i + 0.5f) * Mathf.PI * 0.5f;
                 GameObject lamp = Make.Object("Street Lamp " + (i + 1));
-                lamp.transform.localPosition = new Vector3(Mathf.Sin(angle), 0f, Mathf.Cos(angle)) * 19f;
+                lamp.transform.localPosition = new Vector3(Lamp(i).x, 0f, Lamp(i).y);
                 Make.Add<AudioSource>(Make.Object("Audio", lamp.transform));
                 Make.Add<DamageObstaclesComponent>(lamp, "obstacles", new object[] { new Obstacle(Vector2.zero, 1f) },
                     "materialSound", Make.Item<MaterialSoundInfo>("type", nameof(MaterialSound.Concrete)));
                 Make.Add<StaticObstacleController>(lamp);
             }
+        }
+
+        // Where the i-th of the four street lamps stands.
+        private static Vector2 Lamp(int i)
+        {
+            float angle = (i + 0.5f) * Mathf.PI * 0.5f;
+            return new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 19f;
         }
 
         public static object[] Filters()
