@@ -115,7 +115,7 @@ namespace Start
             {
                 output.WriteLine("label " + text);
             }
-            foreach (string line in WorldView.Lines().Concat(SurvivalView.Lines()).Concat(ModesView.Lines()))
+            foreach (string line in MenusView.Lines().Concat(WorldView.Lines()).Concat(SurvivalView.Lines()).Concat(ModesView.Lines()))
             {
                 output.WriteLine(line);
             }

@@ -13,9 +13,9 @@ namespace Start.Scenes
         {
             Make.Add<HudManager>(go, "hudRootTag", GameScene.HudRoot, "pauseHudPrefab", Pause(), "timerHudPrefub", Timer(), "timeLeftToStartTimer", 3f, "timeLeftToAnimateTimer", 1f,
                 "survivalHudPrefab", Game("Survival Hud", 1, false), "tdHudPrefab", Game("Td Hud", 1, true), "coopHudPrefab", Game("Coop Hud", 4, false),
-                "controlsSurvivalHudPrefab", Controls("Controls Survival Hud", "HUD_MOVE", "HUD_SHOOT", "HUD_RELOAD", "HUD_MELEE", "HUD_PERKS"),
-                "controlsTdHudPrefab", Controls("Controls Td Hud", "HUD_MOVE", "HUD_SHOOT", "HUD_RELOAD", "HUD_MELEE", "HUD_PERKS", "HUD_BUY", "HUD_SWAP"),
-                "controlsCoopHudPrefab", Controls("Controls Coop Hud", "HUD_MOVE", "HUD_SHOOT", "HUD_RELOAD", "HUD_MELEE", "HUD_PERKS", "HUD_REVIVE"),
+                "controlsSurvivalHudPrefab", Controls("Controls Survival Hud", "HUD_MOVE", "ControlsMove", "HUD_SHOOT", "ControlsShoot", "HUD_RELOAD", "ControlsReload", "HUD_MELEE", "ControlsMelee", "HUD_PERKS", "ControlsShowPerks"),
+                "controlsTdHudPrefab", Controls("Controls Td Hud", "HUD_MOVE", "ControlsMove", "HUD_SHOOT", "ControlsShoot", "HUD_RELOAD", "ControlsReload", "HUD_MELEE", "ControlsMelee", "HUD_PERKS", "ControlsShowPerks", "HUD_BUY", "ControlsBuy", "HUD_SWAP", "ControlsSwap"),
+                "controlsCoopHudPrefab", Controls("Controls Coop Hud", "HUD_MOVE", "ControlsMove", "HUD_SHOOT", "ControlsShoot", "HUD_RELOAD", "ControlsReload", "HUD_MELEE", "ControlsMelee", "HUD_PERKS", "ControlsShowPerks", "HUD_REVIVE", "ControlsResurrect"),
                 "mobileInputSurvivalHudPrefab", Make.Prefab(Make.Object("Mobile Input Survival Hud")),
                 "mobileInputTdHudPrefab", Make.Prefab(Make.Object("Mobile Input Td Hud")),
                 "mobileInputCoopHudPrefab", Make.Prefab(Make.Object("Mobile Input Coop Hud")),
@@ -80,12 +80,16 @@ namespace Start.Scenes
                 "bestTime", Label("Best Time", hud), "time", Label("Time", hud), "money", money ? Label("Money", hud) : null, "heroesHud", heroesHud);
         }
 
-        private static GameObject Controls(string name, params string[] textIds)
+        // The controls' captions, each with its binding's button drawn beside it.
+        private static GameObject Controls(string name, params string[] captions)
         {
             GameObject controls = Make.Prefab(Make.Object(name));
-            foreach (string id in textIds)
+            for (int i = 0; i + 1 < captions.Length; i += 2)
             {
-                Label(id, controls.transform, id);
+                Label(captions[i], controls.transform, captions[i]);
+                GameObject hint = Make.Object(captions[i + 1] + " Hint", controls);
+                Make.Add<SpriteRenderer>(hint);
+                Make.Add<HotkeySpriteRendererComponent>(hint, "bindingType", captions[i + 1]);
             }
             return controls;
         }

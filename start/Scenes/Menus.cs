@@ -11,10 +11,12 @@ namespace Start.Scenes
     internal static class Menus
     {
         private static SelectableSoundConfig sounds;
+        private static BadgeIconSettings badges;
 
         public static void Manager(GameObject go)
         {
             sounds = Make.Asset<SelectableSoundConfig>("Menu Sounds", "selectionAudioClip", Prefabs.Clip("Menu Select", 0.2f), "clickAudioClip", Prefabs.Clip("Menu Click", 0.3f));
+            badges = Make.Asset<BadgeIconSettings>("Badges", "sprites", new[] { Badge("Bronze"), Badge("Silver"), Badge("Gold") });
             var menus = new List<object>
             {
                 Item(MenuType.Main, MainMenu()), Item(MenuType.Options, Options()), Item(MenuType.Statistics, Statistics()),
@@ -87,13 +89,16 @@ namespace Start.Scenes
             RectTransform content = Make.UI("Content", scroll.transform).GetComponent<RectTransform>();
             Make.Add<ScrollRect>(scroll, "content", content, "viewport", scroll.GetComponent<RectTransform>());
             Record(content, "STATISTICS_SURVIVAL", null);
+            Badge(content, "Survival_Waves");
             Record(content, "STATISTICS_HIGHSCORE", "Stats_Survival_Highscore");
             Record(content, "STATISTICS_BEST_TIME", "Stats_Survival_BestTime");
             Record(content, "STATISTICS_TURRET_DEFENCE", null);
+            Badge(content, "TD_Waves");
             Record(content, "STATISTICS_HIGHSCORE", "Stats_TD_Highscore");
             Record(content, "STATISTICS_BEST_TIME", "Stats_TD_BestTime");
             Record(content, "STATISTICS_TURRET_SPAWNS", "Stats_TD_TurretSpawns");
             Record(content, "STATISTICS_COOP", null);
+            Badge(content, "Coop_Waves");
             Record(content, "STATISTICS_HIGHSCORE", "Stats_Coop_Highscore");
             Record(content, "STATISTICS_BEST_TIME", "Stats_Coop_BestTime");
             Record(content, "STATISTICS_REVIVES", "Stats_Coop_Revives");
@@ -134,6 +139,14 @@ namespace Start.Scenes
             {
                 Make.Add<IntPrefsComponent>(value, "prefsKey", prefsKey, "useNumberGroupSeparator", true);
             }
+        }
+
+        // A mode's badge, from the best waves it has saved, as the result menu gives it.
+        private static void Badge(Transform content, string prefsKey)
+        {
+            GameObject badge = Make.UI(prefsKey + " Badge", content);
+            Make.Add<Image>(badge);
+            Make.Add<PrefsBadgeIcon>(badge, "settings", badges, "prefsKey", prefsKey);
         }
 
         private static void Group(Transform content, string textId, params string[] rows)
@@ -204,7 +217,7 @@ namespace Start.Scenes
             menu.OnMenuDeactivated.AddListener(handler.OnMenuDeactivated);
             Transform t = menu.transform;
             GameObject badge = Make.UI("Badge", t);
-            Make.Add<BadgeIcon>(badge, "settings", Make.Asset<BadgeIconSettings>("Badges", "sprites", new[] { Badge("Bronze"), Badge("Silver"), Badge("Gold") }));
+            Make.Add<BadgeIcon>(badge, "settings", badges);
             GameObject high = Make.UI("High Score Selector", t);
             Make.Add<CanvasGroup>(high);
             Make.Set(handler,
@@ -358,11 +371,17 @@ namespace Start.Scenes
             {
                 Hud.Label("Label", go.transform, textId, FontType.Main);
             }
+            Make.Add<SimpleSelector>(go);
+            Make.Add<SelectedTextColorChanger>(go);
             return button;
         }
 
-        private static void Back(MenuComponent menu, UnityAction onClick) =>
-            Make.Add<HotkeyComponent>(Button(menu, "Back", "MENU_BACK", onClick).gameObject, "bindingType", "MenuBack", "useBButton", true);
+        private static void Back(MenuComponent menu, UnityAction onClick)
+        {
+            GameObject back = Button(menu, "Back", "MENU_BACK", onClick).gameObject;
+            Make.Add<HotkeyComponent>(back, "bindingType", "MenuBack", "useBButton", true);
+            Make.Add<HotkeyImageComponent>(Image("Hint", back.transform).gameObject, "bindingType", "MenuBack");
+        }
 
         private static Image Image(string name, Transform parent) => Make.Add<Image>(Make.UI(name, parent));
 

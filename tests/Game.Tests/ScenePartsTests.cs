@@ -74,5 +74,39 @@ namespace Game.Tests
             Assert.Contains("Street Lamp 1 hit", session.Show());
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void TheStatisticsShowEachModesBadgeFromItsBestWaves()
+        {
+            var session = Session.AtMainMenu();
+            SaveManager.Instance.Prefs.SetInt("TD_Waves", 2);
+            string shown = session.Do("click Statistics", "seconds 1").Show();
+            Assert.Contains("badge Bronze (Survival_Waves Badge)", shown);
+            Assert.Contains("badge Silver (TD_Waves Badge)", shown);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheSelectedMenuButtonIsHighlightedWithItsTextRecoloured()
+        {
+            var session = Session.AtMainMenu();
+            Assert.Contains("selected Play, text RGBA(0.000, 0.000, 0.000, 1.000)", session.Show());
+            string shown = session.Do("axis Vertical -1", "frames 1", "axis Vertical 0").Show();
+            Assert.Contains("selected Options, text RGBA(0.000, 0.000, 0.000, 1.000)", shown);
+            Assert.DoesNotContain("selected Play", shown);
+            Assert.Equal(Color.white, Session.Find<MainMenuHandler>().transform.Find("Play").GetComponentInChildren<TMPro.TextMeshProUGUI>().color);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheMenusAndTheControlsShowTheWandsButtons()
+        {
+            var session = Session.AtMainMenu();
+            Assert.Contains("hint Wand B (Back)", session.Do("click Options", "seconds 1").Show());
+            string shown = session.Do("click Back", "seconds 1", "click Play", "seconds 2", "click Survival", "seconds 3").Show();
+            Assert.Contains("hint Wand Stick (ControlsMove Hint)", shown);
+            Assert.Contains("hint Wand One (ControlsShowPerks Hint)", shown);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }
