@@ -40,7 +40,7 @@ public class MovableSelector : MonoBehaviour
             if (sqrMagnitude >= float.Epsilon)
             {
                 // Calculate position to update by adding speed to current position
-                Vector3 posToSetNormalized = transformToMove.position + direction.normalized * pixelPerSecond * Time.deltaTime;
+                Vector3 posToSetNormalized = transform.position + direction.normalized * pixelPerSecond * Time.deltaTime;
 
                 Vector3 calculatedDirection = transformToMove.position - posToSetNormalized;
                 // A step that ends farther from the target than before means it would overshoot.

@@ -17,6 +17,15 @@ namespace Start
                     yield return "selected " + selector.name + ", text " + selector.GetComponentInChildren<TextMeshProUGUI>()?.color;
                 }
             }
+            foreach (MovableSelector selector in Object.FindObjectsOfType<MovableSelector>())
+            {
+                GameObject target = UnityEngine.EventSystems.EventSystem.current?.currentSelectedGameObject;
+                if (Shown(selector) && target != null && target.transform.IsChildOf(selector.transform.parent))
+                {
+                    float away = Vector3.Distance(selector.transform.position, target.transform.position);
+                    yield return "selector " + (away < 0.1f ? "on " + target.name : "moving to " + target.name + ", " + Mathf.RoundToInt(away) + " px away");
+                }
+            }
             foreach (BadgeIcon badge in Object.FindObjectsOfType<BadgeIcon>())
             {
                 if (Shown(badge) && badge.GetComponent<Image>().sprite != null)

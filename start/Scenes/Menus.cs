@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using VELTENOR.Tiltfive;
 
@@ -349,6 +350,7 @@ namespace Start.Scenes
             GameObject go = Make.Prefab(Make.UI(type.ToString(), (Transform)null));
             Make.Add<CanvasGroup>(go);
             menu = Make.Add<MenuComponent>(go);
+            Make.Add<MovableSelector>(Make.UI("Selector", go.transform));
             if (titleId != null)
             {
                 Hud.Label("Title", go.transform, titleId, FontType.Main);
@@ -373,6 +375,9 @@ namespace Start.Scenes
             }
             Make.Add<SimpleSelector>(go);
             Make.Add<SelectedTextColorChanger>(go);
+            var select = new EventTrigger.Entry { eventID = EventTriggerType.Select };
+            select.callback.AddListener(menu.transform.Find("Selector").GetComponent<MovableSelector>().OnSelect);
+            Make.Add<EventTrigger>(go).triggers.Add(select);
             return button;
         }
 

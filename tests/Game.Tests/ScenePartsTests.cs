@@ -87,13 +87,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheSelectedMenuButtonIsHighlightedWithItsTextRecoloured()
+        public void TheSelectedMenuButtonIsHighlightedWithItsTextRecolouredAndTheSelectorGoesToIt()
         {
             var session = Session.AtMainMenu();
             Assert.Contains("selected Play, text RGBA(0.000, 0.000, 0.000, 1.000)", session.Show());
-            string shown = session.Do("axis Vertical -1", "frames 1", "axis Vertical 0").Show();
+            string shown = session.Do("axis Vertical -1", "frames 1", "axis Vertical 0", "frames 1").Show();
             Assert.Contains("selected Options, text RGBA(0.000, 0.000, 0.000, 1.000)", shown);
             Assert.DoesNotContain("selected Play", shown);
+            Assert.Contains("selector moving to Options, 27 px away", shown);
+            Assert.Contains("selector on Options", session.Do("seconds 0.5").Show());
             Assert.Equal(Color.white, Session.Find<MainMenuHandler>().transform.Find("Play").GetComponentInChildren<TMPro.TextMeshProUGUI>().color);
             Assert.Empty(EngineLoop.Exceptions);
         }
