@@ -1,4 +1,4 @@
-// What 'show' adds for the world the screen would show: music and sounds heard, live camera, floor relief and screen filters.
+// What 'show' adds for the world the screen would show: music and sounds heard (the HUD's own too), live camera, floor relief and screen filters.
 using System.Collections.Generic;
 using Cinemachine;
 using UnityEngine;
@@ -18,6 +18,10 @@ namespace Start
                     yield return "music " + source.clip.name;
                 }
                 sounds += !source.loop && source.isPlaying && source.transform.parent?.GetComponent<AudioManager>() != null ? 1 : 0;
+                if (!source.loop && source.isPlaying && source.clip != null && source.transform.parent?.GetComponent<PlayerIdentifier>() != null)
+                {
+                    yield return "hud sound " + source.clip.name;
+                }
             }
             yield return "sounds " + sounds + " playing from the audio manager";
             if (Camera.main?.GetComponent<CinemachineBrain>()?.ActiveVirtualCamera is Component live)

@@ -101,6 +101,15 @@ namespace Start.Scenes
             {
                 Label("Name", hud.transform, textId, FontType.Boss);
             }
+            // The boss's card appears as the HUD shows, while the music waits, and its clip calls the stinger by name.
+            AudioSource stinger = Make.Add<AudioSource>(hud, "clip", Prefabs.Clip("Boss Stinger", 0.8f));
+            AnimatorControllerState appear = Prefabs.State("Appear", 1f, false, null, 0f, null, Prefabs.Event(0.2f, "OnAnimationEventHandler", "Stinger"));
+            appear.next = "Idle";
+            Make.Add<Animator>(hud, "runtimeAnimatorController", Prefabs.Controller(Prefabs.State("Idle", 1f, true, null, 0f, null), appear));
+            Make.Add<AnimateComponent>(hud);
+            var onStinger = new UnityEngine.Events.UnityEvent();
+            onStinger.AddListener(stinger.Play);
+            Make.Add<AnimationEventsHandler>(hud, "eventsList", new[] { Make.Item(typeof(AnimationEventsHandler), "eventsList", "name", "Stinger", "unityEvent", onStinger) });
             return Make.Item(typeof(HudManager), "bossesHudPrefubs", "type", type, "hud", hud);
         }
     }

@@ -98,7 +98,13 @@ namespace Start.Scenes
         {
             GameObject logo = Make.Prefab(Make.Object("Text Menu"));
             var obstacles = new object[] { new Obstacle(new Vector2(-4f, 7f), 2f), new Obstacle(new Vector2(0f, 7.5f), 2f), new Obstacle(new Vector2(4f, 7f), 2f) };
-            Make.Add<ObstaclesComponent>(Make.Object("Letters", logo.transform), "obstacles", obstacles);
+            GameObject letters = Make.Prefab(Make.Object("Letters"));
+            Make.Add<ObstaclesComponent>(letters, "obstacles", obstacles);
+            // The title's art turns to face player 1's glasses, or along the screen's camera without them.
+            GameObject art = Make.Prefab(Make.Object("Logo Art"));
+            Make.Add<Billboard>(art, "PlayerIndex", TiltFive.PlayerIndex.One);
+            // Letters and art are prefabs of their own that the logo makes its children as it wakes.
+            Make.Add<PrefabsInstantiater>(logo, "prefabs", new[] { Make.Item(typeof(PrefabsInstantiater), "prefabs", "prefab", letters), Make.Item(typeof(PrefabsInstantiater), "prefabs", "prefab", art) });
             return logo;
         }
 
@@ -157,7 +163,7 @@ namespace Start.Scenes
             return state;
         }
 
-        public static AnimatorControllerEvent Event(float time, string function) => new AnimatorControllerEvent { time = time, functionName = function };
+        public static AnimatorControllerEvent Event(float time, string function, object parameter = null) => new AnimatorControllerEvent { time = time, functionName = function, parameter = parameter };
 
         public static Dictionary<string, AnimationCurve> Curves(params object[] crossings)
         {

@@ -34,11 +34,14 @@ namespace Start.Scenes
         // The street lamps take shots (a sound and an effect, no damage); made after the managers, as StaticObstacleController's Awake registers with the systems.
         public static void Lamps()
         {
+            // A lamp's model, with the audio source its hits sound from, is a prefab that each lamp makes its child as it wakes, before its controller looks for the source.
+            GameObject model = Make.Prefab(Make.Object("Street Lamp Model"));
+            Make.Add<AudioSource>(Make.Object("Audio", model.transform));
             for (int i = 0; i < 4; i++)
             {
                 GameObject lamp = Make.Object("Street Lamp " + (i + 1));
                 lamp.transform.localPosition = new Vector3(Lamp(i).x, 0f, Lamp(i).y);
-                Make.Add<AudioSource>(Make.Object("Audio", lamp.transform));
+                Make.Add<PrefabInstantiater>(lamp, "prefabToInstantiate", model);
                 Make.Add<DamageObstaclesComponent>(lamp, "obstacles", new object[] { new Obstacle(Vector2.zero, 1f) },
                     "materialSound", Make.Item<MaterialSoundInfo>("type", nameof(MaterialSound.Concrete)));
                 Make.Add<StaticObstacleController>(lamp);

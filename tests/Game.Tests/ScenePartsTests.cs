@@ -76,6 +76,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABossCardAppearsAsItsHudShowsAndItsClipPlaysTheStingerWhileTheMusicWaits()
+        {
+            string[] cheats = { "button Reload down", "frames 1", "button Melee down", "frames 1", "button Melee up", "button Reload up", "frames 1" };
+            var session = PlayTests.Started("Survival").Do(cheats).Do("click God", "click Wave6").Do(cheats);
+            string shown = "";
+            for (int i = 0; i < 150 && !shown.Contains("label Dongerino"); i++)
+            {
+                shown = session.Do("frames 1").Show();
+            }
+            Assert.DoesNotContain("hud sound", shown);
+            shown = session.Do("seconds 0.3").Show();
+            Assert.Contains("hud sound Boss Stinger", shown);
+            Assert.DoesNotContain("music ", shown);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheLampsAndTheLogoWakeWithTheirPrefabsAndTheLogoFacesPlayerOnesGlassesElseTheScreen()
+        {
+            var session = Session.AtMainMenu();
+            Assert.All(Object.FindObjectsOfType<StaticObstacleController>(), lamp => Assert.NotNull(lamp.GetComponentInChildren<AudioSource>()));
+            Billboard art = Session.Find<Billboard>();
+            Assert.NotNull(art.transform.parent.GetComponentInChildren<ObstaclesComponent>());
+            TiltFive.Glasses.GetPoseRoot(TiltFive.PlayerIndex.One).transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            session.Do("frames 1");
+            Assert.True(Vector3.Distance(Vector3.right, art.transform.forward) < 0.01f);
+            session.Do("glasses 1 off", "frames 1");
+            Assert.True(Vector3.Distance(Camera.main.transform.forward, art.transform.forward) < 0.01f);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
         public void TheStatisticsShowEachModesBadgeFromItsBestWaves()
         {
             var session = Session.AtMainMenu();
