@@ -16,32 +16,9 @@ namespace Game.Tests
         private static readonly WeaponType[] NewWeapons =
             { WeaponType.Revolver, WeaponType.Uzi, WeaponType.Crossbow, WeaponType.Plasmagun, WeaponType.Flaregun, WeaponType.M16, WeaponType.M60, WeaponType.Razorgun };
 
-        // Holding Reload and pressing Melee opens the cheat menu (again: closes it).
-        private const string CheatKeys = "button Reload down|button Melee down|frames 1|button Melee up|button Reload up|frames 1";
-
-        // Runs frames until the condition holds, at most the given seconds.
-        private static void Until(Session session, Func<bool> condition, float seconds)
-        {
-            for (int i = 0; i < seconds * 30 && !condition(); i++)
-            {
-                session.Do("frames 1");
-            }
-            Assert.True(condition());
-        }
-
         // Points the hero's aim axes at the nearest zombie (none: true, nothing to aim at).
-        private static bool AimNearest(Session session) => AimAt(session, SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies
+        private static bool AimNearest(Session session) => session.AimAt(SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies
             .OrderBy(z => (z.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform);
-
-        private static bool AimAt(Session session, Transform target)
-        {
-            if (target != null)
-            {
-                Vector3 aim = (target.position - Hero.transform.position).normalized;
-                session.Do(FormattableString.Invariant($"axis AimHorizontal {aim.x}"), FormattableString.Invariant($"axis AimVertical {aim.z}"));
-            }
-            return true;
-        }
 
         // Weapons unlocked by play time in an earlier game: the arsenal lays out every one, the hero walks onto one, and each fires and kills.
         [Fact]
@@ -71,7 +48,7 @@ namespace Game.Tests
             {
                 Hero.SetWeapon(type);
                 int kills = Stats.GetKilledZombies();
-                Until(session, () => AimNearest(session) && Stats.GetKilledZombies() > kills, 20f);
+                session.Until(() => AimNearest(session) && Stats.GetKilledZombies() > kills, 20f);
                 Assert.Equal(type, Hero.GetWeapon().Type);
             }
             Assert.Empty(EngineLoop.Exceptions);
@@ -81,7 +58,7 @@ namespace Game.Tests
         [Fact]
         public void EveryArenaUnitKindDropsBlocksAndTheCarsLeaveTheirBonus()
         {
-            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God").Do(CheatKeys.Split('|'));
+            var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
             var units = SceneSingletonBehaviour<ArenaUnitsManager>.Instance;
             var kinds = new[] { ArenaUnitType.Panda, ArenaUnitType.Tons16, ArenaUnitType.Anvil, ArenaUnitType.Piano, ArenaUnitType.NavalHeavy,
                 ArenaUnitType.NibblersShit, ArenaUnitType.Satellite, ArenaUnitType.CarHp, ArenaUnitType.CarXp, ArenaUnitType.CarAmmo };
@@ -116,12 +93,12 @@ namespace Game.Tests
         [Fact]
         public void TheFatZombieComesWithItsWaveAndIsKilled()
         {
-            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God", "click Wave4").Do(CheatKeys.Split('|'));
+            var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God", "click Wave4").Do(Session.CheatKeys);
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
-            Until(session, () => zombies.AliveZombiesByType(ZombieType.Boss).Any(), 15f);
+            session.Until(() => zombies.AliveZombiesByType(ZombieType.Boss).Any(), 15f);
             Assert.Contains("zombie Boss at", session.Show());
             BaseZombieController fat = zombies.AliveZombiesByType(ZombieType.Boss).First();
-            Until(session, () => AimAt(session, fat.transform) && !fat.IsAlive, 30f);
+            session.Until(() => session.AimAt(fat.transform) && !fat.IsAlive, 30f);
             Assert.True(Stats.GetKilledZombies(ZombieType.Boss) >= 1);
             Assert.Empty(EngineLoop.Exceptions);
         }
@@ -131,14 +108,14 @@ namespace Game.Tests
         [Fact]
         public void TheWaveActionsRaiseTheWavesDrawTheFloorAndAnnounceTheBoss()
         {
-            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God").Do(CheatKeys.Split('|'));
+            var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
             var waves = SceneSingletonBehaviour<ZombiesWavesManager>.Instance;
             int drawn = 0;
-            Until(session, () => (drawn = Math.Max(drawn, Hexes(h => h > 0.1f && h < 1.9f))) >= 0 && waves.PassedWavesCount == 4 && Stats.XpStateInfo.XpPerKillMultiplier > 1f, 90f);
+            session.Until(() => (drawn = Math.Max(drawn, Hexes(h => h > 0.1f && h < 1.9f))) >= 0 && waves.PassedWavesCount == 4 && Stats.XpStateInfo.XpPerKillMultiplier > 1f, 90f);
             Assert.Contains("wave 4: zombies hp x1.4 damage x1.2 speed x1.2, units hp x1.4, xp per kill x1.5, bonuses x1.5, 1 fissures", session.Show());
             Assert.True(drawn > 0);
             string seen = "";
-            Until(session, () => (seen += session.Show()).Contains("label New encounter!") || seen.Contains("label Let's rock!"), 60f);
+            session.Until(() => (seen += session.Show()).Contains("label New encounter!") || seen.Contains("label Let's rock!"), 60f);
             Assert.Equal(6, waves.PassedWavesCount);
 
             session.Do("click Pause", "frames 2", "click Restart", "frames 2", "axis MoveVertical 1", "seconds 1.5", "axis MoveVertical 0", "seconds 2");
@@ -161,9 +138,9 @@ namespace Game.Tests
         [Fact]
         public void FissuresOpenInPlay()
         {
-            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God").Do(CheatKeys.Split('|'));
-            Until(session, () => SceneSingletonBehaviour<ArenaUnitsManager>.Instance.FissuresPerSpawn == 1, 60f);
-            Until(session, () => Hexes(h => Mathf.Abs(h) > 1.9f) > 3, 12f);
+            var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
+            session.Until(() => SceneSingletonBehaviour<ArenaUnitsManager>.Instance.FissuresPerSpawn == 1, 60f);
+            session.Until(() => Hexes(h => Mathf.Abs(h) > 1.9f) > 3, 12f);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }

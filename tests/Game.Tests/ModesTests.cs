@@ -14,34 +14,6 @@ namespace Game.Tests
 
         private static HeroController Hero => SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0);
 
-        // Holding Reload and pressing Melee opens the cheat menu (again: closes it).
-        private const string CheatKeys = "button Reload down|button Melee down|frames 1|button Melee up|button Reload up|frames 1";
-
-        // Runs frames until the condition holds, at most the given seconds.
-        private static void Until(Session session, Func<bool> condition, float seconds)
-        {
-            for (int i = 0; i < seconds * 30 && !condition(); i++)
-            {
-                session.Do("frames 1");
-            }
-            Assert.True(condition());
-        }
-
-        // Points the hero's aim axes at the target (none: true, nothing to aim at); strafing, the hero also circles it.
-        private static bool AimAt(Session session, Transform target, bool strafe = false)
-        {
-            if (target != null)
-            {
-                Vector2 aim = (target.position.XZ() - Hero.transform.position.XZ()).normalized;
-                session.Do(FormattableString.Invariant($"axis AimHorizontal {aim.x}"), FormattableString.Invariant($"axis AimVertical {aim.y}"));
-                if (strafe)
-                {
-                    session.Do(FormattableString.Invariant($"axis MoveHorizontal {-aim.y}"), FormattableString.Invariant($"axis MoveVertical {aim.x}"));
-                }
-            }
-            return true;
-        }
-
         private static Transform Nearest(IEnumerable<Component> targets) =>
             targets.OrderBy(t => (t.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform;
 
@@ -79,14 +51,14 @@ namespace Game.Tests
 
             // The turret shoots at the zombies near it; the hero helps, and every kill pays.
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
-            Until(session, () => AimAt(session, Nearest(zombies.AliveZombies)) && td.Money > 1250 && turret.GetWeapon().MagazineBullets < heroBullets, 30f);
+            session.Until(() => session.AimAt(Nearest(zombies.AliveZombies)) && td.Money > 1250 && turret.GetWeapon().MagazineBullets < heroBullets, 30f);
             session.Do("axis AimHorizontal 0", "axis AimVertical 0");
             float money = td.Money;
             session.Do("button Buy down", "frames 1", "button Buy up", "frames 1");
             Assert.Empty(td.AliveTurrets);
             Assert.True(td.Money >= money + 250 * 0.8f);
 
-            Until(session, () => Game.CurrentGameState == GameState.Finished, 60f);
+            session.Until(() => Game.CurrentGameState == GameState.Finished, 60f);
             Assert.False(td.Bunker.IsAlive);
             Assert.Contains("menu Result", session.Show());
             Assert.Empty(EngineLoop.Exceptions);
@@ -95,26 +67,26 @@ namespace Game.Tests
         [Fact]
         public void ArenaUnitsDropDuringTheWavesBlockAndExplodeWhenShot()
         {
-            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God").Do(CheatKeys.Split('|'));
+            var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
             var units = SceneSingletonBehaviour<ArenaUnitsManager>.Instance;
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
-            Until(session, () => AimAt(session, Nearest(zombies.AliveZombies)) && units.AliveArenaUnits.Any(unit => unit.Type != ArenaUnitType.Mine), 20f);
+            session.Until(() => session.AimAt(Nearest(zombies.AliveZombies)) && units.AliveArenaUnits.Any(unit => unit.Type != ArenaUnitType.Mine), 20f);
             var unit = Nearest(units.AliveArenaUnits.Where(u => u.Type != ArenaUnitType.Mine)).GetComponent<BaseArenaUnitController>();
             session.Do("axis AimHorizontal 0", "axis AimVertical 0", "seconds 2");
             Vector2 at = unit.transform.position.XZ();
             Assert.True(Tools.CheckCollisionWithObstacles(at, 0.1f));
 
-            AimAt(session, unit.transform);
-            Until(session, () => !unit.IsAlive, 15f);
+            session.AimAt(unit.transform);
+            session.Until(() => !unit.IsAlive, 15f);
             Assert.True(unit.transform.Find("Explosion Effect").gameObject.activeSelf);
             session.Do("axis AimHorizontal 0", "axis AimVertical 0", "seconds 1.2");
             Assert.False(Tools.CheckCollisionWithObstacles(at, 0.1f));
 
             // The miner perk drops mines at the hero's feet, which blow up under him; the waves still drop at most three units.
-            session.Do(CheatKeys.Split('|')).Do("click Miner").Do(CheatKeys.Split('|'));
-            Until(session, () => units.AliveArenaUnits.Any(u => u.Type == ArenaUnitType.Mine), 2f);
+            session.Do(Session.CheatKeys).Do("click Miner").Do(Session.CheatKeys);
+            session.Until(() => units.AliveArenaUnits.Any(u => u.Type == ArenaUnitType.Mine), 2f);
             bool hit = false;
-            Until(session, () => (hit |= session.Show().Contains("vignette")) && !units.AliveArenaUnits.Any(u => u.Type == ArenaUnitType.Mine), 10f);
+            session.Until(() => (hit |= session.Show().Contains("vignette")) && !units.AliveArenaUnits.Any(u => u.Type == ArenaUnitType.Mine), 10f);
             for (int i = 0; i < 30; i++)
             {
                 Assert.InRange(units.AliveArenaUnits.Count(), 0, 3);
@@ -132,17 +104,17 @@ namespace Game.Tests
         [InlineData("Wave11", ZombieType.RhinoBoss)]
         public void ABossWaveFromTheCheatMenuSpawnsABossThatFightsAndFallsToTheHero(string wave, ZombieType type)
         {
-            var session = PlayTests.Started("Survival").Do(CheatKeys.Split('|')).Do("click God", "click " + wave).Do(CheatKeys.Split('|'));
+            var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God", "click " + wave).Do(Session.CheatKeys);
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
             Assert.True(SceneSingletonBehaviour<ZombiesWavesManager>.Instance.BossSpawning);
-            Until(session, () => zombies.AliveZombiesByType(type).Any(), 10f);
+            session.Until(() => zombies.AliveZombiesByType(type).Any(), 10f);
             BaseZombieController boss = zombies.AliveZombiesByType(type).Single();
             Assert.Contains("boss " + type, session.Show());
 
             // The hero, kept alive by god mode, is hit (the damage vignette) and shoots back; once hit he flanks the rhino, whose horn
             // ricochets.
             bool hit = false;
-            Until(session, () => AimAt(session, boss.transform, hit && type == ZombieType.RhinoBoss) && (hit |= session.Show().Contains("vignette"))
+            session.Until(() => session.AimAt(boss.transform, hit && type == ZombieType.RhinoBoss) && (hit |= session.Show().Contains("vignette"))
                 && !boss.IsAlive, 60f);
             Assert.Equal(1, SceneSingletonBehaviour<GameStatisticManager>.Instance.GetKilledZombies(type));
             session.Do("seconds 11");
@@ -157,7 +129,7 @@ namespace Game.Tests
                 "click Survival", "seconds 1", "axis MoveVertical 1", "seconds 1.5", "axis MoveVertical 0", "frames 2");
             Assert.Equal(GameState.Started, Game.CurrentGameState);
             var stats = SceneSingletonBehaviour<GameStatisticManager>.Instance;
-            session.Do(CheatKeys.Split('|')).Do("click God", "click SpeedPlus", "click ExpBoost", "frames 1");
+            session.Do(Session.CheatKeys).Do("click God", "click SpeedPlus", "click ExpBoost", "frames 1");
             Assert.Contains("label Speed up!", session.Show());
             Assert.Equal(1.2f, Hero.GetSpeedMultiplier("SpeedPlus"), 3);
             Assert.Equal(2f, stats.XpStateInfo.XpMultiplier);
@@ -169,12 +141,12 @@ namespace Game.Tests
             string[] names = SceneSingletonBehaviour<GameEventsManager>.Instance.GameEvents.Select(e => "label " + LocalizationManager.Instance.Get(e.NameId)).ToArray();
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
             session.Do("click FateDices");
-            Until(session, () => names.Any(session.Show().Contains) || !zombies.AliveZombies.Any(), 3f);
+            session.Until(() => names.Any(session.Show().Contains) || !zombies.AliveZombies.Any(), 3f);
 
             // Old film doubles the time scale; leaving the game while it runs brings it back to 1.
             session.Do("click OldFilm", "frames 1");
             Assert.Equal(2f, Time.timeScale);
-            session.Do(CheatKeys.Split('|')).Do("click Pause", "frames 1", "click MainMenu", "seconds 1");
+            session.Do(Session.CheatKeys).Do("click Pause", "frames 1", "click MainMenu", "seconds 1");
             Assert.Equal(GameState.Menu, Game.CurrentGameState);
             Assert.Equal(1f, Time.timeScale);
             Assert.Empty(EngineLoop.Exceptions);

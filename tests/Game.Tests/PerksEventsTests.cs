@@ -17,19 +17,6 @@ namespace Game.Tests
         // Every hero of the game alive (the teammates' perks need the teammate).
         private static bool AllAlive => SceneSingletonBehaviour<HeroesManager>.Instance.AllPlayerHeroes.All(h => h.IsAlive);
 
-        // Holding Reload and pressing Melee opens the cheat menu (again: closes it).
-        private static readonly string[] CheatKeys = { "button Reload down", "button Melee down", "frames 1", "button Melee up", "button Reload up", "frames 1" };
-
-        // Runs frames until the condition holds, at most the given seconds; tells whether it held.
-        private static bool Until(Session session, Func<bool> condition, float seconds)
-        {
-            for (int i = 0; i < seconds * 30 && !condition(); i++)
-            {
-                session.Do("frames 1");
-            }
-            return condition();
-        }
-
         // Options' chat on, then the mode from the mode select; the heroes walk onto their weapons.
         private static Session Started(params string[] mode)
         {
@@ -52,7 +39,7 @@ namespace Game.Tests
         public void ALevelUpOffersThePerksOfTheMode(PerkModeType mode, params string[] start)
         {
             // The give level event (chat on) brings the level up; wand One opens the perks menu with its four cards.
-            var session = Started(start).Do(CheatKeys).Do("click Events/GiveLevel").Do(CheatKeys);
+            var session = Started(start).Do(Session.CheatKeys).Do("click Events/GiveLevel").Do(Session.CheatKeys);
             Assert.Equal(1, SceneSingletonBehaviour<GameStatisticManager>.Instance.XpStateInfo.Perks);
             session.Do("wand 1 One down", "frames 1", "wand 1 One up", "frames 2");
             Assert.Contains("menu Perks", session.Show());
@@ -73,7 +60,7 @@ namespace Game.Tests
             foreach (bool td in new[] { true, false })
             {
                 Func<Session> start = () => (td ? Started("click VaultDefence") : Started("click Coop", "seconds 1", "click TwoPlayers"))
-                    .Do(CheatKeys).Do("click God").Do(CheatKeys);
+                    .Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
                 Session session = start();
                 var items = new List<(string button, string nameId, float duration, Func<bool> running)>();
                 foreach (PerkConfig perk in Perks.Where(p => (p.ModeType == PerkModeType.Td) == td))
@@ -115,18 +102,18 @@ namespace Game.Tests
             // The announcer's queue keeps three names at most (it drops from the middle): its names played out first.
             var queue = (List<AnnouncementInfo>)typeof(AnnouncerManager).GetField("announcementsInfo", BindingFlags.NonPublic | BindingFlags.Instance)
                 .GetValue(SceneSingletonBehaviour<AnnouncerManager>.Instance);
-            Until(session, () => queue.Count == 0, 10f);
+            session.RunUntil(() => queue.Count == 0, 10f);
             string name = "label " + LocalizationManager.Instance.Get(nameId) + "\n";
-            session.Do(CheatKeys).Do("click " + button).Do(CheatKeys);
+            session.Do(Session.CheatKeys).Do("click " + button).Do(Session.CheatKeys);
             bool started = running();
             // Kill all's name may give way to the kill streak it makes, and a boss coming clears the announcer.
-            if (!Until(session, () => session.Show().Contains(name) || SceneSingletonBehaviour<ZombiesWavesManager>.Instance.BossSpawning
+            if (!session.RunUntil(() => session.Show().Contains(name) || SceneSingletonBehaviour<ZombiesWavesManager>.Instance.BossSpawning
                 || (button == "Events/KillAll" && !SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies.Any()), 6f))
             {
                 failures.Add(button + ": not announced");
             }
             // An event that kills every hero (the spikes rise under their feet) ends the game, which holds its events until the next.
-            if (duration > 0f && (!started || !Until(session, () => !running() || Game.CurrentGameState != GameState.Started, duration / Time.timeScale + 1f)))
+            if (duration > 0f && (!started || !session.RunUntil(() => !running() || Game.CurrentGameState != GameState.Started, duration / Time.timeScale + 1f)))
             {
                 failures.Add(button + ": not running its time");
             }

@@ -40,6 +40,36 @@ namespace Game.Tests
             return this;
         }
 
+        // Holding Reload and pressing Melee opens the cheat menu (again: closes it).
+        public static readonly string[] CheatKeys = { "button Reload down", "button Melee down", "frames 1", "button Melee up", "button Reload up", "frames 1" };
+
+        // Runs frames until the condition holds, at most the given seconds; tells whether it held.
+        public bool RunUntil(Func<bool> condition, float seconds)
+        {
+            for (int i = 0; i < seconds * 30 && !condition(); i++)
+            {
+                Do("frames 1");
+            }
+            return condition();
+        }
+
+        public void Until(Func<bool> condition, float seconds) => Assert.True(RunUntil(condition, seconds));
+
+        // Points hero 0's aim axes at the target (none: true, nothing to aim at); strafing, the hero also circles it.
+        public bool AimAt(Transform target, bool strafe = false)
+        {
+            if (target != null)
+            {
+                Vector2 aim = (target.position.XZ() - SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0).transform.position.XZ()).normalized;
+                Do(FormattableString.Invariant($"axis AimHorizontal {aim.x}"), FormattableString.Invariant($"axis AimVertical {aim.y}"));
+                if (strafe)
+                {
+                    Do(FormattableString.Invariant($"axis MoveHorizontal {-aim.y}"), FormattableString.Invariant($"axis MoveVertical {aim.x}"));
+                }
+            }
+            return true;
+        }
+
         public string Show()
         {
             Output.GetStringBuilder().Clear();
