@@ -73,6 +73,7 @@ public class XpStateInfo
         xpBlocker = false;
         level = 1;
         availablePerksQuantity = 0;
+        OnPerksChanged();
     }
 
     public void Update(float deltaTime)

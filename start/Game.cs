@@ -107,7 +107,13 @@ namespace Start
             {
                 throw new ArgumentException("no active button " + name);
             }
-            ExecuteEvents.Execute(found.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            var pointer = new PointerEventData(EventSystem.current);
+            // The press selects the button it presses, as Unity's Selectable does, then the click runs.
+            if (found.IsInteractable() && found.navigation.mode != UnityEngine.UI.Navigation.Mode.None)
+            {
+                EventSystem.current.SetSelectedGameObject(found.gameObject, pointer);
+            }
+            ExecuteEvents.Execute(found.gameObject, pointer, ExecuteEvents.pointerClickHandler);
         }
 
         public void Show()

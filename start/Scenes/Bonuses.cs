@@ -23,14 +23,17 @@ namespace Start.Scenes
         {
             GameObject go = Make.Prefab(Make.Object("Pickup " + type));
             Make.Add<AudioSource>(Make.Object("Audio", go.transform));
-            Make.Add<Animator>(go, "runtimeAnimatorController", Prefabs.Controller(
-                Prefabs.State("Idle", 1f, true, "Disappearing", 0f, null),
-                Prefabs.State("Disappearing", 0.5f, false, "Disappearing", 1f, null, Prefabs.Event(1f, "OnAnimationEventDisappearingFinished"))));
+            Animate(go);
             var all = new List<object> { "type", type, "duration", 20f, "radius", 0.5f, "collectionRadius", 0.6f,
                 "appearingAudioClip", Prefabs.Clip("Bonus Appearing"), "disappearingAudioClip", Prefabs.Clip("Bonus Disappearing") };
             all.AddRange(fields);
             return Make.Add<T>(go, all.ToArray());
         }
+
+        // Every pickup, weapons too, appears and disappears: Hide releases it once the disappearing animation ends.
+        public static void Animate(GameObject go) => Make.Add<Animator>(go, "runtimeAnimatorController", Prefabs.Controller(
+            Prefabs.State("Idle", 1f, true, "Disappearing", 0f, null),
+            Prefabs.State("Disappearing", 0.5f, false, "Disappearing", 1f, null, Prefabs.Event(1f, "OnAnimationEventDisappearingFinished"))));
 
         private static RuneBonusController Rune(BonusType type, string announcerTextId, float duration, float value) =>
             Pickup<RuneBonusController>(type, "announcerTextId", announcerTextId, "collectingAudioClip", Prefabs.Clip(type + " Collected"),

@@ -114,7 +114,7 @@ namespace Start.Scenes
             yield return Perk<RainbowBlastPerkConfig>(PerkType.RainbowBlast, "RAINBOW_BLAST", 0f, "rainbowBlastAudioClip", Prefabs.Clip("Rainbow Blast"),
                 "rainbowBlastDrawing", Make.Item<HexDrawingTypeInfo>("type", nameof(HexDrawingType.Mandala)));
             yield return Perk(PerkType.NoFate, "NO_FATE", 0f);
-            yield return Perk(PerkType.NukeDamage, "NUKE_DAMAGE", 10f);
+            yield return Perk<AudioClipPerkConfig>(PerkType.NukeDamage, "NUKE_DAMAGE", 0f, "audioClip", Prefabs.Clip("Nuke"));
             yield return Perk(PerkType.BarrelGreaser, "BARREL_GREASER", 10f);
             yield return Perk(PerkType.ExtendedAmmobox, "EXTENDED_AMMOBOX", 0f);
         }

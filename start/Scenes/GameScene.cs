@@ -80,7 +80,9 @@ namespace Start.Scenes
                     "maxAcceleration", 20f, "rotationSpeed", 360f, "maxDotSpeedRotationAngle", 0.5f, "maxDotRotationAngle", 0.2f),
                 "rhinoSwarmSettings", Make.Item<RhinosSwarmSystem.Constants>("baseMaxRotationSpeed", 90f, "blockedMaxRotationSpeed", 30f,
                     "rotationAcceleration", 1.05f, "speedAcceleration", 5f, "speedAngleDecelerationWeight", 2f),
-                "damageSystemConstants", Make.Item<CalculateDamageDatasSystem.Constants>("cellSize", 3f, "worldSize", 100f, "maxDamagePerCell", 8),
+                // The damage map clamps no cell, so it reaches 80 out: a two-headed boss's heavy bullet (10 a second for 4 s) explodes where
+                // it ends, up to 40 past a spawn point 23.5 out.
+                "damageSystemConstants", Make.Item<CalculateDamageDatasSystem.Constants>("cellSize", 3f, "worldSize", 160f, "maxDamagePerCell", 8),
                 "obstaclesMapSystemConstants", Make.Item<ObstaclesMapSystem.Constants>("cellSize", 3f, "worldSize", 100f, "maxObstaclesPerCell", 8));
             Make.Add<ObstaclesManager>(Make.Object("ObstaclesManager", managers), "obstacleTag", Obstacle, "heroObstacleTag", HeroObstacle);
             Make.Add<HexManager>(Make.Object("HexManager", managers),

@@ -115,7 +115,8 @@ namespace Start.Scenes
                 "STATISTICS_FLYING_ALIENS", "Stats_Kills_Aliens", "STATISTICS_DOUBLE_HEADED", "Stats_Kills_Twoheaded");
             Group(content, "STATISTICS_WEAPONS", "WEAPON_PISTOL", "Stats_Weapons_Pistol", "WEAPON_REVOLVER", "Stats_Weapons_Revolver", "WEAPON_UZI", "Stats_Weapons_Uzi",
                 "WEAPON_SHOTGUN", "Stats_Weapons_Shotgun", "WEAPON_CROSSBOW", "Stats_Weapons_Crossbow", "WEAPON_PLASMAGUN", "Stats_Weapons_Plasmagun",
-                "WEAPON_PIPYAKAGUN", "Stats_Weapons_Pipyakagun", "WEAPON_VOLCANO", "Stats_Weapons_Volcano", "WEAPON_SPREADGUN", "Stats_Weapons_Spreadgun",
+                "WEAPON_PIPYAKAGUN", "Stats_Weapons_Pipyakagun", "WEAPON_ROCKET_LAUNCHER", "Stats_Weapons_Flaregun",
+                "WEAPON_VOLCANO", "Stats_Weapons_Volcano", "WEAPON_SPREADGUN", "Stats_Weapons_Spreadgun",
                 "WEAPON_M16", "Stats_Weapons_M16", "WEAPON_M60", "Stats_Weapons_M60", "WEAPON_RAZORGUN", "Stats_Weapons_Razorgun", "WEAPON_TESLA", "Stats_Weapons_Tesla");
             Scenes.Perks.Usage(content);
             Make.Add<HotAxisComponent>(menu.gameObject, "bindingType", "VerticalAxis", "axisMultiplier", 0.1f).Event().AddListener(handler.OnAxis);
@@ -350,7 +351,11 @@ namespace Start.Scenes
             GameObject go = Make.Prefab(Make.UI(type.ToString(), (Transform)null));
             Make.Add<CanvasGroup>(go);
             menu = Make.Add<MenuComponent>(go);
-            Make.Add<MovableSelector>(Make.UI("Selector", go.transform));
+            // The selector glides by Time.deltaTime, which the game's pause sets to 0: none on the menus shown while paused.
+            if (type != MenuType.Pause && type != MenuType.Perks && type != MenuType.Tilt5PlayerMonitor)
+            {
+                Make.Add<MovableSelector>(Make.UI("Selector", go.transform));
+            }
             if (titleId != null)
             {
                 Hud.Label("Title", go.transform, titleId, FontType.Main);
@@ -375,9 +380,13 @@ namespace Start.Scenes
             }
             Make.Add<SimpleSelector>(go);
             Make.Add<SelectedTextColorChanger>(go);
-            var select = new EventTrigger.Entry { eventID = EventTriggerType.Select };
-            select.callback.AddListener(menu.transform.Find("Selector").GetComponent<MovableSelector>().OnSelect);
-            Make.Add<EventTrigger>(go).triggers.Add(select);
+            Transform selector = menu.transform.Find("Selector");
+            if (selector != null)
+            {
+                var select = new EventTrigger.Entry { eventID = EventTriggerType.Select };
+                select.callback.AddListener(selector.GetComponent<MovableSelector>().OnSelect);
+                Make.Add<EventTrigger>(go).triggers.Add(select);
+            }
             return button;
         }
 

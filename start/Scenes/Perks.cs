@@ -24,7 +24,6 @@ namespace Start.Scenes
             Perk(PerkType.Ninja, "NINJA", 15f, PerkClassType.None, false, false, All),
             Perk(PerkType.SwordMaster, "SWORD_MASTER", 20f, PerkClassType.None, false, false, All),
             Perk(PerkType.FastLoader, "FASTLOADER", 30f, PerkClassType.None, false, true, All),
-            Perk(PerkType.VolcanoTimed, "VOLCANO_TIMED", 15f, PerkClassType.TimedWeapon, true, false, All),
             Perk(PerkType.FatalLottery, "FATAL_LOTTERY", 0f, None, false, false, All),
             Perk(PerkType.AnxiousLoader, "ANXIOUS_LOADER", 0f, None, true, false, All),
             Perk(PerkType.FinalRevenge, "FINAL_REVENGE", 0f, None, true, false, All),
@@ -64,27 +63,10 @@ namespace Start.Scenes
             Perk(PerkType.BloodyBullets, "BLOODY_BULLETS", 20f, None, true, false, All),
             Perk(PerkType.SmallHexawave, "SMALL_HEXAWAVE", 0f, None, true, true, All),
             Perk(PerkType.RamboRage, "RAMBO_RAGE", 10f, None, true, false, All),
-            Perk(PerkType.ArenaClean, "ARENA_CLEAN", 0f, None, true, true, All),
-            Perk(PerkType.UziTimed, "UZI_TIMED", 15f, Timed, true, false, All),
-            Perk(PerkType.CrossbowTimed, "CROSSBOW_TIMED", 15f, Timed, true, false, All),
-            Perk(PerkType.PlasmagunTimed, "PLASMAGUN_TIMED", 15f, Timed, true, false, All),
-            Perk(PerkType.PipyakagunTimed, "PIPYAKAGUN_TIMED", 15f, Timed, true, false, All),
-            Perk(PerkType.FlaregunTimed, "FLAREGUN_TIMED", 15f, Timed, true, false, All),
-            Perk(PerkType.SpreadgunTimed, "SPREADGUN_TIMED", 15f, Timed, true, false, All),
-            Perk(PerkType.M16Timed, "M16_TIMED", 15f, Timed, true, false, All),
-            Perk(PerkType.M60Timed, "M60_TIMED", 15f, Timed, true, false, All),
+            Perk(PerkType.ArenaClean, "ARENA_CLEAN", 10f, None, true, true, All),
             Perk(PerkType.FlagShield, "FLAG_SHIELD", 10f, None, true, true, Td),
             Perk(PerkType.ReloadTurrets, "RELOAD_TURRETS", 0f, None, true, true, Td),
             Perk(PerkType.UpgradeTurrets, "UPGRADE_TURRETS", 0f, None, true, false, Td),
-            Perk(PerkType.UpgradeTurretsUziTimed, "UPGRADE_TURRETS_UZI_TIMED", 15f, PerkClassType.UpgradeTurretsTimedWeapon, true, false, Td),
-            Perk(PerkType.UpgradeTurretsCrossbowTimed, "UPGRADE_TURRETS_CROSSBOW_TIMED", 15f, PerkClassType.UpgradeTurretsTimedWeapon, true, false, Td),
-            Perk(PerkType.UpgradeTurretsPlasmagunTimed, "UPGRADE_TURRETS_PLASMAGUN_TIMED", 15f, PerkClassType.UpgradeTurretsTimedWeapon, true, false, Td),
-            Perk(PerkType.UpgradeTurretsPipyakagunTimed, "UPGRADE_TURRETS_PIPYAKAGUN_TIMED", 15f, PerkClassType.UpgradeTurretsTimedWeapon, true, false, Td),
-            Perk(PerkType.UpgradeTurretsFlaregunTimed, "UPGRADE_TURRETS_FLAREGUN_TIMED", 15f, PerkClassType.UpgradeTurretsTimedWeapon, true, false, Td),
-            Perk(PerkType.UpgradeTurretsVolcanoTimed, "UPGRADE_TURRETS_VOLCANO_TIMED", 15f, PerkClassType.UpgradeTurretsTimedWeapon, true, false, Td),
-            Perk(PerkType.UpgradeTurretsSpreadgunTimed, "UPGRADE_TURRETS_SPREADGUN_TIMED", 15f, PerkClassType.UpgradeTurretsTimedWeapon, true, false, Td),
-            Perk(PerkType.UpgradeTurretsM16Timed, "UPGRADE_TURRETS_M16_TIMED", 15f, PerkClassType.UpgradeTurretsTimedWeapon, true, false, Td),
-            Perk(PerkType.UpgradeTurretsM60Timed, "UPGRADE_TURRETS_M60_TIMED", 15f, PerkClassType.UpgradeTurretsTimedWeapon, true, false, Td),
             Perk(PerkType.ExpensiveSell, "EXPENSIVE_SELL", 30f, None, true, false, Td),
             Perk(PerkType.GiveTurretMoney, "GIVE_TURRET_MONEY", 0f, None, true, true, Td),
             Perk(PerkType.FreeTurret, "FREE_TURRET", 0f, None, true, true, Td),
@@ -99,15 +81,6 @@ namespace Start.Scenes
             Perk(PerkType.InstantRevive, "INSTANT_REVIVE", 0f, None, true, true, Coop),
             Perk(PerkType.BloodTransfusion, "BLOOD_TRANSFUSION", 0f, None, true, true, Coop),
             Perk(PerkType.LifeStealer, "LIFE_STEALER", 0f, None, false, false, Coop),
-            Perk(PerkType.CoopUziTimed, "COOP_UZI_TIMED", 15f, PerkClassType.CoopTimedWeapon, true, false, Coop),
-            Perk(PerkType.CoopCrossbowTimed, "COOP_CROSSBOW_TIMED", 15f, PerkClassType.CoopTimedWeapon, true, false, Coop),
-            Perk(PerkType.CoopPlasmagunTimed, "COOP_PLASMAGUN_TIMED", 15f, PerkClassType.CoopTimedWeapon, true, false, Coop),
-            Perk(PerkType.CoopPipyakagunTimed, "COOP_PIPYAKAGUN_TIMED", 15f, PerkClassType.CoopTimedWeapon, true, false, Coop),
-            Perk(PerkType.CoopFlaregunTimed, "COOP_FLAREGUN_TIMED", 15f, PerkClassType.CoopTimedWeapon, true, false, Coop),
-            Perk(PerkType.CoopVolcanoTimed, "COOP_VOLCANO_TIMED", 15f, PerkClassType.CoopTimedWeapon, true, false, Coop),
-            Perk(PerkType.CoopSpreadgunTimed, "COOP_SPREADGUN_TIMED", 15f, PerkClassType.CoopTimedWeapon, true, false, Coop),
-            Perk(PerkType.CoopM16Timed, "COOP_M16_TIMED", 15f, PerkClassType.CoopTimedWeapon, true, false, Coop),
-            Perk(PerkType.CoopM60Timed, "COOP_M60_TIMED", 15f, PerkClassType.CoopTimedWeapon, true, false, Coop),
             Perk(PerkType.ShuffleWeapons, "SHUFFLE_WEAPONS", 10f, None, true, false, All),
             Perk(PerkType.SpeedForHealth, "SPEED_FOR_HEALTH", 20f, None, true, false, All),
             Perk(PerkType.DamageForHealth, "DAMAGE_FOR_HEALTH", 20f, None, true, false, All),
@@ -121,7 +94,17 @@ namespace Start.Scenes
             Perk(PerkType.WaveSouth, "WAVE_SOUTH", 0f, None, true, true, All),
             Perk(PerkType.WaveWest, "WAVE_WEST", 0f, None, true, true, All),
             Perk(PerkType.WaveEast, "WAVE_EAST", 0f, None, true, true, All),
-        }.Concat(Events.Perks()).ToArray()));
+        }.Concat(TimedWeaponPerks()).Concat(Events.Perks()).ToArray()));
+
+        // Each timed weapon gives three perks: the hero's own, the turrets' in Td and the teammates' in Co-op.
+        private static IEnumerable<PerkConfig> TimedWeaponPerks() =>
+            new[] { "Uzi", "Crossbow", "Plasmagun", "Pipyakagun", "Flaregun", "Volcano", "Spreadgun", "M16", "M60" }.SelectMany(weapon => new[]
+            {
+                Perk(System.Enum.Parse<PerkType>(weapon + "Timed"), weapon.ToUpperInvariant() + "_TIMED", 15f, Timed, true, false, All),
+                Perk(System.Enum.Parse<PerkType>("UpgradeTurrets" + weapon + "Timed"), "UPGRADE_TURRETS_" + weapon.ToUpperInvariant() + "_TIMED", 15f,
+                    PerkClassType.UpgradeTurretsTimedWeapon, true, false, Td),
+                Perk(System.Enum.Parse<PerkType>("Coop" + weapon + "Timed"), "COOP_" + weapon.ToUpperInvariant() + "_TIMED", 15f, PerkClassType.CoopTimedWeapon, true, false, Coop),
+            });
 
         private static PerkConfig Perk(PerkType type, string id, float duration, PerkClassType classType, bool random, bool restorable, PerkModeType modes) =>
             Perk<PerkConfig>(type, id, duration, classType, random, restorable, modes);

@@ -84,6 +84,7 @@ namespace Start.Scenes
             {
                 GameObject go = Make.Prefab(Make.Object("Pickup " + type));
                 Make.Add<AudioSource>(Make.Object("Audio", go.transform));
+                Bonuses.Animate(go);
                 pickups.Add(Make.Add<WeaponBonusController>(go, "type", BonusTools.ConvertWeaponToBonus(type), "radius", 0.5f, "collectionRadius", 0.6f,
                     "appearingAudioClip", Scenes.Prefabs.Clip("Pickup Appearing"), "disappearingAudioClip", Scenes.Prefabs.Clip("Pickup Disappearing")));
             }
