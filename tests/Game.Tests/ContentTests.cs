@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using VELTENOR.Tiltfive;
@@ -16,11 +15,7 @@ namespace Game.Tests
         private static readonly WeaponType[] NewWeapons =
             { WeaponType.Revolver, WeaponType.Uzi, WeaponType.Crossbow, WeaponType.Plasmagun, WeaponType.Flaregun, WeaponType.M16, WeaponType.M60, WeaponType.Razorgun };
 
-        // Points the hero's aim axes at the nearest zombie (none: true, nothing to aim at).
-        private static bool AimNearest(Session session) => session.AimAt(SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies
-            .OrderBy(z => (z.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform);
-
-        // Weapons unlocked by play time in an earlier game: the arsenal lays out every one, the hero walks onto one, and each fires and kills.
+        // Weapons unlocked by play time in an earlier game: the arsenal lays out every one, and each of the new ones fires and kills.
         [Fact]
         public void EveryWeaponLiesInTheArsenalAndKills()
         {
@@ -32,23 +27,13 @@ namespace Game.Tests
             var pickups = SceneSingletonBehaviour<BonusesManager>.Instance.AliveBonuses.ToList();
             Assert.Equal(all.OrderBy(b => b), pickups.Select(b => b.Type).OrderBy(b => b));
 
-            BaseBonusController pickup = pickups.Where(b => NewWeapons.Contains(BonusTools.ConvertBonusToWeapon(b.Type)))
-                .OrderBy(b => (b.transform.position - Hero.transform.position).sqrMagnitude).First();
-            for (int i = 0; i < 150 && Hero.GetWeapon() == null; i++)
-            {
-                // Up to the middle first, then out to the pickup, clear of its neighbours in the ring.
-                Vector3 walk = ((i < 12 ? Vector3.zero : pickup.transform.position) - Hero.transform.position).normalized;
-                session.Do(FormattableString.Invariant($"axis MoveHorizontal {walk.x}"), FormattableString.Invariant($"axis MoveVertical {walk.z}"), "frames 1");
-            }
-            session.Do("axis MoveHorizontal 0", "axis MoveVertical 0", "frames 2");
+            session.Do("axis MoveVertical 1", "seconds 1.5", "axis MoveVertical 0", "frames 2");
             Assert.Equal(GameState.Started, SceneSingletonBehaviour<GameManager>.Instance.CurrentGameState);
-            Assert.Equal(BonusTools.ConvertBonusToWeapon(pickup.Type), Hero.GetWeapon().Type);
-
             foreach (WeaponType type in NewWeapons)
             {
                 Hero.SetWeapon(type);
                 int kills = Stats.GetKilledZombies();
-                session.Until(() => AimNearest(session) && Stats.GetKilledZombies() > kills, 20f);
+                session.Until(() => session.AimAt(Session.Nearest(SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies)) && Stats.GetKilledZombies() > kills, 20f);
                 Assert.Equal(type, Hero.GetWeapon().Type);
             }
             Assert.Empty(EngineLoop.Exceptions);
@@ -103,17 +88,15 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
-        // The wave actions: each wave the zombies and units grow tougher, Wave4 quickens them and richens the xp and bonuses, the floor draws,
+        // The wave actions: each wave the zombies and units grow tougher, Wave4 quickens them and richens the xp and bonuses,
         // the first boss wave clears the arena and is announced; a new game's first wave sets it all back.
         [Fact]
-        public void TheWaveActionsRaiseTheWavesDrawTheFloorAndAnnounceTheBoss()
+        public void TheWaveActionsRaiseTheWavesAndAnnounceTheBoss()
         {
             var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
             var waves = SceneSingletonBehaviour<ZombiesWavesManager>.Instance;
-            int drawn = 0;
-            session.Until(() => (drawn = Math.Max(drawn, Hexes(h => h > 0.1f && h < 1.9f))) >= 0 && waves.PassedWavesCount == 4 && Stats.XpStateInfo.XpPerKillMultiplier > 1f, 90f);
+            session.Until(() => waves.PassedWavesCount == 4 && Stats.XpStateInfo.XpPerKillMultiplier > 1f, 90f);
             Assert.Contains("wave 4: zombies hp x1.4 damage x1.2 speed x1.2, units hp x1.4, xp per kill x1.5, bonuses x1.5, 1 fissures", session.Show());
-            Assert.True(drawn > 0);
             string seen = "";
             session.Until(() => (seen += session.Show()).Contains("label New encounter!") || seen.Contains("label Let's rock!"), 60f);
             Assert.Equal(6, waves.PassedWavesCount);
@@ -134,13 +117,14 @@ namespace Game.Tests
             return count;
         }
 
-        // From Wave3 the fissures open each fissure cooldown: their hexes rise or sink the full height.
+        // From Wave3 the fissures open each fissure cooldown: a crack runs on, hex after hex rising or sinking the full height,
+        // well past the 7 hexes of a unit's hole.
         [Fact]
         public void FissuresOpenInPlay()
         {
             var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
             session.Until(() => SceneSingletonBehaviour<ArenaUnitsManager>.Instance.FissuresPerSpawn == 1, 60f);
-            session.Until(() => Hexes(h => Mathf.Abs(h) > 1.9f) > 3, 12f);
+            session.Until(() => Hexes(h => Mathf.Abs(h) > 1.9f) > 20, 20f);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using VELTENOR.Entities;
@@ -13,9 +12,6 @@ namespace Game.Tests
         private static GameManager Game => SceneSingletonBehaviour<GameManager>.Instance;
 
         private static HeroController Hero => SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0);
-
-        private static Transform Nearest(IEnumerable<Component> targets) =>
-            targets.OrderBy(t => (t.transform.position - Hero.transform.position).sqrMagnitude).FirstOrDefault()?.transform;
 
         // Three weapons unlocked: the hero walks onto the left one with the stick still held, and the bunker that drops as the
         // game starts pushes him out onto its board ring, not onto the arsenal's wall, which lifts him too high to live.
@@ -51,7 +47,7 @@ namespace Game.Tests
 
             // The turret shoots at the zombies near it; the hero helps, and every kill pays.
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
-            session.Until(() => session.AimAt(Nearest(zombies.AliveZombies)) && td.Money > 1250 && turret.GetWeapon().MagazineBullets < heroBullets, 30f);
+            session.Until(() => session.AimAt(Session.Nearest(zombies.AliveZombies)) && td.Money > 1250 && turret.GetWeapon().MagazineBullets < heroBullets, 30f);
             session.Do("axis AimHorizontal 0", "axis AimVertical 0");
             float money = td.Money;
             session.Do("button Buy down", "frames 1", "button Buy up", "frames 1");
@@ -70,8 +66,8 @@ namespace Game.Tests
             var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
             var units = SceneSingletonBehaviour<ArenaUnitsManager>.Instance;
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
-            session.Until(() => session.AimAt(Nearest(zombies.AliveZombies)) && units.AliveArenaUnits.Any(unit => unit.Type != ArenaUnitType.Mine), 20f);
-            var unit = Nearest(units.AliveArenaUnits.Where(u => u.Type != ArenaUnitType.Mine)).GetComponent<BaseArenaUnitController>();
+            session.Until(() => session.AimAt(Session.Nearest(zombies.AliveZombies)) && units.AliveArenaUnits.Any(unit => unit.Type != ArenaUnitType.Mine), 20f);
+            var unit = Session.Nearest(units.AliveArenaUnits.Where(u => u.Type != ArenaUnitType.Mine)).GetComponent<BaseArenaUnitController>();
             session.Do("axis AimHorizontal 0", "axis AimVertical 0", "seconds 2");
             Vector2 at = unit.transform.position.XZ();
             Assert.True(Tools.CheckCollisionWithObstacles(at, 0.1f));

@@ -46,7 +46,14 @@ namespace Game.Tests
             PerkConfig[] perks = SceneSingletonBehaviour<PerksManager>.Instance.Config.Perks;
             PerkConfig[] offered = Enumerable.Range(1, 4).Select(i => GameObject.Find("Perk" + i).transform.Find("Name").GetComponent<TMPro.TMP_Text>().text)
                 .Select(name => perks.Single(p => LocalizationManager.Instance.Get(p.NameId) == name)).ToArray();
-            Assert.All(offered, perk => Assert.True((perk.ModeType & mode) != 0, perk.TypeName));
+            // Over many more draws every perk of the mode's mask comes up, and no other.
+            var drawn = new HashSet<PerkConfig>(offered);
+            for (int i = 0; i < 300; i++)
+            {
+                SceneSingletonBehaviour<PerksManager>.Instance.FillArrayOfSupportedPerks(Hero, ref offered);
+                drawn.UnionWith(offered);
+            }
+            Assert.Equal(perks.Where(p => (p.ModeType & mode) != 0).Select(p => p.TypeName).OrderBy(n => n), drawn.Select(p => p.TypeName).OrderBy(n => n));
             Assert.Empty(EngineLoop.Exceptions);
         }
 

@@ -11,8 +11,7 @@ namespace Game.Tests
         [Fact]
         public void CheatButtonsDropAUnitAndABonusGiveAWeaponPlaceATurretAndRemoveTheUnits()
         {
-            var session = PlayTests.Started("Survival").Do("button Reload down", "frames 1", "button Melee down", "frames 1", "button Melee up", "button Reload up", "frames 1",
-                "click Gun", "click Hp", "click Tesla", "click Turret", "seconds 2");
+            var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click Gun", "click Hp", "click Tesla", "click Turret", "seconds 2");
             string shown = session.Show();
             Assert.Contains("unit Gun at", shown);
             Assert.Contains("pickup Hp at", shown);
@@ -56,14 +55,35 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
+        // Zombies just out of a spawn point make for the arena's centre while in its target area (radius 3), not for the hero standing aside.
         [Fact]
         public void TheSpawnPointsTargetAreasLeadTheZombiesIn()
         {
-            PlayTests.Started("Survival").Do("seconds 5");
-            VELTENOR.Entities.SystemsManager.Instance.TargetAreasSystem.GetDataArraysUnsafe(out VELTENOR.Entities.TargetAreaArrayData areas);
-            Assert.Equal(4, areas.count);
-            Assert.Equal(Vector2.zero, areas.targets[0]);
-            Assert.Contains(SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies, z => z.transform.position.magnitude < 20f);
+            var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys)
+                .Do("axis MoveVertical 1", "seconds 3", "axis MoveVertical 0", "axis MoveHorizontal 1", "seconds 2.1", "axis MoveHorizontal 0");
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
+            var spawns = zombies.AliveZombies.ToDictionary(z => z, z => (Vector2?)null);
+            float toCentre = 0f, toHero = 0f;
+            int left = 0;
+            for (int i = 0; i < 600 && left < 8; i++)
+            {
+                session.Do("frames 1");
+                foreach (BaseZombieController zombie in zombies.AliveZombies)
+                {
+                    Vector2 at = zombie.transform.position.XZ();
+                    Vector2? spawn = spawns.TryGetValue(zombie, out Vector2? seen) ? seen : spawns[zombie] = at;
+                    if (spawn is Vector2 from && (at - from).magnitude > 3f)
+                    {
+                        Vector2 way = (at - from).normalized;
+                        toCentre += Vector2.Dot(way, -from.normalized);
+                        toHero += Vector2.Dot(way, (Hero.transform.position.XZ() - from).normalized);
+                        spawns[zombie] = null;
+                        left++;
+                    }
+                }
+            }
+            Assert.Equal(8, left);
+            Assert.True(toCentre > toHero, toCentre + " towards the centre, " + toHero + " towards the hero");
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -78,8 +98,7 @@ namespace Game.Tests
         [Fact]
         public void ABossCardAppearsAsItsHudShowsAndItsClipPlaysTheStingerWhileTheMusicWaits()
         {
-            string[] cheats = { "button Reload down", "frames 1", "button Melee down", "frames 1", "button Melee up", "button Reload up", "frames 1" };
-            var session = PlayTests.Started("Survival").Do(cheats).Do("click God", "click Wave6").Do(cheats);
+            var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God", "click Wave6").Do(Session.CheatKeys);
             string shown = "";
             for (int i = 0; i < 150 && !shown.Contains("label Dongerino"); i++)
             {
@@ -96,7 +115,9 @@ namespace Game.Tests
         public void TheLampsAndTheLogoWakeWithTheirPrefabsAndTheLogoFacesPlayerOnesGlassesElseTheScreen()
         {
             var session = Session.AtMainMenu();
-            Assert.All(Object.FindObjectsOfType<StaticObstacleController>(), lamp => Assert.NotNull(lamp.GetComponentInChildren<AudioSource>()));
+            StaticObstacleController[] lamps = Object.FindObjectsOfType<StaticObstacleController>();
+            Assert.Equal(4, lamps.Length);
+            Assert.All(lamps, lamp => Assert.NotNull(lamp.GetComponentInChildren<AudioSource>()));
             Billboard art = Session.Find<Billboard>();
             Assert.NotNull(art.transform.parent.GetComponentInChildren<ObstaclesComponent>());
             TiltFive.Glasses.GetPoseRoot(TiltFive.PlayerIndex.One).transform.rotation = Quaternion.Euler(0f, 90f, 0f);

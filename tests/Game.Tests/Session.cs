@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +56,10 @@ namespace Game.Tests
         }
 
         public void Until(Func<bool> condition, float seconds) => Assert.True(RunUntil(condition, seconds));
+
+        // The target nearest hero 0 (none: null).
+        public static Transform Nearest(IEnumerable<Component> targets) =>
+            targets.OrderBy(t => (t.transform.position - SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(0).transform.position).sqrMagnitude).FirstOrDefault()?.transform;
 
         // Points hero 0's aim axes at the target (none: true, nothing to aim at); strafing, the hero also circles it.
         public bool AimAt(Transform target, bool strafe = false)
