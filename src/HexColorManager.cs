@@ -482,7 +482,7 @@ public sealed class HexColorManager
 			newObject.passed = 0f;
 			newObject.q = num;
 			newObject.r = num2;
-			newObject.lastResourceIndex = 0;
+			newObject.lastResourceIndex = -1;
 			// −1 makes the first update paint radius 0, the centre hex.
 			newObject.lastWidth = -1;
 		}

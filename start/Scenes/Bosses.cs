@@ -18,7 +18,7 @@ namespace Start.Scenes
                 ZombieType.BigBoss => Boss<BigBossZombieController>(type, Animator(Melee(3f), Scream(2f), State("ReceiveDamage", 4f, 0.8f)), model => new object[] {
                     "handTransform", Child(model, "Hand", Hand), "neckTransform", Child(model, "Neck"), "attackAudioClips", Prefabs.Clips("Big Boss Attack"),
                     "screamAudioClip", Prefabs.Clip("Big Boss Scream"), "specialPreAttackDrawing", Drawing("Target1"), "specialAttackDrawing", Drawing("Target2"),
-                    "specialAttackDrawingWaves", new[] { Drawing("Mandala") }, "specialAttackDrawingWaveConfig", new HexDrawingWaveConfig(1f, 2),
+                    "specialAttackDrawingWaves", new[] { Drawing("Mandala") }, "specialAttackDrawingWaveConfig", new HexDrawingWaveConfig(1f, 4),
                     "attackWaveConfig", Wave, "bossInvulnerableAttackToLose", 2, "bossInvulnerableCulldownDuration", 6f,
                     "noiseAudioClip", Prefabs.Clip("Big Boss Noise"), "stepAudioClips", Prefabs.Clips("Big Boss Step") }),
                 ZombieType.BigdumbBoss => Boss<BigDumbBossZombieController>(type, Animator(Melee(3f)), model => new object[] {
@@ -79,7 +79,7 @@ namespace Start.Scenes
             GameActions prepare = Scenes.Waves.Actions(Scenes.Waves.Action<ExplodeAllArenaUnitsAction>(), 1f, Scenes.Waves.Action<ResetBonusesAction>(), 1f);
             GameActions start = Scenes.Waves.Actions(Make.Asset<RandomLocalizedAnnouncerAction>("RandomLocalizedAnnouncerAction", "announcementsInfo", new[] {
                 new AnnouncementInfo(true, "ANNOUNCER_NEW_ENCOUNTER", Prefabs.Clips("New Encounter")), new AnnouncementInfo(true, "ANNOUNCER_LETS_ROCK", Prefabs.Clips("Lets Rock")) }), 1f);
-            GameActions finish = Scenes.Waves.Actions(Make.Asset<CreateDrawingWaveHexesAction>("CreateDrawingWaveHexesAction", "config", new HexDrawingWaveConfig(1f, 2),
+            GameActions finish = Scenes.Waves.Actions(Make.Asset<CreateDrawingWaveHexesAction>("CreateDrawingWaveHexesAction", "config", new HexDrawingWaveConfig(1f, 4),
                 "drawing", Drawing("Spikes")), 1f);
             for (int i = 0; i < Types.Length; i++)
             {
@@ -102,7 +102,7 @@ namespace Start.Scenes
             "preSpawnDrawing", Drawing("None"), "preSpawnWaveColor", Color.red, "preSpawnColorWaveConfig", new HexColorWaveConfig(1f, 0, 2, 10, true, false),
             "preSpawnWaveConfig", new HexWaveConfig(0.5f, 0.5f, 0.5f, 0, 2, true, false, false, false),
             "heroWallRadius", 1u, "heroWallHeight", 1f, "heroWallMovingDuration", 0.5f, "bossHoleRadius", 2u, "bossHoleHeight", -1f, "bossHoleMovingDuration", 0.5f,
-            "spawnDrawingWaveConfig", new HexDrawingWaveConfig(1f, 2), "spawnDrawings", new[] { Drawing("Target1") }, "noBossDrawing", Drawing("Target2"),
+            "spawnDrawingWaveConfig", new HexDrawingWaveConfig(1f, 4), "spawnDrawings", new[] { Drawing("Target1") }, "noBossDrawing", Drawing("Target2"),
             "findPositionAttempts", 5, "findPositionDuration", 0.5f, "preSpawnWaveDuration", 0.5f, "hudDuration", 1f,
             "preSpawnWaveAudioClip", Prefabs.Clip("Boss Pre Spawn"), "spawnAudioClip", Prefabs.Clip("Boss Spawn"));
 

@@ -15,7 +15,7 @@ namespace Start.Scenes
                 "announcementsInfo", new[] { new AnnouncementInfo(true, "ANNOUNCER_NEW_WAVE", Prefabs.Clips("New Wave")) }, "firstWaveToStartAnnouncer", 1),
                 ArenaUnits.WaveName(), Make.Asset<UpdateWaveNameBonusesAction>("UpdateWaveNameBonusesAction")),
                 // Each wave the zombies and the units grow tougher, and from Wave2 on the floor quakes; each wave's end gives the perks back.
-                "actionsOnStartEeveryWave", Actions(Make.Asset<StartEveryWaveAction>("StartEveryWaveAction", "config", new HexDrawingWaveConfig(1f, 2),
+                "actionsOnStartEeveryWave", Actions(Make.Asset<StartEveryWaveAction>("StartEveryWaveAction", "config", new HexDrawingWaveConfig(1f, 4),
                     "drawings", new[] { Drawing("Quake1"), Drawing("Quake2") }, "firstWaveToCreateDrawingWave", 2), 1f,
                     Action<AddHpMultiplierZombiesAction>(), 0.1f, Action<AddDamageMultiplierZombiesAction>(), 0.05f, Action<AddHpMultiplierArenaUnitsAction>(), 0.1f),
                 "actionsOnFinishEeveryWave", Actions(Action<RestorePerksHeroesAction>()),
@@ -26,7 +26,7 @@ namespace Start.Scenes
                     Action<SetStatMultiplierBonusesAction>(), 1f, Action<SetHpMultiplierArenaUnitsAction>(), 1f, Action<SetFissuresPerSpawnArenaUnitsAction>(), 0f)),
                 Wave("Wave1", 6f, 4f, ZombieType.Easy, 4, ZombieType.Runner, 2),
                 On(Wave("Wave2", 8f, 6f, ZombieType.Easy, 4, ZombieType.Woman, 2, ZombieType.Bomberman, 1), "actionsOnFinish", Actions(Make.Asset<CreateDrawingWaveRandomHexesAction>(
-                    "CreateDrawingWaveRandomHexesAction", "config", new HexDrawingWaveConfig(1f, 2), "drawings", new[] { Drawing("Quake3"), Drawing("Quake4") }), 1f)),
+                    "CreateDrawingWaveRandomHexesAction", "config", new HexDrawingWaveConfig(1f, 4), "drawings", new[] { Drawing("Quake3"), Drawing("Quake4") }), 1f)),
                 // From Wave3 the floor cracks: fissures open each fissure cooldown.
                 On(Wave("Wave3", 10f, 6f, ZombieType.Easy, 6, ZombieType.Runner, 3, ZombieType.Woman, 3, ZombieType.Bomberman, 2), "actionsOnStart",
                     Actions(Action<SetFissuresPerSpawnArenaUnitsAction>(), 1f, Make.Asset<CreateColorWaveHexesAction>("CreateColorWaveHexesAction", "color", new Color(1f, 0.5f, 0f),

@@ -88,22 +88,43 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
-        // The wave actions: each wave the zombies and units grow tougher, Wave4 quickens them and richens the xp and bonuses,
-        // the first boss wave clears the arena and is announced; a new game's first wave sets it all back.
+        // The wave actions: each wave the zombies and units grow tougher, Wave4 quickens them and richens the xp and bonuses, from Wave2
+        // the quake drawings paint the floor, the first boss wave clears the arena and is announced; a new game's first wave sets it all back.
         [Fact]
-        public void TheWaveActionsRaiseTheWavesAndAnnounceTheBoss()
+        public void TheWaveActionsRaiseTheWavesDrawTheFloorAndAnnounceTheBoss()
         {
             var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
             var waves = SceneSingletonBehaviour<ZombiesWavesManager>.Instance;
-            session.Until(() => waves.PassedWavesCount == 4 && Stats.XpStateInfo.XpPerKillMultiplier > 1f, 90f);
+            int quaked = 0;
+            session.Until(() => (quaked = Math.Max(quaked, Quaked())) >= 0 && waves.PassedWavesCount == 4 && Stats.XpStateInfo.XpPerKillMultiplier > 1f, 90f);
             Assert.Contains("wave 4: zombies hp x1.4 damage x1.2 speed x1.2, units hp x1.4, xp per kill x1.5, bonuses x1.5, 1 fissures", session.Show());
+            Assert.True(quaked >= 61, quaked + " hexes in the quake's colour");
             string seen = "";
             session.Until(() => (seen += session.Show()).Contains("label New encounter!") || seen.Contains("label Let's rock!"), 60f);
             Assert.Equal(6, waves.PassedWavesCount);
+            // The weapons waves' pickups are all gone or going.
+            Assert.Contains("pickup Weapon", seen);
+            Assert.DoesNotContain(session.Show().Split('\n'), line => line.StartsWith("pickup Weapon") && !line.TrimEnd().EndsWith("disappearing"));
 
             session.Do("click Pause", "frames 2", "click Restart", "frames 2", "axis MoveVertical 1", "seconds 1.5", "axis MoveVertical 0", "seconds 2");
             Assert.Contains("wave 1: zombies hp x1 damage x1 speed x1, units hp x1, xp per kill x1, bonuses x1, 0 fissures", session.Show());
             Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // Hexes in the quake drawings' colour, as the hex manager's own colour manager holds them.
+        private static int Quaked()
+        {
+            var colors = (HexColorManager)typeof(HexManager).GetField("colorManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(SceneSingletonBehaviour<HexManager>.Instance);
+            int count = 0;
+            for (uint q = 0; q < 81; q++)
+            {
+                for (uint r = 0; r < 81; r++)
+                {
+                    count += colors.GetColor(q, r).Equals(new Color(0.4f, 0.35f, 0.3f, 1f)) ? 1 : 0;
+                }
+            }
+            return count;
         }
 
         private static int Hexes(Func<float, bool> height)

@@ -60,13 +60,22 @@ namespace Game.Tests
             Assert.Contains("menu Pause", session.Show());
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(0, OneShotsPlaying());
+            // Time stands, so no selector glides there: the selection moves and is highlighted at once.
+            Assert.Contains("selected Restart", session.Do("axis Vertical -1", "frames 1", "axis Vertical 0", "seconds 1").Show());
+            Assert.DoesNotContain("selector", session.Show());
             session.Do("click Resume", "frames 2");
             Assert.DoesNotContain("menu Pause", session.Show());
             Assert.Equal(1f, Time.timeScale);
 
+            // A perk left unspent is not carried into the new game: its HUD label goes with it.
+            SceneSingletonBehaviour<GameStatisticManager>.Instance.XpStateInfo.AddPerks(1);
+            Assert.Contains("label Perks", session.Show());
             session.Do("wand 1 T5 down", "frames 1", "wand 1 T5 up", "click Restart", "frames 2");
             Assert.Equal(GameState.Prepare, Game.CurrentGameState);
             Assert.Equal(1f, Time.timeScale);
+            session.Do("axis MoveVertical 1", "seconds 1.5", "axis MoveVertical 0", "frames 2");
+            Assert.Equal(GameState.Started, Game.CurrentGameState);
+            Assert.DoesNotContain("label Perks", session.Show());
 
             session.Do("application pause", "frames 2");
             Assert.Contains("menu Pause", session.Show());

@@ -14,7 +14,11 @@ namespace Game.Tests
                 "axis Brightness -1", "frames 1", "axis Brightness 0", "click Chat");
             Assert.Equal(55f, SceneSingletonBehaviour<AudioManager>.Instance.MusicVolume);
             Assert.Equal(45f, SceneSingletonBehaviour<EffectsManager>.Instance.Brightness);
-            Assert.Contains("label Music volume\nlabel 55\nlabel Sound volume\nlabel 50\nlabel Brightness\nlabel 45\nlabel Chat commands\nlabel On", first.Show().Replace("\r", ""));
+            string shown = first.Show().Replace("\r", "");
+            Assert.Contains("label Music volume\nlabel 55\nlabel Sound volume\nlabel 50\nlabel Brightness\nlabel 45\nlabel Chat commands\nlabel On", shown);
+            // The click selected what it pressed: only Chat is highlighted.
+            Assert.Contains("selected Chat", shown);
+            Assert.DoesNotContain("selected Music", shown);
             first.Do("click Back", "seconds 1");
 
             var second = Session.AtMainMenu(first.PrefsFolder);
@@ -41,6 +45,7 @@ namespace Game.Tests
             session.Do("click Statistics", "seconds 1", "click Back", "seconds 1", "click Statistics", "seconds 1");
             Assert.Equal(2, SaveTools.GetInt(PrefsKey.Stats_StatViews));
             Assert.Contains("label Survival\nlabel High score\nlabel 1,234", session.Show().Replace("\r", ""));
+            Assert.Contains("label Rocket launcher", session.Show());
 
             var scroll = Session.Find<ScrollRect>();
             Assert.Equal(1f, scroll.verticalNormalizedPosition);

@@ -78,6 +78,11 @@ namespace Game.Tests
             session.Do("axis AimHorizontal 0", "axis AimVertical 0", "seconds 1.2");
             Assert.False(Tools.CheckCollisionWithObstacles(at, 0.1f));
 
+            // The arena clean perk kills the units and holds the drops while it runs (10 s); once it is over they drop again.
+            session.Do(Session.CheatKeys).Do("click Perks/ArenaClean").Do(Session.CheatKeys);
+            session.Until(() => !units.AliveArenaUnits.Any(), 5f);
+            session.Until(() => units.AliveArenaUnits.Any(), 20f);
+
             // The miner perk drops mines at the hero's feet, which blow up under him; the waves still drop at most three units.
             session.Do(Session.CheatKeys).Do("click Miner").Do(Session.CheatKeys);
             session.Until(() => units.AliveArenaUnits.Any(u => u.Type == ArenaUnitType.Mine), 2f);
@@ -115,6 +120,21 @@ namespace Game.Tests
             Assert.Equal(1, SceneSingletonBehaviour<GameStatisticManager>.Instance.GetKilledZombies(type));
             session.Do("seconds 11");
             Assert.False(boss.gameObject.activeSelf);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // A two-headed boss's heavy bullet that misses explodes where it ends, up to 40 past the spawn points: still inside the damage map.
+        [Fact]
+        public void HeavyBulletsFiredOutwardFromTheArenasEdgeExplodeInsideTheDamageMap()
+        {
+            var session = PlayTests.Started("Survival");
+            for (int i = 0; i < 16; i++)
+            {
+                var outward = new Vector3(Mathf.Sin(i * Mathf.PI / 8f), 0f, Mathf.Cos(i * Mathf.PI / 8f));
+                SceneSingletonBehaviour<ProjectilesManager>.Instance.InstantiateProjectiles(ProjectileType.TwoheadedHeavyBullet, WeaponType.None,
+                    CollisionLayer.TwoheadedBoss, CollisionLayer.Heroes, outward * 25f + Vector3.up, outward, 1f);
+            }
+            session.Do("seconds 5");
             Assert.Empty(EngineLoop.Exceptions);
         }
 
