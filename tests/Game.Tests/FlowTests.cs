@@ -61,8 +61,9 @@ namespace Game.Tests
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(0, OneShotsPlaying());
             // Time stands, so no selector glides there: the selection moves and is highlighted at once.
-            Assert.Contains("selected Restart", session.Do("axis Vertical -1", "frames 1", "axis Vertical 0", "seconds 1").Show());
-            Assert.DoesNotContain("selector", session.Show());
+            string shown = session.Do("axis Vertical -1", "frames 1", "axis Vertical 0", "seconds 1").Show();
+            Assert.Contains("selected Restart", shown);
+            Assert.DoesNotContain("selector", shown);
             session.Do("click Resume", "frames 2");
             Assert.DoesNotContain("menu Pause", session.Show());
             Assert.Equal(1f, Time.timeScale);

@@ -44,8 +44,9 @@ namespace Game.Tests
             SaveTools.SetInt(PrefsKey.Stats_Survival_Highscore, 1234);
             session.Do("click Statistics", "seconds 1", "click Back", "seconds 1", "click Statistics", "seconds 1");
             Assert.Equal(2, SaveTools.GetInt(PrefsKey.Stats_StatViews));
-            Assert.Contains("label Survival\nlabel High score\nlabel 1,234", session.Show().Replace("\r", ""));
-            Assert.Contains("label Rocket launcher", session.Show());
+            string shown = session.Show().Replace("\r", "");
+            Assert.Contains("label Survival\nlabel High score\nlabel 1,234", shown);
+            Assert.Contains("label Rocket launcher", shown);
 
             var scroll = Session.Find<ScrollRect>();
             Assert.Equal(1f, scroll.verticalNormalizedPosition);
