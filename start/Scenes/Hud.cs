@@ -1,5 +1,6 @@
 // The game scene's HUD: HudManager and its prefabs (pause button, timer, game, controls and boss HUDs).
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -75,7 +76,10 @@ namespace Start.Scenes
                     "weaponIcon", Image("Weapon", panel), "playerLabel", Label("Player", panel), "dimmableLabels", new[] { ammo, health }));
             }
             Perks.Available(hud);
-            return Make.Add<GameHud>(hud.gameObject, "weaponIcons", Make.Asset<WeaponIcons>("WeaponIcons"),
+            // A blank placeholder icon per weapon, named after it.
+            object[] icons = ((WeaponType[])System.Enum.GetValues(typeof(WeaponType))).Where(type => type != WeaponType.None).Select(type => Make.Item(typeof(WeaponIcons), "icons", "weapon", type,
+                "sprite", new Sprite { name = type.ToString(), rect = new Rect(0f, 0f, 64f, 64f), pivot = new Vector2(32f, 32f) })).ToArray();
+            return Make.Add<GameHud>(hud.gameObject, "weaponIcons", Make.Asset<WeaponIcons>("WeaponIcons", "icons", icons),
                 "hiscore", Label("High Score", hud), "score", Label("Score", hud), "level", Label("Level", hud), "levelProgress", Image("Level Progress", hud),
                 "bestTime", Label("Best Time", hud), "time", Label("Time", hud), "money", money ? Label("Money", hud) : null, "heroesHud", heroesHud);
         }

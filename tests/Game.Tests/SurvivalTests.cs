@@ -270,6 +270,7 @@ namespace Game.Tests
             Assert.Contains(System.TimeSpan.FromSeconds(Stats.GameTime).ToString("hh\\:mm\\:ss"), labels);
             Image health = Object.FindObjectsOfType<GameHud>().Single().transform.Find("Hero 1/Health").GetComponent<Image>();
             Assert.Equal(Hero.Health / Hero.MaxHp, health.fillAmount);
+            Assert.Equal(Hero.GetWeapon().Type.ToString(), health.transform.parent.Find("Weapon").GetComponent<Image>().sprite?.name);
 
             session.Do("axis AimHorizontal 0", "axis AimVertical 0", "wand 1 One down", "frames 1", "wand 1 One up", "frames 2", "click Perk1", "frames 2");
             Assert.DoesNotContain("Perks", Start.Game.Labels());
