@@ -73,7 +73,8 @@ namespace Start.Scenes
                 TextMeshProUGUI ammo = Label("Ammo Caption", panel, "HUD_AMMO"), health = Label("Health Caption", panel, "HUD_HEALTH");
                 heroesHud.Add(Make.Item(typeof(GameHud), "heroesHud", "healthProgress", Image("Health", panel), "healthDeltaProgress", Image("Health Delta", panel),
                     "armorProgress", Image("Armor", panel), "armorDeltaProgress", Image("Armor Delta", panel), "ammoProgress", Image("Ammo", panel),
-                    "weaponIcon", Image("Weapon", panel), "playerLabel", Label("Player", panel), "dimmableLabels", new[] { ammo, health }));
+                    "weaponIcon", Image("Weapon", panel), "playerLabel", Label("Player", panel), "dimmableLabels", new[] { ammo, health },
+                    "dimmableImages", panel.GetComponentsInChildren<Image>(true)));
             }
             Perks.Available(hud);
             // A blank placeholder icon per weapon, named after it.

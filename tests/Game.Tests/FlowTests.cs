@@ -37,6 +37,8 @@ namespace Game.Tests
             Assert.Equal(GameState.Started, Game.CurrentGameState);
             // The screen spectates player 1: of the live game cameras, only player 1's are on a layer it renders.
             Assert.Contains("camera Player 1 Monitor Camera", session.Show());
+            // No player 3: his panel's bars and weapon icon dim with its captions.
+            Assert.All(Object.FindObjectOfType<GameHud>().transform.Find("Hero 3").GetComponentsInChildren<UnityEngine.UI.Image>(true), image => Assert.True(image.color.a < 1f));
             return session;
         }
 
