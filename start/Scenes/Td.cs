@@ -15,7 +15,7 @@ namespace Start.Scenes
         {
             GameObject bunker = Make.Prefab(Make.Object("Bunker"));
             Make.Add<AudioSource>(Make.Object("Audio", bunker.transform));
-            return Make.Add<BunkerController>(bunker, "radiusObstacles", 2.15f, "boardHeight", 0.3f, "transformToAnimate", Make.Object("Model", bunker.transform).transform,
+            return Make.Add<BunkerController>(bunker, "radiusObstacles", 2.15f, "boardHeight", 0.3f, "minScale", 1.05f, "hitScaleFactor", 0.05f, "transformToAnimate", Make.Object("Model", bunker.transform).transform,
                 "fallingEffectGameObject", Make.Inactive("Falling Effect", bunker.transform),
                 "explosionEffectGameObject", Make.Inactive("Explosion Effect", bunker.transform),
                 "damageWaveConfig", new HexColorWaveConfig(0.5f, 4, 1, 2, true, false),

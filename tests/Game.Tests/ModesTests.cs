@@ -54,6 +54,8 @@ namespace Game.Tests
             Assert.Empty(td.AliveTurrets);
             Assert.True(td.Money >= money + 250 * 0.8f);
 
+            // The zombies' hits make the bunker flinch.
+            session.Until(() => td.Bunker.transform.Find("Model").localScale.x != 1f, 60f);
             session.Until(() => Game.CurrentGameState == GameState.Finished, 60f);
             Assert.False(td.Bunker.IsAlive);
             Assert.Contains("menu Result", session.Show());
