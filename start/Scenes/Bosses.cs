@@ -48,8 +48,10 @@ namespace Start.Scenes
                     "shieldExplodeAudioClip", Prefabs.Clip("Flying Shield Explode"), "shieldRecoverAudioClip", Prefabs.Clip("Flying Shield Recover") }),
                 // The rhino charges; its parts (head, neck, body) are the obstacles it pushes through the swarm, and shots along its
                 // horn ricochet.
-                ZombieType.RhinoBoss => Rhino(Boss<RhinoBossZombieController>(type, Prefabs.Controller(State("Idle", 0f, 1f), State("PreRun", 1f, 1f),
-                    Step(State("Run", 2f, 1f)), Melee(3f), State("Impact", 4f, 0.8f), State("Dying", 5f, 2f, "Death", 0.6f), State("Dead", 6f, 1f)), model => new object[] {
+                // Its clips call its sound handlers by name: it breathes standing, roars and trots before a charge, and steps in it.
+                ZombieType.RhinoBoss => Rhino(Boss<RhinoBossZombieController>(type, Prefabs.Controller(Raise(State("Idle", 0f, 1f), 0.5f, "OnAnimationEventBreathe"),
+                    Raise(Raise(State("PreRun", 1f, 1f), 0.1f, "OnAnimationEventRoar"), 0.6f, "OnAnimationEventTrot"), Raise(State("Run", 2f, 1f), 0.5f, "OnAnimationEventStep"),
+                    Melee(3f), State("Impact", 4f, 0.8f), State("Dying", 5f, 2f, "Death", 0.6f), State("Dead", 6f, 1f)), model => new object[] {
                     "damagedSectorWaveConfig", new HexSectorWaveConfig(Vector2.up, 60f, 0.3f, 0.3f, 0.5f, 5, 1, true, false),
                     "attackSectorWaveConfig", new HexSectorWaveConfig(Vector2.up, 60f, 0.3f, 0.3f, 0.5f, 5, 1, true, false), "damagedSectorWaveOffset", 1f,
                     "poisonRadiuses", new[] { 0f, 1f, 2f, 3f }, "poisonDamage", 2f, "postRunDistance", 3f,
@@ -57,7 +59,9 @@ namespace Start.Scenes
                     "preRunDuration", 1.5f, "runDuration", 3f, "postRunDuration", 1f, "impactDuration", 1f, "preTeleportDuration", 0.5f, "teleportDuration", 0.5f,
                     "maxDirectionSwaps", 4, "maxCheckDirectionSwapsTime", 2f, "headDamage", 100f, "headDamageRadius", 1f, "minDamageAngle", 20f,
                     "impactAttackRadius", 2f, "impactDamage", 20f, "teleportAudioClip", Prefabs.Clip("Rhino Teleport"),
-                    "runAudioClips", Prefabs.Clips("Rhino Run"), "attackAudioClips", Prefabs.Clips("Rhino Attack"),
+                    "runAudioClips", Prefabs.Clips("Rhino Run"), "attackAudioClips", Prefabs.Clips("Rhino Attack"), "preRunAudioClips", Prefabs.Clips("Rhino Pre Run"),
+                    "ricochetAudioClips", Prefabs.Clips("Rhino Ricochet"), "stepAudioClips", Prefabs.Clips("Rhino Step"), "breatheAudioClips", Prefabs.Clips("Rhino Breathe"),
+                    "preattackRoarAudioClips", Prefabs.Clips("Rhino Preattack Roar"), "preattackTrotAudioClips", Prefabs.Clips("Rhino Preattack Trot"),
                     "effectSockets", new[] { Child(model, "Socket Left"), Child(model, "Socket Right") } })),
                 _ => null,
             };
@@ -72,7 +76,8 @@ namespace Start.Scenes
         }
 
         // A wave per boss: the boss action spawns the boss, then a few zombies follow. Past the last wave the waves manager
-        // replays the middle one of the list (Wave6), so the bosses keep coming. The arena is cleared of units and pickups
+        // takes the wave named after the middle of the whole list (21 waves with the named ones: RoundToInt(10.5) = 10), so the
+        // game replays Wave10 and Wave11 in turn and the bosses keep coming. The arena is cleared of units and pickups
         // for the boss, the announcer calls it in, and once it is over spikes rise from the floor.
         public static IEnumerable<ZombiesWaveInfo> Waves(int first)
         {
@@ -125,6 +130,12 @@ namespace Start.Scenes
             return state;
         }
 
+        private static AnimatorControllerState Raise(AnimatorControllerState state, float time, string function)
+        {
+            state.events.Add(Prefabs.Event(time, function));
+            return state;
+        }
+
         private static AnimatorControllerState Melee(float action) => State("Attack", action, 1.2f, "Attack", 0.5f, "AttackFinish", 0.9f);
 
         private static AnimatorControllerState Scream(float action) => State("Scream", action, 1.5f, "Scream", 0.3f, "ScreamFinish", 0.9f);
@@ -155,7 +166,7 @@ namespace Start.Scenes
                 "damage", damage, "aliveEffects", new[] { Make.Item<EffectTypeInfo>("type", effect) }, "hitEffect", Make.Item<EffectTypeInfo>("type", "BulletHitFlesh"),
                 "moveType", Make.Item<ProjectileMoveTypeInfo>("type", move), "hitFleshType", Make.Item<ProjectileHitTypeInfo>("type", hit),
                 "hitObstacleType", Make.Item<ProjectileHitTypeInfo>("type", hit), "destroyType", Make.Item<ProjectileHitTypeInfo>("type", hit),
-                "hitFleshAudioClips", Prefabs.Clips("Hit Flesh"));
+                "hitFleshAudioClips", Prefabs.Clips("Hit Flesh"), "hitConcreteAudioClips", Prefabs.Clips("Hit Concrete"), "hitMetalAudioClips", Prefabs.Clips("Hit Metal"));
 
         private static RhinoBossZombieController Rhino(RhinoBossZombieController rhino)
         {
@@ -176,12 +187,13 @@ namespace Start.Scenes
             return child;
         }
 
-        // The boss's model carries its animator and renderer, and the transforms its attacks start from (hands, neck, guns).
+        // The boss's model carries its animator and renderer, and the transforms its attacks start from (hands, neck, guns); the rhino's
+        // animator sits on the rhino itself, whose handlers its clips' events call.
         private static T Boss<T>(ZombieType type, RuntimeAnimatorController controller, System.Func<Transform, object[]> fields) where T : BaseZombieController
         {
             GameObject boss = Make.Prefab(Make.Object(type.ToString()));
             GameObject model = Make.Object("Model", boss.transform);
-            Make.Add<Animator>(model, "runtimeAnimatorController", controller);
+            Make.Add<Animator>(type == ZombieType.RhinoBoss ? boss : model, "runtimeAnimatorController", controller);
             Make.Add<SkinnedMeshRenderer>(model).sharedMaterial = Prefabs.Material(type.ToString());
             Make.Add<AudioSource>(Make.Object("Audio", boss.transform));
             var all = new List<object>

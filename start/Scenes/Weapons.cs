@@ -21,7 +21,10 @@ namespace Start.Scenes
                 "teslaBallEffect", Make.Item<EffectTypeInfo>("type", "TeslaShotAlive"), "teslaBallMoveDuration", 1.5f, "teslaBallStayAliveDuration", 4f,
                 "teslaBallMoveSpeed", 6f, "teslaBallMoveAcceleration", 0f, "teslaBallShootCooldown", 0.25f),
             Weapon<VolcanoWeaponController>(WeaponType.Volcano, "Volcano", "PistolShoot", 60, 0.1f, 2f,
-                "postShellsAudioClips", Scenes.Prefabs.Clips("Volcano Shells"), "projectilesPerShot", 3, "projectilesPerShotDistance", 0.3f),
+                "postShellsAudioClips", Scenes.Prefabs.Clips("Volcano Shells"), "projectilesPerShot", 3, "projectilesPerShotDistance", 0.3f,
+                "preShotingAudioClip", Scenes.Prefabs.Clip("Volcano Pre Shooting"), "loopShotingAudioClip", Scenes.Prefabs.Clip("Volcano Loop Shooting"),
+                "postShotingAudioClip", Scenes.Prefabs.Clip("Volcano Post Shooting"), "preMotorAudioClip", Scenes.Prefabs.Clip("Volcano Pre Motor"),
+                "loopMotorAudioClip", Scenes.Prefabs.Clip("Volcano Loop Motor"), "postMotorAudioClip", Scenes.Prefabs.Clip("Volcano Post Motor")),
             Weapon<WeaponController>(WeaponType.Revolver, "Revolver", "PistolShoot", 6, 0.4f, 1.2f),
             Weapon<WeaponController>(WeaponType.Uzi, "Uzi", "PistolShoot", 30, 0.08f, 1.5f, "shootingBurst", true),
             Weapon<WeaponController>(WeaponType.Crossbow, "Crossbow", "PistolShoot", 5, 0.6f, 1.5f, "alwaysPiercing", true),
@@ -43,6 +46,8 @@ namespace Start.Scenes
                 "nameId", GameStatisticTools.WeaponTypeToLocalizationKey(type).ToString(), "socketName", "RightHand", "magazineSize", magazine,
                 "effectTransform", Make.Object("Muzzle", go.transform).transform, "aimingDuration", 0.1f, "shootingDuration", 0.1f,
                 "shootingCooldownDuration", cooldown, "reloadingDuration", reloading, "shotAudioClips", Scenes.Prefabs.Clips(type + " Shot"),
+                "shellsAudioClips", Scenes.Prefabs.Clips(type + " Shells"), "preReloadingAudioClip", Scenes.Prefabs.Clip(type + " Pre Reloading"),
+                "loopReloadingAudioClip", Scenes.Prefabs.Clip(type + " Loop Reloading"), "postReloadingAudioClip", Scenes.Prefabs.Clip(type + " Post Reloading"),
             };
             common.AddRange(fields);
             return Make.Add<T>(go, common.ToArray());
@@ -66,6 +71,9 @@ namespace Start.Scenes
             Projectile("M16", 1, 0f, 25f, 60f, "PistolShootAlive", "Simple"),
             Projectile("M60", 1, 0f, 25f, 70f, "PistolShootAlive", "Simple"),
             Projectile("Razorgun", 1, 0f, 12f, 60f, "RazorgunShotAlive", "BounceNearest"),
+            // The perks' shots: the rainbow blast, whose end brings the battle music back, and the wind rose's ring.
+            Projectile("Rainbow", 1, 0f, 15f, 500f, "RainbowShotAlive", "Rainbow"),
+            Projectile("Windrose", 1, 0f, 20f, 200f, "PistolShootAlive", "Simple"),
         };
 
         private static ProjectileConfig Projectile(string type, int count, float sector, float speed, float damage, string aliveEffect, string hit, string move = "Simple") =>
@@ -73,8 +81,8 @@ namespace Start.Scenes
                 "radius", type.StartsWith("Pipyakagun") ? 0.4f : 0.2f, "duration", type == "Tesla" ? 0.25f : 2f, "speed", speed, "damage", damage,
                 "aliveEffects", new[] { Make.Item<EffectTypeInfo>("type", aliveEffect) }, "hitEffect", Make.Item<EffectTypeInfo>("type", "BulletHitFlesh"),
                 "moveType", Make.Item<ProjectileMoveTypeInfo>("type", move), "hitFleshType", Make.Item<ProjectileHitTypeInfo>("type", hit),
-                "hitObstacleType", Make.Item<ProjectileHitTypeInfo>("type", hit), "destroyType", Make.Item<ProjectileHitTypeInfo>("type", "Simple"),
-                "hitFleshAudioClips", Scenes.Prefabs.Clips("Hit Flesh"), "hitConcreteAudioClips", Scenes.Prefabs.Clips("Hit Concrete"));
+                "hitObstacleType", Make.Item<ProjectileHitTypeInfo>("type", hit), "destroyType", Make.Item<ProjectileHitTypeInfo>("type", type == "Rainbow" ? hit : "Simple"),
+                "hitFleshAudioClips", Scenes.Prefabs.Clips("Hit Flesh"), "hitConcreteAudioClips", Scenes.Prefabs.Clips("Hit Concrete"), "hitMetalAudioClips", Scenes.Prefabs.Clips("Hit Metal"));
 
         // One pickup per weapon; the arsenal lays out those unlocked, and the weapons waves drop the others.
         public static List<BaseBonusController> Pickups()

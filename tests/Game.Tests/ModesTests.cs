@@ -111,6 +111,8 @@ namespace Game.Tests
             session.Until(() => zombies.AliveZombiesByType(type).Any(), 10f);
             BaseZombieController boss = zombies.AliveZombiesByType(type).Single();
             Assert.Contains("boss " + type, session.Show());
+            // The rhino's clips call its sound handlers: it breathes as it appears, before its first charge.
+            Assert.True(type != ZombieType.RhinoBoss || session.RunUntil(() => boss.GetComponentInChildren<AudioSource>().isPlaying, 0.9f));
 
             // The hero, kept alive by god mode, is hit (the damage vignette) and shoots back; once hit he flanks the rhino, whose horn
             // ricochets.
@@ -152,6 +154,8 @@ namespace Game.Tests
             session.Do("seconds 10.5");
             Assert.Equal(1f, Hero.GetSpeedMultiplier("SpeedPlus"), 3);
             Assert.Equal(1f, stats.XpStateInfo.XpMultiplier);
+            // The rainbow blast's shot flies out and ends, bringing the battle music back.
+            Assert.Contains("music Battle Theme", session.Do("click Perks/RainbowBlast", "axis AimVertical 1", "seconds 3", "axis AimVertical 0").Show());
 
             // The fate dices start one of the events, whose name is announced (kill all's name may give way to the kill streak it makes).
             string[] names = SceneSingletonBehaviour<GameEventsManager>.Instance.GameEvents.Select(e => "label " + LocalizationManager.Instance.Get(e.NameId)).ToArray();
