@@ -63,7 +63,8 @@ namespace Start.Scenes
             for (int i = 0; i < border.Length; i++)
             {
                 float angle = i * Mathf.PI * 2f / border.Length;
-                border[i] = new Obstacle(new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 24.5f, 2f);
+                // Big circles whose inner edge, 22.5 out, is all but straight: a push out of one never lands inside its neighbour.
+                border[i] = new Obstacle(new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 72.5f, 50f);
             }
             Make.Add<ObstaclesComponent>(Make.Tagged("Arena Border", HeroObstacle), "obstacles", border);
             World.Props();
