@@ -11,7 +11,7 @@ namespace Start.Scenes
             for (int n = 0; n < count; n++)
             {
                 var positions = new Vector2[n + 1];
-                float step = Mathf.Min(0.6f, 5.1f / n); // past nine weapons the fan closes round the centre, open below at the hero's place
+                float step = Mathf.Min(0.6f, 4.2f / n); // past eight weapons the fan closes round the centre, open below past a hero's reach (1) of the start points
                 for (int i = 0; i <= n; i++)
                 {
                     float angle = (i - n * 0.5f) * step;

@@ -44,10 +44,16 @@ namespace Game.Tests
         public void CoopLobbyGoesBackOrPreparesAsManyHeroesAsPlayersPicked()
         {
             Assert.Contains("menu ModeSelect", Lobby().Do("click Back", "seconds 1").Show());
-            Session.AtMainMenu().Do("click Play", "seconds 1", "click Coop", "seconds 1", "click ThreePlayers", "seconds 1");
+            // Every weapon unlocked: the arsenal's fan stays out of reach of the heroes' start points, so none holds a weapon yet.
+            var first = Session.AtMainMenu();
+            SaveTools.SetString(PrefsKey.Arsenal_Weapons, "{\"weapons\":[" + string.Join(",", System.Enum.GetNames(typeof(WeaponType)).Skip(1).Select(w => "{\"type\":\"Weapon" + w + "\"}")) + "]}");
+            first.Do("quit");
+            Session.AtMainMenu(first.PrefsFolder).Do("click Play", "seconds 1", "click Coop", "seconds 1", "click ThreePlayers", "seconds 1");
             Assert.Equal(GameState.Prepare, Game.CurrentGameState);
             Assert.Equal(ModeType.Coop, Game.CurrentGameMode);
             Assert.Equal(3, SceneSingletonBehaviour<HeroesManager>.Instance.AlivePlayerHeroes.Count());
+            Assert.Equal(14, SceneSingletonBehaviour<BonusesManager>.Instance.AliveBonuses.Count());
+            Assert.All(SceneSingletonBehaviour<HeroesManager>.Instance.AlivePlayerHeroes, hero => Assert.Null(hero.GetWeapon()));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
