@@ -27,8 +27,9 @@ namespace Start.Scenes
             GameObject turret = Make.Prefab(Make.Object("Turret"));
             Transform pole = Make.Object("Pole", turret.transform).transform;
             Make.Add<AudioSource>(Make.Object("Audio", turret.transform));
+            // A hero touching the turret stands radius + 0.5 = 0.8 from it, inside the TdManager's SaleSide (1), so he can sell it or swap with it.
             return Make.Add<TurretController>(turret, "weaponSocketTransform", Make.Object("Socket", pole).transform, "turretPoleTransform", pole,
-                "reloadAudioClips", Prefabs.Clips("Turret Reload"));
+                "reloadAudioClips", Prefabs.Clips("Turret Reload"), "radiusObstacles", 0.3f);
         }
     }
 }

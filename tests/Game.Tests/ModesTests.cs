@@ -49,6 +49,9 @@ namespace Game.Tests
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
             session.Until(() => session.AimAt(Session.Nearest(zombies.AliveZombies)) && td.Money > 1250 && turret.GetWeapon().MagazineBullets < heroBullets, 30f);
             session.Do("axis AimHorizontal 0", "axis AimVertical 0");
+            // The hero steps off the turret and walks back against it: touching it, he stands near enough to sell it.
+            session.Do("axis MoveVertical 1", "seconds 0.5", "axis MoveVertical -1", "seconds 0.5", "axis MoveVertical 0", "frames 1");
+            Assert.InRange(Vector2.Distance(Hero.transform.position.XZ(), turret.transform.position.XZ()), 0.7f, 0.9f);
             float money = td.Money;
             session.Do("button Buy down", "frames 1", "button Buy up", "frames 1");
             Assert.Empty(td.AliveTurrets);
