@@ -103,7 +103,7 @@ public class TdManager : SceneSingletonBehaviour<TdManager>
 
         // Placement needs a ring around the arena centre, between minDistanceToInstantiate and
         // maxDistanceToInstantiate from origin.
-        if (distance > BuildSide && money >= TurretPrice && turretsPool.Count <= maxTurrets &&
+        if (distance > BuildSide && money >= TurretPrice && turretsPool.Count < maxTurrets &&
             Vector2.Distance(position, Vector2.zero) > minDistanceToInstantiate && Vector2.Distance(position, Vector2.zero) < maxDistanceToInstantiate &&
             CanBuy)
         {

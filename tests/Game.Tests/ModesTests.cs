@@ -56,6 +56,12 @@ namespace Game.Tests
             session.Do("button Buy down", "frames 1", "button Buy up", "frames 1");
             Assert.Empty(td.AliveTurrets);
             Assert.True(td.Money >= money + 250 * 0.8f);
+            // With fifteen turrets standing (the most) and money enough, the hero buys no sixteenth.
+            td.AddMoney(20000f);
+            for (int i = 0; i < 15; i++) td.InstantiateTurret(new Vector2(20f, i * 2f - 14f));
+            session.Do("button Buy down", "frames 1", "button Buy up", "frames 1");
+            Assert.Equal(15, td.AliveTurrets.Count());
+            foreach (TurretController placed in td.AliveTurrets.ToList()) td.DestroyTurret(placed);
 
             session.Until(() => Game.CurrentGameState == GameState.Finished, 60f);
             Assert.False(td.Bunker.IsAlive);
