@@ -49,10 +49,19 @@ namespace Game.Tests
             var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
             session.Until(() => session.AimAt(Session.Nearest(zombies.AliveZombies)) && td.Money > 1250 && turret.GetWeapon().MagazineBullets < heroBullets, 30f);
             session.Do("axis AimHorizontal 0", "axis AimVertical 0");
+            // The hero steps off the turret and walks back against it: touching it, he stands near enough to sell it.
+            session.Do("axis MoveVertical 1", "seconds 0.5", "axis MoveVertical -1", "seconds 0.5", "axis MoveVertical 0", "frames 1");
+            Assert.InRange(Vector2.Distance(Hero.transform.position.XZ(), turret.transform.position.XZ()), 0.7f, 0.9f);
             float money = td.Money;
             session.Do("button Buy down", "frames 1", "button Buy up", "frames 1");
             Assert.Empty(td.AliveTurrets);
             Assert.True(td.Money >= money + 250 * 0.8f);
+            // With fifteen turrets standing (the most) and money enough, the hero buys no sixteenth.
+            td.AddMoney(20000f);
+            for (int i = 0; i < 15; i++) td.InstantiateTurret(new Vector2(20f, i * 2f - 14f));
+            session.Do("button Buy down", "frames 1", "button Buy up", "frames 1");
+            Assert.Equal(15, td.AliveTurrets.Count());
+            foreach (TurretController placed in td.AliveTurrets.ToList()) td.DestroyTurret(placed);
 
             // The zombies' hits make the bunker flinch.
             session.Until(() => td.Bunker.transform.Find("Model").localScale.x != 1f, 60f);
