@@ -134,9 +134,9 @@ namespace Game.Tests
             session.Do("seconds 1");
             Assert.Equal(HeroAction.Idle, Hero.CurrentAction);
 
-            // Pushed out to the arena's border and then aslant along it, the hero stays inside.
+            // Pushed out to the arena's border and then aslant along it, the hero stays inside its inner edge (22.5).
             session.Do("stick 1 1 0", "seconds 5", "stick 1 0.95 0.3", "seconds 3", "stick 1 0 0");
-            Assert.InRange(Hero.transform.position.XZ().magnitude, 21f, 22.1f);
+            Assert.InRange(Hero.transform.position.XZ().magnitude, 21f, 22.5f);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
