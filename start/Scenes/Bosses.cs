@@ -187,13 +187,13 @@ namespace Start.Scenes
             return child;
         }
 
-        // The boss's model carries its animator and renderer, and the transforms its attacks start from (hands, neck, guns); the rhino's
-        // animator sits on the rhino itself, whose handlers its clips' events call.
+        // The boss carries its animator, so its clips' events reach its handlers (the rhino's sounds); its model carries its renderer and
+        // the transforms its attacks start from (hands, neck, guns).
         private static T Boss<T>(ZombieType type, RuntimeAnimatorController controller, System.Func<Transform, object[]> fields) where T : BaseZombieController
         {
             GameObject boss = Make.Prefab(Make.Object(type.ToString()));
             GameObject model = Make.Object("Model", boss.transform);
-            Make.Add<Animator>(type == ZombieType.RhinoBoss ? boss : model, "runtimeAnimatorController", controller);
+            Make.Add<Animator>(boss, "runtimeAnimatorController", controller);
             Make.Add<SkinnedMeshRenderer>(model).sharedMaterial = Prefabs.Material(type.ToString());
             Make.Add<AudioSource>(Make.Object("Audio", boss.transform));
             var all = new List<object>

@@ -135,8 +135,7 @@ namespace Start.Scenes
             Make.Asset<T>(type.ToString(), new object[] { "type", Make.Item<PerkTypeInfo>("type", type.ToString()),
                 "classType", Make.Item<PerkClassTypeInfo>("type", nameof(PerkClassType.None)), "modeType", (PerkModeType)0,
                 "nameId", "PERK_NAME_" + id, "descriptionId", "PERK_DESC_" + id,
-                "prefsId", "Stats_Perks_" + type, "icon", Icon(type.ToString()), "iconFade", Icon(type + " Fade"), "duration", duration }.Concat(fields).ToArray());
+                "prefsId", "Stats_Perks_" + type, "icon", Prefabs.Sprite(type.ToString()), "iconFade", Prefabs.Sprite(type + " Fade"), "duration", duration }.Concat(fields).ToArray());
 
-        private static Sprite Icon(string name) => new Sprite { name = name, rect = new Rect(0f, 0f, 64f, 64f), pivot = new Vector2(32f, 32f) };
     }
 }

@@ -78,8 +78,7 @@ namespace Start.Scenes
             }
             Perks.Available(hud);
             // A blank placeholder icon per weapon, named after it.
-            object[] icons = ((WeaponType[])System.Enum.GetValues(typeof(WeaponType))).Where(type => type != WeaponType.None).Select(type => Make.Item(typeof(WeaponIcons), "icons", "weapon", type,
-                "sprite", new Sprite { name = type.ToString(), rect = new Rect(0f, 0f, 64f, 64f), pivot = new Vector2(32f, 32f) })).ToArray();
+            object[] icons = Weapons.Types.Select(type => Make.Item(typeof(WeaponIcons), "icons", "weapon", type, "sprite", Prefabs.Sprite(type.ToString()))).ToArray();
             return Make.Add<GameHud>(hud.gameObject, "weaponIcons", Make.Asset<WeaponIcons>("WeaponIcons", "icons", icons),
                 "hiscore", Label("High Score", hud), "score", Label("Score", hud), "level", Label("Level", hud), "levelProgress", Image("Level Progress", hud),
                 "bestTime", Label("Best Time", hud), "time", Label("Time", hud), "money", money ? Label("Money", hud) : null, "heroesHud", heroesHud);

@@ -17,7 +17,7 @@ namespace Start.Scenes
         public static void Manager(GameObject go)
         {
             sounds = Make.Asset<SelectableSoundConfig>("Menu Sounds", "selectionAudioClip", Prefabs.Clip("Menu Select", 0.2f), "clickAudioClip", Prefabs.Clip("Menu Click", 0.3f));
-            badges = Make.Asset<BadgeIconSettings>("Badges", "sprites", new[] { Badge("Bronze"), Badge("Silver"), Badge("Gold") });
+            badges = Make.Asset<BadgeIconSettings>("Badges", "sprites", new[] { Prefabs.Sprite("Bronze"), Prefabs.Sprite("Silver"), Prefabs.Sprite("Gold") });
             var menus = new List<object>
             {
                 Item(MenuType.Main, MainMenu()), Item(MenuType.Options, Options()), Item(MenuType.Statistics, Statistics()),
@@ -254,7 +254,6 @@ namespace Start.Scenes
         private static T Value<T>(Transform parent, string name, params object[] fields) where T : Component =>
             Make.Add<T>(Hud.Label(name, parent, null, FontType.Main).gameObject, fields);
 
-        private static Sprite Badge(string name) => new Sprite { name = name, rect = new Rect(0f, 0f, 64f, 64f), pivot = new Vector2(32f, 32f) };
 
         private static MenuComponent Tilt5Credits()
         {

@@ -115,9 +115,8 @@ namespace Start.Scenes
             Make.Asset<T>(type.ToString(), new object[] { "type", Make.Item<PerkTypeInfo>("type", type.ToString()),
                 "classType", Make.Item<PerkClassTypeInfo>("type", classType.ToString()), "modeType", modes,
                 "nameId", "PERK_NAME_" + id, "descriptionId", "PERK_DESC_" + id, "prefsId", "Stats_Perks_" + type,
-                "icon", Sprite(type.ToString()), "iconFade", Sprite(type + " Fade"), "duration", duration, "random", random, "restorable", restorable }.Concat(fields).ToArray());
+                "icon", Prefabs.Sprite(type.ToString()), "iconFade", Prefabs.Sprite(type + " Fade"), "duration", duration, "random", random, "restorable", restorable }.Concat(fields).ToArray());
 
-        private static Sprite Sprite(string name) => new Sprite { name = name, rect = new Rect(0f, 0f, 64f, 64f), pivot = new Vector2(32f, 32f) };
 
         public static void Manager(GameObject go)
         {

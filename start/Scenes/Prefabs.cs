@@ -12,6 +12,8 @@ namespace Start.Scenes
     {
         public static Material Material(string name) => new Material((Shader)null) { name = name };
 
+        public static Sprite Sprite(string name) => new Sprite { name = name, rect = new Rect(0f, 0f, 64f, 64f), pivot = new Vector2(32f, 32f) };
+
         public static AudioClip Clip(string name, float length = 1f) => new AudioClip { name = name, length = length };
 
         public static AudioClip[] Clips(string name) => new[] { Clip(name) };
