@@ -90,11 +90,14 @@ namespace Start.Scenes
             return Make.Add<T>(hero, "effects", effects, "skins", skins, "config", config, "soundConfig", sounds);
         }
 
-        private static RuntimeAnimatorController HeroController() => Controller(
-            State("Idle", 1f, true, "Action", 0f, null),
-            State("Run", 0.6f, true, "IsRun", 1f, Curves("Step", 0.5f, "StepCloth", 0.5f)),
-            State("Melee", 0.6f, false, "Action", 4f, Curves("Attack", 0.4f, "AttackFinished", 0.95f)),
-            State("Death", 1.5f, false, "Action", 5f, Curves("Death", 0.9f)));
+        private static RuntimeAnimatorController HeroController()
+        {
+            AnimatorControllerState run = State("Run", 0.6f, true, "IsRun", 1f, Curves("Step", 0.5f, "StepCloth", 0.5f));
+            run.from = "Idle"; // a dying hero keeps his last IsRun: only the revive (Action 0) may lead out of Death, whose curve must cross
+            return Controller(State("Idle", 1f, true, "Action", 0f, null), run,
+                State("Melee", 0.6f, false, "Action", 4f, Curves("Attack", 0.4f, "AttackFinished", 0.95f)),
+                State("Death", 1.5f, false, "Action", 5f, Curves("Death", 0.9f)));
+        }
 
         public static GameObject Logo()
         {

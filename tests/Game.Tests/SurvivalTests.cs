@@ -164,6 +164,10 @@ namespace Game.Tests
         public void DeathEndsTheGameTheResultCountsTheScoreAndTheRecordsShowAfterARestart()
         {
             var session = PlayTests.Started("Survival");
+            // He runs and shoots through a bloody bullets reload, whose first shot's health cost kills him on the run.
+            session.Do(Session.CheatKeys).Do("click Perks/BloodyBullets").Do(Session.CheatKeys).Do("axis MoveHorizontal 1", "button Reload down", "frames 1", "button Reload up");
+            Hero.Hp = 1f;
+            session.Do("axis AimHorizontal 1");
             List<HeroAction> actions = DieUnarmed(session);
             Assert.Equal(new[] { HeroAction.Dying, HeroAction.Dead }, actions.SkipWhile(a => a != HeroAction.Dying));
             Assert.Equal(GameState.Finished, Game.CurrentGameState);
