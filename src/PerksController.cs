@@ -317,6 +317,9 @@ public sealed class PerksController
             if (!float.IsInfinity(activePerks[i].Duration))
             {
                 activePerks[i].Update(activePerks[i].Duration);
+                SceneSingletonBehaviour<AudioManager>.Instance.PlaySound(deactivateAudioClip);
+                activePerks.RemoveAt(i);
+                UpdateHudIcons();
             }
         }
     }

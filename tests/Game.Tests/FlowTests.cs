@@ -138,6 +138,12 @@ namespace Game.Tests
             session.Do("axis MoveHorizontal 0", "axis MoveVertical 0", "button Resurrect down", "frames 1", "button Resurrect up", "seconds 2.2");
             Assert.True(one.IsAlive && two.IsAlive);
             Assert.Equal(1, SceneSingletonBehaviour<GameStatisticManager>.Instance.ReviveSuccessed);
+            // Burning phoenix's revive releases Damage for health: its undo (max health and armour x3) is done once.
+            session.Do(Session.CheatKeys).Do("click Perks/BurningPhoenix", "click Perks/DamageForHealth").Do(Session.CheatKeys);
+            two.Kill();
+            session.Until(() => two.IsAlive, 3f);
+            session.Do("frames 1");
+            Assert.Equal((100f, 100f), (two.MaxHp, two.MaxArmor));
 
             for (int i = 0; i < 200 && Game.CurrentGameState == GameState.Started; i++)
             {
