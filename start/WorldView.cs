@@ -13,7 +13,7 @@ namespace Start
             int sounds = 0;
             foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>())
             {
-                if (source.loop && source.isPlaying && source.clip != null)
+                if (source.loop && source.isPlaying && source.clip != null && source.transform.parent?.GetComponent<AudioManager>() != null)
                 {
                     yield return "music " + source.clip.name;
                 }

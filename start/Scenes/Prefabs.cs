@@ -86,7 +86,7 @@ namespace Start.Scenes
             {
                 effects.Add(Make.Item(typeof(HeroController), "effects", "type", type, "effect", Make.Inactive("Effect " + type, hero.transform)));
             }
-            Make.Add<AudioSource>(Make.Object("Audio", hero.transform));
+            Make.Add<AudioSource>(Make.Object("Audio", hero.transform), "loop", true);
             return Make.Add<T>(hero, "effects", effects, "skins", skins, "config", config, "soundConfig", sounds);
         }
 

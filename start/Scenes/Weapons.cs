@@ -39,7 +39,7 @@ namespace Start.Scenes
             where T : WeaponController
         {
             GameObject go = Make.Prefab(Make.Object(type.ToString()));
-            Make.Add<AudioSource>(Make.Object("Audio", go.transform));
+            Make.Add<AudioSource>(Make.Object("Audio", go.transform), "loop", true);
             var common = new List<object>
             {
                 "type", type, "baseProjectileType", Make.Item<ProjectileTypeInfo>("type", projectile), "shotEffect", Make.Item<EffectTypeInfo>("type", shotEffect),

@@ -135,7 +135,10 @@ namespace Game.Tests
             {
                 session.Do("frames 1");
             }
-            session.Do("axis MoveHorizontal 0", "axis MoveVertical 0", "button Resurrect down", "frames 1", "button Resurrect up", "seconds 2.2");
+            session.Do("axis MoveHorizontal 0", "axis MoveVertical 0", "button Resurrect down", "frames 1", "button Resurrect up", "seconds 1.5");
+            // The revive's loop sounds on past its 1 s clip until the revive ends (2 s).
+            Assert.True(two.transform.Find("Audio").GetComponent<AudioSource>().isPlaying);
+            session.Do("seconds 0.7");
             Assert.True(one.IsAlive && two.IsAlive);
             Assert.Equal(1, SceneSingletonBehaviour<GameStatisticManager>.Instance.ReviveSuccessed);
 

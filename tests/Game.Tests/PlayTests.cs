@@ -112,6 +112,12 @@ namespace Game.Tests
             Assert.Equal(HeroAction.Reload, Hero.CurrentAction);
             session.Do("seconds 1.2");
             Assert.Equal(pistol.MagazineSize, pistol.MagazineBullets);
+
+            // The M60's reload (3 s) loops its sound after the 1 s pre clip to its end, past one loop clip; no music, that.
+            Hero.SetWeapon(WeaponType.M60);
+            session.Do("button Reload down", "frames 1", "button Reload up", "seconds 2.5");
+            Assert.True(Hero.GetWeapon().GetComponentInChildren<AudioSource>().isPlaying);
+            Assert.DoesNotContain("music M60", session.Show());
             Assert.Empty(EngineLoop.Exceptions);
         }
 
