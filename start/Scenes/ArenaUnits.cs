@@ -56,13 +56,13 @@ namespace Start.Scenes
             Nut(Unit<NutArenaUnitController>(ArenaUnitType.Nut, 1f, 300, 30f, null, "bumpWaveConfig", Bump,
                 "minScale", 1.05f, "hitScaleFactor", 0.05f, "hitAudioClips", Scenes.Prefabs.Clips("Nut Hit"))),
             Unit<FuelCanArenaUnitController>(ArenaUnitType.FuelCan, 0.7f, 100, 25f, null, "fallingHeight", -3f, "explosionPoisonDamage", 20f, "explosionPoisonDuration", 3f),
-            Child(Unit<MineArenaUnitController>(ArenaUnitType.Mine, 0.5f, 50, 3f, null, "falling", false, "damageRadius", 2.5f, "heroDamage", 30f,
-                "zombieDamage", 200f), "blinkEffectGameObject", "Blink Effect"),
+            Child(Scenes.Prefabs.Looped(Unit<MineArenaUnitController>(ArenaUnitType.Mine, 0.5f, 50, 3f, null, "falling", false, "damageRadius", 2.5f, "heroDamage", 30f,
+                "zombieDamage", 200f)), "blinkEffectGameObject", "Blink Effect"),
             Unit<HammerArenaUnitController>(ArenaUnitType.Hammer, 1f, 400, 15f, null, "pitConfig", new HexPitConfig(0.3f, 0.1f, -0.5f, 0.1f, 1, 1, false, false),
                 "outWaveConfig", new HexWaveConfig(0.3f, 0.4f, 0.5f, 1, 2, true, false, false, false), "rotationDegreePerSecond", 180f),
-            Unit<SmokingCarArenaUnitController>(ArenaUnitType.SmokingCar, 1.5f, 500, 30f, null, "isCar", true, "bumpWaveConfig", Bump,
-                "disappearingDuration", 1f, "disappearingHeight", -2f),
-            Unit<SwordsArenaUnitController>(ArenaUnitType.Swords, 0.8f, 300, 15f, null, "fallingHeight", -3f, "hitAnimatorSpeed", 2f),
+            Scenes.Prefabs.Looped(Unit<SmokingCarArenaUnitController>(ArenaUnitType.SmokingCar, 1.5f, 500, 30f, null, "isCar", true, "bumpWaveConfig", Bump,
+                "disappearingDuration", 1f, "disappearingHeight", -2f)),
+            Scenes.Prefabs.Looped(Unit<SwordsArenaUnitController>(ArenaUnitType.Swords, 0.8f, 300, 15f, null, "fallingHeight", -3f, "hitAnimatorSpeed", 2f)),
             Tetris(ArenaUnitType.TetrisL, new Vector2(0f, -1f), new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, -1f)),
             Tetris(ArenaUnitType.TetrisT, new Vector2(-1f, 0f), new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, -1f)),
             Tetris(ArenaUnitType.TetrisI, new Vector2(0f, -1.5f), new Vector2(0f, -0.5f), new Vector2(0f, 0.5f), new Vector2(0f, 1.5f)),
@@ -93,8 +93,8 @@ namespace Start.Scenes
 
         // The cars leave their bonus where they burst.
         private static BaseArenaUnitController Car(ArenaUnitType type, params GameActionWithPosition[] actions) =>
-            Unit<SmokingCarArenaUnitController>(type, 1.5f, 500, 30f, null, "isCar", true, "bumpWaveConfig", Bump,
-                "disappearingDuration", 1f, "disappearingHeight", -2f, "actionsOnExplosion", actions);
+            Scenes.Prefabs.Looped(Unit<SmokingCarArenaUnitController>(type, 1.5f, 500, 30f, null, "isCar", true, "bumpWaveConfig", Bump,
+                "disappearingDuration", 1f, "disappearingHeight", -2f, "actionsOnExplosion", actions));
 
         private static BaseArenaUnitController Tetris(ArenaUnitType type, params Vector2[] blocks) =>
             Unit<TetrisArenaUnitController>(type, 0.5f, 300, 20f, blocks, "blipingAudioClip", Scenes.Prefabs.Clip("Tetris Blip"),

@@ -39,13 +39,13 @@ namespace Start.Scenes
                     "gunsTransforms", new[] { Child(model, "Gun Left"), Child(model, "Gun Right") }, "rocketTransform", Child(model, "Rocket"),
                     "attackBulletsAudioClips", Prefabs.Clips("Dinosaur Bullets"), "rocketHitAudioClips", Prefabs.Clips("Dinosaur Rocket Hit"),
                     "rocketAttackAudioClips", Prefabs.Clips("Dinosaur Rocket"), "stepAudioClips", Prefabs.Clips("Dinosaur Step") }),
-                ZombieType.FlyingBoss => Boss<FlyingBossZombieController>(type, Prefabs.Controller(State("Idle", 0f, 1f),
+                ZombieType.FlyingBoss => Prefabs.Looped(Boss<FlyingBossZombieController>(type, Prefabs.Controller(State("Idle", 0f, 1f),
                     State("Attack", 1f, 1f, "Attack", 0.5f), State("ShieldBreak", 2f, 1f), State("Dying", 3f, 1f), State("Dead", 4f, 1f)), model => new object[] {
                     "maxShield", 500f, "obstacleRadius", 1.5f, "idleDuration", 2f, "attackDuration", 2f, "shieldBreakDuration", 4f,
                     "idleSoundCooldownDuration", 1f, "attackRotationSpeed", 180f, "attackCooldownDuration", 0.5f, "idleRotationSpeed", 2f,
                     "busgsEmitionTransforms", new[] { Child(model, "Emitter Left", new Vector3(-0.6f, 1f, -1.5f), 180f), Child(model, "Emitter Right", new Vector3(0.6f, 1f, -1.5f), 180f) },
                     "idleAudioClips", Prefabs.Clips("Flying Idle"), "shieldHitAudioClips", Prefabs.Clips("Flying Shield Hit"),
-                    "shieldExplodeAudioClip", Prefabs.Clip("Flying Shield Explode"), "shieldRecoverAudioClip", Prefabs.Clip("Flying Shield Recover") }),
+                    "shieldExplodeAudioClip", Prefabs.Clip("Flying Shield Explode"), "shieldRecoverAudioClip", Prefabs.Clip("Flying Shield Recover") })),
                 // The rhino charges; its parts (head, neck, body) are the obstacles it pushes through the swarm, and shots along its
                 // horn ricochet.
                 // Its clips call its sound handlers by name: it breathes standing, roars and trots before a charge, and steps in it.

@@ -20,6 +20,13 @@ namespace Start.Scenes
 
         public static AudioSource Audio(string name, bool loop) => Make.Prefab<AudioSource>(name, "loop", loop);
 
+        // A unit's or boss's own sound, which its code plays on its Audio source and stops: a clip named after it, looped.
+        public static T Looped<T>(T owner) where T : Component
+        {
+            Make.Add<AudioSource>(owner.transform.Find("Audio").gameObject, "clip", Clip(owner.name), "loop", true);
+            return owner;
+        }
+
         public static object[] Effects()
         {
             var effects = new List<object>();

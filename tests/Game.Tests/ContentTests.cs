@@ -46,7 +46,7 @@ namespace Game.Tests
             var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
             var units = SceneSingletonBehaviour<ArenaUnitsManager>.Instance;
             var kinds = new[] { ArenaUnitType.Panda, ArenaUnitType.Tons16, ArenaUnitType.Anvil, ArenaUnitType.Piano, ArenaUnitType.NavalHeavy,
-                ArenaUnitType.NibblersShit, ArenaUnitType.Satellite, ArenaUnitType.CarHp, ArenaUnitType.CarXp, ArenaUnitType.CarAmmo };
+                ArenaUnitType.NibblersShit, ArenaUnitType.Satellite, ArenaUnitType.CarHp, ArenaUnitType.CarXp, ArenaUnitType.CarAmmo, ArenaUnitType.SmokingCar, ArenaUnitType.Swords };
             foreach (ArenaUnitType kind in kinds)
             {
                 units.Instantiate(kind);
@@ -57,6 +57,8 @@ namespace Game.Tests
             string show = session.Show();
             Assert.All(dropped, u => Assert.True(VELTENOR.Entities.Tools.CheckCollisionWithObstacles(u.transform.position.XZ(), 0.1f)));
             Assert.All(kinds, k => Assert.Contains("unit " + k + " at", show));
+            // The cars and the swords loop their own sound while they stand.
+            Assert.All(dropped.Where(u => u is SmokingCarArenaUnitController or SwordsArenaUnitController), u => Assert.True(u.GetComponentInChildren<AudioSource>().isPlaying));
 
             var bonuses = SceneSingletonBehaviour<BonusesManager>.Instance;
             var before = bonuses.AliveBonuses.ToList();
@@ -70,7 +72,7 @@ namespace Game.Tests
             Assert.Contains(BonusType.Xp, left);
             Assert.Contains(left, t => BonusTools.ConvertBonusToWeapon(t) != WeaponType.None);
             Assert.Contains(left, t => t >= BonusType.RuneDoubleDamage && t <= BonusType.RuneInvisibility);
-            Assert.Equal(3, Stats.CarsDestroyed);
+            Assert.Equal(4, Stats.CarsDestroyed);
             Assert.Empty(EngineLoop.Exceptions);
         }
 

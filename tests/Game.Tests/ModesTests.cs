@@ -97,6 +97,10 @@ namespace Game.Tests
             // The miner perk drops mines at the hero's feet, which blow up under him; the waves still drop at most three units.
             session.Do(Session.CheatKeys).Do("click Miner").Do(Session.CheatKeys);
             session.Until(() => units.AliveArenaUnits.Any(u => u.Type == ArenaUnitType.Mine), 2f);
+            // The mine's own sound loops on until it blows up (3 s).
+            var mine = units.AliveArenaUnits.First(u => u.Type == ArenaUnitType.Mine);
+            session.Do("seconds 2");
+            Assert.True(mine.IsAlive && mine.GetComponentInChildren<AudioSource>().isPlaying);
             bool hit = false;
             session.Until(() => (hit |= session.Show().Contains("vignette")) && !units.AliveArenaUnits.Any(u => u.Type == ArenaUnitType.Mine), 10f);
             for (int i = 0; i < 30; i++)
@@ -122,6 +126,8 @@ namespace Game.Tests
             session.Until(() => zombies.AliveZombiesByType(type).Any(), 10f);
             BaseZombieController boss = zombies.AliveZombiesByType(type).Single();
             Assert.Contains("boss " + type, session.Show());
+            // The flying boss's attack plays its own sound.
+            Assert.True(type != ZombieType.FlyingBoss || session.RunUntil(() => boss.GetComponentInChildren<AudioSource>() is { clip: not null, isPlaying: true }, 10f));
             // The rhino's clips call its sound handlers: it breathes as it appears, before its first charge.
             Assert.True(type != ZombieType.RhinoBoss || session.RunUntil(() => boss.GetComponentInChildren<AudioSource>().isPlaying, 0.9f));
 
