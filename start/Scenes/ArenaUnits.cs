@@ -62,7 +62,7 @@ namespace Start.Scenes
                 "outWaveConfig", new HexWaveConfig(0.3f, 0.4f, 0.5f, 1, 2, true, false, false, false), "rotationDegreePerSecond", 180f),
             Scenes.Prefabs.Looped(Unit<SmokingCarArenaUnitController>(ArenaUnitType.SmokingCar, 1.5f, 500, 30f, null, "isCar", true, "bumpWaveConfig", Bump,
                 "disappearingDuration", 1f, "disappearingHeight", -2f)),
-            Scenes.Prefabs.Looped(Unit<SwordsArenaUnitController>(ArenaUnitType.Swords, 0.8f, 300, 15f, null, "fallingHeight", -3f, "hitAnimatorSpeed", 2f)),
+            Scenes.Prefabs.Looped(Unit<SwordsArenaUnitController>(ArenaUnitType.Swords, 0.8f, 300, 15f, null, "deadly", true, "fallingHeight", -3f, "hitAnimatorSpeed", 2f)),
             Tetris(ArenaUnitType.TetrisL, new Vector2(0f, -1f), new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, -1f)),
             Tetris(ArenaUnitType.TetrisT, new Vector2(-1f, 0f), new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, -1f)),
             Tetris(ArenaUnitType.TetrisI, new Vector2(0f, -1.5f), new Vector2(0f, -0.5f), new Vector2(0f, 0.5f), new Vector2(0f, 1.5f)),

@@ -73,6 +73,11 @@ namespace Game.Tests
             Assert.Contains(left, t => BonusTools.ConvertBonusToWeapon(t) != WeaponType.None);
             Assert.Contains(left, t => t >= BonusType.RuneDoubleDamage && t <= BonusType.RuneInvisibility);
             Assert.Equal(4, Stats.CarsDestroyed);
+
+            // The swords kill a hero who walks into them.
+            units.Instantiate(ArenaUnitType.Swords, Hero.transform.position.XZ() + new Vector2(3f, 0f));
+            session.Do("seconds 2", "axis MoveHorizontal 1", "seconds 1", "axis MoveHorizontal 0");
+            Assert.False(Hero.IsAlive);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
