@@ -20,6 +20,13 @@ namespace Start.Scenes
 
         public static AudioSource Audio(string name, bool loop) => Make.Prefab<AudioSource>(name, "loop", loop);
 
+        // A unit's or boss's own sound, which its code plays on its Audio source and stops: a clip named after it, looped.
+        public static T Looped<T>(T owner) where T : Component
+        {
+            Make.Add<AudioSource>(owner.transform.Find("Audio").gameObject, "clip", Clip(owner.name), "loop", true);
+            return owner;
+        }
+
         public static object[] Effects()
         {
             var effects = new List<object>();
@@ -86,7 +93,7 @@ namespace Start.Scenes
             {
                 effects.Add(Make.Item(typeof(HeroController), "effects", "type", type, "effect", Make.Inactive("Effect " + type, hero.transform)));
             }
-            Make.Add<AudioSource>(Make.Object("Audio", hero.transform));
+            Make.Add<AudioSource>(Make.Object("Audio", hero.transform), "loop", true);
             return Make.Add<T>(hero, "effects", effects, "skins", skins, "config", config, "soundConfig", sounds);
         }
 
