@@ -99,7 +99,8 @@ namespace Start.Scenes
             Make.Add<AnnouncerManager>(Make.Object("AnnouncerManager", managers), "announcementPrefab", Prefabs.Announcement(), "announcerRootTag", AnnouncerRoot);
             Make.Add<ProjectilesManager>(Make.Object("ProjectilesManager", managers), "defaultProjectileHeight", 1f, "projectilesConfigs", System.Linq.Enumerable.Concat(Weapons.Projectiles(), Bosses.Projectiles()),
                 "explosionConfig", new HexWaveConfig(0.2f, 0.2f, 0.5f, 3, 1, true, false, false, false), "explosionDamage", 100f,
-                "spredgunExplosionRadius", 2f, "spredgunExplosionDamage", 50f, "explosionAudioClips", Prefabs.Clips("Explosion"));
+                "spredgunExplosionRadius", 2f, "spredgunExplosionDamage", 50f, "explosionAudioClips", Prefabs.Clips("Explosion"),
+                "rainbowConfig", new HexDrawingWaveConfig(2f, 35), "rainbowDrawings", Array.ConvertAll(new[] { 1, 2, 3, 4 }, i => Make.Item<HexDrawingTypeInfo>("type", "Background" + i)));
             Make.Add<WeaponsManager>(Make.Object("WeaponsManager", managers), "weaponsRootTag", WeaponsRoot, "weaponsPrefabs", Weapons.Prefabs());
             Prefabs.Heroes(Make.Object("HeroesManager", managers));
             Prefabs.Game(Make.Object("GameManager", managers));

@@ -96,7 +96,7 @@ namespace Game.Tests
             var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
             var waves = SceneSingletonBehaviour<ZombiesWavesManager>.Instance;
             int quaked = 0;
-            session.Until(() => (quaked = Math.Max(quaked, Quaked())) >= 0 && waves.PassedWavesCount == 4 && Stats.XpStateInfo.XpPerKillMultiplier > 1f, 90f);
+            session.Until(() => (quaked = Math.Max(quaked, Painted(new Color(0.4f, 0.35f, 0.3f, 1f)))) >= 0 && waves.PassedWavesCount == 4 && Stats.XpStateInfo.XpPerKillMultiplier > 1f, 90f);
             Assert.Contains("wave 4: zombies hp x1.4 damage x1.2 speed x1.2, units hp x1.4, xp per kill x1.5, bonuses x1.5, 1 fissures", session.Show());
             Assert.True(quaked >= 61, quaked + " hexes in the quake's colour");
             string seen = "";
@@ -111,8 +111,8 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
-        // Hexes in the quake drawings' colour, as the hex manager's own colour manager holds them.
-        private static int Quaked()
+        // Hexes in that colour (e.g. the quake drawings'), as the hex manager's own colour manager holds them.
+        internal static int Painted(Color color)
         {
             var colors = (HexColorManager)typeof(HexManager).GetField("colorManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .GetValue(SceneSingletonBehaviour<HexManager>.Instance);
@@ -121,7 +121,7 @@ namespace Game.Tests
             {
                 for (uint r = 0; r < 81; r++)
                 {
-                    count += colors.GetColor(q, r).Equals(new Color(0.4f, 0.35f, 0.3f, 1f)) ? 1 : 0;
+                    count += colors.GetColor(q, r).Equals(color) ? 1 : 0;
                 }
             }
             return count;

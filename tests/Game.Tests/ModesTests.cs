@@ -165,8 +165,9 @@ namespace Game.Tests
             session.Do("seconds 10.5");
             Assert.Equal(1f, Hero.GetSpeedMultiplier("SpeedPlus"), 3);
             Assert.Equal(1f, stats.XpStateInfo.XpMultiplier);
-            // The rainbow blast's shot flies out and ends, bringing the battle music back.
+            // The rainbow blast's shot flies out and ends, bringing the battle music back and painting a background over its start's mandala.
             Assert.Contains("music Battle Theme", session.Do("click Perks/RainbowBlast", "axis AimVertical 1", "seconds 3", "axis AimVertical 0").Show());
+            Assert.Equal(0, ContentTests.Painted(new Color(0.5f, 0.2f, 0.6f, 1f)));
 
             // The fate dices start one of the events, whose name is announced (kill all's name may give way to the kill streak it makes).
             string[] names = SceneSingletonBehaviour<GameEventsManager>.Instance.GameEvents.Select(e => "label " + LocalizationManager.Instance.Get(e.NameId)).ToArray();
