@@ -83,8 +83,10 @@ namespace Start.Scenes
                     "rotationAcceleration", 1.05f, "speedAcceleration", 5f, "speedAngleDecelerationWeight", 2f),
                 // The damage map clamps no cell, so it reaches 80 out: a two-headed boss's heavy bullet (10 a second for 4 s) explodes where
                 // it ends, up to 40 past a spawn point 23.5 out.
-                "damageSystemConstants", Make.Item<CalculateDamageDatasSystem.Constants>("cellSize", 3f, "worldSize", 160f, "maxDamagePerCell", 8),
-                "obstaclesMapSystemConstants", Make.Item<ObstaclesMapSystem.Constants>("cellSize", 3f, "worldSize", 100f, "maxObstaclesPerCell", 8));
+                // Nor does either map bound a cell's count, and a cell takes all within a cell of it: the perks' big hex waves raise (or sink,
+                // deadly) all 105 hexes there at once, so 105 obstacles, and 100 damages with heavy fire (a 3-player Co-op's lobby: 60 obstacles).
+                "damageSystemConstants", Make.Item<CalculateDamageDatasSystem.Constants>("cellSize", 3f, "worldSize", 160f, "maxDamagePerCell", 160),
+                "obstaclesMapSystemConstants", Make.Item<ObstaclesMapSystem.Constants>("cellSize", 3f, "worldSize", 100f, "maxObstaclesPerCell", 128));
             Make.Add<ObstaclesManager>(Make.Object("ObstaclesManager", managers), "obstacleTag", Obstacle, "heroObstacleTag", HeroObstacle);
             Make.Add<HexManager>(Make.Object("HexManager", managers),
                 "field", Make.Item<HexFieldTypeInfo>("type", nameof(HexFieldType.City)),

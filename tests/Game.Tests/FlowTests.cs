@@ -56,6 +56,9 @@ namespace Game.Tests
             Assert.Equal(3, SceneSingletonBehaviour<HeroesManager>.Instance.AlivePlayerHeroes.Count());
             Assert.Equal(14, SceneSingletonBehaviour<BonusesManager>.Instance.AliveBonuses.Count());
             Assert.All(SceneSingletonBehaviour<HeroesManager>.Instance.AlivePlayerHeroes, hero => Assert.Null(hero.GetWeapon()));
+            // The lobby's raised hexes fit in the zombies' obstacle map's cells.
+            SceneSingletonBehaviour<VELTENOR.Entities.SystemsManager>.Instance.ObstaclesMapSystem.GetDataArraysUnsafe(out var map);
+            Assert.InRange(Enumerable.Range(0, map.obstacleCountPerCell.Length).Max(i => map.obstacleCountPerCell[i]), 1, map.constants.maxObstaclesPerCell);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
