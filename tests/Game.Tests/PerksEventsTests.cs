@@ -113,8 +113,8 @@ namespace Game.Tests
             string name = "label " + LocalizationManager.Instance.Get(nameId) + "\n";
             session.Do(Session.CheatKeys).Do("click " + button).Do(Session.CheatKeys);
             bool started = running();
-            // Kill all's name may give way to the kill streak it makes, and a boss coming clears the announcer.
-            if (!session.RunUntil(() => session.Show().Contains(name) || SceneSingletonBehaviour<ZombiesWavesManager>.Instance.BossSpawning
+            // Kill all's name may give way to the kill streak it makes, and a boss coming clears the announcer; a name queued counts (a full queue drops its middle).
+            if (!session.RunUntil(() => session.Show().Contains(name) || queue.Any(a => name == "label " + a.Text + "\n") || SceneSingletonBehaviour<ZombiesWavesManager>.Instance.BossSpawning
                 || (button == "Events/KillAll" && !SceneSingletonBehaviour<ZombiesManager>.Instance.AliveZombies.Any()), 6f))
             {
                 failures.Add(button + ": not announced");
