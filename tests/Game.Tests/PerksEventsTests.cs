@@ -69,6 +69,14 @@ namespace Game.Tests
                 Func<Session> start = () => (td ? Started("click VaultDefence") : Started("click Coop", "seconds 1", "click TwoPlayers"))
                     .Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
                 Session session = start();
+                if (!td)
+                {
+                    // The wind rose: each hero's ring of 16 shots flies out and kills before the shots' 2 s are out (the heroes hold their fire).
+                    session.Do(Session.CheatKeys).Do("click Perks/WindRose").Do(Session.CheatKeys);
+                    SceneSingletonBehaviour<VELTENOR.Entities.SystemsManager>.Instance.ProjectilesSystem.GetDataArraysUnsafe(out var shots);
+                    Assert.Equal(32, Enumerable.Range(0, shots.count).Count(i => shots.projectileTypes[i] == ProjectileType.Windrose));
+                    session.Until(() => SceneSingletonBehaviour<GameStatisticManager>.Instance.GetKilledZombies() > 0, 2f);
+                }
                 var items = new List<(string button, string nameId, float duration, Func<bool> running)>();
                 foreach (PerkConfig perk in Perks.Where(p => (p.ModeType == PerkModeType.Td) == td))
                 {
