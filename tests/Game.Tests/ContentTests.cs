@@ -100,11 +100,12 @@ namespace Game.Tests
             Assert.Contains("wave 4: zombies hp x1.4 damage x1.2 speed x1.2, units hp x1.4, xp per kill x1.5, bonuses x1.5, 1 fissures", session.Show());
             Assert.True(quaked >= 61, quaked + " hexes in the quake's colour");
             string seen = "";
-            session.Until(() => (seen += session.Show()).Contains("label New encounter!") || seen.Contains("label Let's rock!"), 60f);
-            Assert.Equal(6, waves.PassedWavesCount);
-            // The weapons waves' pickups are all gone or going.
+            // As the boss wave comes, the weapons waves' pickups are all gone or going (a bonus car dropped in it may leave one later).
+            session.Until(() => (seen += session.Show()) != "" && waves.PassedWavesCount == 6, 60f);
             Assert.Contains("pickup Weapon", seen);
             Assert.DoesNotContain(session.Show().Split('\n'), line => line.StartsWith("pickup Weapon") && !line.TrimEnd().EndsWith("disappearing"));
+            session.Until(() => (seen += session.Show()).Contains("label New encounter!") || seen.Contains("label Let's rock!"), 60f);
+            Assert.Equal(6, waves.PassedWavesCount);
 
             session.Do("click Pause", "frames 2", "click Restart", "frames 2", "axis MoveVertical 1", "seconds 1.5", "axis MoveVertical 0", "seconds 2");
             Assert.Contains("wave 1: zombies hp x1 damage x1 speed x1, units hp x1, xp per kill x1, bonuses x1, 0 fissures", session.Show());
