@@ -13,11 +13,12 @@ namespace Start
             int sounds = 0;
             foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>())
             {
-                if (source.loop && source.isPlaying && source.clip != null && source.transform.parent?.GetComponent<AudioManager>() != null)
+                bool fromAudioManager = source.transform.parent?.GetComponent<AudioManager>() != null;
+                if (source.loop && source.isPlaying && source.clip != null && fromAudioManager)
                 {
                     yield return "music " + source.clip.name;
                 }
-                sounds += !source.loop && source.isPlaying && source.transform.parent?.GetComponent<AudioManager>() != null ? 1 : 0;
+                sounds += !source.loop && source.isPlaying && fromAudioManager ? 1 : 0;
                 if (!source.loop && source.isPlaying && source.clip != null && source.transform.parent?.GetComponent<PlayerIdentifier>() != null)
                 {
                     yield return "hud sound " + source.clip.name;
