@@ -101,7 +101,9 @@ namespace Start.Scenes
         {
             AnimatorControllerState run = State("Run", 0.6f, true, "IsRun", 1f, Curves("Step", 0.5f, "StepCloth", 0.5f));
             run.from = "Idle"; // a dying hero keeps his last IsRun: only the revive (Action 0) may lead out of Death, whose curve must cross
-            return Controller(State("Idle", 1f, true, "Action", 0f, null), run,
+            AnimatorControllerState stop = State("Idle", 1f, true, "IsRun", 0f, null);
+            stop.from = "Run"; // the same Idle, entered too when a running hero stops (IsRun back to false)
+            return Controller(State("Idle", 1f, true, "Action", 0f, null), run, stop,
                 State("Melee", 0.6f, false, "Action", 4f, Curves("Attack", 0.4f, "AttackFinished", 0.95f)),
                 State("Death", 1.5f, false, "Action", 5f, Curves("Death", 0.9f)));
         }

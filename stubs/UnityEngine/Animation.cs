@@ -20,7 +20,7 @@ namespace UnityEngine
         public string next;
         public string enterWhen;
         public float enterValue = 1f;
-        public string from; // when set, the condition only leads here from that state (a trigger set meanwhile stays pending)
+        public string from; // when set, the condition only leads here from that state, whenever it holds there (a trigger set meanwhile stays pending)
         public Dictionary<string, AnimationCurve> curves = new Dictionary<string, AnimationCurve>();
         public List<AnimatorControllerEvent> events = new List<AnimatorControllerEvent>();
     }
@@ -171,7 +171,7 @@ namespace UnityEngine
                 }
                 int id = StringToHash(s.enterWhen);
                 bool holds = parameters.TryGetValue(id, out float value) && Mathf.Approximately(value, s.enterValue);
-                if (holds && (s.from == null || s.from == state?.name) && conditionsHeld.Add(s))
+                if (holds && (s.from == null ? conditionsHeld.Add(s) : s.from == state?.name))
                 {
                     if (triggers.Contains(id))
                     {

@@ -146,10 +146,15 @@ namespace Game.Tests
             Assert.Equal(1, SceneSingletonBehaviour<GameStatisticManager>.Instance.ReviveSuccessed);
             // Burning phoenix's revive releases Damage for health: its undo (max health and armour x3) is done once.
             session.Do(Session.CheatKeys).Do("click Perks/BurningPhoenix", "click Perks/DamageForHealth").Do(Session.CheatKeys);
+            // Killed and revived on the run, he runs on: his Step curve crosses again.
+            session.Do("axis MoveHorizontal2 1", "frames 2");
             two.Kill();
             session.Until(() => two.IsAlive, 3f);
             session.Do("frames 1");
             Assert.Equal((100f, 100f), (two.MaxHp, two.MaxArmor));
+            Animator legs = two.GetComponentsInChildren<Animator>().First(a => a.isActiveAndEnabled);
+            Assert.True(session.RunUntil(() => legs.GetFloat(Animator.StringToHash("Step")) != 0f, 1f));
+            session.Do("axis MoveHorizontal2 0");
 
             for (int i = 0; i < 200 && Game.CurrentGameState == GameState.Started; i++)
             {

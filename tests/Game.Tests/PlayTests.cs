@@ -52,10 +52,16 @@ namespace Game.Tests
         [InlineData("VaultDefence", ModeType.Td)]
         public void PickingUpTheArsenalWeaponStartsTheGame(string button, ModeType mode)
         {
-            Started(button);
+            var session = Started(button);
             Assert.Equal(GameState.Started, Game.CurrentGameState);
             Assert.Equal(mode, Game.CurrentGameMode);
             Assert.Equal(WeaponType.Pistol, Hero.GetWeapon().Type);
+            // Stopped, he takes no step (his last one, 1 s long, has ended); walking again, he steps.
+            AudioSource steps = Hero.transform.Find("Audio").GetComponent<AudioSource>();
+            session.Do("seconds 1");
+            Assert.False(session.RunUntil(() => steps.isPlaying, 1f));
+            session.Do("axis MoveHorizontal 1");
+            Assert.True(session.RunUntil(() => steps.isPlaying, 1f));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
