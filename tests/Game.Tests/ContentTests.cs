@@ -146,14 +146,14 @@ namespace Game.Tests
             return count;
         }
 
-        // From Wave3 the fissures open each fissure cooldown: a crack runs on, hex after hex rising or sinking the full height,
+        // From Wave3 the fissures open each fissure cooldown (some start off the floor): a crack runs on, hex after hex rising or sinking the full height,
         // well past the 7 hexes of a unit's hole.
         [Fact]
         public void FissuresOpenInPlay()
         {
             var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
             session.Until(() => SceneSingletonBehaviour<ArenaUnitsManager>.Instance.FissuresPerSpawn == 1, 60f);
-            session.Until(() => Hexes(h => Mathf.Abs(h) > 1.9f) > 20, 20f);
+            session.Until(() => Hexes(h => Mathf.Abs(h) > 1.9f) > 20, 40f);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }

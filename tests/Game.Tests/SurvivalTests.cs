@@ -232,7 +232,7 @@ namespace Game.Tests
         {
             var session = PlayTests.Started("Survival");
             var seen = new HashSet<string>();
-            for (int i = 0; i < 34 * 30; i++)
+            for (int i = 0; i < 34 * 30 && !seen.Contains("Shotgun unlocked!"); i++)
             {
                 Frame(session);
                 seen.UnionWith(Start.Game.Labels());
