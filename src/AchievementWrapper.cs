@@ -17,8 +17,8 @@ public class AchievementWrapper
         set
         {
             progress = value;
-            // The check is strictly greater, so progress equal to the condition does not unlock.
-            if (!unlocked && progress > unlockCondition)
+            // Progress equal to or above the condition unlocks.
+            if (!unlocked && progress >= unlockCondition)
             {
                 Apply();
                 unlocked = true;
