@@ -247,7 +247,7 @@ public class BaseBossAction : BaseGameAction
                     HexManager.Instance.CreateHole(positionTospawn, bossHoleRadius, 0, bossHoleHeight * 0.5f, BossHoleActionDuration, bossHoleMovingDuration);
                     HexManager.Instance.CreateHole(positionTospawn, bossHoleRadius - 1, 0, bossHoleHeight * 0.8f, BossHoleActionDuration, bossHoleMovingDuration);
 
-                    HexManager.Instance.CreateHole(positionTospawn, 0, bossHoleRadius - 2, bossHoleHeight, BossHoleActionDuration, bossHoleMovingDuration);
+                    HexManager.Instance.CreateHole(positionTospawn, 0, bossHoleRadius > 2 ? bossHoleRadius - 2 : 0, bossHoleHeight, BossHoleActionDuration, bossHoleMovingDuration);
                 }
 
             },
