@@ -82,6 +82,7 @@ public sealed class BigBossZombieController : BaseZombieController
 	private StateMachine<BigBossAction> stateMachine;
 
 	private HexUsedArea usedArea = null;
+	private float screamRestoreVolume = -1;
 
 	private Animator animator;
 	private SkinnedMeshRenderer meshRenderer;
@@ -153,6 +154,7 @@ public sealed class BigBossZombieController : BaseZombieController
 					// are both linear in it; e.g. volume 1 with a 1 s fade drops by deltaTime per
 					// frame.
 					float volume = SceneSingletonBehaviour<AudioManager>.Instance.MasterVolume;
+					screamRestoreVolume = volume;
 					this.InvokeRepeatingWithDuration(() =>
 					{
 						SceneSingletonBehaviour<AudioManager>.Instance.MasterVolume -= volume * Time.deltaTime / decreaseVolumeDuration;
@@ -170,6 +172,7 @@ public sealed class BigBossZombieController : BaseZombieController
 					this.Invoke(() =>
 					{
 						SceneSingletonBehaviour<AudioManager>.Instance.MasterVolume = volume;
+						screamRestoreVolume = -1;
 					}, decreaseVolumeDuration + resumeVolumeDuration + Time.fixedDeltaTime);
 				}
 				if (screamFinishEvent.Check())
@@ -432,8 +435,13 @@ public sealed class BigBossZombieController : BaseZombieController
 		base.PrepareToFinish();
 		RemoveUsedArea();
 		// Stops pending volume fades and invokes started by a scream, so they do not outlive the
-		// boss.
+		// boss; a lowered master volume is put back to its pre-scream value.
 		StopAllCoroutines();
+		if (screamRestoreVolume >= 0)
+		{
+			SceneSingletonBehaviour<AudioManager>.Instance.MasterVolume = screamRestoreVolume;
+			screamRestoreVolume = -1;
+		}
 	}
 
 	public override float Health
@@ -518,7 +526,7 @@ public sealed class BigBossZombieController : BaseZombieController
 		// Health ratio maps to a status band, e.g. 60 of 100 hp gives 0.6, which is AlmostFull;
 		// each band change arms one special attack and forces invulnerability.
 		var newHealthStatus = BigBossZombieTools.GetHealthStatus(hp / Config.maxHp);
-		if (healthStatus != newHealthStatus)
+		if (healthStatus != newHealthStatus && hp > 0)
 		{
 			healthStatus = newHealthStatus;
 			specialAttack = true;
