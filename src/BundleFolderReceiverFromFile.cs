@@ -37,7 +37,7 @@ public sealed class BundleFolderReceiverFromFile : IBundleReceiver
             // The bundle passed on is null when loading fails.
             OnLoadBundleFinished(bundleLoadRequest.assetBundle, assetBundlePath, assetType);
 
-            if ((info.LoadBundlesAssets & assetType) != 0)
+            if (bundleLoadRequest.assetBundle != null && (info.LoadBundlesAssets & assetType) != 0)
             {
                 // Asset preload happens only when requested for this type.
                 AssetBundleRequest allAssetsLoadRequest = bundleLoadRequest.assetBundle.LoadAllAssetsAsync();

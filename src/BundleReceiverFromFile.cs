@@ -36,7 +36,7 @@ public sealed class BundleReceiverFromFile : IBundleReceiver
             OnLoadBundleFinished(bundleLoadRequest.assetBundle, assetBundlePath, assetType);
 
             // Asset preload runs only when the info also flags the type for it.
-            if ((info.LoadBundlesAssets & assetType) != 0)
+            if (bundleLoadRequest.assetBundle != null && (info.LoadBundlesAssets & assetType) != 0)
             {
                 AssetBundleRequest allAssetsLoadRequest = bundleLoadRequest.assetBundle.LoadAllAssetsAsync();
                 yield return allAssetsLoadRequest;
