@@ -162,12 +162,13 @@ public sealed class BunkerController : MonoBehaviour, ICreature, IPoolElement<He
             // The same value feeds both parts: hp takes up to maxHp and armour takes the excess.
             // With maxHp 500, maxArmor 250, setting 620 gives hp 500 and armour 120; setting 300
             // gives hp 300 and armour 0.
+            float previousHp = stateInfo.hp;
             stateInfo.hp = Mathf.Clamp(value, 0f, stateInfo.maxHp);
 
             if (stateInfo.armorEnabled)
                 stateInfo.armor = Mathf.Clamp(value - stateInfo.maxHp, 0f, stateInfo.maxArmor);
 
-            if (!(stateInfo.hp <= 0f)) 
+            if (!(stateInfo.hp <= 0f) || previousHp <= 0f) 
                 return;
             
             stateInfo.hp = 0f;
