@@ -56,7 +56,7 @@ public class CheatsMenuHandler : MonoBehaviour
         // appear alphabetically.
         var copy = new PerkConfig[SceneSingletonBehaviour<PerksManager>.Instance.Config.Perks.Length];
         Array.Copy(SceneSingletonBehaviour<PerksManager>.Instance.Config.Perks, copy, copy.Length);
-        Array.Sort(copy, (x,y) => string.Compare(x.TypeName, y.TypeName));
+        Array.Sort(copy, (x,y) => string.Compare(x?.TypeName, y?.TypeName));
         foreach (var perkInfo in copy)
         {
             // Null slots in the perk config are skipped rather than producing a broken button.
