@@ -118,13 +118,14 @@ public class DefaultAchievementsManager<T> : IAchievementsManager<T>
     }
 
     /// <summary>
-    /// Loading restores progress only; Unlocked is not recomputed from it.
+    /// Loading restores progress and recomputes Unlocked from it without firing OnAfterUnlock.
     /// </summary>
     private void OnLoad()
     {
         foreach (var item in progress.Values)
         {
             item.progress = SaveManager.Instance.Prefs.GetFloat(item.SaveName, 0.0f); 
+            item.Unlocked = item.progress >= item.info.UnlockCondition;
         }
     }
 }
