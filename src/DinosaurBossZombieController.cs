@@ -426,9 +426,12 @@ public sealed class DinosaurBossZombieController : BaseZombieController
         // cause step damage.
         UpdateSteps();
 
-        // A rocket that becomes ready outside AttackBullets still fires, and the boss switches to
-        // Tracking to follow its target.
-        if (TryShootRocket())
+        // A rocket that becomes ready outside AttackBullets still fires while the boss is not
+        // appearing, dying or dead, and the boss switches to Tracking to follow its target.
+        if (stateMachine.CurrentState != DinosaurBossAction.Appear &&
+            stateMachine.CurrentState != DinosaurBossAction.Dying &&
+            stateMachine.CurrentState != DinosaurBossAction.Dead &&
+            TryShootRocket())
         {
             stateMachine.CurrentState = DinosaurBossAction.Tracking;
         }
