@@ -326,7 +326,10 @@ public class GameHud : MonoBehaviour
             // live.
             observedHiscore.SetIfGreater(GameStatisticManager.Instance.XpStateInfo.Xp);
             observedBestTime.SetIfGreater(GameStatisticManager.Instance.GameTime);
-            observedMoney.Value = (int)TdManager.Instance.Money;
+            if (TdManager.Instance != null)
+            {
+                observedMoney.Value = (int)TdManager.Instance.Money;
+            }
             
             foreach (var heroController in HeroesManager.Instance.AllPlayerHeroes)
             {
