@@ -41,11 +41,15 @@ public class GamePostEffect : MonoBehaviour
         set
         {
             effect.type = value;
-            // When no entry matches, only the type changes and the previous material stays in use.
+            // When no entry matches, the type changes and no material is used.
             int index = Array.FindIndex<Effect>(effects, (Effect x) => { return x.type == value; });
             if (index >= 0)
             {
                 effect = effects[index];
+            }
+            else
+            {
+                effect.material = null;
             }
         }
     }
