@@ -127,13 +127,14 @@ public sealed class GunArenaUnitController : BaseArenaUnitController
             // 0.1 s longer than computed.
             sequence.Append(transformToAnimate.DOScaleY(0.8f, 0.1f).SetEase(Ease.InCubic));
 
+            float jumpStart = sequence.Duration(false);
             sequence.Append(transformToAnimate.DOLocalMoveY(jumpHeight, jumpDuration * 0.5f).SetEase(Ease.OutCubic));
             sequence.Join(transformToAnimate.DOScaleY(1.0f, 0.2f).SetEase(Ease.InCubic));
             // The relative -90 degree turn spans the whole jumpDuration while each vertical half
             // takes half of it, so the unit spins through both the rise and the fall.
             sequence.Join(transformToAnimate.DOLocalRotate(new Vector3(0.0f, -90.0f, 0.0f), jumpDuration).SetEase(Ease.InOutQuint).SetRelative());
 
-            sequence.Append(transformToAnimate.DOLocalMoveY(0.0f, jumpDuration * 0.5f).SetEase(Ease.InCubic));
+            sequence.Insert(jumpStart + jumpDuration * 0.5f, transformToAnimate.DOLocalMoveY(0.0f, jumpDuration * 0.5f).SetEase(Ease.InCubic));
         }
 
         if (!float.IsInfinity(Duration))

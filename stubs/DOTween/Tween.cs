@@ -45,6 +45,8 @@ namespace DG.Tweening
 
         public float FullDuration => loops < 0 ? float.PositiveInfinity : duration * loops;
 
+        public float Duration(bool includeLoops = true) => includeLoops ? FullDuration : duration;
+
         public float fullPosition
         {
             get { return position; }
