@@ -52,7 +52,7 @@ public sealed class HotkeyComponent : MonoBehaviour, IButtonBindingsChanged
         var managerPlayerIndex = (TiltFive.PlayerIndex)playerIndex + 1; //player 1 is playerindex 0
 
         // We need a selected while interactable element and the user pressing the key to register an actions
-        if (selectable.IsInteractable() && Input.GetButtonDown(buttonName))
+        if (selectable.IsInteractable() && !string.IsNullOrEmpty(buttonName) && Input.GetButtonDown(buttonName))
         {
             // Submit is sent straight to this object with null event data, so it fires even when
             // the Selectable is not the current selection.
@@ -125,10 +125,10 @@ public sealed class HotkeyComponent : MonoBehaviour, IButtonBindingsChanged
 
     private void UpdateBindings()
     {
-        // An empty binding name disables the component, which stops Update and with it the wand
-        // button checks too.
+        // An empty binding name disables the component only when no wand button is enabled, since
+        // Update would then have nothing to check.
         buttonName = AutoSingletonBehaviour<ButtonBindingsManager>.Instance.GetButtonName(bindingType, playerIndex);
-        if (string.IsNullOrEmpty(buttonName))
+        if (string.IsNullOrEmpty(buttonName) && !(use1Button || use2Button || useAButton || useBButton || useXButton || useYButton || useT5Button))
         {
             enabled = false;
         }
