@@ -51,7 +51,7 @@ public static class InvokeTools
 
     static IEnumerator InvokeRepeatingRealtimeImpl(Action action, float time, float repeatTime)
     {
-        // Only this first delay ignores Time.timeScale.
+        // Both the first delay and the repeats ignore Time.timeScale.
         if (time != 0f)
             yield return new WaitForSecondsRealtime(time);
 
@@ -59,7 +59,7 @@ public static class InvokeTools
         {
             action();
 
-            yield return new WaitForSeconds(repeatTime);
+            yield return new WaitForSecondsRealtime(repeatTime);
         }
     }
 
