@@ -163,10 +163,10 @@ public sealed class LeaderboardsMenuHandler : MenuHandler
                    if (value == null || value.Rank == 0)
                    {
                        ownRank = new DefaultRank(account, 1, 0, null);
-                       // No server rank: a placeholder at rank 1 with 0 points is used, and
-                       // HasNetwork is set false, which skips the highscore upload and the page
-                       // request, so the list stays empty.
-                       HasNetwork = false;
+                       // No server rank: a placeholder at rank 1 with 0 points is used, so any
+                       // local highscore is uploaded and the page is still requested; a null
+                       // answer means no network or account.
+                       HasNetwork = value != null;
                    }
                    else
                    {
@@ -264,10 +264,10 @@ public sealed class LeaderboardsMenuHandler : MenuHandler
             {
                 // The own entry is found with Equals against the cached own rank and is drawn in
                 // yellow.
-                var isOwnRank = rank.Equals(ownRank);
+                var isOwnRank = rank.Account != null && rank.Equals(ownRank);
                 rankLines[i].gameObject.SetActive(true);
                 rankLines[i].Rank = rank.Rank;
-                rankLines[i].UserName = rank.Account.Name;
+                rankLines[i].UserName = rank.Account != null ? rank.Account.Name : "";
                 rankLines[i].Scores = rank.Scores;
                 rankLines[i].RankColor = isOwnRank ? Color.yellow : Color.white;
                 rankLines[i].UserNameColor = isOwnRank ? Color.yellow : Color.white;

@@ -16,10 +16,11 @@ public class NetworkServicesManager : AutoSingletonBehaviour<NetworkServicesMana
     }
 
     /// <summary>
-    /// Has an empty body, so the handler is never called.
+    /// Sends the score, with the waves count as its badge, to the ranking service, which calls the handler when done.
     /// </summary>
     public void SendRank(ModeType gameMode, int scores, int wavesCount, System.Action<bool> requestFinishHandler)
     {
+        RankingService.SendRank((int)gameMode, new DefaultRank(AccountService.Account, 0, (uint)Mathf.Max(scores, 0), wavesCount), requestFinishHandler);
     }
 
     private void NetworkServiceInit()
