@@ -50,8 +50,8 @@ public class LoadingController : MonoBehaviour
             // cannot fire for them.
             yield return AssetBundleTools.LoadBundles(assetsBundles.Infos, receivers);
 
-            // Reads Infos[1], so this line throws unless at least two scene bundles are set.
-            Debug.Log($"scenesBundles.Infos.Length={scenesBundles.Infos.Length} Path={scenesBundles.Infos[1].Path}");
+            // Logs how many scene bundles are set.
+            Debug.Log($"scenesBundles.Infos.Length={scenesBundles.Infos.Length}");
 
             // Pick a random scene asset bundle.
             int id = Random.Range(0, scenesBundles.Infos.Length);
