@@ -11,8 +11,7 @@ namespace PerkHandlers
         {
             var multi = SceneSingletonBehaviour<PerksManager>.Instance.GetDurationMultiplier(hero);
             SceneSingletonBehaviour<PerksManager>.Instance.SetDurationMultiplier(hero, multi * 0.5f);
-            // 0.75 here and 1.5 in OnFinish give 1.125 net, not 1, so each use leaves reloading
-            // longer.
+            // OnFinish divides by the same 0.75, so reloading returns to its old value.
             hero.ReloadingTimeMultiplier *= 0.75f;
         }
 
@@ -25,7 +24,7 @@ namespace PerkHandlers
             // Doubling undoes the halving from OnStart even if other perks changed the multiplier
             // meanwhile.
             SceneSingletonBehaviour<PerksManager>.Instance.SetDurationMultiplier(hero, multi * 2f);
-            hero.ReloadingTimeMultiplier *= 1.5f;
+            hero.ReloadingTimeMultiplier /= 0.75f;
         }
     }
 }
