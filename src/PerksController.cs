@@ -232,12 +232,11 @@ public sealed class PerksController
         while (i < arrayToFill.Length)
         {
             int randomIndex = UnityEngine.Random.Range(0, randomPerks.Count);
-            // The search covers i + 1 slots, so it includes slot i, which still holds whatever the
-            // array had before this call.
+            // The duplicate check looks only at the slots already filled, [0, i).
             int duplcateIndex = Array.FindIndex(
                 arrayToFill,
                 0,
-                i + 1,
+                i,
                 value => value.Type == randomPerks[randomIndex].Type
             );
 
