@@ -79,7 +79,9 @@ public class ProjectileConfig : ScriptableObject
     public ProjectileType Type => projectile.Type;
 
     //-------------------------------------------------------------------------
-    public EffectType AliveEffect => aliveEffects[UnityEngine.Random.Range(0, aliveEffects.Length)].Type;
+    public EffectType AliveEffect => (aliveEffects == null || aliveEffects.Length == 0)
+        ? new EffectTypeInfo().Type
+        : aliveEffects[UnityEngine.Random.Range(0, aliveEffects.Length)].Type;
 
     //-------------------------------------------------------------------------
     public EffectType HitEffect => hitEffect.Type;
