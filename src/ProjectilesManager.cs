@@ -628,6 +628,6 @@ public class ProjectilesManager : SceneSingletonBehaviour<ProjectilesManager> {
         if (dot < limitDot) {
             newHeading = (newHeading - heading * UnityEngine.Random.Range(limitDot - dot, 2f * (limitDot - dot))).normalized;
         }
-        projectiles.headings[index] = newHeading;
+        projectiles.headings[index] = newHeading.normalized;
     }
 }
