@@ -171,7 +171,8 @@ public class ResultMenuHandler : MenuHandler
 
         if (isHighScore)
         {
-            highScore.value2.Value = SceneSingletonBehaviour<GameStatisticManager>.Instance.TotalScore;
+            if (highScore.value2 != null)
+                highScore.value2.Value = SceneSingletonBehaviour<GameStatisticManager>.Instance.TotalScore;
             HighScoreAndBadgeAnimation(highScore, duration);
             var seq = DOTween.Sequence();
             seq.Append(DOTween.To(() => highScore.highSelector.GetComponent<CanvasGroup>().alpha, (x) => highScore.highSelector.GetComponent<CanvasGroup>().alpha = x, 0.5f, 0.5f));
@@ -283,7 +284,8 @@ public class ResultMenuHandler : MenuHandler
 
         sequence.Append(line.highSelector.DOAnchorPos(Vector2.zero, duration).SetEase(OutElasticMenu));
         sequence.Append(line.header.DOAnchorPos(Vector2.zero, duration).SetEase(OutElasticMenu));
-        sequence.Append(value2.DOAnchorPos(Vector2.zero, duration).SetEase(OutElasticMenu));
+        if (value2 != null)
+            sequence.Append(value2.DOAnchorPos(Vector2.zero, duration).SetEase(OutElasticMenu));
     }
 
     void LinePositionAnimation(Sequence sequence, Line line, int value1, int value2)
