@@ -433,10 +433,10 @@ public sealed class RhinoBossZombieController : BaseZombieController
                     // The wave points along the body forward on the XZ plane and starts offset
                     // back from the head along that direction.
                     var sectorWaveConfig = new HexSectorWaveConfig(MathTools.XZ(transform.forward),
-                       damagedSectorWaveConfig.Sector, damagedSectorWaveConfig.ActionDuration,
-                       damagedSectorWaveConfig.MovingDuration, damagedSectorWaveConfig.Height,
-                       damagedSectorWaveConfig.Radius, damagedSectorWaveConfig.Width, damagedSectorWaveConfig.Soft,
-                       damagedSectorWaveConfig.Deadly);
+                       attackSectorWaveConfig.Sector, attackSectorWaveConfig.ActionDuration,
+                       attackSectorWaveConfig.MovingDuration, attackSectorWaveConfig.Height,
+                       attackSectorWaveConfig.Radius, attackSectorWaveConfig.Width, attackSectorWaveConfig.Soft,
+                       attackSectorWaveConfig.Deadly);
 
                     SceneSingletonBehaviour<HexManager>.Instance.CreateSectorWave(
                          headPosition - sectorWaveConfig.Direction * damagedSectorWaveOffset, ref sectorWaveConfig);
