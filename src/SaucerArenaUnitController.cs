@@ -64,12 +64,16 @@ public class SaucerArenaUnitController : BaseArenaUnitController
 
         // Inserted at time zero so the spin covers fall, stay and exit; e.g. 90 deg/s with
         // Duration 10 and FallingDuration 1 gives 1080 degrees over 12 seconds.
+        // With an infinite Duration the spin repeats one-second turns until the sequence is killed.
+        bool endless = float.IsInfinity(Duration);
+        float spinTime = endless ? 1f : Duration + FallingDuration * 2f;
         sequence.Insert(0f,
             transformToAnimate
-                .DOLocalRotate(new Vector3(0f, rotationDegreePerSecond * (Duration + FallingDuration * 2f), 0f),
-                    Duration + FallingDuration * 2f, RotateMode.FastBeyond360)
+                .DOLocalRotate(new Vector3(0f, rotationDegreePerSecond * spinTime, 0f),
+                    spinTime, RotateMode.FastBeyond360)
                 .SetRelative()
-                .SetEase(Ease.Linear));
+                .SetEase(Ease.Linear)
+                .SetLoops(endless ? int.MaxValue : 1, LoopType.Incremental));
 
         // The loop count truncates, e.g. Duration 5 with swingTime 2 gives 2 loops, so the bobbing
         // may stop before Duration ends; an odd count ends the yoyo at the raised end.
@@ -78,7 +82,7 @@ public class SaucerArenaUnitController : BaseArenaUnitController
                 .DOLocalMoveY(swingDistance, swingTime)
                 .SetRelative()
                 .SetEase(Ease.InOutSine)
-                .SetLoops((int) (Duration / swingTime), LoopType.Yoyo));
+                .SetLoops(endless ? int.MaxValue : (int) (Duration / swingTime), LoopType.Yoyo));
 
 
         Sequence swingSequence = DOTween.Sequence();
@@ -88,7 +92,7 @@ public class SaucerArenaUnitController : BaseArenaUnitController
         });
         swingSequence.AppendInterval(swingWaveDuration);
         // Also truncated; the last partial wave period is dropped.
-        swingSequence.SetLoops((int) (Duration / swingWaveDuration));
+        swingSequence.SetLoops(endless ? int.MaxValue : (int) (Duration / swingWaveDuration));
         sequence.Insert(FallingDuration, swingSequence);
     }
 

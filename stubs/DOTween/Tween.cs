@@ -12,7 +12,8 @@ namespace DG.Tweening
     public enum LoopType
     {
         Restart,
-        Yoyo
+        Yoyo,
+        Incremental
     }
 
     public enum RotateMode
@@ -117,7 +118,7 @@ namespace DG.Tweening
             {
                 if (loop > fromLoop)
                 {
-                    if (loopType == LoopType.Restart)
+                    if (loopType != LoopType.Yoyo)
                     {
                         RestartLoop();
                     }
@@ -195,6 +196,15 @@ namespace DG.Tweening
             };
             tweener.apply = k => setter(lerp(from, to, k));
             return tweener;
+        }
+
+        // An incremental loop goes on from where the last one ended.
+        protected override void RestartLoop()
+        {
+            if (loopType == LoopType.Incremental)
+            {
+                setup();
+            }
         }
 
         public override void Rewind()
