@@ -182,7 +182,7 @@ public class SimplePool<T> where T : new()
     {
         // An index that is already sleeping, or out of range above the boundary, is left alone, so
         // releasing twice does nothing.
-        if (index < firstSleepingObjectIndex)
+        if (index >= 0 && index < firstSleepingObjectIndex)
         {
             int lastActiveIndex = firstSleepingObjectIndex - 1;
 
