@@ -73,9 +73,8 @@ public class TiltFiveBaseInput : BaseInput
     private void Update()
     {
         previousTriggerValue = currentTriggerValue;
-        // The trigger is read from the right controller with the default player, not the
-        // configured indices.
-        currentTriggerValue = TiltFive.Input.GetTrigger(TiltFive.ControllerIndex.Right);
+        // The trigger is read from the configured controller and player.
+        currentTriggerValue = TiltFive.Input.GetTrigger(controllerIndex, playerIndex);
 
         // Half the threshold gives hysteresis, e.g. 0.5 needs a drop below 0.25 before the next
         // press.
