@@ -277,9 +277,9 @@ public sealed class TurretController : MonoBehaviour, IWeaponOwner, IPoolElement
 				position = data.positions[i];
 			}
 		}
-		// With no zombies the position stays zero, so the answer rests on whether the turret
-		// itself lies within sight range of the origin.
-		if ((position - origin).sqrMagnitude > turretSightRange * turretSightRange)
+		// With no zombies there is nothing to attack; otherwise the nearest must lie within
+		// sight range.
+		if (data.count == 0 || (position - origin).sqrMagnitude > turretSightRange * turretSightRange)
 		{
 			return false;
 		}
