@@ -81,9 +81,9 @@ namespace Start.Scenes
                     "maxAcceleration", 20f, "rotationSpeed", 360f, "maxDotSpeedRotationAngle", 0.5f, "maxDotRotationAngle", 0.2f),
                 "rhinoSwarmSettings", Make.Item<RhinosSwarmSystem.Constants>("baseMaxRotationSpeed", 90f, "blockedMaxRotationSpeed", 30f,
                     "rotationAcceleration", 1.05f, "speedAcceleration", 5f, "speedAngleDecelerationWeight", 2f),
-                // The damage map clamps no cell, so it reaches 80 out: a two-headed boss's heavy bullet (10 a second for 4 s) explodes where
+                // The damage map reaches 80 out: a two-headed boss's heavy bullet (10 a second for 4 s) explodes where
                 // it ends, up to 40 past a spawn point 23.5 out.
-                // Nor does either map bound a cell's count, and a cell takes all within a cell of it: the perks' big hex waves raise (or sink,
+                // A cell takes all within a cell of it, and only the obstacles map drops what passes a cell's count: the perks' big hex waves raise (or sink,
                 // deadly) all 105 hexes there at once, so 105 obstacles, and 100 damages with heavy fire (a 3-player Co-op's lobby: 60 obstacles).
                 "damageSystemConstants", Make.Item<CalculateDamageDatasSystem.Constants>("cellSize", 3f, "worldSize", 160f, "maxDamagePerCell", 160),
                 "obstaclesMapSystemConstants", Make.Item<ObstaclesMapSystem.Constants>("cellSize", 3f, "worldSize", 100f, "maxObstaclesPerCell", 128));

@@ -243,9 +243,9 @@ namespace VELTENOR.Entities
 
 					// The world is centred on the origin, so the half size is added to move
 					// coordinates into 0..worldSize before dividing. Example: worldSize 100,
-					// cellSize 10 and y = 3 give CeilToInt(5.3) = 6.
-					int row = Mathf.CeilToInt((worldSize * 0.5f + damageCell.position.y) / cellSize);
-					int column = Mathf.CeilToInt((worldSize * 0.5f + damageCell.position.x) / cellSize);
+					// cellSize 10 and y = 3 give FloorToInt(5.3) = 5.
+					int row = Mathf.FloorToInt((worldSize * 0.5f + damageCell.position.y) / cellSize);
+					int column = Mathf.FloorToInt((worldSize * 0.5f + damageCell.position.x) / cellSize);
 					// Cells to cover on each side of the centre. Radius 12 with cellSize 10 gives
 					// 2, which is a 5x5 block.
 					int size = Mathf.CeilToInt(damageCell.radius / cellSize);
@@ -254,9 +254,10 @@ namespace VELTENOR.Entities
 					{
 						for (int y = -size; y <= size; y++)
 						{
-							// Neither the cell indices nor the per-cell count are clamped, so
-							// damages have to stay far enough inside the world, and there must be
-							// no more than maxDamagePerCell of them in any cell.
+							// Cells outside the grid are skipped; the per-cell count is not
+							// clamped, so there must be no more than maxDamagePerCell damages in
+							// any cell.
+							if (row + y < 0 || row + y >= mapSize || column + x < 0 || column + x >= mapSize) continue;
 							int offset = (row + y) * multiMapSize + (column + x) * maxDamagePerCell;
 							int offsetIndex = (row + y) * mapSize + column + x;
 							int index = damageCountPerCell[offsetIndex];
@@ -295,8 +296,8 @@ namespace VELTENOR.Entities
 				var radius = targetRadiuses[targetIndex];
 				var collisionLayer = targetCollisionsLayers[targetIndex];
 
-				var row = Mathf.CeilToInt((worldSize * 0.5f + position.y) / cellSize);
-				var column = Mathf.CeilToInt((worldSize * 0.5f + position.x) / cellSize);
+				var row = Mathf.FloorToInt((worldSize * 0.5f + position.y) / cellSize);
+				var column = Mathf.FloorToInt((worldSize * 0.5f + position.x) / cellSize);
 
 				int offset = row * multiMapSize + column * maxDamagePerCell;
 				int count = damageCountPerCell[row * mapSize + column];
