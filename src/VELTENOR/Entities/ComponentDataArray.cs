@@ -111,6 +111,7 @@ namespace VELTENOR.Entities
             Clear();
             // Frees the native memory; calling Dispose a second time fails on the NativeArray.
             data.Dispose();
+            System.GC.SuppressFinalize(this);
         }
 
         ~ComponentDataArray() => Dispose();
