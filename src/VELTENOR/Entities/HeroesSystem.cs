@@ -167,6 +167,10 @@ namespace VELTENOR.Entities
             // Waits for any scheduled job before the arrays are resized, since a running job could
             // still be reading them.
             dependency.Complete();
+            if (entities.HasEntity(entity))
+            {
+                return;
+            }
             entities.CreateEntity(entity);
             // Order follows OnCreateManager so each array gains its slot in step with the others.
             positions.CreateData(ref data.position);
