@@ -152,8 +152,8 @@ namespace VELTENOR.Entities
 
                     // Shifts world coordinates so the world centre maps to the middle of the grid,
                     // then converts to a cell index.
-                    int cy = Mathf.CeilToInt((obstacleWorldSize * 0.5f + cell.position.y) / obstacleCellSize);
-                    int cx = Mathf.CeilToInt((obstacleWorldSize * 0.5f + cell.position.x) / obstacleCellSize);
+                    int cy = Mathf.FloorToInt((obstacleWorldSize * 0.5f + cell.position.y) / obstacleCellSize);
+                    int cx = Mathf.FloorToInt((obstacleWorldSize * 0.5f + cell.position.x) / obstacleCellSize);
                     // Radius 2.5 with cellSize 1 gives 3, so a 7 by 7 block of cells receives the
                     // obstacle.
                     int countOfCellsRadius = Mathf.CeilToInt(cell.radius / obstacleCellSize);
@@ -162,10 +162,12 @@ namespace VELTENOR.Entities
                     {
                         for (int dX = -countOfCellsRadius; dX <= countOfCellsRadius; dX++)
                         {
+                            if (cy + dY < 0 || cy + dY >= obstacleMapSize || cx + dX < 0 || cx + dX >= obstacleMapSize) continue;
                             //Increment obstacles count for cell.
                             int mapIndex = (cy + dY) * obstacleMultiMapSize + (cx + dX) * maxObstaclesPerCell;
                             int indexPerCell = (cy + dY) * obstacleMapSize + cx + dX;
                             int count = obstacleCountPerCell[indexPerCell];
+                            if (count >= maxObstaclesPerCell) continue;
 
                             // Slot chosen by the running count, so obstacles fill a cell's slots
                             // in order of their index.

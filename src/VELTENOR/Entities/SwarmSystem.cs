@@ -701,8 +701,8 @@ namespace VELTENOR.Entities
 
                 // obstacleCellX is taken from y, so it is the row, matching the layout of the
                 // swarm grids.
-                int obstacleCellX = Mathf.CeilToInt((obstacleWorldSize * 0.5f + currentBoidPosition.y) / obstacleCellSize);
-                int obstacleCellY = Mathf.CeilToInt((obstacleWorldSize * 0.5f + currentBoidPosition.x) / obstacleCellSize);
+                int obstacleCellX = Mathf.FloorToInt((obstacleWorldSize * 0.5f + currentBoidPosition.y) / obstacleCellSize);
+                int obstacleCellY = Mathf.FloorToInt((obstacleWorldSize * 0.5f + currentBoidPosition.x) / obstacleCellSize);
 
                 // Each obstacle cell owns maxObstaclesPerCell consecutive slots. MultiMapSize is
                 // the length of one row of those slots. obstacleCountPerCell uses one entry per
