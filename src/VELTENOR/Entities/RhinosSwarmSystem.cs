@@ -214,7 +214,7 @@ namespace VELTENOR.Entities
 					float delta = Mathf.Clamp(angle * boidsRotationSpeedMultipliers[i], -boidsMaxRotationSpeeds[i] * deltaTime, boidsMaxRotationSpeeds[i] * deltaTime);
 
 					// Проверяем достигли ли мы направления курса, если да, то возвращаем нормальную скорость поворта
-					if (Mathf.Abs(delta) < 0.05f)
+					if (Mathf.Abs(angle) < 0.05f)
 					{
 						boidsMaxRotationSpeeds[i] = baseMaxRotationSpeed;
 						rotationBlocks[i] = Bool.False;
@@ -378,10 +378,10 @@ namespace VELTENOR.Entities
 							boidsImpacts[i] = boidsSpeeds[i] > 0 ? Bool.True : Bool.False;
 							rotationBlocks[i] = Bool.True;
 							boidsMaxRotationSpeeds[i] = blockedMaxRotationSpeed;
-							// This compares the heading with the direction of the obstacle's
-							// position vector taken from the origin, not the direction from the
-							// rhino to the obstacle.
-							float angle = Mathf.Atan2(boidsDirections[i].x, boidsDirections[i].y) - Mathf.Atan2(obstaclesPositions[index].x, obstaclesPositions[index].y);
+							// This compares the heading with the direction from the rhino's head
+							// to the obstacle.
+							Vector2 toObstacle = obstaclesPositions[index] - boidsHeadPosition[i];
+							float angle = Mathf.Atan2(boidsDirections[i].x, boidsDirections[i].y) - Mathf.Atan2(toObstacle.x, toObstacle.y);
 							angle = Mathf.Atan2(Mathf.Sin(angle), Mathf.Cos(angle));
 							lefts[i] = angle < 0 ? Bool.True : Bool.False;
 						}
