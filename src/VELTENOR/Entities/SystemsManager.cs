@@ -235,6 +235,7 @@ namespace VELTENOR.Entities
 
             //Zombies and rhinos.
             dependency = zombiesSystem.OnUpdate(dependency);
+            dependency = rhinosSystem.OnUpdate(dependency);
             dependency = staticUnitsSystem.OnUpdate(dependency);
 
             //Units AI.
