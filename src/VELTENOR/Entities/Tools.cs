@@ -77,10 +77,10 @@ namespace VELTENOR.Entities
                 // division gives a non-finite offset.
                 if (distance < distanceSum)
                 {
-                    // The offset is delta scaled by distanceSum/distance, a vector of length
-                    // distanceSum, not the overlap depth. Example: radii 1 and 1, centres 1 apart:
-                    // the point moves 2 further away, ending 3 from the obstacle.
-                    result += delta * (distanceSum / distance);
+                    // The offset is delta scaled by (distanceSum - distance)/distance, a vector as
+                    // long as the overlap depth. Example: radii 1 and 1, centres 1 apart: the
+                    // point moves 1 further away, ending 2 from the obstacle.
+                    result += delta * ((distanceSum - distance) / distance);
                 }
             }
             return result;
