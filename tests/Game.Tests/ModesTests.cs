@@ -71,6 +71,17 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
+        // A turret holds its fire while no zombie is alive.
+        [Fact]
+        public void TdTurretHoldsItsFireWhileNoZombieIsAlive()
+        {
+            var session = PlayTests.Started("VaultDefence");
+            TurretController turret = SceneSingletonBehaviour<TdManager>.Instance.InstantiateTurret(new Vector2(0f, 7f));
+            SceneSingletonBehaviour<ZombiesManager>.Instance.KillAll();
+            session.Do("seconds 3");
+            Assert.Equal(turret.GetWeapon().MagazineSize, turret.GetWeapon().MagazineBullets);
+        }
+
         [Fact]
         public void ArenaUnitsDropDuringTheWavesBlockAndExplodeWhenShot()
         {
@@ -140,6 +151,23 @@ namespace Game.Tests
             session.Do("seconds 11");
             Assert.False(boss.gameObject.activeSelf);
             Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // A big boss felled at one blow from full health dies and leaves, like one worn down.
+        [Fact]
+        public void ABigBossFelledAtOneBlowDiesAndLeaves()
+        {
+            var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God", "click Wave6").Do(Session.CheatKeys);
+            var zombies = SceneSingletonBehaviour<ZombiesManager>.Instance;
+            session.Until(() => zombies.AliveZombiesByType(ZombieType.BigBoss).Any(), 10f);
+            BaseZombieController boss = zombies.AliveZombiesByType(ZombieType.BigBoss).Single();
+            session.Until(() =>
+            {
+                Tools.MakeDamage(CollisionLayer.Heroes, CollisionLayer.BigBoss, boss.transform.position.XZ(), 1f, Tools.killingDamage);
+                return !boss.IsAlive;
+            }, 10f);
+            session.Do("seconds 11");
+            Assert.False(boss.gameObject.activeSelf);
         }
 
         // A two-headed boss's heavy bullet that misses explodes where it ends, up to 40 past the spawn points: still inside the damage map.
