@@ -145,27 +145,27 @@ public sealed class HexColorManager
 	/// </summary>
 	public void AddBlood(Vector2 position)
 	{
-		Vector2 vector = HexTools.PosToQR(position);
-		int q = (int)vector.x;
-		int r = (int)vector.y;
+		Vector2 qr = HexTools.PosToQR(position);
+		int q = (int)qr.x;
+		int r = (int)qr.y;
 		Color color = GetColor((uint)q, (uint)r);
 		SetColor((uint)q, (uint)r, color + (maxBloodColor - color) * 0.2f, false);
 		for (int i = 1; i <= 3; i++)
 		{
 			// Each ring starts at the corner q−i, r+i and walks six sides of i steps, visiting 6·i
 			// hexes.
-			int num = q - i;
-			int num2 = r + i;
+			int hexQ = q - i;
+			int hexR = r + i;
 			for (int j = 0; j < 6; j++)
 			{
 				for (int k = 0; k < i; k++)
 				{
 					// Negative neighbour coordinates wrap to huge uints here and are then rejected
 					// by the bounds checks.
-					color = GetColor((uint)num, (uint)num2);
-					SetColor((uint)num, (uint)num2, color + (maxBloodColor - color) * 0.2f * (1f - (float)i / 4f), false);
-					num += HexTools.neighborsQ[j];
-					num2 += HexTools.neighborsR[j];
+					color = GetColor((uint)hexQ, (uint)hexR);
+					SetColor((uint)hexQ, (uint)hexR, color + (maxBloodColor - color) * 0.2f * (1f - (float)i / 4f), false);
+					hexQ += HexTools.neighborsQ[j];
+					hexR += HexTools.neighborsR[j];
 				}
 			}
 		}
@@ -179,10 +179,10 @@ public sealed class HexColorManager
 
 	public void RadialColor(Vector2 origin, float radius, Color color)
 	{
-		Vector2 vector = HexTools.PosToQR(origin);
-		for (float num = 0f; num <= radius; num += 1f)
+		Vector2 qr = HexTools.PosToQR(origin);
+		for (float circleRadius = 0f; circleRadius <= radius; circleRadius += 1f)
 		{
-			CreateColorCircle((uint)vector.x, (uint)vector.y, num, 1f, color, false);
+			CreateColorCircle((uint)qr.x, (uint)qr.y, circleRadius, 1f, color, false);
 		}
 	}
 
@@ -192,50 +192,50 @@ public sealed class HexColorManager
 	/// </summary>
 	public void HexialСolor(Vector2 origin, uint radius, uint width, Color color)
 	{
-		Vector2 vector = HexTools.PosToQR(origin);
-		for (uint num = radius - width; num <= radius; num++)
+		Vector2 qr = HexTools.PosToQR(origin);
+		for (uint ringRadius = radius - width; ringRadius <= radius; ringRadius++)
 		{
-			CreateHexColorCircle((uint)vector.x, (uint)vector.y, num, 1f, color, false);
+			CreateHexColorCircle((uint)qr.x, (uint)qr.y, ringRadius, 1f, color, false);
 		}
 	}
 
 	public void HexialColorCheckered(Vector2 origin, uint radius, uint width, Color color1, Color color2)
 	{
-		Vector2 vector = HexTools.PosToQR(origin);
-		for (uint num = radius - width; num <= radius; num++)
+		Vector2 qr = HexTools.PosToQR(origin);
+		for (uint ringRadius = radius - width; ringRadius <= radius; ringRadius++)
 		{
-			CreateHexColorCircleCheckered((uint)vector.x, (uint)vector.y, num, 1f, color1, color2, false);
+			CreateHexColorCircleCheckered((uint)qr.x, (uint)qr.y, ringRadius, 1f, color1, color2, false);
 		}
 	}
 
 	private void CreateColorCircle(uint q, uint r, float radius, float intensity, Color color, bool random)
 	{
-		Vector2 v = HexTools.QRtoPos(q, r);
+		Vector2 centre = HexTools.QRtoPos(q, r);
 		// Samples 8 points per unit of radius, so radius 2 tests 16 angles; radii under 0.25 yield
 		// fewer than 2 samples and colour only the centre hex.
-		int num = (int)radius * 8;
-		if (num > 1)
+		int samples = (int)radius * 8;
+		if (samples > 1)
 		{
-			float num2 = (float)Math.PI * 2f / (float)num;
-			for (int i = 0; i < num; i++)
+			float angleStep = (float)Math.PI * 2f / (float)samples;
+			for (int i = 0; i < samples; i++)
 			{
-				float f = num2 * (float)i;
-				Vector2 vector = HexTools.PosToQR(new Vector2(Mathf.Sin(f) * radius, Mathf.Cos(f) * radius) + v);
-				uint num3 = (uint)vector.x;
-				uint num4 = (uint)vector.y;
-				if (num3 < 81 && num4 < 81)
+				float angle = angleStep * (float)i;
+				Vector2 qr = HexTools.PosToQR(new Vector2(Mathf.Sin(angle) * radius, Mathf.Cos(angle) * radius) + centre);
+				uint hexQ = (uint)qr.x;
+				uint hexR = (uint)qr.y;
+				if (hexQ < 81 && hexR < 81)
 				{
 					// Intensity blends the colour toward mid-grey: intensity 0.5 on red gives
 					// (0.65, 0.25, 0.25).
-					Color color2 = ((!random) ? color : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
-					SetColor(num3, num4, color2, false);
+					Color hexColor = ((!random) ? color : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
+					SetColor(hexQ, hexR, hexColor, false);
 				}
 			}
 		}
 		else if (q < 81 && r < 81)
 		{
-			Color color3 = ((!random) ? color : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
-			SetColor(q, r, color3, false);
+			Color hexColor = ((!random) ? color : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
+			SetColor(q, r, hexColor, false);
 		}
 	}
 
@@ -243,14 +243,14 @@ public sealed class HexColorManager
 	{
 		// Starts at the ring corner; radius 0 is just the centre hex, because the six-side walk
 		// would then run zero steps.
-		int num = (int)(q - radius);
-		int num2 = (int)(r + radius);
+		int hexQ = (int)(q - radius);
+		int hexR = (int)(r + radius);
 		if (radius == 0)
 		{
-			if (num >= 0 && num < 81 && num2 >= 0 && num2 < 81)
+			if (hexQ >= 0 && hexQ < 81 && hexR >= 0 && hexR < 81)
 			{
-				Color color2 = ((!random) ? color : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
-				SetColor((uint)num, (uint)num2, color2, false);
+				Color hexColor = ((!random) ? color : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
+				SetColor((uint)hexQ, (uint)hexR, hexColor, false);
 			}
 			return;
 		}
@@ -258,31 +258,31 @@ public sealed class HexColorManager
 		{
 			for (int j = 0; j < (int)radius; j++)
 			{
-				if (num >= 0 && num < 81 && num2 >= 0 && num2 < 81)
+				if (hexQ >= 0 && hexQ < 81 && hexR >= 0 && hexR < 81)
 				{
-					Color color3 = ((!random) ? color : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
-					SetColor((uint)num, (uint)num2, color3, false);
+					Color hexColor = ((!random) ? color : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
+					SetColor((uint)hexQ, (uint)hexR, hexColor, false);
 				}
-				num += HexTools.neighborsQ[i];
-				num2 += HexTools.neighborsR[i];
+				hexQ += HexTools.neighborsQ[i];
+				hexR += HexTools.neighborsR[i];
 			}
 		}
 	}
 
 	private void CreateHexColorCircleCheckered(uint q, uint r, uint radius, float intensity, Color color1, Color color2, bool random)
 	{
-		int num = (int)(q - radius);
-		int num2 = (int)(r + radius);
-		// The flag only alternates on in-range hexes, so clipped rings keep their pattern
+		int hexQ = (int)(q - radius);
+		int hexR = (int)(r + radius);
+		// The colours only alternate on in-range hexes, so clipped rings keep their pattern
 		// alternating along the visible part.
-		bool flag = true;
+		bool firstColor = true;
 		if (radius == 0)
 		{
-			if (num >= 0 && num < 81 && num2 >= 0 && num2 < 81)
+			if (hexQ >= 0 && hexQ < 81 && hexR >= 0 && hexR < 81)
 			{
-				Color color3 = ((!random) ? (flag ? color1 : color2) : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
-				SetColor((uint)num, (uint)num2, color3, false);
-				flag = !flag;
+				Color hexColor = ((!random) ? (firstColor ? color1 : color2) : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
+				SetColor((uint)hexQ, (uint)hexR, hexColor, false);
+				firstColor = !firstColor;
 			}
 			return;
 		}
@@ -290,243 +290,243 @@ public sealed class HexColorManager
 		{
 			for (int j = 0; j < (int)radius; j++)
 			{
-				if (num >= 0 && num < 81 && num2 >= 0 && num2 < 81)
+				if (hexQ >= 0 && hexQ < 81 && hexR >= 0 && hexR < 81)
 				{
-					Color color4 = ((!random) ? (flag ? color1 : color2) : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
-					SetColor((uint)num, (uint)num2, color4, false);
-					flag = !flag;
+					Color hexColor = ((!random) ? (firstColor ? color1 : color2) : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
+					SetColor((uint)hexQ, (uint)hexR, hexColor, false);
+					firstColor = !firstColor;
 				}
-				num += HexTools.neighborsQ[i];
-				num2 += HexTools.neighborsR[i];
+				hexQ += HexTools.neighborsQ[i];
+				hexR += HexTools.neighborsR[i];
 			}
 		}
 	}
 
 	public void CreateColorWave(Vector2 position, Color color, bool random, ref HexColorWaveConfig config)
 	{
-		Vector2 vector = HexTools.PosToQR(position);
-		uint num = (uint)vector.x;
-		uint num2 = (uint)vector.y;
-		if (num < 81 && num2 < 81)
+		Vector2 qr = HexTools.PosToQR(position);
+		uint waveQ = (uint)qr.x;
+		uint waveR = (uint)qr.y;
+		if (waveQ < 81 && waveR < 81)
 		{
-			HexColorWave newObject = waves.GetNewObject();
-			newObject.config = config;
-			newObject.color = color;
-			newObject.passed = 0f;
-			newObject.intensity = 1f;
-			newObject.coloringWidth = config.MaxColoringWidth;
-			newObject.q = num;
-			newObject.r = num2;
+			HexColorWave wave = waves.GetNewObject();
+			wave.config = config;
+			wave.color = color;
+			wave.passed = 0f;
+			wave.intensity = 1f;
+			wave.coloringWidth = config.MaxColoringWidth;
+			wave.q = waveQ;
+			wave.r = waveR;
 			// InnerWave sets lastWidth to −1 (uint.MaxValue cast to int) so the first step paints
 			// from width 0 up; an outer wave starts at Width+1 and paints down. Round waves scale
 			// by 5.
-			newObject.lastWidth = (int)(config.InnerWave ? uint.MaxValue : (config.Width + 1)) * (config.Hex ? 1 : 5);
-			newObject.started = false;
-			newObject.random = random;
+			wave.lastWidth = (int)(config.InnerWave ? uint.MaxValue : (config.Width + 1)) * (config.Hex ? 1 : 5);
+			wave.started = false;
+			wave.random = random;
 		}
 	}
 
 	private void UpdateColorWaves(float dt)
 	{
 		// Count is cached so that echo waves added during this pass wait until the next frame;
-		// releasing decrements num and count to revisit the same slot.
+		// releasing decrements index and count to revisit the same slot.
 		int count = waves.Count;
-		int num = 0;
-		while (num < count)
+		int index = 0;
+		while (index < count)
 		{
-			HexColorWave hexColorWave = waves[num];
-			if (!(hexColorWave.passed > hexColorWave.config.ActionDuration))
+			HexColorWave wave = waves[index];
+			if (!(wave.passed > wave.config.ActionDuration))
 			{
-				if (hexColorWave.config.Hex)
+				if (wave.config.Hex)
 				{
-					int num2 = Mathf.FloorToInt(HexTools.EasingLinear(hexColorWave.config.InnerWave ? hexColorWave.passed : (hexColorWave.config.ActionDuration - hexColorWave.passed), 0f, hexColorWave.config.Width, hexColorWave.config.ActionDuration) + 0.5f);
-					if (num2 != hexColorWave.lastWidth)
+					int width = Mathf.FloorToInt(HexTools.EasingLinear(wave.config.InnerWave ? wave.passed : (wave.config.ActionDuration - wave.passed), 0f, wave.config.Width, wave.config.ActionDuration) + 0.5f);
+					if (width != wave.lastWidth)
 					{
 						// Rings painted this frame equal the width change since last frame, so a
 						// large dt still fills every skipped ring.
-						int num3 = ((!hexColorWave.config.InnerWave) ? (hexColorWave.lastWidth - num2) : (num2 - hexColorWave.lastWidth));
-						for (int i = 0; i < num3; i++)
+						int rings = ((!wave.config.InnerWave) ? (wave.lastWidth - width) : (width - wave.lastWidth));
+						for (int i = 0; i < rings; i++)
 						{
-							CreateHexColorCircle(hexColorWave.q, hexColorWave.r, (uint)((int)hexColorWave.config.Radius + num2 - i), hexColorWave.intensity, hexColorWave.color, hexColorWave.random);
+							CreateHexColorCircle(wave.q, wave.r, (uint)((int)wave.config.Radius + width - i), wave.intensity, wave.color, wave.random);
 						}
-						hexColorWave.lastWidth = num2;
+						wave.lastWidth = width;
 						// After the first step, each step spawns one weaker echo wave; with
 						// MaxColoringWidth 4 the echoes get intensities 0.75, 0.5, 0.25, 0.
-						if (hexColorWave.started && hexColorWave.coloringWidth > 0)
+						if (wave.started && wave.coloringWidth > 0)
 						{
-							hexColorWave.coloringWidth--;
-							HexColorWave newObject = waves.GetNewObject();
-							newObject.config = hexColorWave.config;
-							newObject.color = hexColorWave.color;
-							newObject.passed = 0f;
-							newObject.coloringWidth = 0u;
-							newObject.intensity = (float)hexColorWave.coloringWidth / (float)hexColorWave.config.MaxColoringWidth;
-							newObject.q = hexColorWave.q;
-							newObject.r = hexColorWave.r;
-							newObject.lastWidth = (int)(hexColorWave.config.InnerWave ? uint.MaxValue : (hexColorWave.config.Width + 1)) * (hexColorWave.config.Hex ? 1 : 5);
-							newObject.started = false;
-							newObject.random = hexColorWave.random;
+							wave.coloringWidth--;
+							HexColorWave echo = waves.GetNewObject();
+							echo.config = wave.config;
+							echo.color = wave.color;
+							echo.passed = 0f;
+							echo.coloringWidth = 0u;
+							echo.intensity = (float)wave.coloringWidth / (float)wave.config.MaxColoringWidth;
+							echo.q = wave.q;
+							echo.r = wave.r;
+							echo.lastWidth = (int)(wave.config.InnerWave ? uint.MaxValue : (wave.config.Width + 1)) * (wave.config.Hex ? 1 : 5);
+							echo.started = false;
+							echo.random = wave.random;
 						}
-						hexColorWave.started = true;
+						wave.started = true;
 					}
 				}
 				else
 				{
-					int num4 = Mathf.FloorToInt(HexTools.EasingLinear(hexColorWave.config.InnerWave ? hexColorWave.passed : (hexColorWave.config.ActionDuration - hexColorWave.passed), 0f, hexColorWave.config.Width, hexColorWave.config.ActionDuration) * 5f + 0.5f);
-					if (num4 != hexColorWave.lastWidth)
+					int width = Mathf.FloorToInt(HexTools.EasingLinear(wave.config.InnerWave ? wave.passed : (wave.config.ActionDuration - wave.passed), 0f, wave.config.Width, wave.config.ActionDuration) * 5f + 0.5f);
+					if (width != wave.lastWidth)
 					{
-						int num5 = ((!hexColorWave.config.InnerWave) ? (hexColorWave.lastWidth - num4) : (num4 - hexColorWave.lastWidth));
-						for (int j = 0; j < num5; j++)
+						int rings = ((!wave.config.InnerWave) ? (wave.lastWidth - width) : (width - wave.lastWidth));
+						for (int j = 0; j < rings; j++)
 						{
-							CreateColorCircle(hexColorWave.q, hexColorWave.r, (float)hexColorWave.config.Radius + (float)(num4 - j) / 5f, hexColorWave.intensity, hexColorWave.color, hexColorWave.random);
+							CreateColorCircle(wave.q, wave.r, (float)wave.config.Radius + (float)(width - j) / 5f, wave.intensity, wave.color, wave.random);
 						}
-						hexColorWave.lastWidth = num4;
-						if (hexColorWave.started && hexColorWave.coloringWidth > 0)
+						wave.lastWidth = width;
+						if (wave.started && wave.coloringWidth > 0)
 						{
-							hexColorWave.coloringWidth--;
-							HexColorWave newObject2 = waves.GetNewObject();
-							newObject2.config = hexColorWave.config;
-							newObject2.color = hexColorWave.color;
-							newObject2.passed = 0f;
-							newObject2.coloringWidth = 0u;
-							newObject2.intensity = (float)hexColorWave.coloringWidth / (float)hexColorWave.config.MaxColoringWidth;
-							newObject2.q = hexColorWave.q;
-							newObject2.r = hexColorWave.r;
-							newObject2.lastWidth = (int)(hexColorWave.config.InnerWave ? uint.MaxValue : (hexColorWave.config.Width + 1)) * 5;
-							newObject2.started = false;
-							newObject2.random = hexColorWave.random;
+							wave.coloringWidth--;
+							HexColorWave echo = waves.GetNewObject();
+							echo.config = wave.config;
+							echo.color = wave.color;
+							echo.passed = 0f;
+							echo.coloringWidth = 0u;
+							echo.intensity = (float)wave.coloringWidth / (float)wave.config.MaxColoringWidth;
+							echo.q = wave.q;
+							echo.r = wave.r;
+							echo.lastWidth = (int)(wave.config.InnerWave ? uint.MaxValue : (wave.config.Width + 1)) * 5;
+							echo.started = false;
+							echo.random = wave.random;
 						}
-						hexColorWave.started = true;
+						wave.started = true;
 					}
 				}
-				hexColorWave.passed += dt;
+				wave.passed += dt;
 			}
 			else
 			{
 				// Once the duration is over, any rings still unpainted up to the final width are
 				// drawn before the wave is released.
-				if (hexColorWave.config.Hex)
+				if (wave.config.Hex)
 				{
-					int num6 = (hexColorWave.config.InnerWave ? ((int)hexColorWave.config.Width) : 0);
-					if (num6 != hexColorWave.lastWidth)
+					int width = (wave.config.InnerWave ? ((int)wave.config.Width) : 0);
+					if (width != wave.lastWidth)
 					{
-						int num7 = ((!hexColorWave.config.InnerWave) ? (hexColorWave.lastWidth - num6) : (num6 - hexColorWave.lastWidth));
-						for (int k = 0; k < num7; k++)
+						int rings = ((!wave.config.InnerWave) ? (wave.lastWidth - width) : (width - wave.lastWidth));
+						for (int k = 0; k < rings; k++)
 						{
-							CreateHexColorCircle(hexColorWave.q, hexColorWave.r, (uint)((int)hexColorWave.config.Radius + num6 - k), hexColorWave.intensity, hexColorWave.color, hexColorWave.random);
+							CreateHexColorCircle(wave.q, wave.r, (uint)((int)wave.config.Radius + width - k), wave.intensity, wave.color, wave.random);
 						}
-						if (hexColorWave.started && hexColorWave.coloringWidth > 0)
+						if (wave.started && wave.coloringWidth > 0)
 						{
-							hexColorWave.coloringWidth--;
-							HexColorWave newObject3 = waves.GetNewObject();
-							newObject3.config = hexColorWave.config;
-							newObject3.color = hexColorWave.color;
-							newObject3.passed = 0f;
-							newObject3.coloringWidth = 0u;
-							newObject3.intensity = (float)hexColorWave.coloringWidth / (float)hexColorWave.config.MaxColoringWidth;
-							newObject3.q = hexColorWave.q;
-							newObject3.r = hexColorWave.r;
-							newObject3.lastWidth = (int)(hexColorWave.config.InnerWave ? uint.MaxValue : (hexColorWave.config.Width + 1)) * (hexColorWave.config.Hex ? 1 : 5);
-							newObject3.started = false;
-							newObject3.random = hexColorWave.random;
+							wave.coloringWidth--;
+							HexColorWave echo = waves.GetNewObject();
+							echo.config = wave.config;
+							echo.color = wave.color;
+							echo.passed = 0f;
+							echo.coloringWidth = 0u;
+							echo.intensity = (float)wave.coloringWidth / (float)wave.config.MaxColoringWidth;
+							echo.q = wave.q;
+							echo.r = wave.r;
+							echo.lastWidth = (int)(wave.config.InnerWave ? uint.MaxValue : (wave.config.Width + 1)) * (wave.config.Hex ? 1 : 5);
+							echo.started = false;
+							echo.random = wave.random;
 						}
-						hexColorWave.started = true;
+						wave.started = true;
 					}
 				}
 				else
 				{
-					int num8 = (hexColorWave.config.InnerWave ? ((int)hexColorWave.config.Width) : 0) * 5;
-					if (num8 != hexColorWave.lastWidth)
+					int width = (wave.config.InnerWave ? ((int)wave.config.Width) : 0) * 5;
+					if (width != wave.lastWidth)
 					{
-						int num9 = ((!hexColorWave.config.InnerWave) ? (hexColorWave.lastWidth - num8) : (num8 - hexColorWave.lastWidth));
-						for (int l = 0; l < num9; l++)
+						int rings = ((!wave.config.InnerWave) ? (wave.lastWidth - width) : (width - wave.lastWidth));
+						for (int l = 0; l < rings; l++)
 						{
-							CreateColorCircle(hexColorWave.q, hexColorWave.r, (float)hexColorWave.config.Radius + (float)(num8 - l) / 5f, hexColorWave.intensity, hexColorWave.color, hexColorWave.random);
+							CreateColorCircle(wave.q, wave.r, (float)wave.config.Radius + (float)(width - l) / 5f, wave.intensity, wave.color, wave.random);
 						}
-						if (hexColorWave.started && hexColorWave.coloringWidth > 0)
+						if (wave.started && wave.coloringWidth > 0)
 						{
-							hexColorWave.coloringWidth--;
-							HexColorWave newObject4 = waves.GetNewObject();
-							newObject4.config = hexColorWave.config;
-							newObject4.color = hexColorWave.color;
-							newObject4.passed = 0f;
-							newObject4.coloringWidth = 0u;
-							newObject4.intensity = (float)hexColorWave.coloringWidth / (float)hexColorWave.config.MaxColoringWidth;
-							newObject4.q = hexColorWave.q;
-							newObject4.r = hexColorWave.r;
-							newObject4.lastWidth = (int)(hexColorWave.config.InnerWave ? uint.MaxValue : (hexColorWave.config.Width + 1)) * 5;
-							newObject4.started = false;
-							newObject4.random = hexColorWave.random;
+							wave.coloringWidth--;
+							HexColorWave echo = waves.GetNewObject();
+							echo.config = wave.config;
+							echo.color = wave.color;
+							echo.passed = 0f;
+							echo.coloringWidth = 0u;
+							echo.intensity = (float)wave.coloringWidth / (float)wave.config.MaxColoringWidth;
+							echo.q = wave.q;
+							echo.r = wave.r;
+							echo.lastWidth = (int)(wave.config.InnerWave ? uint.MaxValue : (wave.config.Width + 1)) * 5;
+							echo.started = false;
+							echo.random = wave.random;
 						}
-						hexColorWave.started = true;
+						wave.started = true;
 					}
 				}
-				waves.Release(hexColorWave);
-				num--;
+				waves.Release(wave);
+				index--;
 				count--;
 			}
-			num++;
+			index++;
 		}
 	}
 
 	public void CreateDrawingWave(Vector2 position, ref HexDrawingWaveConfig config, HexagonsDrawing drawing)
 	{
-		Vector2 vector = HexTools.PosToQR(position);
-		uint num = (uint)vector.x;
-		uint num2 = (uint)vector.y;
-		if (num < 81 && num2 < 81)
+		Vector2 qr = HexTools.PosToQR(position);
+		uint waveQ = (uint)qr.x;
+		uint waveR = (uint)qr.y;
+		if (waveQ < 81 && waveR < 81)
 		{
-			HexDrawingWave newObject = drawingWaves.GetNewObject();
-			newObject.config = config;
-			newObject.drawing = drawing;
-			newObject.passed = 0f;
-			newObject.q = num;
-			newObject.r = num2;
-			newObject.lastResourceIndex = -1;
+			HexDrawingWave wave = drawingWaves.GetNewObject();
+			wave.config = config;
+			wave.drawing = drawing;
+			wave.passed = 0f;
+			wave.q = waveQ;
+			wave.r = waveR;
+			wave.lastResourceIndex = -1;
 			// −1 makes the first update paint radius 0, the centre hex.
-			newObject.lastWidth = -1;
+			wave.lastWidth = -1;
 		}
 	}
 
 	private void UpdateDrawingWaves(float dt)
 	{
 		int count = drawingWaves.Count;
-		int num = 0;
-		while (num < count)
+		int index = 0;
+		while (index < count)
 		{
-			HexDrawingWave hexDrawingWave = drawingWaves[num];
-			if (!(hexDrawingWave.passed > hexDrawingWave.config.ActionDuration))
+			HexDrawingWave wave = drawingWaves[index];
+			if (!(wave.passed > wave.config.ActionDuration))
 			{
-				int num2 = Mathf.FloorToInt(HexTools.EasingLinear(hexDrawingWave.passed, 0f, hexDrawingWave.config.Width, hexDrawingWave.config.ActionDuration) + 0.5f);
-				if (num2 != hexDrawingWave.lastWidth)
+				int width = Mathf.FloorToInt(HexTools.EasingLinear(wave.passed, 0f, wave.config.Width, wave.config.ActionDuration) + 0.5f);
+				if (width != wave.lastWidth)
 				{
 					// Drawing waves only grow outward, painting every ring between the last and
 					// current width.
-					int num3 = num2 - hexDrawingWave.lastWidth;
-					for (int i = 0; i < num3; i++)
+					int rings = width - wave.lastWidth;
+					for (int i = 0; i < rings; i++)
 					{
-						hexDrawingWave.lastResourceIndex = CreateHexDrawingCircle(hexDrawingWave.q, hexDrawingWave.r, (uint)(num2 - i), hexDrawingWave.lastResourceIndex, hexDrawingWave.drawing);
+						wave.lastResourceIndex = CreateHexDrawingCircle(wave.q, wave.r, (uint)(width - i), wave.lastResourceIndex, wave.drawing);
 					}
-					hexDrawingWave.lastWidth = num2;
+					wave.lastWidth = width;
 				}
-				hexDrawingWave.passed += dt;
+				wave.passed += dt;
 			}
 			else
 			{
-				int num4 = (int)hexDrawingWave.config.Width;
-				if (num4 != hexDrawingWave.lastWidth)
+				int width = (int)wave.config.Width;
+				if (width != wave.lastWidth)
 				{
-					int num5 = num4 - hexDrawingWave.lastWidth;
-					for (int j = 0; j < num5; j++)
+					int rings = width - wave.lastWidth;
+					for (int j = 0; j < rings; j++)
 					{
-						hexDrawingWave.lastResourceIndex = CreateHexDrawingCircle(hexDrawingWave.q, hexDrawingWave.r, (uint)(num4 - j), hexDrawingWave.lastResourceIndex, hexDrawingWave.drawing);
+						wave.lastResourceIndex = CreateHexDrawingCircle(wave.q, wave.r, (uint)(width - j), wave.lastResourceIndex, wave.drawing);
 					}
 				}
-				drawingWaves.Release(hexDrawingWave);
-				num--;
+				drawingWaves.Release(wave);
+				index--;
 				count--;
 			}
-			num++;
+			index++;
 		}
 	}
 
@@ -539,47 +539,47 @@ public sealed class HexColorManager
 	{
 		// Starts at q−radius, r and walks with the inner neighbour table, unlike the plain hex
 		// rings.
-		int num = (int)(q - radius);
-		int num2 = (int)r;
-		int num3 = lastId;
+		int hexQ = (int)(q - radius);
+		int hexR = (int)r;
+		int positionIndex = lastId;
 		if (radius == 0)
 		{
-			if (num >= 0 && num < 81 && num2 >= 0 && num2 < 81 && num3 + 1 < drawing.Positions.Count)
+			if (hexQ >= 0 && hexQ < 81 && hexR >= 0 && hexR < 81 && positionIndex + 1 < drawing.Positions.Count)
 			{
-				num3++;
+				positionIndex++;
 				// On a mismatch the index is rolled back so the same position is tried against the
 				// next hex.
-				if (drawing.Positions[num3].Q + q == num && drawing.Positions[num3].R + r == num2)
+				if (drawing.Positions[positionIndex].Q + q == hexQ && drawing.Positions[positionIndex].R + r == hexR)
 				{
-					SetColor(q, r, drawing.Positions[num3].Color, false);
+					SetColor(q, r, drawing.Positions[positionIndex].Color, false);
 				}
 				else
 				{
-					num3--;
+					positionIndex--;
 				}
 			}
-			return num3;
+			return positionIndex;
 		}
 		for (int i = 0; i < 6; i++)
 		{
 			for (int j = 0; j < (int)radius; j++)
 			{
-				if (num >= 0 && num < 81 && num2 >= 0 && num2 < 81 && num3 + 1 < drawing.Positions.Count)
+				if (hexQ >= 0 && hexQ < 81 && hexR >= 0 && hexR < 81 && positionIndex + 1 < drawing.Positions.Count)
 				{
-					num3++;
-					if (drawing.Positions[num3].Q + q == num && drawing.Positions[num3].R + r == num2)
+					positionIndex++;
+					if (drawing.Positions[positionIndex].Q + q == hexQ && drawing.Positions[positionIndex].R + r == hexR)
 					{
-						SetColor((uint)num, (uint)num2, drawing.Positions[num3].Color, false);
+						SetColor((uint)hexQ, (uint)hexR, drawing.Positions[positionIndex].Color, false);
 					}
 					else
 					{
-						num3--;
+						positionIndex--;
 					}
 				}
-				num += HexTools.neighborsInnerQ[i];
-				num2 += HexTools.neighborsInnerR[i];
+				hexQ += HexTools.neighborsInnerQ[i];
+				hexR += HexTools.neighborsInnerR[i];
 			}
 		}
-		return num3;
+		return positionIndex;
 	}
 }
