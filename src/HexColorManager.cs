@@ -46,8 +46,8 @@ public sealed class HexColorManager
 		public int lastResourceIndex;
 	}
 	/// <summary>
-	/// These constants restate the literals used in AddBlood (0.2, 3, 4) and circle waves (5);
-	/// changing them alone has no effect.
+	/// AddBlood's tint step and ring count, and the count plus one that its rings' tint fades
+	/// toward.
 	/// </summary>
 	private const float bloodColorIncrement = 0.2f;
 	private const int bloodCircleRadius = 3;
@@ -149,8 +149,8 @@ public sealed class HexColorManager
 		int q = (int)qr.x;
 		int r = (int)qr.y;
 		Color color = GetColor((uint)q, (uint)r);
-		SetColor((uint)q, (uint)r, color + (maxBloodColor - color) * 0.2f, false);
-		for (int i = 1; i <= 3; i++)
+		SetColor((uint)q, (uint)r, color + (maxBloodColor - color) * bloodColorIncrement, false);
+		for (int i = 1; i <= bloodCircleRadius; i++)
 		{
 			// Each ring starts at the corner q−i, r+i and walks six sides of i steps, visiting 6·i
 			// hexes.
@@ -163,7 +163,7 @@ public sealed class HexColorManager
 					// Negative neighbour coordinates wrap to huge uints here and are then rejected
 					// by the bounds checks.
 					color = GetColor((uint)hexQ, (uint)hexR);
-					SetColor((uint)hexQ, (uint)hexR, color + (maxBloodColor - color) * 0.2f * (1f - (float)i / 4f), false);
+					SetColor((uint)hexQ, (uint)hexR, color + (maxBloodColor - color) * bloodColorIncrement * (1f - (float)i / bloodCircleRadiusPlusOne), false);
 					hexQ += HexTools.neighborsQ[j];
 					hexR += HexTools.neighborsR[j];
 				}
@@ -216,10 +216,10 @@ public sealed class HexColorManager
 		int samples = (int)radius * 8;
 		if (samples > 1)
 		{
-			float angleStep = (float)Math.PI * 2f / (float)samples;
+			float angleStep = (float)Math.PI * 2f / samples;
 			for (int i = 0; i < samples; i++)
 			{
-				float angle = angleStep * (float)i;
+				float angle = angleStep * i;
 				Vector2 qr = HexTools.PosToQR(new Vector2(Mathf.Sin(angle) * radius, Mathf.Cos(angle) * radius) + centre);
 				uint hexQ = (uint)qr.x;
 				uint hexR = (uint)qr.y;
@@ -372,13 +372,13 @@ public sealed class HexColorManager
 				}
 				else
 				{
-					int width = Mathf.FloorToInt(HexTools.EasingLinear(wave.config.InnerWave ? wave.passed : (wave.config.ActionDuration - wave.passed), 0f, wave.config.Width, wave.config.ActionDuration) * 5f + 0.5f);
+					int width = Mathf.FloorToInt(HexTools.EasingLinear(wave.config.InnerWave ? wave.passed : (wave.config.ActionDuration - wave.passed), 0f, wave.config.Width, wave.config.ActionDuration) * circleWaveMultiplier + 0.5f);
 					if (width != wave.lastWidth)
 					{
 						int rings = ((!wave.config.InnerWave) ? (wave.lastWidth - width) : (width - wave.lastWidth));
 						for (int j = 0; j < rings; j++)
 						{
-							CreateColorCircle(wave.q, wave.r, (float)wave.config.Radius + (float)(width - j) / 5f, wave.intensity, wave.color, wave.random);
+							CreateColorCircle(wave.q, wave.r, wave.config.Radius + (width - j) / circleWaveMultiplier, wave.intensity, wave.color, wave.random);
 						}
 						wave.lastWidth = width;
 						if (wave.started && wave.coloringWidth > 0)
@@ -441,7 +441,7 @@ public sealed class HexColorManager
 						int rings = ((!wave.config.InnerWave) ? (wave.lastWidth - width) : (width - wave.lastWidth));
 						for (int l = 0; l < rings; l++)
 						{
-							CreateColorCircle(wave.q, wave.r, (float)wave.config.Radius + (float)(width - l) / 5f, wave.intensity, wave.color, wave.random);
+							CreateColorCircle(wave.q, wave.r, wave.config.Radius + (width - l) / circleWaveMultiplier, wave.intensity, wave.color, wave.random);
 						}
 						if (wave.started && wave.coloringWidth > 0)
 						{
