@@ -15,10 +15,10 @@ namespace GameEventsHandlers
             foreach (var hero in HeroesManager.Instance.AlivePlayerHeroes)
             {
                 // 90 degrees times 4 projectiles covers the full circle: 0, 90, 180 and 270.
-                var num = 90f;
+                var angleStep = 90f;
                 for (var i = 0; i < projectilesCount; i++)
                 {
-                    var direction = Quaternion.Euler(0f, num * i, 0f) * Vector3.forward;
+                    var direction = Quaternion.Euler(0f, angleStep * i, 0f) * Vector3.forward;
                     var position = hero.transform.localPosition + new Vector3(0f, ProjectilesManager.Instance.DefaultProjectileHeight, 0f);
                     // Bolts belong to the heroes layer and hit everything but heroes, so they
                     // cannot hurt players.
