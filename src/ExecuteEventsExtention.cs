@@ -10,9 +10,9 @@ public static class ExecuteEventsExtention
     public static void ExecuteAll<T>(BaseEventData eventData, ExecuteEvents.EventFunction<T> callbackFunction) where T : IEventSystemHandler
     {
         var objects = Object.FindObjectsOfType<GameObject>();
-        foreach (var obj in objects)
+        foreach (var gameObject in objects)
         {
-            ExecuteEvents.Execute<T>(obj, eventData, callbackFunction);
+            ExecuteEvents.Execute<T>(gameObject, eventData, callbackFunction);
         }
     }
     
@@ -20,9 +20,9 @@ public static class ExecuteEventsExtention
     {
         // Includes the root but skips inactive children.
         var objects = root.GetComponentsInChildren<Transform>();
-        foreach (var obj in objects)
+        foreach (var transform in objects)
         {
-            ExecuteEvents.Execute<T>(obj.gameObject, eventData, callbackFunction);
+            ExecuteEvents.Execute<T>(transform.gameObject, eventData, callbackFunction);
         }
     }
 }
