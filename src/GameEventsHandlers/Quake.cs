@@ -93,17 +93,17 @@ namespace GameEventsHandlers
                 // Integer Random.Range excludes the maximum, so each burst has 7 or 8 hits.
                 for (int count = Random.Range(7, 9), i = 0; i < count; i++)
                 {
-                    var vec = new Vector2(Random.Range(-15f, 15f), Random.Range(-15f, 15f));
-                    EffectsManager.Instance.AddShakeEffect(vec);
+                    var position = new Vector2(Random.Range(-15f, 15f), Random.Range(-15f, 15f));
+                    EffectsManager.Instance.AddShakeEffect(position);
                     if (Random.value > 0.5f) // 50% wave 50% drawing
                     {
                         // Wave count is 4 to 6 because the integer upper bound 7 is excluded.
                         var waveConfig = new HexWaveConfig(0.2f, 0.2f, Random.Range(-4f, 3f), 0, (uint)Random.Range(4, 7), false, true, true, true);
-                        HexManager.Instance.CreateWave(vec, ref waveConfig);
+                        HexManager.Instance.CreateWave(position, ref waveConfig);
                     }
                     else
                     {
-                        HexManager.Instance.CreateDrawing(vec, quakes[Random.Range(0, quakes.Length)]);
+                        HexManager.Instance.CreateDrawing(position, quakes[Random.Range(0, quakes.Length)]);
                     }
                 }
             }
