@@ -69,7 +69,7 @@ public class BonusesWavesConfig : ScriptableObject, ISerializationCallbackReceiv
             for (int i = 0; i < waves.Length; i++)
             {
                 var sum = 0f;
-                var p = 0f;
+                var cumulativeProbability = 0f;
 
                 for (int j = 0; j < waves[i].Weights.Length; j++)
                 {
@@ -85,10 +85,10 @@ public class BonusesWavesConfig : ScriptableObject, ISerializationCallbackReceiv
                 for (int j = 0; j < waves[i].Weights.Length; j++)
                 {
                     var probability = waves[i].Weights[j].Weight / sum;
-                    p += probability;
+                    cumulativeProbability += probability;
                     // The last entry is forced to 1 so float rounding never leaves a roll above
                     // every threshold.
-                    waves[i].Weights[j] = new BonusesWaveInfo.WeightInfo(waves[i].Weights[j].Type, waves[i].Weights[j].Weight, j == waves[i].Weights.Length - 1 ? 1 : p);
+                    waves[i].Weights[j] = new BonusesWaveInfo.WeightInfo(waves[i].Weights[j].Type, waves[i].Weights[j].Weight, j == waves[i].Weights.Length - 1 ? 1 : cumulativeProbability);
                 }
             }
         }
