@@ -73,11 +73,11 @@ public class ArenaUnitsManager : SceneSingletonBehaviour<ArenaUnitsManager>
 
             unitsPool[unitPrefab.Type] = new Pool<BaseArenaUnitController>(unitsPoolsInitialSize,
                 () => {
-                    BaseArenaUnitController newObject = Instantiate(unitPrefab, unitsRootTransform);
+                    BaseArenaUnitController unit = Instantiate(unitPrefab, unitsRootTransform);
                     
-                    newObject.Init();
+                    unit.Init();
 
-                    return newObject;
+                    return unit;
                 },
                 value => { Destroy(value.gameObject); },
                 value => { value.gameObject.SetActive(true); },
