@@ -368,8 +368,8 @@ public sealed class FlyingBossZombieController : BaseZombieController
             var projectileConfig = SceneSingletonBehaviour<ProjectilesManager>.Instance.GetProjectileConfig(damageData.projectileType);
             if (projectileConfig != null)
             {
-                var e = SceneSingletonBehaviour<EffectsManager>.Instance.InstantiateEffect(projectileConfig.HitEffect); 
-                e.transform.position = damageData.position.XAY(damageData.height);
+                var hitEffect = SceneSingletonBehaviour<EffectsManager>.Instance.InstantiateEffect(projectileConfig.HitEffect); 
+                hitEffect.transform.position = damageData.position.XAY(damageData.height);
             }
             
             audioSource.PlayOneShot(ShieldHitAudioClip);
