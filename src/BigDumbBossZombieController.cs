@@ -74,7 +74,7 @@ public sealed class BigDumbBossZombieController : BaseZombieController
         () =>
         {
             preferSpeed = 0f;
-            animator.SetInteger(BigBossZombieTools.parameterActionHash, 0);
+            animator.SetInteger(BigBossZombieTools.parameterActionHash, BigBossZombieTools.parameterActionValueIdle);
         },
         () =>
         {
@@ -85,7 +85,7 @@ public sealed class BigDumbBossZombieController : BaseZombieController
         () =>
         {
             preferSpeed = 0f;
-            animator.SetInteger(BigBossZombieTools.parameterActionHash, 0);
+            animator.SetInteger(BigBossZombieTools.parameterActionHash, BigBossZombieTools.parameterActionValueIdle);
         },
         () =>
         {

@@ -67,7 +67,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
             onStart: () =>
             {
                 this.stateTime = 0f;
-                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, 0);
+                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, FlyingBossZombieTools.parameterActionValueIdle);
             },
             onUpdate: () =>
             {
@@ -82,7 +82,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
             state: FlyingBossAction.ForceIdle,
             onStart: () =>
             {
-                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, 0);
+                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, FlyingBossZombieTools.parameterActionValueIdle);
             });
             
         stateMachine.AddState(
@@ -91,7 +91,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
             {
                 this.stateTime = 0f;
                 this.idleSoundCooldownTime = 0f;
-                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, 0);
+                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, FlyingBossZombieTools.parameterActionValueIdle);
             },
             onUpdate: () =>
             {
@@ -142,7 +142,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
                 // Reset to 1 so the first frame compares against a known value. The Attack curve
                 // value drives the move to Attack through CurveTools.CheckCurveEvent.
                 this.attackValue = 1f;
-                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, 1);
+                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, FlyingBossZombieTools.parameterActionValueAttack);
             },
             onUpdate: () =>
             {
@@ -233,7 +233,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
             {
                 this.stateTime = 0f;
                 
-                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, 2);
+                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, FlyingBossZombieTools.parameterActionValueShieldBreak);
                 
                 var effect = SceneSingletonBehaviour<EffectsManager>.Instance.InstantiateEffect(EffectType.FlyingBossShieldBreak); 
                 effect.transform.position = this.transform.position;
@@ -259,7 +259,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
             {
                 this.stateTime = 0f;
                 
-                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, 3);
+                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, FlyingBossZombieTools.parameterActionValueDying);
                 
                 Vector3 position = transform.position;
                 
@@ -300,7 +300,7 @@ public sealed class FlyingBossZombieController : BaseZombieController
             onStart: () =>
             {
                 this.stateTime = 0f;
-                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, 4);
+                this.animator.SetInteger(FlyingBossZombieTools.parameterActionHash, FlyingBossZombieTools.parameterActionValueDead);
             },
             onUpdate: () =>
             {
