@@ -419,7 +419,7 @@ public class BaseBossAction : BaseGameAction
 
             if (count > 0)
             {
-                position /= (float)count;
+                position /= count;
             }
 
             return position.XZ();

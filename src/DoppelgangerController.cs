@@ -82,7 +82,7 @@ public sealed class DoppelgangerController : HeroController
 
     public override void UpdateState(float deltaTime)
     {
-        if ((bool)sourcePlayerHeroController)
+        if (sourcePlayerHeroController)
         {
             // A zero source aim means no input, so the decoy keeps its previous aim instead of
             // snapping to zero.

@@ -319,7 +319,7 @@ public class GameHud : MonoBehaviour
             observedScore.Value = GameStatisticManager.Instance.XpStateInfo.Xp;
             // Fraction of the current level completed, e.g. 30 of 120 xp gives 0.25. A zero
             // CurrentLevelMaxXp yields NaN or infinity.
-            observedScoreProgress.Value = (float)GameStatisticManager.Instance.XpStateInfo.CurrentLevelXp / (float)GameStatisticManager.Instance.XpStateInfo.CurrentLevelMaxXp;
+            observedScoreProgress.Value = (float)GameStatisticManager.Instance.XpStateInfo.CurrentLevelXp / GameStatisticManager.Instance.XpStateInfo.CurrentLevelMaxXp;
             observedLevel.Value = GameStatisticManager.Instance.XpStateInfo.Level;
             observedTime.Value = GameStatisticManager.Instance.GameTime;
             // The best values only ever rise during a run, so beating a saved record updates it

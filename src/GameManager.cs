@@ -324,7 +324,7 @@ public sealed class GameManager : SceneSingletonBehaviour<GameManager> {
             }
 
             // Create heroes
-            heroesCount = (uint)(CurrentGameMode == ModeType.Coop ? coopPlayerCount : 1);
+            heroesCount = CurrentGameMode == ModeType.Coop ? coopPlayerCount : 1;
 
             // PlayerIndex.One is cast-compared with the count, so heroesCount 2 monitors players
             // One and Two.
