@@ -14,10 +14,10 @@ public class HexDrawingManager
 
 	public HexagonsDrawing Get(HexDrawingType type)
 	{
-		int num = (int)type;
-		if (drawings[num] != null)
+		int index = (int)type;
+		if (drawings[index] != null)
 		{
-			return drawings[num];
+			return drawings[index];
 		}
 		return null;
 	}
