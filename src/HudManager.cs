@@ -135,25 +135,25 @@ public class HudManager : SceneSingletonBehaviour<HudManager>
 	/// </summary>
 	protected override void Init()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag(hudRootTag);
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] hudRoots = GameObject.FindGameObjectsWithTag(hudRootTag);
+		for (int i = 0; i < hudRoots.Length; i++)
 		{
 			PlayerHUD playerHUD = new PlayerHUD();
 			playerHUDs.Add(playerHUD);
-			GameObject gameObject = array[i];
+			GameObject hudRoot = hudRoots[i];
 			// Every spawned overlay takes the root's layer, so a camera that renders only that
 			// layer shows only that player's HUD.
-			int layer = gameObject.layer;
-			Transform parent = gameObject.transform;
-			PlayerIndex playerIndex = gameObject.GetComponent<PlayerIdentifier>().PlayerIndex;
+			int layer = hudRoot.layer;
+			Transform parent = hudRoot.transform;
+			PlayerIndex playerIndex = hudRoot.GetComponent<PlayerIdentifier>().PlayerIndex;
 			playerHUD.pauseHud = UnityEngine.Object.Instantiate(pauseHudPrefab, parent, worldPositionStays: false);
 			playerHUD.pauseHud.onClick.AddListener(OnPausePressed);
-			HotkeyComponent component = playerHUD.pauseHud.GetComponent<HotkeyComponent>();
-			if (component != null)
+			HotkeyComponent hotkey = playerHUD.pauseHud.GetComponent<HotkeyComponent>();
+			if (hotkey != null)
 			{
 				// PlayerIndex is one-based while the hotkey expects a zero-based index, so player
 				// 1 maps to 0.
-				component.SetPlayerIndex((int)(playerIndex - 1));
+				hotkey.SetPlayerIndex((int)(playerIndex - 1));
 			}
 			SetLayerRecursively(playerHUD.pauseHud, layer);
 			playerHUD.timerHud = UnityEngine.Object.Instantiate(timerHudPrefub, parent, worldPositionStays: false);
@@ -221,12 +221,12 @@ public class HudManager : SceneSingletonBehaviour<HudManager>
 		{
 			PlayerHUD playerHUD = playerHUDs[i];
 			Button pauseHud = playerHUD.pauseHud;
-			Dictionary<ModeType, GameHud> dictionary = playerHUD.gameHuds;
+			Dictionary<ModeType, GameHud> gameHuds = playerHUD.gameHuds;
 			if (pauseHud != null)
 			{
 				pauseHud.gameObject.SetActive(value: false);
 			}
-			foreach (KeyValuePair<ModeType, GameHud> item in dictionary)
+			foreach (KeyValuePair<ModeType, GameHud> item in gameHuds)
 			{
 				item.Value.Reset();
 			}
@@ -356,22 +356,22 @@ public class HudManager : SceneSingletonBehaviour<HudManager>
 			{
 				timerHud.Value = value;
 			}, 0, timeLeftToAnimateTimer).SetEase(Ease.Linear));
-			Sequence sequence2 = DOTween.Sequence();
-			sequence2.AppendCallback(delegate
+			Sequence blinkSequence = DOTween.Sequence();
+			blinkSequence.AppendCallback(delegate
 			{
 				timerHud.Text.color = Color.red;
 			});
-			sequence2.AppendInterval(timerFadeDuration);
-			sequence2.AppendCallback(delegate
+			blinkSequence.AppendInterval(timerFadeDuration);
+			blinkSequence.AppendCallback(delegate
 			{
 				timerHud.Text.color = Color.white;
 			});
-			sequence2.AppendInterval(timerFadeDuration);
+			blinkSequence.AppendInterval(timerFadeDuration);
 			// The blink loop count fills the final stretch: 5 / (0.25 * 2) = 10 red-white cycles.
-			sequence2.SetLoops((int)(timeLeftToAnimateTimer / (timerFadeDuration * 2f)), LoopType.Restart);
+			blinkSequence.SetLoops((int)(timeLeftToAnimateTimer / (timerFadeDuration * 2f)), LoopType.Restart);
 			// Join starts the blink with the last tween appended, so flashing and the final count
 			// run together.
-			sequence.Join(sequence2);
+			sequence.Join(blinkSequence);
 			sequence.AppendCallback(delegate
 			{
 				timerHud.gameObject.SetActive(value: false);
