@@ -388,7 +388,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
             onStart: () =>
             {
                 StartStateWithInteraction();
-                animator.SetInteger(HeroTools.parameterActionHash, 0);
+                animator.SetInteger(HeroTools.parameterActionHash, HeroTools.parameterActionValueIdle);
                 weapon?.Idle();
             },
             onUpdate: () =>
@@ -405,7 +405,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
             onStart: () =>
             {
                 StartStateWithInteraction();
-                animator.SetInteger(HeroTools.parameterActionHash, 1);
+                animator.SetInteger(HeroTools.parameterActionHash, HeroTools.parameterActionValueAim);
                 weapon.Aim();
             },
             onUpdate: () =>
@@ -464,7 +464,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
             onStart: () =>
             {
                 StartStateWithoutInteraction();
-                animator.SetInteger(HeroTools.parameterActionHash, 4);
+                animator.SetInteger(HeroTools.parameterActionHash, HeroTools.parameterActionValueMelee);
                 audioSource.PlayOneShot(soundConfig.MeleeAttackAudioClip);
                 attackEvent.Reset();
                 attackFinishedEvent.Reset();
@@ -494,7 +494,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
             onStart: () =>
             {
                 StartStateWithInteraction();
-                animator.SetInteger(HeroTools.parameterActionHash, 2);
+                animator.SetInteger(HeroTools.parameterActionHash, HeroTools.parameterActionValueShoot);
 
                 // The aim direction is pushed to the weapon before shooting, so the shot goes
                 // where the stick points this frame.
@@ -539,7 +539,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                     // shots.
                     if (!weapon.ShootingBurst)
                     {
-                        animator.SetInteger(HeroTools.parameterActionHash, 1);
+                        animator.SetInteger(HeroTools.parameterActionHash, HeroTools.parameterActionValueAim);
                     }
                     stateMachine.CurrentState = HeroAction.Aimed;
                 }
@@ -552,7 +552,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
             onStart: () =>
             {
                 StartStateWithInteraction();
-                animator.SetInteger(HeroTools.parameterActionHash, 3);
+                animator.SetInteger(HeroTools.parameterActionHash, HeroTools.parameterActionValueReload);
                 weapon.Reload();
             },
             onUpdate: () =>
@@ -603,7 +603,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
             onStart: () =>
             {
                 StartStateWithInteraction();
-                animator.SetInteger(HeroTools.parameterActionHash, 0);
+                animator.SetInteger(HeroTools.parameterActionHash, HeroTools.parameterActionValueIdle);
 
                 // The target is looked up again on every call, so it can change or become null if
                 // the nearest dead hero changes between start, finish and exit.
@@ -664,7 +664,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                 // exist on the base skin's animator.
                 if (Skin != HeroSkinType.Base) Skin = HeroSkinType.Base;
                 StartStateWithoutInteraction();
-                animator.SetInteger(HeroTools.parameterActionHash, 5);
+                animator.SetInteger(HeroTools.parameterActionHash, HeroTools.parameterActionValueDead);
                 audioSource.PlayOneShot(soundConfig.DeathAudioClip);
                 deathEvent.Reset();
                 DeactivateAllEffects();
@@ -769,7 +769,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
             onStart: () =>
             {
                 StartStateWithoutInteraction();
-                animator.SetInteger(HeroTools.parameterActionHash, 0);
+                animator.SetInteger(HeroTools.parameterActionHash, HeroTools.parameterActionValueIdle);
             },
             isTransitionPossible: () => (uint)stateMachine.CurrentState > 0)
         ;
