@@ -771,7 +771,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                 StartStateWithoutInteraction();
                 animator.SetInteger(HeroTools.parameterActionHash, HeroTools.parameterActionValueIdle);
             },
-            isTransitionPossible: () => (uint)stateMachine.CurrentState > 0)
+            isTransitionPossible: () => stateMachine.CurrentState != HeroAction.NonInteractive)
         ;
         PlayerIndex = -1;
     }
