@@ -887,8 +887,7 @@ public class HeroController : MonoBehaviour, ICreature, IWeaponOwner, IPoolEleme
                     // during Init goes through with no weapon.
                     if (GetWeapon() != null)
                     {
-                        var weaponType = GetWeapon().Type;
-                        SetWeapon(weaponType);
+                        SetWeapon(GetWeapon().Type);
                     }
                     UpdateEvents();
                 }
