@@ -57,7 +57,7 @@ public class HeroesManager : SceneSingletonBehaviour<HeroesManager> {
         heroesTransform = GameObject.FindGameObjectWithTag(heroesRootTag).transform;
 
         // Fills exactly four slots, so heroesInfo must hold at least four entries or Init throws.
-        for (int i = 0; i < 4; i++) {
+        for (int i = 0; i < maxSupportedPlayerCount; i++) {
             heroes.Add(
                 Instantiate(heroesInfo[i].heroPrefab, heroesInfo[i].defaultHeroPosition, Quaternion.identity,
                     heroesTransform));

@@ -48,7 +48,7 @@ namespace PerkHandlers
     public class CoopWeaponTimed : IPerkHandler
     {
         private WeaponType type;
-        private WeaponType[] oldWeaponsTypes = new WeaponType[4];
+        private WeaponType[] oldWeaponsTypes = new WeaponType[HeroesManager.maxSupportedPlayerCount];
 
         public CoopWeaponTimed(WeaponType type)
         {
@@ -61,7 +61,7 @@ namespace PerkHandlers
             {
                 int n = 0;
                 // Assumes exactly four hero slots and that GetHero returns a hero for each.
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < HeroesManager.maxSupportedPlayerCount; i++)
                 {
                     var hero = SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(i);
                     if (oldWeaponsTypes[i] != WeaponType.None && hero.GetWeapon() != null && hero.GetWeapon().Type == type && hero.IsWeaponTimed)
@@ -73,7 +73,7 @@ namespace PerkHandlers
 
         public void OnStart(HeroController hero, PerkConfig info)
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < HeroesManager.maxSupportedPlayerCount; i++)
             {
                 oldWeaponsTypes[i] = WeaponType.None;
                 var h = SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(i);
@@ -93,7 +93,7 @@ namespace PerkHandlers
 
         public void OnFinish(HeroController hero, PerkConfig info)
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < HeroesManager.maxSupportedPlayerCount; i++)
             {
                 var h = SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(i);
                 if (oldWeaponsTypes[i] != WeaponType.None && h.GetWeapon() != null && h.GetWeapon().Type == type && h.IsWeaponTimed)
