@@ -10,18 +10,18 @@ namespace PerkHandlers
         {
             // Float counter lets the average divide without an integer conversion.
             var hp = 0f;
-            var n = 0f;
+            var heroCount = 0f;
             foreach (var heroController in HeroesManager.Instance.AlivePlayerHeroes)
             {
                 hp += heroController.Hp;
-                n++;
+                heroCount++;
             }
 
             // With no living heroes nothing is changed, avoiding a divide by zero.
-            if (n > 0)
+            if (heroCount > 0)
             {
                 // Health is pooled and shared evenly, for example 100 and 40 both become 70.
-                var newHp = hp / n;
+                var newHp = hp / heroCount;
                 foreach (var heroController in HeroesManager.Instance.AlivePlayerHeroes)
                 {
                     heroController.Hp = newHp;

@@ -59,15 +59,15 @@ namespace PerkHandlers
         {
             get
             {
-                int n = 0;
+                int timedHeroCount = 0;
                 // Assumes exactly four hero slots and that GetHero returns a hero for each.
                 for (int i = 0; i < HeroesManager.maxSupportedPlayerCount; i++)
                 {
                     var hero = SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(i);
                     if (oldWeaponsTypes[i] != WeaponType.None && hero.GetWeapon() != null && hero.GetWeapon().Type == type && hero.IsWeaponTimed)
-                        n++;
+                        timedHeroCount++;
                 }
-                return n > 0;
+                return timedHeroCount > 0;
             }
         }
 
@@ -76,12 +76,12 @@ namespace PerkHandlers
             for (int i = 0; i < HeroesManager.maxSupportedPlayerCount; i++)
             {
                 oldWeaponsTypes[i] = WeaponType.None;
-                var h = SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(i);
+                var playerHero = SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(i);
                 // The hero that started the perk is left out, so only teammates get the weapon.
-                if (h != hero && h.IsAlive && h.GetWeapon() != null)
+                if (playerHero != hero && playerHero.IsAlive && playerHero.GetWeapon() != null)
                 {
-                    oldWeaponsTypes[i] = h.GetWeapon().Type;
-                    h.SetWeapon(type, true);
+                    oldWeaponsTypes[i] = playerHero.GetWeapon().Type;
+                    playerHero.SetWeapon(type, true);
                 }
             }
         }
@@ -95,9 +95,9 @@ namespace PerkHandlers
         {
             for (int i = 0; i < HeroesManager.maxSupportedPlayerCount; i++)
             {
-                var h = SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(i);
-                if (oldWeaponsTypes[i] != WeaponType.None && h.GetWeapon() != null && h.GetWeapon().Type == type && h.IsWeaponTimed)
-                    h.SetWeapon(oldWeaponsTypes[i], false);
+                var playerHero = SceneSingletonBehaviour<HeroesManager>.Instance.GetHero(i);
+                if (oldWeaponsTypes[i] != WeaponType.None && playerHero.GetWeapon() != null && playerHero.GetWeapon().Type == type && playerHero.IsWeaponTimed)
+                    playerHero.SetWeapon(oldWeaponsTypes[i], false);
             }
         }
     }
