@@ -50,12 +50,12 @@ public sealed class HexManager : SceneSingletonBehaviour<HexManager>
         fieldManager = new HexFieldManager(field.Type);
         drawingManager = new HexDrawingManager();
 
-        hexes.Init(81, 81);
+        hexes.Init(HexTools.arraySize, HexTools.arraySize);
 
         // Every cell starts disabled with no renderer, so cells absent from the layout stay inert.
-        for (int q = 0; q < 81; q++)
+        for (int q = 0; q < HexTools.arraySize; q++)
         {
-            for (int r = 0; r < 81; r++)
+            for (int r = 0; r < HexTools.arraySize; r++)
             {
                 hexes.SetEnabled(q, r, Bool.False);
                 hexes.SetUsed(q, r, Bool.False);
@@ -82,9 +82,9 @@ public sealed class HexManager : SceneSingletonBehaviour<HexManager>
             // Shift axial coordinates into array indices. A negative result wraps to a huge value
             // when cast to uint, so the single ">= 81" test below rejects both ends. For example,
             // Q = -41 gives -1 and is dropped, while Q = 40 gives 80 and is kept.
-            uint q = (uint)(positions.Positions[i].Q + 40);
-            uint r = (uint)(positions.Positions[i].R + 40);
-            if (q >= 81 || r >= 81)
+            uint q = (uint)(positions.Positions[i].Q + HexTools.arrayDelta);
+            uint r = (uint)(positions.Positions[i].R + HexTools.arrayDelta);
+            if (q >= HexTools.arraySize || r >= HexTools.arraySize)
                 continue;
 
             Vector2 p = HexTools.QRtoPos(q, r);
@@ -277,7 +277,7 @@ public sealed class HexManager : SceneSingletonBehaviour<HexManager>
         colorManager.CreateColorWave(position, color, random, ref config);
 
     public void CreateDrawing(HexDrawingType drawingType) =>
-        CreateDrawing(40, 40, drawingManager.Get(drawingType));
+        CreateDrawing(HexTools.arrayDelta, HexTools.arrayDelta, drawingManager.Get(drawingType));
 
     public void CreateDrawing(Vector2 position, HexDrawingType drawingType)
     {
@@ -311,7 +311,7 @@ public sealed class HexManager : SceneSingletonBehaviour<HexManager>
         {
             if (i == 0)
             {
-                if (q >= 0 && q < 81 && r >= 0 && r < 81 &&
+                if (q >= 0 && q < HexTools.arraySize && r >= 0 && r < HexTools.arraySize &&
                     hexes.GetEnabled(q, r) == Bool.True)
                     hexes.SetUsed(q, r, Bool.True);
             }
@@ -323,7 +323,7 @@ public sealed class HexManager : SceneSingletonBehaviour<HexManager>
                 {
                     for (int cell = 0; cell < i; cell++)
                     {
-                        if (ringQ >= 0 && ringQ < 81 && ringR >= 0 && ringR < 81 &&
+                        if (ringQ >= 0 && ringQ < HexTools.arraySize && ringR >= 0 && ringR < HexTools.arraySize &&
                             hexes.GetEnabled(ringQ, ringR) == Bool.True)
                             hexes.SetUsed(ringQ, ringR, Bool.True);
                         
@@ -356,7 +356,7 @@ public sealed class HexManager : SceneSingletonBehaviour<HexManager>
         {
             if (i == 0)
             {
-                if (q >= 0 && q < 81 && r >= 0 && r < 81 &&
+                if (q >= 0 && q < HexTools.arraySize && r >= 0 && r < HexTools.arraySize &&
                     hexes.GetEnabled(q, r) == Bool.True)
                     hexes.SetUsed(q, r, Bool.False);
             }
@@ -368,7 +368,7 @@ public sealed class HexManager : SceneSingletonBehaviour<HexManager>
                 {
                     for (int cell = 0; cell < i; cell++)
                     {
-                        if (ringQ >= 0 && ringQ < 81 && ringR >= 0 && ringR < 81 &&
+                        if (ringQ >= 0 && ringQ < HexTools.arraySize && ringR >= 0 && ringR < HexTools.arraySize &&
                                 hexes.GetEnabled(ringQ, ringR) == Bool.True)
                             hexes.SetUsed(ringQ, ringR, Bool.False);
                         
@@ -387,7 +387,7 @@ public sealed class HexManager : SceneSingletonBehaviour<HexManager>
         Vector2 qr = HexTools.PosToQR(position);
         // The bounds are checked on the float coordinates before casting. A height is read only
         // for enabled tiles, and every other position reports 0.
-        return (qr.x >= 0 && qr.y >= 0 && qr.x < 81 && qr.y < 81
+        return (qr.x >= 0 && qr.y >= 0 && qr.x < HexTools.arraySize && qr.y < HexTools.arraySize
                 && hexes.GetEnabled((int)qr.x, (int)qr.y) == Bool.True
             ) 
             ? hexes.GetHeight((int)qr.x, (int)qr.y) 
@@ -418,7 +418,7 @@ public sealed class HexManager : SceneSingletonBehaviour<HexManager>
             // fail the bound check below.
             uint q = (uint)(pos.Q + initQ);
             uint r = (uint)(pos.R + initR);
-            if (q >= 81 || r >= 81)
+            if (q >= HexTools.arraySize || r >= HexTools.arraySize)
                 continue;
             
             moveManager.AffectOne(q, r, up, pos.Height * height, actionDuration, movingDuration, true);
