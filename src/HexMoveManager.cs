@@ -383,13 +383,13 @@ public sealed class HexMoveManager {
             if (sq >= 0 && sq < HexTools.arraySize && sr >= 0 && sr < HexTools.arraySize)
                 AffectOne((uint)sq, (uint)sr, up ? HexState.Up : HexState.Down, height, actionDuration, movingDuration, deadly);
 		} else {
-            for (var it = 0; it < 6; it++) {
-                for (var it2 = 0; it2 < radius; it2++) {
+            for (var side = 0; side < 6; side++) {
+                for (var cell = 0; cell < radius; cell++) {
                     if (sq >= 0 && sq < HexTools.arraySize && sr >= 0 && sr < HexTools.arraySize)
                         AffectOne((uint)sq, (uint)sr, up ? HexState.Up : HexState.Down, height, actionDuration, movingDuration, deadly);
 
-                    sq += HexTools.neighborsQ[it];
-                    sr += HexTools.neighborsR[it];
+                    sq += HexTools.neighborsQ[side];
+                    sr += HexTools.neighborsR[side];
                 }
             }
         }
@@ -405,13 +405,13 @@ public sealed class HexMoveManager {
             if (sq >= 0 && sq < HexTools.arraySize && sr >= 0 && sr < HexTools.arraySize)
                 AffectOne((uint)sq, (uint)sr, up ? HexState.StaticUp : HexState.StaticDown, height, 1f, movingDuration, true);
 		} else {
-            for (var it = 0; it < 6; it++) {
-                for (var it2 = 0; it2 < radius; it2++) {
+            for (var side = 0; side < 6; side++) {
+                for (var cell = 0; cell < radius; cell++) {
                     if (sq >= 0 && sq < HexTools.arraySize && sr >= 0 && sr < HexTools.arraySize)
                         AffectOne((uint)sq, (uint)sr, up ? HexState.StaticUp : HexState.StaticDown, height, 1f, movingDuration, true);
 
-                    sq += HexTools.neighborsQ[it];
-                    sr += HexTools.neighborsR[it];
+                    sq += HexTools.neighborsQ[side];
+                    sr += HexTools.neighborsR[side];
                 }
             }
         }
@@ -523,18 +523,18 @@ public sealed class HexMoveManager {
                 // centred on direction, running from -itend/2 up to itend/2 exclusive.
                 var itend = Mathf.Floor(sector / step);
                 var angleShift = -Mathf.Atan2(direction.x, direction.y);
-                var it1 = (int)(itend / 2f);
-                var it2 = -it1;
-                var inverseIt = (it1 - it2) / 2f;
+                var endSample = (int)(itend / 2f);
+                var firstSample = -endSample;
+                var inverseIt = (endSample - firstSample) / 2f;
 
-                for (int it = it2; it < it1; it++) {
+                for (int it = firstSample; it < endSample; it++) {
                     float angle = step * it - angleShift;
                     var newPos = HexTools.PosToQR(new Vector2(Mathf.Sin(angle) * radius, Mathf.Cos(angle) * radius) + pos);
                     uint it_q = (uint)newPos.x, it_r = (uint)newPos.y;
                     if (it_q < HexTools.arraySize && it_r < HexTools.arraySize) {
                         // Soft sectors fall off quadratically toward the edges. inverseIt equals
-                        // it1, so the middle sample gets the full height and the edge samples get
-                        // close to 0.
+                        // endSample, so the middle sample gets the full height and the edge samples
+                        // get close to 0.
                         var mult = soft ? height * (1f - Mathf.Pow(Mathf.Abs(it) / inverseIt, 2f)) : height;
                         AffectOne(it_q, it_r, up ? HexState.Up : HexState.Down, mult, actionDuration, movingDuration, deadly);
                     }
@@ -589,8 +589,8 @@ public sealed class HexMoveManager {
 
                 // A fissure never steps onto a tile that holds a target, and a blocked step is
                 // retried on the next frame.
-                for (int it_t = targetsPos.Count, it2 = 0; it2 < it_t; it2++) {
-                    var pos = HexTools.PosToQR(targetsPos[it2]);
+                for (int targetCount = targetsPos.Count, targetIndex = 0; targetIndex < targetCount; targetIndex++) {
+                    var pos = HexTools.PosToQR(targetsPos[targetIndex]);
                     if (nextQ == (int)pos.x && nextR == (int)pos.y) {
                         skip = true;
                         break;
@@ -688,18 +688,18 @@ public sealed class HexMoveManager {
 
         if (q < HexTools.arraySize && r < HexTools.arraySize) {
             // Fills rings 0 to Radius-1 at a uniform depth.
-            for (uint it2 = 0u; it2 < config.Radius; it2++) {
-                int sq = (int)(q - it2), sr = (int)(r + it2);
-                if (it2 == 0u) {
+            for (uint ring = 0u; ring < config.Radius; ring++) {
+                int sq = (int)(q - ring), sr = (int)(r + ring);
+                if (ring == 0u) {
                     AffectOne((uint)sq, (uint)sr, HexState.StaticDown, config.Height, 0f, config.MovingDuration, config.Deadly);
                 } else {
-                    for (var it3 = 0; it3 < 6; it3++) {
-                        for (var it4 = 0; it4 < it2; it4++) {
+                    for (var side = 0; side < 6; side++) {
+                        for (var cell = 0; cell < ring; cell++) {
                             if (sq >= 0 && sq < HexTools.arraySize && sr >= 0 && sr < HexTools.arraySize)
                                 AffectOne((uint)sq, (uint)sr, HexState.StaticDown, config.Height, 0f, config.MovingDuration, config.Deadly);
 
-                            sq += HexTools.neighborsQ[it3];
-                            sr += HexTools.neighborsR[it3];
+                            sq += HexTools.neighborsQ[side];
+                            sr += HexTools.neighborsR[side];
                         }
                     }
                 }
@@ -709,15 +709,15 @@ public sealed class HexMoveManager {
             // Rim rings from Radius to Radius+Width form a slope. The outermost ring keeps only
             // about 30% of its tiles, which gives a ragged edge, and each tile gets a random
             // height and duration.
-            for (uint it5 = config.Radius; it5 <= width; it5++) {
-                int sq = (int)(q - it5), sr = (int)(r + it5);
-                if (it5 == 0u) {
+            for (uint ring = config.Radius; ring <= width; ring++) {
+                int sq = (int)(q - ring), sr = (int)(r + ring);
+                if (ring == 0u) {
                     AffectOne((uint)sq, (uint)sr, HexState.StaticDown, config.Height, 0f, config.MovingDuration, config.Deadly);
                 } else {
-                    for (var it3 = 0; it3 < 6; it3++) {
-                        for (var it4 = 0; it4 < it5; it4++) {
+                    for (var side = 0; side < 6; side++) {
+                        for (var cell = 0; cell < ring; cell++) {
                             bool skip = false;
-                            if (it5 == width) {
+                            if (ring == width) {
                                 skip = UnityEngine.Random.value > 0.3f;
                             }
 
@@ -725,13 +725,13 @@ public sealed class HexMoveManager {
                                 // The height is linear across the rim. With InnerHeight it is
                                 // Height at ring Radius and 0 at the outer ring, otherwise the
                                 // reverse. A Width of 0 divides by zero.
-                                float height = UnityEngine.Random.value * config.RandomHeight + config.Height * (config.InnerHeight ? width - it5 : it5 - config.Radius) / config.Width;
+                                float height = UnityEngine.Random.value * config.RandomHeight + config.Height * (config.InnerHeight ? width - ring : ring - config.Radius) / config.Width;
                                 float md = UnityEngine.Random.value * config.RandomDuration + config.MovingDuration;
                                 AffectOne((uint)sq, (uint)sr, HexState.StaticDown, height, 0f, md, config.Deadly);
                             }
 
-                            sq += HexTools.neighborsQ[it3];
-                            sr += HexTools.neighborsR[it3];
+                            sq += HexTools.neighborsQ[side];
+                            sr += HexTools.neighborsR[side];
                         }
                     }
                 }
