@@ -423,12 +423,11 @@ public sealed class HexMoveManager {
     /// hit more than once.
     /// </summary>
     private void CreateCircle(uint q, uint r, float radius, float actionDuration, float movingDuration, bool up, float height, bool deadly) {
-        const float T = MathF.Tau;
         if (q < HexTools.arraySize * 2 && r < HexTools.arraySize * 2) {
             var pos = HexTools.QRtoPos(q, r);
             var itmax = (int)radius * 8;
             if (itmax > 0) {
-                var step = T / itmax;
+                var step = MathF.Tau / itmax;
 
                 for (int it = 0; it < itmax; it++) {
                     float angle = step * it;
