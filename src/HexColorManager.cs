@@ -88,10 +88,10 @@ public sealed class HexColorManager
 		this.renderer = renderer;
 		// Axial q and r both index 0..80; every public entry point checks against 81 before
 		// touching this grid.
-		hexColors = new Color[81, 81];
-		for (int i = 0; i < 81; i++)
+		hexColors = new Color[HexTools.arraySize, HexTools.arraySize];
+		for (int i = 0; i < HexTools.arraySize; i++)
 		{
-			for (int j = 0; j < 81; j++)
+			for (int j = 0; j < HexTools.arraySize; j++)
 			{
 				hexColors[i, j] = Color.white;
 			}
@@ -112,7 +112,7 @@ public sealed class HexColorManager
 	/// </summary>
 	public Color GetColor(uint q, uint r)
 	{
-		if (q < 81 && r < 81)
+		if (q < HexTools.arraySize && r < HexTools.arraySize)
 		{
 			return hexColors[q, r];
 		}
@@ -125,7 +125,7 @@ public sealed class HexColorManager
 	/// </summary>
 	public void SetColor(uint q, uint r, Color color, bool multiply)
 	{
-		if (q < 81 && r < 81 && hexes.GetEnabled((int)q, (int)r) == VELTENOR.Entities.Bool.True)
+		if (q < HexTools.arraySize && r < HexTools.arraySize && hexes.GetEnabled((int)q, (int)r) == VELTENOR.Entities.Bool.True)
 		{
 			if (multiply)
 			{
@@ -223,7 +223,7 @@ public sealed class HexColorManager
 				Vector2 qr = HexTools.PosToQR(new Vector2(Mathf.Sin(angle) * radius, Mathf.Cos(angle) * radius) + centre);
 				uint hexQ = (uint)qr.x;
 				uint hexR = (uint)qr.y;
-				if (hexQ < 81 && hexR < 81)
+				if (hexQ < HexTools.arraySize && hexR < HexTools.arraySize)
 				{
 					// Intensity blends the colour toward mid-grey: intensity 0.5 on red gives
 					// (0.65, 0.25, 0.25).
@@ -232,7 +232,7 @@ public sealed class HexColorManager
 				}
 			}
 		}
-		else if (q < 81 && r < 81)
+		else if (q < HexTools.arraySize && r < HexTools.arraySize)
 		{
 			Color hexColor = ((!random) ? color : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
 			SetColor(q, r, hexColor, false);
@@ -247,7 +247,7 @@ public sealed class HexColorManager
 		int hexR = (int)(r + radius);
 		if (radius == 0)
 		{
-			if (hexQ >= 0 && hexQ < 81 && hexR >= 0 && hexR < 81)
+			if (hexQ >= 0 && hexQ < HexTools.arraySize && hexR >= 0 && hexR < HexTools.arraySize)
 			{
 				Color hexColor = ((!random) ? color : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
 				SetColor((uint)hexQ, (uint)hexR, hexColor, false);
@@ -258,7 +258,7 @@ public sealed class HexColorManager
 		{
 			for (int j = 0; j < (int)radius; j++)
 			{
-				if (hexQ >= 0 && hexQ < 81 && hexR >= 0 && hexR < 81)
+				if (hexQ >= 0 && hexQ < HexTools.arraySize && hexR >= 0 && hexR < HexTools.arraySize)
 				{
 					Color hexColor = ((!random) ? color : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
 					SetColor((uint)hexQ, (uint)hexR, hexColor, false);
@@ -278,7 +278,7 @@ public sealed class HexColorManager
 		bool firstColor = true;
 		if (radius == 0)
 		{
-			if (hexQ >= 0 && hexQ < 81 && hexR >= 0 && hexR < 81)
+			if (hexQ >= 0 && hexQ < HexTools.arraySize && hexR >= 0 && hexR < HexTools.arraySize)
 			{
 				Color hexColor = ((!random) ? (firstColor ? color1 : color2) : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
 				SetColor((uint)hexQ, (uint)hexR, hexColor, false);
@@ -290,7 +290,7 @@ public sealed class HexColorManager
 		{
 			for (int j = 0; j < (int)radius; j++)
 			{
-				if (hexQ >= 0 && hexQ < 81 && hexR >= 0 && hexR < 81)
+				if (hexQ >= 0 && hexQ < HexTools.arraySize && hexR >= 0 && hexR < HexTools.arraySize)
 				{
 					Color hexColor = ((!random) ? (firstColor ? color1 : color2) : colors[UnityEngine.Random.Range(0, colors.Length)]) * intensity + new Color(0.5f, 0.5f, 0.5f) * (1f - intensity);
 					SetColor((uint)hexQ, (uint)hexR, hexColor, false);
@@ -307,7 +307,7 @@ public sealed class HexColorManager
 		Vector2 qr = HexTools.PosToQR(position);
 		uint waveQ = (uint)qr.x;
 		uint waveR = (uint)qr.y;
-		if (waveQ < 81 && waveR < 81)
+		if (waveQ < HexTools.arraySize && waveR < HexTools.arraySize)
 		{
 			HexColorWave wave = waves.GetNewObject();
 			wave.config = config;
@@ -474,7 +474,7 @@ public sealed class HexColorManager
 		Vector2 qr = HexTools.PosToQR(position);
 		uint waveQ = (uint)qr.x;
 		uint waveR = (uint)qr.y;
-		if (waveQ < 81 && waveR < 81)
+		if (waveQ < HexTools.arraySize && waveR < HexTools.arraySize)
 		{
 			HexDrawingWave wave = drawingWaves.GetNewObject();
 			wave.config = config;
@@ -544,7 +544,7 @@ public sealed class HexColorManager
 		int positionIndex = lastId;
 		if (radius == 0)
 		{
-			if (hexQ >= 0 && hexQ < 81 && hexR >= 0 && hexR < 81 && positionIndex + 1 < drawing.Positions.Count)
+			if (hexQ >= 0 && hexQ < HexTools.arraySize && hexR >= 0 && hexR < HexTools.arraySize && positionIndex + 1 < drawing.Positions.Count)
 			{
 				positionIndex++;
 				// On a mismatch the index is rolled back so the same position is tried against the
@@ -564,7 +564,7 @@ public sealed class HexColorManager
 		{
 			for (int j = 0; j < (int)radius; j++)
 			{
-				if (hexQ >= 0 && hexQ < 81 && hexR >= 0 && hexR < 81 && positionIndex + 1 < drawing.Positions.Count)
+				if (hexQ >= 0 && hexQ < HexTools.arraySize && hexR >= 0 && hexR < HexTools.arraySize && positionIndex + 1 < drawing.Positions.Count)
 				{
 					positionIndex++;
 					if (drawing.Positions[positionIndex].Q + q == hexQ && drawing.Positions[positionIndex].R + r == hexR)
