@@ -79,20 +79,20 @@ public class SimpleZombieController : BaseZombieController
 			ZombieEffectsTools.UpdateTintColor(meshRenderer, ref tintColor);
 			// Animation playback follows actual movement speed, e.g. speed 1 with preferSpeed 2
 			// and freezing 1 gives 0.5.
-			float num = speed / preferSpeed * freezing;
+			float animationSpeed = speed / preferSpeed * freezing;
 
 			if (distanceToTargetSqr < (ableSee ? Config.TargetDetectDistanceSqrToRun : Config.InvisibleTargetDetectDistanceSqrToRun))
 			{
 				stateMachine.CurrentState = SimpleZombieTools.Action.Run;
 			}
-			else if (num < 0.01f)
+			else if (animationSpeed < 0.01f)
 			{
 				animator.speed = freezing;
 				animator.SetInteger(SimpleZombieTools.parameterActionHash, 0);
 			}
 			else
 			{
-				animator.speed = num;
+				animator.speed = animationSpeed;
 				animator.SetInteger(SimpleZombieTools.parameterActionHash, 1);
 			}
 		}, null, null);
@@ -104,19 +104,19 @@ public class SimpleZombieController : BaseZombieController
 		}, delegate
 		{
 			ZombieEffectsTools.UpdateTintColor(meshRenderer, ref tintColor);
-			float num = speed / preferSpeed * freezing;
+			float animationSpeed = speed / preferSpeed * freezing;
 			if (distanceToTargetSqr < Config.AttackDistanceSqr)
 			{
 				stateMachine.CurrentState = SimpleZombieTools.Action.Attack;
 			}
-			else if (num < 0.01f)
+			else if (animationSpeed < 0.01f)
 			{
 				animator.speed = freezing;
 				animator.SetInteger(SimpleZombieTools.parameterActionHash, 0);
 			}
 			else
 			{
-				animator.speed = num;
+				animator.speed = animationSpeed;
 				animator.SetInteger(SimpleZombieTools.parameterActionHash, 2);
 			}
 		}, null, null);
@@ -124,14 +124,14 @@ public class SimpleZombieController : BaseZombieController
 		{
 			// One random value picks both the animation variant and the attack sound, so the sound
 			// matches the swing.
-			float num = UnityEngine.Random.value;
+			float variantWeight = UnityEngine.Random.value;
 			preferSpeed = 0.0f;
 			attackEvent.Reset();
 			attackFinishEvent.Reset();
 			animator.speed = 1.0f;
-			animator.SetFloat(SimpleZombieTools.parameterVariantWeightHash, num);
+			animator.SetFloat(SimpleZombieTools.parameterVariantWeightHash, variantWeight);
 			animator.SetInteger(SimpleZombieTools.parameterActionHash, 3);
-			audioSource.PlayOneShot(soundConfig.MeleeAttackAudioClip(num));
+			audioSource.PlayOneShot(soundConfig.MeleeAttackAudioClip(variantWeight));
 		}, delegate
 		{
 			ZombieEffectsTools.UpdateTintColor(meshRenderer, ref tintColor);
@@ -139,15 +139,15 @@ public class SimpleZombieController : BaseZombieController
 			// within attack distance plus the extra reach.
 			if (attackEvent.Check(Time.deltaTime))
 			{
-				float num = Config.attackDistance + Config.distanceToMakeDamage;
-				if (distanceToTargetSqr < num * num)
+				float damageReach = Config.attackDistance + Config.distanceToMakeDamage;
+				if (distanceToTargetSqr < damageReach * damageReach)
 				{
 					VELTENOR.Entities.ZombieEntityInitData zombieEntityInitData;
 					SceneSingletonBehaviour<VELTENOR.Entities.SystemsManager>.Instance.ZombiesSystem.GetEntityData(Entity, out zombieEntityInitData);
-					Vector3 vector = zombieEntityInitData.position + zombieEntityInitData.heading * Config.attackDistance;
+					Vector3 hitCentre = zombieEntityInitData.position + zombieEntityInitData.heading * Config.attackDistance;
 					// The hit is centred attackDistance ahead of the zombie along its heading, not
 					// at the zombie itself.
-					VELTENOR.Entities.Tools.MakeDamage(CollisionLayer.Zombies, CollisionLayer.AllEexcludeZombies, vector, Config.attackRadius, Config.damage, 0.0f, 0.0f);
+					VELTENOR.Entities.Tools.MakeDamage(CollisionLayer.Zombies, CollisionLayer.AllEexcludeZombies, hitCentre, Config.attackRadius, Config.damage, 0.0f, 0.0f);
 					if (HotTempered)
 					{
 						// Hot-tempered zombies hurt themselves on each hit; going through Health
