@@ -48,7 +48,7 @@ public class SimpleZombieController : BaseZombieController
 		{
 			preferSpeed = 0.0f;
 			animator.SetFloat(SimpleZombieTools.parameterVariantWeightHash, UnityEngine.Random.value);
-			animator.SetInteger(SimpleZombieTools.parameterActionHash, 0);
+			animator.SetInteger(SimpleZombieTools.parameterActionHash, SimpleZombieTools.parameterActionValueIdle);
 		}, delegate
 		{
 			// ForceIdle never checks distance, so the zombie stays put until
@@ -59,7 +59,7 @@ public class SimpleZombieController : BaseZombieController
 		{
 			preferSpeed = 0.0f;
 			animator.SetFloat(SimpleZombieTools.parameterVariantWeightHash, UnityEngine.Random.value);
-			animator.SetInteger(SimpleZombieTools.parameterActionHash, 0);
+			animator.SetInteger(SimpleZombieTools.parameterActionHash, SimpleZombieTools.parameterActionValueIdle);
 		}, delegate
 		{
 			ZombieEffectsTools.UpdateTintColor(meshRenderer, ref tintColor);
@@ -85,22 +85,22 @@ public class SimpleZombieController : BaseZombieController
 			{
 				stateMachine.CurrentState = SimpleZombieTools.Action.Run;
 			}
-			else if (animationSpeed < 0.01f)
+			else if (animationSpeed < SimpleZombieTools.speedToTransitionToIdle)
 			{
 				animator.speed = freezing;
-				animator.SetInteger(SimpleZombieTools.parameterActionHash, 0);
+				animator.SetInteger(SimpleZombieTools.parameterActionHash, SimpleZombieTools.parameterActionValueIdle);
 			}
 			else
 			{
 				animator.speed = animationSpeed;
-				animator.SetInteger(SimpleZombieTools.parameterActionHash, 1);
+				animator.SetInteger(SimpleZombieTools.parameterActionHash, SimpleZombieTools.parameterActionValueWalk);
 			}
 		}, null, null);
 		stateMachine.AddState(SimpleZombieTools.Action.Run, delegate ()
 		{
 			preferSpeed = Config.runSpeed;
 			animator.SetFloat(SimpleZombieTools.parameterVariantWeightHash, UnityEngine.Random.value);
-			animator.SetInteger(SimpleZombieTools.parameterActionHash, 2);
+			animator.SetInteger(SimpleZombieTools.parameterActionHash, SimpleZombieTools.parameterActionValueRun);
 		}, delegate
 		{
 			ZombieEffectsTools.UpdateTintColor(meshRenderer, ref tintColor);
@@ -109,15 +109,15 @@ public class SimpleZombieController : BaseZombieController
 			{
 				stateMachine.CurrentState = SimpleZombieTools.Action.Attack;
 			}
-			else if (animationSpeed < 0.01f)
+			else if (animationSpeed < SimpleZombieTools.speedToTransitionToIdle)
 			{
 				animator.speed = freezing;
-				animator.SetInteger(SimpleZombieTools.parameterActionHash, 0);
+				animator.SetInteger(SimpleZombieTools.parameterActionHash, SimpleZombieTools.parameterActionValueIdle);
 			}
 			else
 			{
 				animator.speed = animationSpeed;
-				animator.SetInteger(SimpleZombieTools.parameterActionHash, 2);
+				animator.SetInteger(SimpleZombieTools.parameterActionHash, SimpleZombieTools.parameterActionValueRun);
 			}
 		}, null, null);
 		stateMachine.AddState(SimpleZombieTools.Action.Attack, delegate ()
@@ -130,7 +130,7 @@ public class SimpleZombieController : BaseZombieController
 			attackFinishEvent.Reset();
 			animator.speed = 1.0f;
 			animator.SetFloat(SimpleZombieTools.parameterVariantWeightHash, variantWeight);
-			animator.SetInteger(SimpleZombieTools.parameterActionHash, 3);
+			animator.SetInteger(SimpleZombieTools.parameterActionHash, SimpleZombieTools.parameterActionValueAttack);
 			audioSource.PlayOneShot(soundConfig.MeleeAttackAudioClip(variantWeight));
 		}, delegate
 		{
@@ -170,7 +170,7 @@ public class SimpleZombieController : BaseZombieController
 			deathFinishEvent.Reset();
 			animator.speed = 1.0f;
 			animator.SetFloat(SimpleZombieTools.parameterVariantWeightHash, UnityEngine.Random.value);
-			animator.SetInteger(SimpleZombieTools.parameterActionHash, 5);
+			animator.SetInteger(SimpleZombieTools.parameterActionHash, SimpleZombieTools.parameterActionValueDying);
 
 			Vector3 position = transform.position;
 			SceneSingletonBehaviour<EffectsManager>.Instance.InstantiateEffect(EffectType.BloodExplosion).transform.position = position;
@@ -213,7 +213,7 @@ public class SimpleZombieController : BaseZombieController
 			preferSpeed = 0.0f;
 			animator.speed = 1f;
 			disappearEvent.Reset();
-			animator.SetInteger(SimpleZombieTools.parameterActionHash, 6);
+			animator.SetInteger(SimpleZombieTools.parameterActionHash, SimpleZombieTools.parameterActionValueDead);
 			if (!meshRenderer.isVisible)
 			{
 				// Off-screen zombies finish the disappear timer at once, so they are returned to
