@@ -149,7 +149,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
                stateTime = 0;
                animator.speed = 1f;
                animator.SetFloat(RhinoBossZombieTools.parameterVariantWeightHash, Random.value);
-               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, 0);
+               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, RhinoBossZombieTools.parameterActionValueIdle);
 
                UpdateSwarmEntities();
            },
@@ -163,7 +163,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
                 // with a duration of 1, at 0.25 s it is 0.30. By the end it is below zero, and the
                 // exit clamps it to 0.
                 ZombieEffectsTools.SetDissolve(meshRenderer,
-                   0.55f - stateTime / appearingDuration);
+                   RhinoBossZombieTools.maxDissolve - stateTime / appearingDuration);
 
                 if (stateTime > appearingDuration)
                 {
@@ -187,7 +187,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
 
                animator.speed = 1f;
                animator.SetFloat(RhinoBossZombieTools.parameterVariantWeightHash, Random.value);
-               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, 0);
+               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, RhinoBossZombieTools.parameterActionValueIdle);
            },
            () =>
            {
@@ -202,7 +202,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
 
                animator.speed = 1f;
                animator.SetFloat(RhinoBossZombieTools.parameterVariantWeightHash, Random.value);
-               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, 0);
+               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, RhinoBossZombieTools.parameterActionValueIdle);
 
                UpdateUsedArea();
            },
@@ -225,7 +225,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
                   RotationSpeed * Mathf.Rad2Deg);
                animator.SetBool(RhinoBossZombieTools.parameterRotationLeftHash,
                   lastRotationsLeft);
-               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, 1);
+               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, RhinoBossZombieTools.parameterActionValuePreRun);
                audioSource.PlayOneShot(PreRunAudioClip);
 
                UpdateUsedArea();
@@ -276,7 +276,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
                rotationSpeedMultiplier = runRotationSpeedMultiplier;
 
                stateTime = 0;
-               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, 2);
+               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, RhinoBossZombieTools.parameterActionValueRun);
                audioSource.PlayOneShot(RunAudioClip);
            },
            () =>
@@ -330,7 +330,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
 
                stateTime = 0;
                RemoveTargetAreas();
-               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, 2);
+               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, RhinoBossZombieTools.parameterActionValueRun);
 
                // The escape effect started in Appear ends when the charge comes close.
                SceneSingletonBehaviour<HeroesManager>.Instance.DeactivateEscapeAttackEffect();
@@ -384,7 +384,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
                stateTime = 0;
                animator.speed = 1f;
                animator.SetFloat(RhinoBossZombieTools.parameterVariantWeightHash, Random.value);
-               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, 4);
+               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, RhinoBossZombieTools.parameterActionValueImpact);
                audioSource.PlayOneShot(AttackAudioClip);
 
                SceneSingletonBehaviour<EffectsManager>.Instance.AddShakeEffect(
@@ -418,7 +418,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
                animator.speed = 1f;
                attackEvent.Reset();
                attackFinishEvent.Reset();
-               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, 3);
+               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, RhinoBossZombieTools.parameterActionValueAttack);
                audioSource.PlayOneShot(soundConfig.MeleeAttackAudioClip());
                audioSource.PlayOneShot(AttackAudioClip);
            },
@@ -477,7 +477,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
                stateTime = 0;
                animator.speed = 1f;
                animator.SetFloat(RhinoBossZombieTools.parameterVariantWeightHash, Random.value);
-               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, 0);
+               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, RhinoBossZombieTools.parameterActionValueIdle);
 
                UpdateUsedArea();
            },
@@ -492,7 +492,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
                 // Dissolve rises from 0 to 0.55 across preTeleportDuration. Example: at half the
                 // duration it is 0.275.
                 ZombieEffectsTools.SetDissolve(meshRenderer,
-                   0.55f * stateTime / preTeleportDuration);
+                   RhinoBossZombieTools.maxDissolve * stateTime / preTeleportDuration);
 
                 if (stateTime >= preTeleportDuration)
                 {
@@ -513,7 +513,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
                stateTime = 0;
                animator.speed = 1f;
                animator.SetFloat(RhinoBossZombieTools.parameterVariantWeightHash, Random.value);
-               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, 0);
+               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, RhinoBossZombieTools.parameterActionValueIdle);
                audioSource.PlayOneShot(teleportAudioClip);
 
                // The rhino is turned around while fully dissolved. Teleport then fades it back in,
@@ -522,7 +522,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
 
                UpdateUsedArea();
 
-               ZombieEffectsTools.SetDissolve(meshRenderer, 0.55f);
+               ZombieEffectsTools.SetDissolve(meshRenderer, RhinoBossZombieTools.maxDissolve);
            },
            () =>
            {
@@ -535,7 +535,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
                 // Dissolve fades from 0.55 back down. As in Appear, it dips below zero before the
                 // exit resets it to 0.
                 ZombieEffectsTools.SetDissolve(meshRenderer,
-                   0.55f - stateTime / teleportDuration);
+                   RhinoBossZombieTools.maxDissolve - stateTime / teleportDuration);
 
                 if (stateTime >= teleportDuration)
                 {
@@ -557,7 +557,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
                stateTime = 0;
                deathEvent.Reset();
                animator.speed = 1f;
-               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, 5);
+               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, RhinoBossZombieTools.parameterActionValueDying);
 
                var effect =
                   SceneSingletonBehaviour<EffectsManager>.Instance.InstantiateEffect(
@@ -609,7 +609,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
 
                stateTime = 0;
                animator.speed = 1f;
-               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, 6);
+               animator.SetInteger(RhinoBossZombieTools.parameterActionHash, RhinoBossZombieTools.parameterActionValueDead);
 
                RemoveUsedArea();
            },
@@ -621,7 +621,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
                 // the manager. Dying lasts more than deathTime as well, so a death takes over 10
                 // seconds in all.
                 ZombieEffectsTools.SetDissolve(meshRenderer,
-                   0.55f * stateTime / deathTime);
+                   RhinoBossZombieTools.maxDissolve * stateTime / deathTime);
 
                 if (stateTime > deathTime)
                 {
