@@ -716,8 +716,7 @@ public sealed class RhinoBossZombieController : BaseZombieController
             // Example: a dot of 1 gives 0°, a shot straight along the body, and a dot of 0.5 gives
             // 60°. Hits below minDamageAngle ricochet and take no health.
             var dot = Mathf.Abs(Vector2.Dot(damageData.direction, MathTools.XZ(forward)));
-            const float cornerAngle = Mathf.Rad2Deg;
-            var angle = cornerAngle * Mathf.Acos(dot);
+            var angle = Mathf.Rad2Deg * Mathf.Acos(dot);
 
             // A ricochet plays only the metal-hit effect and sound. Health is left unchanged.
             if (angle < minDamageAngle)
