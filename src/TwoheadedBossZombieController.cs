@@ -267,9 +267,7 @@ public sealed class TwoheadedBossZombieController : BaseZombieController
 
             if (attackEvent.Check())
             {
-                // The local variable holds only the facing direction; it shadows nothing used
-                // here, because the damage call below is fully qualified.
-                Vector3 Tools = transform.forward;
+                Vector3 forward = transform.forward;
 
                 // Deals melee damage around the boss in addition to the projectile.
                 VELTENOR.Entities.Tools.MakeDamage(CollisionLayer.TwoheadedBoss, CollisionLayer.Heroes, MathTools.XZ(transform.localPosition), Config.attackRadius, Config.damage, 0f, 0f);
@@ -280,7 +278,7 @@ public sealed class TwoheadedBossZombieController : BaseZombieController
 					CollisionLayer.TwoheadedBoss,
 					CollisionLayer.ArenaUnits | CollisionLayer.StaticObstacles | CollisionLayer.Heroes | CollisionLayer.Zombies | CollisionLayer.BigBoss | CollisionLayer.RhinoBoss | CollisionLayer.DinosaurBoss | CollisionLayer.FlyingBoss,
 					MathTools.XAZ(handTransform.position, SceneSingletonBehaviour<ProjectilesManager>.Instance.DefaultProjectileHeight),
-					MathTools.XAZ(Tools, 0f),
+					MathTools.XAZ(forward, 0f),
 					1f
 				);
 
@@ -290,7 +288,7 @@ public sealed class TwoheadedBossZombieController : BaseZombieController
 
                     // A copy of the configured wave, with its direction replaced by the current
                     // facing on the XZ plane.
-                    HexSectorWaveConfig hexSectorWaveConfig = new HexSectorWaveConfig(MathTools.XZ(Tools), attackWaveConfig.Sector, attackWaveConfig.ActionDuration, attackWaveConfig.MovingDuration, attackWaveConfig.Height, attackWaveConfig.Radius, attackWaveConfig.Width, attackWaveConfig.Soft, attackWaveConfig.Deadly);
+                    HexSectorWaveConfig hexSectorWaveConfig = new HexSectorWaveConfig(MathTools.XZ(forward), attackWaveConfig.Sector, attackWaveConfig.ActionDuration, attackWaveConfig.MovingDuration, attackWaveConfig.Height, attackWaveConfig.Radius, attackWaveConfig.Width, attackWaveConfig.Soft, attackWaveConfig.Deadly);
                     // The wave starts attackWaveOffset units ahead of the boss along its facing.
                     SceneSingletonBehaviour<HexManager>.Instance.CreateSectorWave(MathTools.XZ(transform.localPosition) + attackWaveOffset * hexSectorWaveConfig.Direction, ref hexSectorWaveConfig);
                 }
