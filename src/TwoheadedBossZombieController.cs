@@ -111,8 +111,7 @@ public sealed class TwoheadedBossZombieController : BaseZombieController
         {
             preferSpeed = 0f;
             stateEvent.Reset(appearingDuration);
-            // Writes 0 directly, which is the Idle value in TwoheadedBossZombieTools.
-            animator.SetInteger(TwoheadedBossZombieTools.parameterActionHash, 0);
+            animator.SetInteger(TwoheadedBossZombieTools.parameterActionHash, TwoheadedBossZombieTools.parameterActionValueIdle);
         },
         () =>
         {
@@ -131,8 +130,7 @@ public sealed class TwoheadedBossZombieController : BaseZombieController
             preferSpeed = 0f;
             stateEvent.Reset(screamDuration);
             screamEvent.Reset();
-            // Writes 2 directly, which is parameterActionValueScream.
-            animator.SetInteger(TwoheadedBossZombieTools.parameterActionHash, 2);
+            animator.SetInteger(TwoheadedBossZombieTools.parameterActionHash, TwoheadedBossZombieTools.parameterActionValueScream);
 
             // The area is taken once here because the boss stands still while it screams.
             UpdateUsedArea();
@@ -163,7 +161,7 @@ public sealed class TwoheadedBossZombieController : BaseZombieController
         () =>
         {
 			preferSpeed = 0f;
-            animator.SetInteger(TwoheadedBossZombieTools.parameterActionHash, 0);
+            animator.SetInteger(TwoheadedBossZombieTools.parameterActionHash, TwoheadedBossZombieTools.parameterActionValueIdle);
         },
         () =>
         {
@@ -174,7 +172,7 @@ public sealed class TwoheadedBossZombieController : BaseZombieController
         () =>
         {
             preferSpeed = 0f;
-            animator.SetInteger(TwoheadedBossZombieTools.parameterActionHash, 0);
+            animator.SetInteger(TwoheadedBossZombieTools.parameterActionHash, TwoheadedBossZombieTools.parameterActionValueIdle);
         },
         () =>
         {
