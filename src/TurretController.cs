@@ -183,12 +183,12 @@ public sealed class TurretController : MonoBehaviour, IWeaponOwner, IPoolElement
 			}
 		}, delegate
 		{
-			Vector2 position2;
-			if (!FindEnemyToAttack(out position2))
+			Vector2 targetPosition;
+			if (!FindEnemyToAttack(out targetPosition))
 			{
 				stateMachine.CurrentState = TurretState.Idle;
 			}
-			else if (RotateToDiraction((position2 - MathTools.XZ(base.transform.position)).normalized) && weapon.State == WeaponState.ReadyToShoot)
+			else if (RotateToDiraction((targetPosition - MathTools.XZ(base.transform.position)).normalized) && weapon.State == WeaponState.ReadyToShoot)
 			{
 				stateMachine.CurrentState = TurretState.Shoot;
 			}
@@ -204,9 +204,9 @@ public sealed class TurretController : MonoBehaviour, IWeaponOwner, IPoolElement
 			{
 				stateMachine.CurrentState = TurretState.Aim;
 			}
-			else if (FindEnemyToAttack(out var position2))
+			else if (FindEnemyToAttack(out var targetPosition))
 			{
-				RotateToDiraction((position2 - MathTools.XZ(base.transform.position)).normalized);
+				RotateToDiraction((targetPosition - MathTools.XZ(base.transform.position)).normalized);
 			}
 		});
 		stateMachine.AddState(TurretState.Reload, delegate
