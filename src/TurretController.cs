@@ -126,7 +126,7 @@ public sealed class TurretController : MonoBehaviour, IWeaponOwner, IPoolElement
 	public void SetWeapon(WeaponType type, bool timed = false)
 	{
 		// Any current weapon is destroyed first, so the turret never holds two weapons.
-		if ((bool)weapon)
+		if (weapon)
 		{
 			SceneSingletonBehaviour<WeaponsManager>.Instance.DestroyWeapon(weapon);
 			weapon = null;
@@ -149,7 +149,7 @@ public sealed class TurretController : MonoBehaviour, IWeaponOwner, IPoolElement
 	/// <summary>
 	/// Converts the pole's local yaw from degrees to radians, e.g. 90 degrees gives about 1.571.
 	/// </summary>
-	private float CurrentAngleInRad => turretPoleTransform.localEulerAngles.y * ((float)Mathf.PI / 180f);
+	private float CurrentAngleInRad => turretPoleTransform.localEulerAngles.y * Mathf.Deg2Rad;
 
 	private void InitStateMachine()
 	{
