@@ -110,9 +110,9 @@ public class TdManager : SceneSingletonBehaviour<TdManager>
             // Price is captured before spawning because TurretPrice rises as soon as the pool
             // count grows.
             int price = TurretPrice;
-            Vector2 center = HexTools.PosToQR(position);
+            Vector2 qr = HexTools.PosToQR(position);
             // Snaps the hero's position to the centre of its hex cell.
-            position = HexTools.QRtoPos((uint) center.x, (uint) center.y);
+            position = HexTools.QRtoPos((uint) qr.x, (uint) qr.y);
             
             if (InstantiateTurret(position) != null)
             {
@@ -249,13 +249,12 @@ public class TdManager : SceneSingletonBehaviour<TdManager>
 
         for (int i = 0; i < turretsPool.Count; i++)
         {
-            // Despite its name this holds the real distance, not its square; callers compare it
-            // with SaleSide and BuildSide as plain distances.
-            float sqrDistance = Vector2.Distance(position, MathTools.XZ(turretsPool[i].transform.position));
-            if (sqrDistance < closestDist)
+            // Callers compare this with SaleSide and BuildSide as plain distances.
+            float distance = Vector2.Distance(position, MathTools.XZ(turretsPool[i].transform.position));
+            if (distance < closestDist)
             {
                 closestUnit = turretsPool[i];
-                closestDist = sqrDistance;
+                closestDist = distance;
             }
         }
     }
