@@ -65,13 +65,13 @@ public class TeslaWeaponController : WeaponController
 	protected override void MakeShot()
 	{
 		magazineBullets -= weaponStateInfo.bulletsPerShoot;
-		TeslaBall newObject = teslaBalls.GetNewObject();
+		TeslaBall teslaBall = teslaBalls.GetNewObject();
 		// Balls have infinite effect life and are destroyed explicitly, in Update or
 		// PrepareToFinish.
-		newObject.effect = SceneSingletonBehaviour<EffectsManager>.Instance.InstantiateEffect(teslaBallEffect.Type, float.PositiveInfinity);
-		newObject.effect.transform.localPosition = effectTransform.position;
-		newObject.time = 0f;
-		newObject.direction = MathTools.XAY(AimDirection);
+		teslaBall.effect = SceneSingletonBehaviour<EffectsManager>.Instance.InstantiateEffect(teslaBallEffect.Type, float.PositiveInfinity);
+		teslaBall.effect.transform.localPosition = effectTransform.position;
+		teslaBall.time = 0f;
+		teslaBall.direction = MathTools.XAY(AimDirection);
 	}
 
 	protected override void Update()

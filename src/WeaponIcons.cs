@@ -21,10 +21,10 @@ public class WeaponIcons : ScriptableObject
     /// </summary>
     public Sprite Get(WeaponType weapon)
     {
-        int num = Array.FindIndex(icons, (WeaponIcon value) => value.weapon == weapon);
-        if (num >= 0)
+        int index = Array.FindIndex(icons, (WeaponIcon value) => value.weapon == weapon);
+        if (index >= 0)
         {
-            return icons[num].sprite;
+            return icons[index].sprite;
         }
         return null;
     }

@@ -35,10 +35,10 @@ public class WeaponsManager : SceneSingletonBehaviour<WeaponsManager>
             // taken from the pool. On release they return under the root, inactive.
             weaponsPools[prefab.Type] = new Pool<WeaponController>(1,
                 () => {
-                    var newObject = UnityEngine.Object.Instantiate(prefab, weaponsTransform);
-                    newObject.Init();
+                    var weapon = UnityEngine.Object.Instantiate(prefab, weaponsTransform);
+                    weapon.Init();
 
-                    return newObject;
+                    return weapon;
                 },
                 value => UnityEngine.Object.Destroy(value.gameObject),
                 value => value.gameObject.SetActive(true),

@@ -12,10 +12,10 @@ public class ZombieVisualConfig : ScriptableObject
     /// </summary>
     public Material GetRandomMaterial()
     {
-        var i = materials.Count;
-        if (i > 0)
+        var count = materials.Count;
+        if (count > 0)
         {
-            return materials[UnityEngine.Random.Range(0, i)];
+            return materials[UnityEngine.Random.Range(0, count)];
         }
 
         return null;
