@@ -110,7 +110,7 @@ public sealed class VolcanoWeaponController : WeaponController
 		{
 			// Projectiles are spaced evenly over the spacing distance, e.g. 3 projectiles over 0.1
 			// sit at 0, 0.033 and 0.067.
-			SceneSingletonBehaviour<ProjectilesManager>.Instance.InstantiateProjectiles(ProjectileType, Type, weaponStateInfo.dealerLayer, weaponStateInfo.collisionLayer, position + dir * ((float)i * projectilesPerShotDistance / (float)projectilesPerShot), dir, weaponStateInfo.GetDamageMultipliers(), weaponStateInfo.freezing, weaponStateInfo.poison, weaponStateInfo.piercing);
+			SceneSingletonBehaviour<ProjectilesManager>.Instance.InstantiateProjectiles(ProjectileType, Type, weaponStateInfo.dealerLayer, weaponStateInfo.collisionLayer, position + dir * (i * projectilesPerShotDistance / projectilesPerShot), dir, weaponStateInfo.GetDamageMultipliers(), weaponStateInfo.freezing, weaponStateInfo.poison, weaponStateInfo.piercing);
 		}
 		magazineBullets -= weaponStateInfo.bulletsPerShoot;
 	}
