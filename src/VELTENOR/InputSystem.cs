@@ -118,11 +118,11 @@ namespace VELTENOR
                         aimDirection = inputHandler[id].AimDirection(id) + AimDir,
                         usePerk = inputHandler[id].UsePerk(id) | oneButton,
 
-                        useMelee = (Bool)(ModeType == ModeType.Td ? SceneSingletonBehaviour<TdManager>.Instance.IsHeroNearTurret(heroData.heroes[i]) ? Bool.False : inputHandler[id].UseMelee(id) | stickButtonDownInt : inputHandler[id].UseMelee(id) | stickButtonDownInt),
+                        useMelee = ModeType == ModeType.Td ? SceneSingletonBehaviour<TdManager>.Instance.IsHeroNearTurret(heroData.heroes[i]) ? Bool.False : inputHandler[id].UseMelee(id) | stickButtonDownInt : inputHandler[id].UseMelee(id) | stickButtonDownInt,
                         useReload = inputHandler[id].UseReload(id) | triggerDown,
                         useResurrect = inputHandler[id].UseResurrect(id) | twoButton,
-                        buyTurret = (Bool)(ModeType == ModeType.Td ? inputHandler[id].BuyTurret(id) | twoButton : Bool.False),
-                        swapTurretWeapon = (Bool)(ModeType == ModeType.Td && SceneSingletonBehaviour<TdManager>.Instance.IsHeroNearTurret(heroData.heroes[i]) ? inputHandler[id].SwapTurretWeapon(id) | stickButtonDownInt : Bool.False),
+                        buyTurret = ModeType == ModeType.Td ? inputHandler[id].BuyTurret(id) | twoButton : Bool.False,
+                        swapTurretWeapon = ModeType == ModeType.Td && SceneSingletonBehaviour<TdManager>.Instance.IsHeroNearTurret(heroData.heroes[i]) ? inputHandler[id].SwapTurretWeapon(id) | stickButtonDownInt : Bool.False,
                     };
 
                     heroData.inputDatas[i] = playerInputData;
