@@ -13,7 +13,7 @@ namespace VELTENOR
     {
         public ModeType ModeType { get; set; }
 
-        private Bool stickButtonDownInt;
+        private Bool stickButtonDown;
         private Bool triggerDown;
         private Bool oneButton;
         private Bool twoButton;
@@ -92,7 +92,7 @@ namespace VELTENOR
 
                 bool stickButton;
                 TiltFive.Input.TryGetButtonDown(TiltFive.Input.WandButton.Stick, out stickButton, ControllerIndex.Right, playerIndex);
-                stickButtonDownInt = VELTENORBool.From(stickButton && id <= maxPlayers);
+                stickButtonDown = VELTENORBool.From(stickButton && id <= maxPlayers);
 
                 float triggerPosition;
                 TiltFive.Input.TryGetTrigger(out triggerPosition, ControllerIndex.Right, playerIndex);
@@ -118,11 +118,11 @@ namespace VELTENOR
                         aimDirection = inputHandler[id].AimDirection(id) + AimDir,
                         usePerk = inputHandler[id].UsePerk(id) | oneButton,
 
-                        useMelee = ModeType == ModeType.Td ? SceneSingletonBehaviour<TdManager>.Instance.IsHeroNearTurret(heroData.heroes[i]) ? Bool.False : inputHandler[id].UseMelee(id) | stickButtonDownInt : inputHandler[id].UseMelee(id) | stickButtonDownInt,
+                        useMelee = ModeType == ModeType.Td ? SceneSingletonBehaviour<TdManager>.Instance.IsHeroNearTurret(heroData.heroes[i]) ? Bool.False : inputHandler[id].UseMelee(id) | stickButtonDown : inputHandler[id].UseMelee(id) | stickButtonDown,
                         useReload = inputHandler[id].UseReload(id) | triggerDown,
                         useResurrect = inputHandler[id].UseResurrect(id) | twoButton,
                         buyTurret = ModeType == ModeType.Td ? inputHandler[id].BuyTurret(id) | twoButton : Bool.False,
-                        swapTurretWeapon = ModeType == ModeType.Td && SceneSingletonBehaviour<TdManager>.Instance.IsHeroNearTurret(heroData.heroes[i]) ? inputHandler[id].SwapTurretWeapon(id) | stickButtonDownInt : Bool.False,
+                        swapTurretWeapon = ModeType == ModeType.Td && SceneSingletonBehaviour<TdManager>.Instance.IsHeroNearTurret(heroData.heroes[i]) ? inputHandler[id].SwapTurretWeapon(id) | stickButtonDown : Bool.False,
                     };
 
                     heroData.inputDatas[i] = playerInputData;
