@@ -52,10 +52,10 @@ public sealed class SaveManager : AutoSingletonBehaviour<SaveManager>
             if (isFirstRun || isNewVersion) 
             {
                 // Reseting version for new version init
-                SaveTools.SetInt(PrefsKey.Version_Major, 0);
-                SaveTools.SetInt(PrefsKey.Version_Minor, 0);
-                SaveTools.SetInt(PrefsKey.Version_Micro, 0);
-                SaveTools.SetInt(PrefsKey.Version_Build, 3894);
+                SaveTools.SetInt(PrefsKey.Version_Major, Versions.major);
+                SaveTools.SetInt(PrefsKey.Version_Minor, Versions.minor);
+                SaveTools.SetInt(PrefsKey.Version_Micro, Versions.micro);
+                SaveTools.SetInt(PrefsKey.Version_Build, Versions.build);
             }
 
             // Audio and brightness defaults of 50 are written only on a first run, so an update

@@ -126,10 +126,10 @@ public static class SaveTools
     /// </summary>
     public static bool IsFirstRun { get { return GetInt(PrefsKey.Version_Major) == 0 && GetInt(PrefsKey.Version_Minor) == 0 && GetInt(PrefsKey.Version_Micro) == 0 && GetInt(PrefsKey.Version_Build) == 0; } }
     /// <summary>
-    /// The version counts as new when it differs from 0.0.0 build 3894. This constant has to match
-    /// the one written in SaveManager, or the reset would run on every load.
+    /// The version counts as new when it differs from Versions (0.0.0 build 3894), the version
+    /// SaveManager writes after the reset.
     /// </summary>
-    public static bool IsNewVersion { get { return GetInt(PrefsKey.Version_Major) != 0 || GetInt(PrefsKey.Version_Minor) != 0 || GetInt(PrefsKey.Version_Micro) != 0 || GetInt(PrefsKey.Version_Build) != 3894; } }
+    public static bool IsNewVersion { get { return GetInt(PrefsKey.Version_Major) != Versions.major || GetInt(PrefsKey.Version_Minor) != Versions.minor || GetInt(PrefsKey.Version_Micro) != Versions.micro || GetInt(PrefsKey.Version_Build) != Versions.build; } }
 
     public static PrefsKey ZombieTypeToPrefsKey(ZombieType type)
     {
