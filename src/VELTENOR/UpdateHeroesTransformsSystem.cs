@@ -45,10 +45,10 @@ namespace VELTENOR
 
                     // The hex grid is 81 by 81 stored row by row; outside it the hero stands at
                     // height zero.
-                    if (qr.x >= 0 && qr.y >= 0 && qr.x < 81 && qr.y < 81)
+                    if (qr.x >= 0 && qr.y >= 0 && qr.x < HexTools.arraySize && qr.y < HexTools.arraySize)
                     {
                         // Slot is q*81+r; q=2, r=3 gives 165.
-                        baseHeight = hexes.heights[(int)qr.x * 81 + (int)qr.y];
+                        baseHeight = hexes.heights[(int)qr.x * HexTools.arraySize + (int)qr.y];
                     }
 
                     heroesData.transforms[index].localPosition = MathTools.XAY(position, baseHeight);

@@ -30,8 +30,8 @@ namespace VELTENOR.Entities
                 // outside it the height stays 0. For example, hex (2, 5) reads index 2 * 81 + 5 =
                 // 167.
                 Vector2 hexPos = HexTools.PosToQR(position);
-                if (hexPos.x >= 0 && hexPos.y >= 0 && hexPos.x < 81 && hexPos.y < 81)
-                    height = hexHeights[(int)hexPos.x * 81 + (int)hexPos.y];
+                if (hexPos.x >= 0 && hexPos.y >= 0 && hexPos.x < HexTools.arraySize && hexPos.y < HexTools.arraySize)
+                    height = hexHeights[(int)hexPos.x * HexTools.arraySize + (int)hexPos.y];
                 transform.localPosition = MathTools.XAY(position, height);
                 // Atan2(x, y) gives the yaw measured from the forward axis, so the heading (0, 1)
                 // faces 0 degrees and (1, 0) faces 90 degrees.
