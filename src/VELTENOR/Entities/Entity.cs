@@ -13,7 +13,7 @@ namespace VELTENOR.Entities
         /// <summary>
         /// Id сущности
         /// </summary>
-        internal int id = -1;
+        internal int id = EmptyId;
 
         /// <summary>
         /// Id сущности (Внутренний)

@@ -62,7 +62,7 @@ namespace VELTENOR.Entities
 
             count--;
 
-            entity.id = -1;
+            entity.id = Entity.EmptyId;
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace VELTENOR.Entities
             for (int i = 0; i < count; i++)
             {
                 // Resets ids so that the entities can be created again later.
-                entities[i].id = -1;
+                entities[i].id = Entity.EmptyId;
                 entities[i] = null;
             }
 
