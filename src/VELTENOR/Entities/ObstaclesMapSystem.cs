@@ -75,10 +75,9 @@ namespace VELTENOR.Entities
         public override JobHandle OnUpdate(JobHandle inputDeps)
         {
             //Obstacles data
-            var singletonInstance = SceneSingletonBehaviour<SystemsManager>.Instance;
             // Reads obstacle arrays without waiting, relying on inputDeps to order this after any
             // writer of them.
-            singletonInstance.ObstaclesSystem.GetDataArraysUnsafe(out ObstacleArrayData obstaclesdataArray);
+            SceneSingletonBehaviour<SystemsManager>.Instance.ObstaclesSystem.GetDataArraysUnsafe(out ObstacleArrayData obstaclesdataArray);
 
             //Reset count per cell
             var resetJob = new ResetNativeArrayJob<int>

@@ -32,8 +32,7 @@ namespace VELTENOR.Entities
             for (int i = 0; i < indexCount; i++)
             {
                 // Indices may repeat; the same value is then written again with no other effect.
-                int k = index[i];
-                source[k] = value;
+                source[index[i]] = value;
             }
         }
     }
