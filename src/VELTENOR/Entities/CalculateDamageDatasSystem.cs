@@ -311,9 +311,9 @@ namespace VELTENOR.Entities
 					{
 						var direction = position - damage.position;
 						var sqrDistance = direction.sqrMagnitude;
-						var radiuses = radius + damage.radius;
+						var radiusSum = radius + damage.radius;
 						// This is a strict circle overlap, so touching circles do not count.
-						if (sqrDistance < radiuses * radiuses)
+						if (sqrDistance < radiusSum * radiusSum)
 						{
 							// If both centres are the same, Normalize leaves a zero vector and the
 							// hit point becomes the receiver's centre.
@@ -392,10 +392,10 @@ namespace VELTENOR.Entities
 					{
 						var projectilePosition = projectilePositions[i];
 						var sqrDistance = (position - projectilePosition).sqrMagnitude;
-						var radiuses = radius + projectileRadiuses[i];
+						var radiusSum = radius + projectileRadiuses[i];
 						// Only Idle projectiles hit. Setting the state to Collided just below
 						// stops later receivers on the same thread from being hit in this frame.
-						if (sqrDistance < radiuses * radiuses && projectileStates[i] == ProjectileState.Idle)
+						if (sqrDistance < radiusSum * radiusSum && projectileStates[i] == ProjectileState.Idle)
 						{
 							targetData.attacksCount += 1;
 							targetData.damage += projectileDamageValues[i];

@@ -328,20 +328,20 @@ namespace VELTENOR.Entities
 						// flags on the other.
 						if (i != j)
 						{
-							float headRadiuses = boidsHeadRadius[i] + boidsHeadRadius[j];
+							float headsRadiusSum = boidsHeadRadius[i] + boidsHeadRadius[j];
 							// Tests i's head against j's body radius, which catches a head running
 							// into another rhino's side.
-							float radiuses = boidsHeadRadius[i] + boidsRadius[j];
+							float headBodyRadiusSum = boidsHeadRadius[i] + boidsRadius[j];
 							// Once i is marked as impacted, no further rhino pair tests run for
 							// it; impacts are read here, so flags set earlier in this loop count.
 							if (boidsImpacts[i] == Bool.False)
 							{
 								Vector2 headDelta = boidsHeadPosition[i] - boidsHeadPosition[j];
-								bool hit = headDelta.sqrMagnitude < headRadiuses * headRadiuses;
+								bool hit = headDelta.sqrMagnitude < headsRadiusSum * headsRadiusSum;
 								if (!hit)
 								{
 									headDelta = boidsHeadPosition[i] - boidsPosition[j];
-									hit = headDelta.sqrMagnitude < radiuses * radiuses;
+									hit = headDelta.sqrMagnitude < headBodyRadiusSum * headBodyRadiusSum;
 								}
 								if (hit)
 								{

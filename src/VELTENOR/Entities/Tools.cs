@@ -51,8 +51,8 @@ namespace VELTENOR.Entities
             // live count.
             for (int i = 0; i < obstaclesCount; i++)
             {
-                float radiuses = obstaclesRadiuses[i] + radius;
-                if ((position - obstaclesPositions[i]).sqrMagnitude < radiuses * radiuses)
+                float radiusSum = obstaclesRadiuses[i] + radius;
+                if ((position - obstaclesPositions[i]).sqrMagnitude < radiusSum * radiusSum)
                 {
                     return true;
                 }
