@@ -200,10 +200,10 @@ namespace VELTENOR.Entities
 					}
 					// With no targets the course is the current heading, so the rhino keeps going
 					// straight.
-					Vector2 rotate = index >= 0 ? (targetPositions[index] - boidsPositions[i]).normalized : boidsDirections[i];
+					Vector2 course = index >= 0 ? (targetPositions[index] - boidsPositions[i]).normalized : boidsDirections[i];
 
 					// Выравниваем угол поворота в сторону курса
-					float angle = Mathf.Atan2(rotate.x, rotate.y) - Mathf.Atan2(boidsDirections[i].x, boidsDirections[i].y);
+					float angle = Mathf.Atan2(course.x, course.y) - Mathf.Atan2(boidsDirections[i].x, boidsDirections[i].y);
 					angle = Mathf.Atan2(Mathf.Sin(angle), Mathf.Cos(angle));
 					// While blocked, the turn keeps the magnitude but uses the side stored in
 					// lefts, which keeps the rhino turning away from what it hit.
