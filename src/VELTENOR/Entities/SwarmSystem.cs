@@ -635,8 +635,8 @@ namespace VELTENOR.Entities
                 Vector2 currentBoidPosition = boidsPosition[boidIndex];
                 Vector2 currentBoidDirection = boidsDirection[boidIndex];
 
-                int index0 = -1;
-                float minSqrMagnitude0 = float.MaxValue;
+                int areaIndex = -1;
+                float minAreaDistanceSqr = float.MaxValue;
                 // Among the areas whose radius contains the agent, the nearest one wins. With <=,
                 // a later area wins when distances are equal.
                 for (int i = 0; i < targetAreasCount; i++)
@@ -644,18 +644,18 @@ namespace VELTENOR.Entities
                     Vector2 directionToTarget = targetAreasPositions[i] - currentBoidPosition;
 
                     var distanceToTargetSqr = directionToTarget.sqrMagnitude;
-                    if (distanceToTargetSqr <= targetAreasRadiusesSqr[i] && distanceToTargetSqr <= minSqrMagnitude0)
+                    if (distanceToTargetSqr <= targetAreasRadiusesSqr[i] && distanceToTargetSqr <= minAreaDistanceSqr)
                     {
-                        minSqrMagnitude0 = distanceToTargetSqr;
-                        index0 = i;
+                        minAreaDistanceSqr = distanceToTargetSqr;
+                        areaIndex = i;
                     }
                 }
 
-                int index1 = -1;
+                int targetIndex = -1;
                 // Individual targets are considered only when the agent is inside no area.
-                if (index0 < 0)
+                if (areaIndex < 0)
                 {
-                    float minSqrMagnitude1 = float.MaxValue;
+                    float minTargetDistanceSqr = float.MaxValue;
                     // Starting at Low means a Low target is chosen by distance. A target of any
                     // higher priority replaces the current pick whatever its distance. Targets
                     // below Low are never chosen.
@@ -666,38 +666,38 @@ namespace VELTENOR.Entities
                         var distanceToTargetSqr = directionToTarget.sqrMagnitude;
                         if (targetPriorities[i] == lastPriority)
                         {
-                            if (distanceToTargetSqr < minSqrMagnitude1)
+                            if (distanceToTargetSqr < minTargetDistanceSqr)
                             {
-                                minSqrMagnitude1 = distanceToTargetSqr;
-                                index1 = i;
+                                minTargetDistanceSqr = distanceToTargetSqr;
+                                targetIndex = i;
                                 lastPriority = targetPriorities[i];
                             }
                         }
                         else if (targetPriorities[i] > lastPriority)
                         {
-                            minSqrMagnitude1 = distanceToTargetSqr;
-                            index1 = i;
+                            minTargetDistanceSqr = distanceToTargetSqr;
+                            targetIndex = i;
                             lastPriority = targetPriorities[i];
                         }
                     }
 
-                    if (index1 < 0)
+                    if (targetIndex < 0)
                     {
                         // If no area contains the agent and no target was picked, the agent heads
                         // to area 0's target point.
-                        index0 = 0;
+                        areaIndex = 0;
                     }
                 }
 
-                Vector2 directionToTargetNormalized = index0 < 0 ? targetPositions[index1] - currentBoidPosition : targetAreasTargets[index0] - currentBoidPosition;
+                Vector2 directionToTargetNormalized = areaIndex < 0 ? targetPositions[targetIndex] - currentBoidPosition : targetAreasTargets[areaIndex] - currentBoidPosition;
                 // The distance stored for other systems uses the target's current position. The
                 // predicted position is used for steering only.
                 boidsDistancesToTargetSqr[boidIndex] = directionToTargetNormalized.sqrMagnitude;
                 // Leads a moving target by its heading times speed, scaled by
                 // targetPredictedPositionFactor and deltaTime. Example: speed 4, factor 10 and
                 // deltaTime 0.02 place the aim point 0.8 ahead.
-                directionToTargetNormalized = index0 < 0 ? (targetPositions[index1] + targetDirections[index1] * targetPredictedPositionFactor * targetSpeeds[index1] * deltaTime) - currentBoidPosition : targetAreasTargets[index0] - currentBoidPosition;
-                directionToTargetNormalized = directionToTargetNormalized.normalized * (index0 < 0 ? targetFactor : targetAreaFactor);
+                directionToTargetNormalized = areaIndex < 0 ? (targetPositions[targetIndex] + targetDirections[targetIndex] * targetPredictedPositionFactor * targetSpeeds[targetIndex] * deltaTime) - currentBoidPosition : targetAreasTargets[areaIndex] - currentBoidPosition;
+                directionToTargetNormalized = directionToTargetNormalized.normalized * (areaIndex < 0 ? targetFactor : targetAreaFactor);
 
                 // obstacleCellX is taken from y, so it is the row, matching the layout of the
                 // swarm grids.
