@@ -291,29 +291,29 @@ namespace VELTENOR.Entities
                     resetNativeArrayByInexNearCohesionCountsJob.Schedule(dependency)
                 );
 
-                var jobHandle1 = JobHandle.CombineDependencies(
+                var alignmentResetHandle = JobHandle.CombineDependencies(
                     resetNativeArrayByInexNearAlignmentValuesJob.Schedule(dependency),
                     resetNativeArrayByInexNearAlignmentCountsJob.Schedule(dependency)
                 );
 
-                var jobHandle2 = JobHandle.CombineDependencies(
+                var separationResetHandle = JobHandle.CombineDependencies(
                     resetNativeArrayByInexNearSeparationValuesJob.Schedule(dependency),
                     resetNativeArrayByInexNearSeparationCountsJob.Schedule(dependency)
                 );
 
-                var jobHandle3 = JobHandle.CombineDependencies(
+                var innerSeparationResetHandle = JobHandle.CombineDependencies(
                     resetNativeArrayByInexNearInnerSeparationValuesJob.Schedule(dependency),
                     resetNativeArrayByInexNearInnerSeparationCountsJob.Schedule(dependency)
                 );
 
 
                 jobHandle = JobHandle.CombineDependencies(jobHandle,
-                    jobHandle1,
-                    jobHandle2
+                    alignmentResetHandle,
+                    separationResetHandle
                 );
 
                 jobHandle = JobHandle.CombineDependencies(jobHandle,
-                    jobHandle3
+                    innerSeparationResetHandle
                 );
 
                 dependency = jobHandle;
@@ -322,27 +322,27 @@ namespace VELTENOR.Entities
             {
                 // Counts and sums write to different arrays, so the two groups run together. Both
                 // only need the resets to be complete.
-                var jobHandle = JobHandle.CombineDependencies(
+                var countsHandle = JobHandle.CombineDependencies(
                     calculateCellCountNearCohesionJob.Schedule(dependency),
                     calculateCellCountNearAlignmentJob.Schedule(dependency),
                     calculateCellCountNearSeparationJob.Schedule(dependency)
                 );
 
-                jobHandle = JobHandle.CombineDependencies(jobHandle,
+                countsHandle = JobHandle.CombineDependencies(countsHandle,
                     calculateCellCountNearInnerSeparationJob.Schedule(dependency)
                 );
 
-                var jobHandle1 = JobHandle.CombineDependencies(
+                var sumsHandle = JobHandle.CombineDependencies(
                     calculateCellSummNearCohesionJob.Schedule(dependency),
                     calculateCellSummNearAlignmentJob.Schedule(dependency),
                     calculateCellSummNearSeparationJob.Schedule(dependency)
                 );
 
-                jobHandle1 = JobHandle.CombineDependencies(jobHandle1,
+                sumsHandle = JobHandle.CombineDependencies(sumsHandle,
                     calculateCellSummNearInnerSeparationJob.Schedule(dependency)
                 );
 
-                dependency = JobHandle.CombineDependencies(jobHandle, jobHandle1);
+                dependency = JobHandle.CombineDependencies(countsHandle, sumsHandle);
             }
             //--------------------2
             {
