@@ -116,11 +116,11 @@ public class RuneBonusController : BaseBonusController
                     var armor = hero.Armor;
 
                     // Ends once health reaches the combined health and armor maximum.
-                    bool isRegenPossible = hp >= hero.MaxHp + hero.MaxArmor;
+                    bool isRegenComplete = hp >= hero.MaxHp + hero.MaxArmor;
                     bool isRegenDamaged = hp < lastHp;
                     bool isArmorDamaged = armor < lastArmor;
                     // Regen stops on death, on any health or armor loss, or once full.
-                    return !hero.IsAlive || isRegenDamaged || isArmorDamaged || isRegenPossible;
+                    return !hero.IsAlive || isRegenDamaged || isArmorDamaged || isRegenComplete;
                 };
 
                 break;
