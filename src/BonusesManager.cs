@@ -142,12 +142,7 @@ public class BonusesManager : SceneSingletonBehaviour<BonusesManager>
     public float StatsMultiplier
     {
         get => statsMultiplier;
-        set
-        {
-            // Above level 10 the multiplier scales with level: value 1.5 at level 12 stores 18.
-            var level = SceneSingletonBehaviour<GameStatisticManager>.Instance.XpStateInfo.Level;
-            statsMultiplier = level > 10 ? value * level : value;
-        }
+        set => statsMultiplier = value;
     }
 
     public void Pause() => paused = true;
@@ -295,8 +290,6 @@ public class BonusesManager : SceneSingletonBehaviour<BonusesManager>
             bonusesToSpawn[key] = 0;
         }
 
-        // The field is written directly, bypassing the level scaling in the StatsMultiplier
-        // setter.
         statsMultiplier = 1f;
     }
 

@@ -56,7 +56,7 @@ public sealed class GameStatisticManager : SceneSingletonBehaviour<GameStatistic
     private AchievementWrapper stayAliveAchievement;
     private AchievementWrapper killingSpreeAchievement;
     private AchievementWrapper millionaireAchievement;
-    private LockNLoadAchievement lockNLoadAchievement;
+    private LockNLoadAchievement lockNLoadAchievement = new LockNLoadAchievement();
 
     protected override void Init()
     {
@@ -431,7 +431,7 @@ public sealed class GameStatisticManager : SceneSingletonBehaviour<GameStatistic
         }
     }
 
-    [Serializable] private struct LockNLoadAchievement
+    [Serializable] private class LockNLoadAchievement
     {
         private float unlockCondition;
         private uint maskToUnlock;

@@ -102,6 +102,11 @@ namespace Game.Tests
         {
             var session = PlayTests.Started("Survival").Do(Session.CheatKeys).Do("click God").Do(Session.CheatKeys);
             var waves = SceneSingletonBehaviour<ZombiesWavesManager>.Instance;
+            // Past level 10, Wave4 still sets the bonuses to x1.5.
+            while (Stats.XpStateInfo.Level <= 10)
+            {
+                Stats.XpStateInfo.AddXp(100f);
+            }
             int quaked = 0;
             session.Until(() => (quaked = Math.Max(quaked, Painted(new Color(0.4f, 0.35f, 0.3f, 1f)))) >= 0 && waves.PassedWavesCount == 4 && Stats.XpStateInfo.XpPerKillMultiplier > 1f, 90f);
             Assert.Contains("wave 4: zombies hp x1.4 damage x1.2 speed x1.2, units hp x1.4, xp per kill x1.5, bonuses x1.5, 1 fissures", session.Show());
